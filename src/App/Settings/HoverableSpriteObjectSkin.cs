@@ -1,0 +1,24 @@
+namespace App.Settings {
+    
+    using a;
+    
+    
+    public static partial class HoverableSpriteObjectSkin {
+        
+        public const string EnumName = "HoverableSpriteObjectSkinEnum";
+        
+        /// <summary>
+        /// Every input, null included, reaches the throw, so no text converts to a Skin here.
+        /// </summary>
+        public static Skin Parse(string o) {
+            throw new NullArgumentException("wrong enum value: " + o);
+        }
+        
+        /// <summary>
+        /// Empty body; calling it changes nothing.
+        /// </summary>
+        public static void Initialize() {
+            
+        }
+    }
+}

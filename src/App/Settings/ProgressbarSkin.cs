@@ -1,0 +1,18 @@
+namespace App.Settings {
+    
+    using a;
+    
+    
+    public static partial class ProgressbarSkin {
+        
+        public const string EnumName = "ProgressbarSkinEnum";
+        
+        public static Skin Parse(string o) {
+            throw new NullArgumentException("wrong enum value: " + o);
+        }
+        
+        public static void Initialize() {
+            
+        }
+    }
+}

@@ -1,0 +1,54 @@
+using LevelEditing;
+using ni.ai.b3;
+using ni.game.based;
+using ni.game.spots;
+using ni.utils.str;
+
+namespace Behaviours
+{
+	/// <summary>
+	/// Behaviour-tree check that succeeds when the entity stands within reach of the first spot
+	/// whose interaction name matches the heading spot.
+	/// </summary>
+	public class IsAtSpotNode : Node
+	{
+		private Str headingSpot;
+
+		public IsAtSpotNode(Str spot): base("IfAtSpot")
+		{
+			this.headingSpot = spot;
+		}
+
+		public override NodeResult doJob(GameEntity entity, Blackboard blackboard, NodeResult status = NodeResult.Running)
+		{
+			EELevelObject levelObject = (EELevelObject)LevelObject.getLevelObject();
+			if (levelObject != null)
+			{
+				global::C.EntityCollection<global::a.Entity> spots = levelObject.getSpots();
+				if (spots == null)
+				{
+					return NodeResult.Failure;
+				}
+				
+				for (int i = 0; i < spots.A(); i++)
+				{
+					global::a.Entity spot = spots.b(i);
+					InteractionComponent interaction = spot.a<InteractionComponent>(InteractionComponent.dry);
+					if (interaction != null && interaction.c() == this.headingSpot)
+					{
+						// Compares squared distance, so the reach is about 0.71 units (0.5
+						// squared), avoiding a square root.
+						if ((spot.a<global::e.TransformDataComponent2>(global::e.TransformDataComponent2.dto).g() - entity.a<global::e.TransformDataComponent2>(global::e.TransformDataComponent2.dto).g()).sqrMagnitude < 0.5F)
+						{
+							return NodeResult.Success;
+						}
+						// Only the first matching spot is tested; a farther duplicate never
+						// counts.
+						break;
+					}
+				}
+			}
+			return NodeResult.Failure;
+		}
+	}
+}

@@ -1,0 +1,26 @@
+using ni.ai.b3;
+using ni.game.units;
+
+namespace Behaviours
+{
+	/// <summary>
+	/// Sends the worker home when return data exists; succeeds either way so the tree never stalls
+	/// here.
+	/// </summary>
+	public class ReturnToBaseNode : Node
+	{
+		public ReturnToBaseNode(): base("ReturnToBaseNode")
+		{
+		}
+
+		public override NodeResult doJob(GameEntity entity, Blackboard blackboard, NodeResult status = NodeResult.Running)
+		{
+			global::e.SpeedComponent speed = entity.a<global::e.SpeedComponent>(global::e.SpeedComponent.dur);
+			if (speed != null && speed.dut != null)
+			{
+				UnitsManager.sendCharacterToBase(entity, speed.dut.myWorkerBaseEntity, ni.utils.str.Str.create(speed.dut.myDot));
+			}
+			return NodeResult.Success;
+		}
+	}
+}

@@ -1,0 +1,463 @@
+using System.Collections.Generic;
+using App.Settings;
+using LevelEditing;
+using Synchronization;
+using ni;
+using ni.ai.b3;
+using ni.animation.mesh;
+using ni.events;
+using ni.game;
+using ni.game.based;
+using ni.game.logic;
+using ni.game.logic.actions;
+using ni.game.logic.features;
+using ni.game.logic.workqueue;
+using ni.game.spots;
+using ni.game.units;
+using ni.ui;
+using ni.utils;
+using ni.utils.math;
+using ni.utils.str;
+using UnityEngine;
+
+namespace Behaviours
+{
+	/// <summary>
+	/// Runs a worker through a job: arrival, synchronised start of all actors, timed progress,
+	/// finish animation and completion effects.
+	/// </summary>
+	public class UnitWorkNode : Node
+	{
+		/// <summary>
+		/// Returns pooled progress bars when a level completes or unloads, so bars left mid-work
+		/// are not leaked.
+		/// </summary>
+		private class ProgressBarCleaner
+		{
+			/// <summary>
+			/// Constructed once through the static field, so listeners register a single time per
+			/// process.
+			/// </summary>
+			public ProgressBarCleaner()
+			{
+				GameContext.biu.registerListener<TriggerCompletedEvent>(this.OnTriggerCompleted);
+				GameContext.biu.registerListener<LevelUnLoadedEvent>(this.OnLevelUnloaded);
+			}
+
+			private void ReleaseAll()
+			{
+				foreach (ProgressBarControl progressBar in UnitWorkNode.activeProgressBars)
+				{
+					progressBar.setActive(false);
+					ProgressBarControl.pushToPool(progressBar);
+				}
+				// Cleared after the loop because the set cannot be modified while it is being
+				// enumerated.
+				UnitWorkNode.activeProgressBars.Clear();
+			}
+
+			private void OnTriggerCompleted(TriggerCompletedEvent triggerEvent)
+			{
+				string triggerAction = triggerEvent.TRIGGER_ACTION;
+				if (triggerAction == "levelCompleted")
+				{
+					this.ReleaseAll();
+				}
+			}
+
+			private void OnLevelUnloaded(LevelUnLoadedEvent unloadedEvent)
+			{
+				this.ReleaseAll();
+			}
+		}
+
+		/// <summary>
+		/// Per-tick bundle of the worker, its target and their state; callbacks keep it alive past
+		/// the tick.
+		/// </summary>
+		private sealed class WorkContext
+		{
+			public GameEntity Actor;
+
+			public WorkState ActorState;
+
+			public WorkState TargetState;
+
+			public Str roleName;
+
+			public MeshAnimator animator;
+
+			public AnimationFinalizer finishState;
+
+			public void ShowCompletionEffect()
+			{
+				global::e.TransformDataComponent2 transformData = this.Actor.a<global::e.TransformDataComponent2>(global::e.TransformDataComponent2.dto);
+				ParticleHolder particleHolder = this.Actor.a<ParticleHolder>(ParticleHolder.dsj);
+				if (particleHolder != null)
+				{
+					ParticlesObject particles = particleHolder.A(SystemStrings.str_workCompleted);
+					if (particles == null)
+					{
+						particles = ParticlesEffects.upwardSpray(UnitWorkNode.winStarEffectName, UnitWorkNode.idleAnimationName);
+						particles.play();
+					}
+					else
+					{
+						particles.stop();
+						particles.play();
+					}
+					Vector3 position = transformData.C().transform.position;
+					// Offset of 300 along z places the effect in front of the target sprite.
+					particles.transform.position = new Vector3(position.x, position.y, position.z - 300F);
+				}
+			}
+
+			/// <summary>
+			/// Runs when the finish animation ends: undoes the slowed frame rate, frees the role
+			/// slot and marks the work stopped.
+			/// </summary>
+			public void RestoreSequence()
+			{
+				if (this.ActorState.values.a(UnitWorkNode.originalWorkFpsKey))
+				{
+					// Clearing the role counter lets the next visit start again at actor slot 0.
+					this.TargetState.values.A(this.roleName, null);
+					this.animator.setCurrentSequenceFPS(TypeConvert.asInt(this.ActorState.values.B(UnitWorkNode.originalWorkFpsKey)));
+					this.ActorState.values.b(UnitWorkNode.originalWorkFpsKey);
+				}
+				this.finishState.Complete();
+				this.ActorState.values.A(SystemStrings.str_workingProcess, SystemStrings.str_stopped);
+			}
+		}
+
+		private static UnitWorkNode.ProgressBarCleaner cleaner = new UnitWorkNode.ProgressBarCleaner();
+
+		private static readonly HashSet<ProgressBarControl> activeProgressBars = new HashSet<ProgressBarControl>();
+
+		private static readonly Str originalWorkFpsKey = Str.create("originalWorkFPS");
+
+		private static readonly Str workProgressBarKey = Str.create("workProgressBar");
+
+		private static readonly Str lastTimeSnapshotKey = Str.create("lastTimeSnapshot");
+
+		private static readonly Str winStarEffectName = Str.create("winstar");
+
+		private static readonly Str idleAnimationName = Str.create("idle0");
+
+		/// <summary>
+		/// Reused scratch set for blocker dots so the finish step allocates nothing.
+		/// </summary>
+		private readonly global::C.BoolFlagSet<Dot> dotBuffer;
+
+		public UnitWorkNode(): base("UnitWorkNode")
+		{
+			this.dotBuffer = new global::C.BoolFlagSet<Dot>(8);
+		}
+
+		private void RotateToTargetCenter(global::a.Entity actor, global::a.Entity target)
+		{
+			global::e.TransformDataComponent2 transformData = target.a<global::e.TransformDataComponent2>(global::e.TransformDataComponent2.dto);
+			Bounds bounds = transformData.C().calculateMaxAABB();
+			float minX = bounds.min.x;
+			float maxX = bounds.max.x;
+			float minY = bounds.min.y;
+			float maxY = bounds.max.y;
+			// Midpoint of the bounds plus the transform offset; bounds x 2..6 with offset 10 gives
+			// x 14.
+			Vector2 vector = new Vector2(maxX - (maxX - minX) / 2F + transformData.dtw, maxY - (maxY - minY) / 2F + transformData.dtx);
+			EntityUtils.rotateEntityToPoint(actor, vector);
+		}
+
+		/// <summary>
+		/// A camera index of zero or more wins over rotating toward the target's centre; negative
+		/// means rotate.
+		/// </summary>
+		private void OrientActors(GameEntity actor, GameEntity target, int orientationCamera, bool rotateTargetToActor, Str rotateActorToTargetDot, Str rotateTargetToActorDot)
+		{
+			if (!Str.isNullOrEmpty(rotateActorToTargetDot))
+			{
+				EntityUtils.rotateEntityToPoint(actor, (Vector2)BlockerComponent.B((global::a.Entity)target, rotateActorToTargetDot));
+			}
+			if (orientationCamera >= 0)
+			{
+				EntityUtils.setCamera(actor, orientationCamera);
+			}
+			else
+			{
+				this.RotateToTargetCenter((global::a.Entity)actor, (global::a.Entity)target);
+			}
+			if (rotateTargetToActor)
+			{
+				this.RotateToTargetCenter((global::a.Entity)target, (global::a.Entity)actor);
+			}
+			if (!Str.isNullOrEmpty(rotateTargetToActorDot))
+			{
+				EntityUtils.rotateEntityToPoint(target, (Vector2)BlockerComponent.B((global::a.Entity)actor, rotateTargetToActorDot));
+			}
+		}
+
+		/// <summary>
+		/// A nonzero node int means this worker has already done its one-time setup; it then holds
+		/// the worker's arrival order.
+		/// </summary>
+		private NodeResult DoActorWork(GameEntity worker, Blackboard blackboard, NodeResult status = NodeResult.Running)
+		{
+			UnitWorkNode.WorkContext context = new UnitWorkNode.WorkContext();
+			Blackboard.StackEntry currentNode = blackboard.getCurrentNode();
+			context.ActorState = worker.a<WorkState>(WorkState.TypeId);
+			global::e.SpeedComponent speed = worker.a<global::e.SpeedComponent>(global::e.SpeedComponent.dur);
+			AddEntityToQueueEvent queueEvent = speed.dus;
+			context.Actor = queueEvent.myEntity;
+			ActorWorkFeature workFeature = queueEvent.myActorWorkFeature;
+			List<Str> actorRoles = workFeature.getActorRoles();
+			context.TargetState = context.Actor.a<WorkState>(WorkState.TypeId);
+			MeshAnimatorComponent animatorComponent = worker.a<MeshAnimatorComponent>(MeshAnimatorComponent.drs);
+			context.animator = animatorComponent.C();
+			ActionCleanupComponent workerCleanup = worker.a<ActionCleanupComponent>(ActionCleanupComponent.drj);
+			context.roleName = workerCleanup.drk.getRole();
+			ActionCleanupComponent targetCleanup = context.Actor.a<ActionCleanupComponent>(ActionCleanupComponent.drj);
+			float workTime = workFeature.getWorkTime();
+			float workTimeCoeff = GameContext.E().getWorkTimeCoeff(context.Actor);
+			// Duration in seconds: 2000 work time, coefficient 1.5, speed 1 gives 3 seconds.
+			float totalWorkTime = workTime * workTimeCoeff * speed.duw() / 1000F;
+			if (currentNode.myInt == 0)
+			{
+				if (context.TargetState.values.B(context.roleName) == null)
+				{
+					// The role counter picks which actor slot the next worker of this role takes.
+					context.TargetState.values.A(context.roleName, 0);
+				}
+				ActorData actorData = workFeature.getActorData(context.roleName, (int)context.TargetState.values.B(context.roleName));
+				context.TargetState.values.A(context.roleName, (int)context.TargetState.values.B(context.roleName) + 1);
+				// Arrival order starts at 1; the first arrival marks the target as under
+				// construction.
+				currentNode.myInt = ++queueEvent.myWorkersAtWorkPlace;
+				if (currentNode.myInt == 1)
+				{
+					UnitWorkQueue.removeCheckMark(context.Actor, false);
+					EntityUtils.setUnderConstruction(context.Actor, true);
+				}
+				// Only the last arriving worker starts the shared timer, fires start events and
+				// creates the bar.
+				if (currentNode.myInt == queueEvent.getTotalActorsAmount())
+				{
+					context.TargetState.values.A(UnitWorkNode.lastTimeSnapshotKey, global::a.AppBootstrap.E(true));
+					context.TargetState.values.A(SystemStrings.str_workPercentage, 0F);
+					GameContext.biu.fireEvent<BeforeWorkOnItemEvent>(new BeforeWorkOnItemEvent(context.Actor));
+					for (int i = 0; i < actorRoles.Count; i++)
+					{
+						List<GameEntity> list = queueEvent.getWorkers(actorRoles[i]);
+						if (list != null)
+						{
+							for (int j = 0; j < list.Count; j++)
+							{
+								workFeature.doActionsBeforeWorkWorker(list[j], actorRoles[i]);
+							}
+						}
+					}
+					if (!workFeature.isUnbindBlocked())
+					{
+						targetCleanup.drk.unbind(context.Actor);
+					}
+					workFeature.doActionsBeforeWorkTarget(context.Actor, null);
+					if (totalWorkTime > 0F && workFeature.isProgressBarVisible())
+					{
+						UnitWorkNode.CreateProgressBar(worker, context.TargetState, animatorComponent);
+					}
+					GameContext.biu.fireEvent<StartWorkOnItemEvent>(new StartWorkOnItemEvent(context.Actor));
+				}
+				context.animator.setSequence(actorData.myActorSequence, SequenceSwitchType.Normal);
+				context.ActorState.values.A(SystemStrings.str_actorSequenceOnWork, actorData.myActorSequence);
+				context.ActorState.values.A(SystemStrings.str_actorSequenceOnFinish, actorData.myActorSequenceOnFinish);
+				float currentSequenceFPS = context.animator.getCurrentSequenceFPS();
+				// Animation is slowed by the speed factor so it matches the longer work time; e.g.
+				// 24 fps at speed 2 becomes 12.
+				context.animator.setCurrentSequenceFPS((int)(currentSequenceFPS / speed.duw()));
+				context.ActorState.values.b(SystemStrings.str_workingProcess);
+				// Stored so the original rate can be put back when the work ends.
+				context.ActorState.values.A(originalWorkFpsKey, currentSequenceFPS);
+				this.OrientActors(worker, context.Actor, actorData.myOrientationCamera, actorData.myRotateTargetToActor, actorData.myRotateActorToTargetDot, actorData.myRotateTargetToActorDot);
+				blackboard.setStringVar(SystemStrings.str_actorSequenceOnFinish, actorData.myActorSequenceOnFinish.String);
+				blackboard.setBoolVar(SystemStrings.str_actorBagOnFinish, actorData.myResult == SystemStrings.str_bagResult);
+				if (!string.IsNullOrEmpty(workFeature.soundPath))
+				{
+					if (workFeature.mySoundDuringAction)
+					{
+						PlaySoundAction.processAudioSource(worker, workFeature.soundPath, 0, workFeature.mySoundDelayBetweenSounds, workFeature.mySoundLabel, -1);
+					}
+					else
+					{
+						PlaySoundAction.processAudioSource(worker, workFeature.soundPath, workFeature.mySoundCount, workFeature.mySoundDelayBetweenSounds, workFeature.mySoundLabel, -1);
+					}
+				}
+			}
+			// Everyone waits until all actors have arrived before time starts counting.
+			if (queueEvent.myWorkersAtWorkPlace != workFeature.getTotalActorsCount())
+			{
+				return NodeResult.Running;
+			}
+			Str workingProcess = (Str)context.ActorState.values.B(SystemStrings.str_workingProcess);
+			// Waiting for the finish animation; once the sequence has changed, the frame rate is
+			// restored here as a fallback.
+			if (workingProcess == SystemStrings.str_stopping)
+			{
+				if (context.animator.getCurrentSequenceName(true) != context.ActorState.values.B(SystemStrings.str_actorSequenceOnWork))
+				{
+					if (context.ActorState.values.a(UnitWorkNode.originalWorkFpsKey))
+					{
+						context.TargetState.values.A(context.roleName, null);
+						context.animator.setCurrentSequenceFPS(TypeConvert.asInt(context.ActorState.values.B(UnitWorkNode.originalWorkFpsKey)));
+						context.ActorState.values.b(UnitWorkNode.originalWorkFpsKey);
+					}
+					context.ActorState.values.A(SystemStrings.str_workingProcess, SystemStrings.str_stopped);
+				}
+				return NodeResult.Running;
+			}
+			if (workingProcess == SystemStrings.str_stopped)
+			{
+				// Only the last arriving worker runs the completion; the others just succeed.
+				if (currentNode.myInt != workFeature.getTotalActorsCount())
+				{
+					return NodeResult.Success;
+				}
+				context.TargetState.values.b(SystemStrings.str_acceptedForWork);
+				UnitWorkNode.RemoveProgressBar(context.TargetState);
+				FeatureBase featureBase = workFeature.getWorkCompletedFeature();
+				if (featureBase == null)
+				{
+					featureBase = targetCleanup.drk.getFeature(SystemStrings.str_workCompleted);
+				}
+				for (int i = 0; i < workFeature.getActorRoles().Count; i++)
+				{
+					// Buffer must be cleared per role, or dots from the previous role would be
+					// unblocked again.
+					this.dotBuffer.b();
+					BlockerComponent blocker = context.Actor.a<BlockerComponent>(BlockerComponent.dqy);
+					blocker.A(workFeature.getActorData(workFeature.getActorRoles()[i], 0).myInteractionDot, this.dotBuffer);
+					for (int j = 0; j < this.dotBuffer.A(); j++)
+					{
+						blocker.A(this.dotBuffer.b(j).myId);
+					}
+				}
+				EntityUtils.setUnderConstruction(context.Actor, false);
+				if (featureBase != null)
+				{
+					featureBase.doActions(context.Actor, new ActionCallback(context.ShowCompletionEffect));
+				}
+				FeatureBase featureBase2 = workFeature.getReturnedToBaseFeature();
+				if (featureBase2 == null)
+				{
+					featureBase2 = targetCleanup.drk.getFeature(SystemStrings.str_returnedToBase);
+				}
+				if (featureBase2 != null)
+				{
+					context.ActorState.values.a(SystemStrings.str_returnedToBase, featureBase2);
+				}
+				context.ActorState.values.b(SystemStrings.str_workPercentage);
+				GameContext.biu.fireEvent<FinishWorkOnItemEvent>(new FinishWorkOnItemEvent(worker, context.Actor));
+				return NodeResult.Success;
+			}
+			object percentageValue = context.TargetState.values.B(SystemStrings.str_workPercentage);
+			object snapshotValue = context.TargetState.values.B(UnitWorkNode.lastTimeSnapshotKey);
+			float num2 = (percentageValue == null) ? 0F : (float)percentageValue;
+			float now = global::a.AppBootstrap.E(true);
+			// Remaining time from stored progress plus time since the last snapshot; 10 s total,
+			// 0.4 done, 2 s elapsed leaves 4 s.
+			float remainingTime = totalWorkTime * (1F - num2) - (now - (float)snapshotValue);
+			if (remainingTime > 0F)
+			{
+				// Only the last arrival advances shared progress, so it is not counted once per
+				// worker.
+				if (currentNode.myInt == workFeature.getTotalActorsCount())
+				{
+					float value = 1F - remainingTime / totalWorkTime;
+					context.TargetState.values.A(SystemStrings.str_workPercentage, value);
+					context.TargetState.values.A(UnitWorkNode.lastTimeSnapshotKey, now);
+					UnitWorkNode.SetProgress(context.TargetState, value);
+				}
+				return NodeResult.Running;
+			}
+			context.ActorState.values.A(SystemStrings.str_workingProcess, SystemStrings.str_stopping);
+			if (workFeature.mySoundDuringAction)
+			{
+				PlaySoundAction.stopAudioSource(worker, workFeature.mySoundLabel);
+			}
+			context.finishState = worker.a<AnimationFinalizer>(AnimationFinalizer.TypeId);
+			// The finish callback restores the sequence; until then the state stays stopping.
+			context.finishState.Finish(new ActionCallback(context.RestoreSequence), SequenceSwitchType.Normal);
+			return NodeResult.Running;
+		}
+
+		/// <summary>
+		/// Non-actor work: fire arrival once, then wait until cancelled.
+		/// </summary>
+		private NodeResult DoSimpleWork(GameEntity worker, Blackboard blackboard, NodeResult status = NodeResult.Running)
+		{
+			WorkState state = worker.a<WorkState>(WorkState.TypeId);
+			global::e.SpeedComponent speed = worker.a<global::e.SpeedComponent>(global::e.SpeedComponent.dur);
+			GameEntity workerEntity = speed.dus.myEntity;
+			if ((Str)state.values.B(SystemStrings.str_workingProcess) != SystemStrings.str_arrived)
+			{
+				GameContext.biu.fireEvent<WorkerArrivedEvent>(new WorkerArrivedEvent(worker, workerEntity));
+				state.values.A(SystemStrings.str_workingProcess, SystemStrings.str_arrived);
+			}
+			if (speed.duv)
+			{
+				state.values.b(SystemStrings.str_workingProcess);
+				return NodeResult.Success;
+			}
+			return NodeResult.Running;
+		}
+
+		public override NodeResult doJob(GameEntity entity, Blackboard blackboard, NodeResult status = NodeResult.Running)
+		{
+			if (entity.a<global::e.SpeedComponent>(global::e.SpeedComponent.dur).dus.myIsActorWorkFeature)
+			{
+				return this.DoActorWork(entity, blackboard, status);
+			}
+			return this.DoSimpleWork(entity, blackboard, status);
+		}
+
+		private static void RemoveProgressBar(WorkState state)
+		{
+			ProgressBarControl progressBarControl = state.values.B(UnitWorkNode.workProgressBarKey) as ProgressBarControl;
+			if (progressBarControl != null)
+			{
+				UnitWorkNode.activeProgressBars.Remove(progressBarControl);
+				progressBarControl.setActive(false);
+				ProgressBarControl.pushToPool(progressBarControl);
+				state.values.b(UnitWorkNode.workProgressBarKey);
+			}
+		}
+
+		public static ProgressBarControl GetProgressBar(WorkState state)
+		{
+			return state.values.B(UnitWorkNode.workProgressBarKey) as ProgressBarControl;
+		}
+
+		private static void SetProgress(WorkState state, float value)
+		{
+			ProgressBarControl progressBarControl = UnitWorkNode.GetProgressBar(state);
+			if (progressBarControl != null)
+			{
+				progressBarControl.setValue(value, false);
+			}
+		}
+
+		/// <summary>
+		/// The bar sits 0.08 above the worker's frame top, rounded to 2 digits to avoid subpixel
+		/// jitter, and above the grid layer by z index.
+		/// </summary>
+		private static void CreateProgressBar(GameEntity worker, WorkState targetState, MeshAnimatorComponent animatorComponent)
+		{
+			ProgressBarControl fromPool = ProgressBarControl.getFromPool("UnitWorkProgressBarControl");
+			UnitWorkNode.activeProgressBars.Add(fromPool);
+			fromPool.setActive(true);
+			targetState.values.A(UnitWorkNode.workProgressBarKey, fromPool);
+			global::e.TransformDataComponent2 component = worker.a<global::e.TransformDataComponent2>(global::e.TransformDataComponent2.dto);
+			float num = animatorComponent.C().getFrameTopY(component) + 0.08F;
+			LevelObject levelObject = LevelObject.getLevelObject();
+			fromPool.transform.position = new Vector3(NIMathUtils.roundXdigits(component.dtw, 2), NIMathUtils.roundXdigits(num, 2), levelObject.getGridLayer().transform.position.z - 90F - (float)fromPool.zIndex);
+		}
+	}
+}

@@ -1,0 +1,182 @@
+using App.Settings;
+using Behaviours;
+using C;
+using LevelEditing;
+using ni.animation.mesh;
+using ni.serialization;
+using ni.utils.str;
+using Synchronization;
+
+namespace ni.game.logic.features
+{
+    /// <summary>
+    /// Plays extra idle animations at random intervals while the entity is parked in its base
+    /// animation.
+    /// </summary>
+    public class IdleAnimationFeature : FeatureBase
+    {
+        /// <summary>
+        /// idleCurrentCount is kept on this shared object, so it carries over between plays.
+        /// </summary>
+        public class Animation
+        {
+            public utils.str.Str name;
+
+            public int idleTime;
+
+            public int idleCount;
+
+            public int idleCurrentCount;
+
+            public utils.str.Str animId;
+
+            public int rMin;
+
+            public int rMax;
+        }
+
+        private static readonly Str cancelIdle = Str.create("cancelIdle");
+
+        private readonly BoolFlagSet<Animation> myAnimations = new BoolFlagSet<Animation>(8);
+
+        private Str myBaseAnimation;
+
+        private SequenceSwitchType mySkipBaseIn;
+
+        public override void loadFromJson(JsonSerializer json)
+        {
+            base.loadFromJson(json);
+            myBaseAnimation = json.getStr("base");
+            // Without this flag the base sequence is restored with the default switch type.
+            if (json.getBool("skipBaseIn", false))
+            {
+                mySkipBaseIn = SequenceSwitchType.Force;
+            }
+
+            var animations = json.getArray("animations");
+            if (animations != null)
+            {
+                for (int i = 0; i < animations.size(); i++)
+                {
+                    var animation = animations.getItem(i);
+                    var idleAnimation = new Animation();
+                    // The key uses the index, so every animation gets its own job slot on the
+                    // entity's blackboard.
+                    idleAnimation.animId = Str.create("idleAnim." + i);
+                    idleAnimation.name = animation.getStr("name");
+                    idleAnimation.idleTime = animation.getInt("idleTime");
+                    idleAnimation.idleCount = animation.getInt("idleCount");
+                    idleAnimation.rMin = animation.getInt("randMin");
+                    idleAnimation.rMax = animation.getInt("randMax");
+                    myAnimations.add(idleAnimation);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Schedules one random-delay attempt, and each attempt schedules the next one, so the loop
+        /// runs until unbind cancels it.
+        /// </summary>
+        private void queue(GameEntity entity, MeshAnimatorComponent mac, Animation animation, WorkState bbc)
+        {
+            var job = GameContext.timerManager.createAndRunJob(animation.rMin, animation.rMax, () =>
+            {
+                // Plays only if the base sequence is current and the worker is parked; otherwise
+                // it just reschedules.
+                if (mac.getMesh().getCurrentSequenceName() == myBaseAnimation && entity.getComponent<WorkState>(WorkState.TypeId).values.value(SystemStrings.str_worker_parked) != null)
+                {
+                    var deltaTimeUpdaterComponent = entity.getComponent<AnimationFinalizer>(AnimationFinalizer.TypeId);
+                    deltaTimeUpdaterComponent.Finish(() =>
+                    {
+                        mac.getMesh().setSequence(animation.name);
+                        deltaTimeUpdaterComponent.Complete();
+                    }, SequenceSwitchType.Normal);
+                    // With a positive idleTime the animation is cut off by a timer; otherwise it
+                    // ends after a number of end hooks.
+                    if (animation.idleTime > 0)
+                    {
+                        var cancelIdleJob = GameContext.timerManager.createAndRunJob(animation.idleTime, () =>
+                        {
+                            // Returns to base only if nothing else has replaced the animation in
+                            // the meantime.
+                            if (mac.getMesh().getCurrentSequenceName() == animation.name)
+                            {
+                                deltaTimeUpdaterComponent.Finish(() =>
+                                {
+                                    mac.getMesh().setSequence(myBaseAnimation, mySkipBaseIn);
+                                    deltaTimeUpdaterComponent.Complete();
+                                }, SequenceSwitchType.Normal);
+                            }
+                        }, "cancelIdleAnimation");
+                        // One shared slot: a newer cancel job overwrites an older one, so unbind
+                        // can cancel only the latest.
+                        bbc.values.set(cancelIdle, cancelIdleJob);
+                    }
+                    else
+                    {
+                        mac.getMesh().setEndAnimationHook(() =>
+                        {
+                            animation.idleCurrentCount++;
+                            // Hook calls are counted against twice idleCount; for example, with
+                            // idleCount 2 the base returns on the fourth call.
+                            if (animation.idleCurrentCount >= animation.idleCount * 2)
+                            {
+                                animation.idleCurrentCount = 0;
+                                mac.getMesh().setSequence(myBaseAnimation, mySkipBaseIn);
+                            }
+                        });
+                    }
+                }
+                queue(entity, mac, animation, bbc);
+            }, animation.animId.String);
+            // Cancels the job already stored under this key so only one pending attempt per
+            // animation exists.
+            var cancelJob = bbc.values.value(animation.animId) as ScheduledJob;
+            if (cancelJob != null)
+            {
+                GameContext.timerManager.cancel(cancelJob);
+            }
+
+            bbc.values.set(animation.animId, job);
+        }
+
+        public override void bind(GameEntity entity)
+        {
+            base.bind(entity);
+            var mac = entity.getComponent<MeshAnimatorComponent>(MeshAnimatorComponent.TypeId);
+            var bbc = entity.getComponent<WorkState>(WorkState.TypeId);
+            for (int i = 0; i < myAnimations.size(); i++)
+            {
+                var animation = myAnimations.get(i);
+                queue(entity, mac, animation, bbc);
+            }
+        }
+
+        /// <summary>
+        /// Cancels every pending attempt and the latest idle cut-off timer before the base unbind.
+        /// </summary>
+        public override void unbind(GameEntity entity)
+        {
+            WorkState blackboardComponent = entity.getComponent<WorkState>(WorkState.TypeId);
+            for (int i = 0; i < myAnimations.size(); i++)
+            {
+                Animation animation = myAnimations.get(i);
+                var cancelJob = blackboardComponent.values.value(animation.animId) as ScheduledJob;
+                if (cancelJob != null)
+                {
+                    GameContext.timerManager.cancel(cancelJob);
+                    blackboardComponent.values.removeValue(animation.animId);
+                }
+            }
+
+            var job = blackboardComponent.values.value(cancelIdle) as ScheduledJob;
+            if (job != null)
+            {
+                GameContext.timerManager.cancel(job);
+                blackboardComponent.values.removeValue(cancelIdle);
+            }
+
+            base.unbind(entity);
+        }
+    }
+}
