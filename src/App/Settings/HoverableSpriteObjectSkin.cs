@@ -8,6 +8,12 @@ namespace App.Settings {
         public const string EnumName = "HoverableSpriteObjectSkinEnum";
         
         /// <summary>
+        /// No skin is defined, so Parse accepts no name.
+        /// </summary>
+        public enum Skin {
+        }
+        
+        /// <summary>
         /// Every input, null included, reaches the throw, so no text converts to a Skin here.
         /// </summary>
         public static Skin Parse(string o) {

@@ -7,6 +7,12 @@ namespace App.Settings {
         
         public const string EnumName = "ProgressbarSkinEnum";
         
+        /// <summary>
+        /// No skin is defined, so Parse accepts no name.
+        /// </summary>
+        public enum Skin {
+        }
+        
         public static Skin Parse(string o) {
             throw new NullArgumentException("wrong enum value: " + o);
         }

@@ -1,0 +1,11 @@
+using System;
+
+namespace a
+{
+	public class NullArgumentException : ArgumentException
+	{
+		public NullArgumentException(string message) : base(message)
+		{
+		}
+	}
+}
