@@ -7,7 +7,10 @@ namespace UnityEngine
 	{
 		private static readonly string RootDirectory = Path.Combine(System.AppContext.BaseDirectory, "Resources");
 
-		/// <summary>A TextAsset reads Resources/&lt;path&gt;.txt (or .json); null when there is no such file.</summary>
+		/// <summary>
+		/// A TextAsset reads Resources/&lt;path&gt;.txt (or .json); null when there is no such file. A
+		/// Sprite is a blank placeholder named after the path.
+		/// </summary>
 		public static T Load<T>(string path) where T : Object
 		{
 			if (typeof(T) == typeof(TextAsset))
@@ -19,6 +22,8 @@ namespace UnityEngine
 						return (T)(Object)new TextAsset(File.ReadAllText(file));
 				}
 			}
+			if (typeof(T) == typeof(Sprite))
+				return (T)(Object)new Sprite { name = path };
 			return null;
 		}
 	}

@@ -1,4 +1,10 @@
 using System.Collections.Generic;
+using ni.events;
+using ni.localization;
+using ni.sound;
+using ni.ui;
+using Synchronization;
+using UnityEngine;
 
 namespace App.Settings
 {
@@ -8,6 +14,23 @@ namespace App.Settings
 	public static class GameContext
 	{
 		private static readonly Dictionary<string, List<string>> myEnumerations = new Dictionary<string, List<string>>();
+
+		public static readonly EventBus eventBus = new EventBus();
+		public static readonly JobScheduler jobScheduler = new JobScheduler();
+		public static readonly WindowManager windowManager = new WindowManager();
+		public static readonly SoundManager soundManager = new SoundManager();
+		public static readonly Localization localization = new Localization();
+
+		public static string buildVersion
+		{
+			get { return FeatureFlags.settings.getString("buildVersion", ""); }
+		}
+
+		/// <summary>Runs the frame's due jobs; the boot manager calls it every frame.</summary>
+		public static void update()
+		{
+			jobScheduler.update(Mathf.RoundToInt(Time.deltaTime * 1000f));
+		}
 
 		/// <summary>Adds a value to the named enumeration; a name collects its values in order.</summary>
 		public static void Set(string enumName, string value)

@@ -1,3 +1,4 @@
+using System.Globalization;
 using ni.utils.json;
 using ni.utils.str;
 using UnityEngine;
@@ -5,7 +6,7 @@ using UnityEngine;
 namespace ni.serialization
 {
 	/// <summary>
-	/// Reads values out of one JSON object.
+	/// Reads values out of one JSON object; each getter gives its default when the key is absent.
 	/// </summary>
 	public class JsonSerializer
 	{
@@ -32,10 +33,95 @@ namespace ni.serialization
 			return new JsonSerializer(JSONNode.Parse(asset.text));
 		}
 
+		/// <summary>Reads a JSON file by its file path.</summary>
+		public static JsonSerializer createFromDirectFile(string filePath)
+		{
+			return new JsonSerializer(JSONNode.Parse(System.IO.File.ReadAllText(filePath)));
+		}
+
 		/// <summary>The node under the key, null for a missing key.</summary>
 		public JSONNode getJSONNode(string key)
 		{
 			return myRoot.getField(key);
+		}
+
+		private string getValue(string key)
+		{
+			JSONNode node = myRoot.getField(key);
+			return node == null ? null : node.Value;
+		}
+
+		public bool contains(string key)
+		{
+			return myRoot.getField(key) != null;
+		}
+
+		public string getString(string key, string defaultValue)
+		{
+			return getValue(key) ?? defaultValue;
+		}
+
+		public Str getStr(string key, Str defaultValue = null)
+		{
+			string value = getValue(key);
+			return value == null ? defaultValue : Str.create(value);
+		}
+
+		public int getInt(string key, int defaultValue = 0)
+		{
+			string value = getValue(key);
+			int result;
+			if (value != null && int.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out result))
+				return result;
+			float number;
+			if (value != null && float.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out number))
+				return (int)number;
+			return defaultValue;
+		}
+
+		public float getFloat(string key, float defaultValue = 0f)
+		{
+			string value = getValue(key);
+			float result;
+			if (value != null && float.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out result))
+				return result;
+			return defaultValue;
+		}
+
+		public bool getBool(string key, bool defaultValue = false)
+		{
+			string value = getValue(key);
+			bool result;
+			if (value != null && bool.TryParse(value, out result))
+				return result;
+			return defaultValue;
+		}
+
+		/// <summary>The array under the key, null when there is none.</summary>
+		public Array getArray(string key)
+		{
+			JSONNode node = myRoot.getField(key);
+			return node != null && node.isArray() ? new Array(node) : null;
+		}
+
+		public class Array
+		{
+			private readonly JSONNode myNode;
+
+			internal Array(JSONNode node)
+			{
+				myNode = node;
+			}
+
+			public int size()
+			{
+				return myNode.count();
+			}
+
+			public JsonSerializer getItem(int index)
+			{
+				return new JsonSerializer(myNode.getItem(index));
+			}
 		}
 	}
 }

@@ -43,6 +43,16 @@ namespace ni.utils.json
 			return node;
 		}
 
+		public int count()
+		{
+			return myItems != null ? myItems.Count : myFields != null ? myFields.Count : 0;
+		}
+
+		public JSONNode getItem(int index)
+		{
+			return myItems[index];
+		}
+
 		public static JSONNode Parse(string text)
 		{
 			using (JsonDocument document = JsonDocument.Parse(text, new JsonDocumentOptions { AllowTrailingCommas = true, CommentHandling = JsonCommentHandling.Skip }))

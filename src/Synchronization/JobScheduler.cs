@@ -1,0 +1,55 @@
+using System.Collections.Generic;
+
+namespace Synchronization
+{
+	/// <summary>
+	/// Runs callbacks after a delay in milliseconds, from the frame loop's update. Jobs that fall due in
+	/// the same update run in the order they were scheduled; a job scheduled by a running job waits for
+	/// the next update, even with no delay.
+	/// </summary>
+	public class JobScheduler
+	{
+		private readonly List<ScheduledJob> myJobs = new List<ScheduledJob>();
+
+		public ScheduledJob schedule(int delay, JobCallback callback, string name, bool repeat = false, int count = 0)
+		{
+			ScheduledJob job = new ScheduledJob(delay, callback, name, repeat, count);
+			myJobs.Add(job);
+			return job;
+		}
+
+		public void cancel(ScheduledJob job)
+		{
+			if (job == null)
+				return;
+			job.cancelled = true;
+			myJobs.Remove(job);
+		}
+
+		/// <summary>Drops every waiting job.</summary>
+		public void clear()
+		{
+			foreach (ScheduledJob job in myJobs)
+				job.cancelled = true;
+			myJobs.Clear();
+		}
+
+		public void update(int elapsedMilliseconds)
+		{
+			ScheduledJob[] jobs = myJobs.ToArray();
+			foreach (ScheduledJob job in jobs)
+				job.remaining -= elapsedMilliseconds;
+			foreach (ScheduledJob job in jobs)
+			{
+				if (job.cancelled || job.remaining > 0)
+					continue;
+				job.runs++;
+				if (job.isDone())
+					myJobs.Remove(job);
+				else
+					job.remaining += System.Math.Max(job.delay, 1);
+				job.callback();
+			}
+		}
+	}
+}

@@ -1,0 +1,4 @@
+namespace ni.events
+{
+	public delegate void EventCallback<T>(T evt) where T : AbstractEvent;
+}

@@ -1,0 +1,4 @@
+namespace ni.utils
+{
+	public delegate void HookHandler();
+}
