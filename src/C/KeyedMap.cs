@@ -4,18 +4,18 @@ namespace C
 {
 	/// <summary>
 	/// A dictionary whose lookups give the value type's default on a miss.
-	/// a(k, v) sets, B(k) gets, a(k) tells whether the key is held, b(k) removes, A() clears.
+	/// set and get; a(k) tells whether the key is held, b(k) removes, A() clears.
 	/// </summary>
 	public class KeyedMap<K, V>
 	{
 		private readonly Dictionary<K, V> myItems = new Dictionary<K, V>();
 
-		public void a(K key, V value)
+		public void set(K key, V value)
 		{
 			myItems[key] = value;
 		}
 
-		public V B(K key)
+		public V get(K key)
 		{
 			V value;
 			myItems.TryGetValue(key, out value);

@@ -15,6 +15,34 @@ namespace App.Settings
 			get { return mySettings; }
 		}
 
+		public static bool isCheatsAvailable()
+		{
+			return mySettings.getBool("cheats", false);
+		}
+
+		/// <summary>How many entity layers a level has.</summary>
+		public static int getLayersCount()
+		{
+			return mySettings.getInt("layersCount", 4);
+		}
+
+		/// <summary>The two-star time is the three-star time times (1 + this factor).</summary>
+		public static float getTwoStarsTimeFactor()
+		{
+			return mySettings.getFloat("twoStarsTimeFactor", 0.5f);
+		}
+
+		/// <summary>The one-star time adds this factor of the three-star time to the two-star time.</summary>
+		public static float getOneStarTimeFactor()
+		{
+			return mySettings.getFloat("oneStarTimeFactor", 0.5f);
+		}
+
+		public static float getLevelTimeMultiplier()
+		{
+			return mySettings.getFloat("levelTimeMultiplier", 1f);
+		}
+
 		/// <summary>The collector's edition, with the extra content.</summary>
 		public static bool isExtra()
 		{

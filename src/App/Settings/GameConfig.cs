@@ -234,389 +234,389 @@ namespace App.Settings
             // call must stay identical. Otherwise the fixed accessor and the by-key lookup
             // disagree about which setting they expose.
             levelInfoPopupUpdateTime = ReadInt("levelInfoPopupUpdateTime");
-            intValues.a(ni.utils.str.Str.create("levelInfoPopupUpdateTime"), levelInfoPopupUpdateTime);
+            intValues.set(ni.utils.str.Str.create("levelInfoPopupUpdateTime"), levelInfoPopupUpdateTime);
             // The JSON key is "WorkerMAName", with a capital A. Callers of GetString must use that
             // spelling, not the field's casing.
             workerMaName = ReadString("WorkerMAName");
-            stringValues.a(ni.utils.str.Str.create("WorkerMAName"), workerMaName);
+            stringValues.set(ni.utils.str.Str.create("WorkerMAName"), workerMaName);
             boosterVerticalProgressbarTime = ReadInt("boosterVerticalProgressbarTime");
-            intValues.a(ni.utils.str.Str.create("boosterVerticalProgressbarTime"), boosterVerticalProgressbarTime);
+            intValues.set(ni.utils.str.Str.create("boosterVerticalProgressbarTime"), boosterVerticalProgressbarTime);
             craneSpeed = ReadFloat("CraneSpeed");
-            floatValues.a(ni.utils.str.Str.create("CraneSpeed"), craneSpeed);
+            floatValues.set(ni.utils.str.Str.create("CraneSpeed"), craneSpeed);
             newbieMode3StarsExtraTime = ReadInt("NewbieMode3StarsExtraTime");
-            intValues.a(ni.utils.str.Str.create("NewbieMode3StarsExtraTime"), newbieMode3StarsExtraTime);
+            intValues.set(ni.utils.str.Str.create("NewbieMode3StarsExtraTime"), newbieMode3StarsExtraTime);
             achieveTooltipOffsetY = ReadFloat("achieveTooltipOffsetY");
-            floatValues.a(ni.utils.str.Str.create("achieveTooltipOffsetY"), achieveTooltipOffsetY);
+            floatValues.set(ni.utils.str.Str.create("achieveTooltipOffsetY"), achieveTooltipOffsetY);
             // Shop cost keys carry an underscore ("ShopItemCost_3"), but the coefficient keys do
             // not ("ShopItem11_Coeff"). By-key callers must match each form exactly.
             shopItemCost3 = ReadInt("ShopItemCost_3");
-            intValues.a(ni.utils.str.Str.create("ShopItemCost_3"), shopItemCost3);
+            intValues.set(ni.utils.str.Str.create("ShopItemCost_3"), shopItemCost3);
             boosterBoatRunspeed = ReadFloat("booster_boat_runspeed");
-            floatValues.a(ni.utils.str.Str.create("booster_boat_runspeed"), boosterBoatRunspeed);
+            floatValues.set(ni.utils.str.Str.create("booster_boat_runspeed"), boosterBoatRunspeed);
             shopItem11Coeff = ReadFloat("ShopItem11_Coeff");
-            floatValues.a(ni.utils.str.Str.create("ShopItem11_Coeff"), shopItem11Coeff);
+            floatValues.set(ni.utils.str.Str.create("ShopItem11_Coeff"), shopItem11Coeff);
             // A missing key makes ReadString return null, not an empty Str. Callers of
             // ChainsawResult() and GetString("chainsawResult") must handle null.
             chainsawResult = ReadString("chainsawResult");
-            stringValues.a(ni.utils.str.Str.create("chainsawResult"), chainsawResult);
+            stringValues.set(ni.utils.str.Str.create("chainsawResult"), chainsawResult);
             shopItem2Coeff = ReadFloat("ShopItem2_Coeff");
-            floatValues.a(ni.utils.str.Str.create("ShopItem2_Coeff"), shopItem2Coeff);
+            floatValues.set(ni.utils.str.Str.create("ShopItem2_Coeff"), shopItem2Coeff);
             shopItemCost2 = ReadInt("ShopItemCost_2");
-            intValues.a(ni.utils.str.Str.create("ShopItemCost_2"), shopItemCost2);
+            intValues.set(ni.utils.str.Str.create("ShopItemCost_2"), shopItemCost2);
             shopItemsOnPage = ReadInt("ShopItemsOnPage");
-            intValues.a(ni.utils.str.Str.create("ShopItemsOnPage"), shopItemsOnPage);
+            intValues.set(ni.utils.str.Str.create("ShopItemsOnPage"), shopItemsOnPage);
             shopAvailableFromLevel = ReadInt("ShopAvailableFromLevel");
-            intValues.a(ni.utils.str.Str.create("ShopAvailableFromLevel"), shopAvailableFromLevel);
+            intValues.set(ni.utils.str.Str.create("ShopAvailableFromLevel"), shopAvailableFromLevel);
             helicopterRunEngineTime = ReadFloat("helicopterRunEngineTime");
-            floatValues.a(ni.utils.str.Str.create("helicopterRunEngineTime"), helicopterRunEngineTime);
+            floatValues.set(ni.utils.str.Str.create("helicopterRunEngineTime"), helicopterRunEngineTime);
             // Costs for the lightning trap, chainsaw, water cannon and dosimeter are read as
             // strings, not ints. They live only in the string table, so GetInt with these keys
             // searches the int table where they are not registered.
             lightningtrapCost = ReadString("lightningtrapCost");
-            stringValues.a(ni.utils.str.Str.create("lightningtrapCost"), lightningtrapCost);
+            stringValues.set(ni.utils.str.Str.create("lightningtrapCost"), lightningtrapCost);
             shopItem7Coeff = ReadFloat("ShopItem7_Coeff");
-            floatValues.a(ni.utils.str.Str.create("ShopItem7_Coeff"), shopItem7Coeff);
+            floatValues.set(ni.utils.str.Str.create("ShopItem7_Coeff"), shopItem7Coeff);
             timeToShowAchieveFoundPopup = ReadInt("timeToShowAchieveFoundPopup");
-            intValues.a(ni.utils.str.Str.create("timeToShowAchieveFoundPopup"), timeToShowAchieveFoundPopup);
+            intValues.set(ni.utils.str.Str.create("timeToShowAchieveFoundPopup"), timeToShowAchieveFoundPopup);
             boosterWorkerAddTime = ReadInt("boosterWorkerAddTime");
-            intValues.a(ni.utils.str.Str.create("boosterWorkerAddTime"), boosterWorkerAddTime);
+            intValues.set(ni.utils.str.Str.create("boosterWorkerAddTime"), boosterWorkerAddTime);
             livingArea = ReadInt("living_area");
-            intValues.a(ni.utils.str.Str.create("living_area"), livingArea);
+            intValues.set(ni.utils.str.Str.create("living_area"), livingArea);
             // The only bool in the file. It goes through ReadBool, whose bool.Parse throws on
             // anything other than true or false in any letter case. A typo in this value therefore
             // stops the whole class from initialising.
             showLevelGuides = ReadBool("ShowLevelGuides");
-            boolValues.a(ni.utils.str.Str.create("ShowLevelGuides"), showLevelGuides);
+            boolValues.set(ni.utils.str.Str.create("ShowLevelGuides"), showLevelGuides);
             watercanonResult = ReadString("watercanonResult");
-            stringValues.a(ni.utils.str.Str.create("watercanonResult"), watercanonResult);
+            stringValues.set(ni.utils.str.Str.create("watercanonResult"), watercanonResult);
             placeAudience = ReadInt("place_audience");
-            intValues.a(ni.utils.str.Str.create("place_audience"), placeAudience);
+            intValues.set(ni.utils.str.Str.create("place_audience"), placeAudience);
             boosterWorkerAdd = ReadInt("booster_worker_add");
-            intValues.a(ni.utils.str.Str.create("booster_worker_add"), boosterWorkerAdd);
+            intValues.set(ni.utils.str.Str.create("booster_worker_add"), boosterWorkerAdd);
             stageFame = ReadInt("stage_fame");
-            intValues.a(ni.utils.str.Str.create("stage_fame"), stageFame);
+            intValues.set(ni.utils.str.Str.create("stage_fame"), stageFame);
             chainsawCost = ReadString("chainsawCost");
-            stringValues.a(ni.utils.str.Str.create("chainsawCost"), chainsawCost);
+            stringValues.set(ni.utils.str.Str.create("chainsawCost"), chainsawCost);
             lightningtrapResult = ReadString("lightningtrapResult");
-            stringValues.a(ni.utils.str.Str.create("lightningtrapResult"), lightningtrapResult);
+            stringValues.set(ni.utils.str.Str.create("lightningtrapResult"), lightningtrapResult);
             helicopterLandingDistance = ReadFloat("helicopterLandingDistance");
-            floatValues.a(ni.utils.str.Str.create("helicopterLandingDistance"), helicopterLandingDistance);
+            floatValues.set(ni.utils.str.Str.create("helicopterLandingDistance"), helicopterLandingDistance);
             shopItemCost0 = ReadInt("ShopItemCost_0");
-            intValues.a(ni.utils.str.Str.create("ShopItemCost_0"), shopItemCost0);
+            intValues.set(ni.utils.str.Str.create("ShopItemCost_0"), shopItemCost0);
             shopNumberOfTabs = ReadInt("ShopNumberOfTabs");
-            intValues.a(ni.utils.str.Str.create("ShopNumberOfTabs"), shopNumberOfTabs);
+            intValues.set(ni.utils.str.Str.create("ShopNumberOfTabs"), shopNumberOfTabs);
             shopItem0Coeff = ReadFloat("ShopItem0_Coeff");
-            floatValues.a(ni.utils.str.Str.create("ShopItem0_Coeff"), shopItem0Coeff);
+            floatValues.set(ni.utils.str.Str.create("ShopItem0_Coeff"), shopItem0Coeff);
             boosterRunspeedTime = ReadInt("boosterRunspeedTime");
-            intValues.a(ni.utils.str.Str.create("boosterRunspeedTime"), boosterRunspeedTime);
+            intValues.set(ni.utils.str.Str.create("boosterRunspeedTime"), boosterRunspeedTime);
             boosterWorkerJobspeed = ReadFloat("booster_worker_jobspeed");
-            floatValues.a(ni.utils.str.Str.create("booster_worker_jobspeed"), boosterWorkerJobspeed);
+            floatValues.set(ni.utils.str.Str.create("booster_worker_jobspeed"), boosterWorkerJobspeed);
             kangarooSpeed = ReadFloat("KangarooSpeed");
-            floatValues.a(ni.utils.str.Str.create("KangarooSpeed"), kangarooSpeed);
+            floatValues.set(ni.utils.str.Str.create("KangarooSpeed"), kangarooSpeed);
             shopItem5Coeff = ReadFloat("ShopItem5_Coeff");
-            floatValues.a(ni.utils.str.Str.create("ShopItem5_Coeff"), shopItem5Coeff);
+            floatValues.set(ni.utils.str.Str.create("ShopItem5_Coeff"), shopItem5Coeff);
             biographyGroups5 = ReadInt("biographyGroups5");
-            intValues.a(ni.utils.str.Str.create("biographyGroups5"), biographyGroups5);
+            intValues.set(ni.utils.str.Str.create("biographyGroups5"), biographyGroups5);
             levelCompletedEventDelay = ReadInt("LevelCompletedEventDelay");
-            intValues.a(ni.utils.str.Str.create("LevelCompletedEventDelay"), levelCompletedEventDelay);
+            intValues.set(ni.utils.str.Str.create("LevelCompletedEventDelay"), levelCompletedEventDelay);
             planeSpeed = ReadFloat("PlaneSpeed");
-            floatValues.a(ni.utils.str.Str.create("PlaneSpeed"), planeSpeed);
+            floatValues.set(ni.utils.str.Str.create("PlaneSpeed"), planeSpeed);
             templeZeus = ReadInt("temple_zeus");
-            intValues.a(ni.utils.str.Str.create("temple_zeus"), templeZeus);
+            intValues.set(ni.utils.str.Str.create("temple_zeus"), templeZeus);
             boosterWorkerRunspeedTime = ReadInt("boosterWorkerRunspeedTime");
-            intValues.a(ni.utils.str.Str.create("boosterWorkerRunspeedTime"), boosterWorkerRunspeedTime);
+            intValues.set(ni.utils.str.Str.create("boosterWorkerRunspeedTime"), boosterWorkerRunspeedTime);
             bearSpeed = ReadFloat("BearSpeed");
-            floatValues.a(ni.utils.str.Str.create("BearSpeed"), bearSpeed);
+            floatValues.set(ni.utils.str.Str.create("BearSpeed"), bearSpeed);
             catSpeed = ReadFloat("CatSpeed");
-            floatValues.a(ni.utils.str.Str.create("CatSpeed"), catSpeed);
+            floatValues.set(ni.utils.str.Str.create("CatSpeed"), catSpeed);
             goodDogSpeed = ReadFloat("GoodDogSpeed");
-            floatValues.a(ni.utils.str.Str.create("GoodDogSpeed"), goodDogSpeed);
+            floatValues.set(ni.utils.str.Str.create("GoodDogSpeed"), goodDogSpeed);
             // The JSON key "biographyAchieveIcon1_7" maps to the field biographyAchieveIcon17 and
             // the accessor BiographyAchieveIcon17(). The underscore is dropped only in C# names.
             // For example, key "biographyAchieveIcon2_4" is read by BiographyAchieveIcon24(), but
             // GetString needs "biographyAchieveIcon2_4".
             biographyAchieveIcon17 = ReadString("biographyAchieveIcon1_7");
-            stringValues.a(ni.utils.str.Str.create("biographyAchieveIcon1_7"), biographyAchieveIcon17);
+            stringValues.set(ni.utils.str.Str.create("biographyAchieveIcon1_7"), biographyAchieveIcon17);
             boosterStoneAmuletVariable = ReadString("boosterStoneAmuletVariable");
-            stringValues.a(ni.utils.str.Str.create("boosterStoneAmuletVariable"), boosterStoneAmuletVariable);
+            stringValues.set(ni.utils.str.Str.create("boosterStoneAmuletVariable"), boosterStoneAmuletVariable);
             biographyAchieveIcon16 = ReadString("biographyAchieveIcon1_6");
-            stringValues.a(ni.utils.str.Str.create("biographyAchieveIcon1_6"), biographyAchieveIcon16);
+            stringValues.set(ni.utils.str.Str.create("biographyAchieveIcon1_6"), biographyAchieveIcon16);
             boosterJobspeed = ReadFloat("booster_jobspeed");
-            floatValues.a(ni.utils.str.Str.create("booster_jobspeed"), boosterJobspeed);
+            floatValues.set(ni.utils.str.Str.create("booster_jobspeed"), boosterJobspeed);
             biographyAchieveIcon15 = ReadString("biographyAchieveIcon1_5");
-            stringValues.a(ni.utils.str.Str.create("biographyAchieveIcon1_5"), biographyAchieveIcon15);
+            stringValues.set(ni.utils.str.Str.create("biographyAchieveIcon1_5"), biographyAchieveIcon15);
             helicopterAltitude = ReadFloat("helicopterAltitude");
-            floatValues.a(ni.utils.str.Str.create("helicopterAltitude"), helicopterAltitude);
+            floatValues.set(ni.utils.str.Str.create("helicopterAltitude"), helicopterAltitude);
             biographyAchieveIcon14 = ReadString("biographyAchieveIcon1_4");
-            stringValues.a(ni.utils.str.Str.create("biographyAchieveIcon1_4"), biographyAchieveIcon14);
+            stringValues.set(ni.utils.str.Str.create("biographyAchieveIcon1_4"), biographyAchieveIcon14);
             boosterBoatJobspeed = ReadFloat("booster_boat_jobspeed");
-            floatValues.a(ni.utils.str.Str.create("booster_boat_jobspeed"), boosterBoatJobspeed);
+            floatValues.set(ni.utils.str.Str.create("booster_boat_jobspeed"), boosterBoatJobspeed);
             protectiveColumn2 = ReadInt("protective_column2");
-            intValues.a(ni.utils.str.Str.create("protective_column2"), protectiveColumn2);
+            intValues.set(ni.utils.str.Str.create("protective_column2"), protectiveColumn2);
             biographyGroups6 = ReadInt("biographyGroups6");
-            intValues.a(ni.utils.str.Str.create("biographyGroups6"), biographyGroups6);
+            intValues.set(ni.utils.str.Str.create("biographyGroups6"), biographyGroups6);
             biographyAchieveIcon13 = ReadString("biographyAchieveIcon1_3");
-            stringValues.a(ni.utils.str.Str.create("biographyAchieveIcon1_3"), biographyAchieveIcon13);
+            stringValues.set(ni.utils.str.Str.create("biographyAchieveIcon1_3"), biographyAchieveIcon13);
             watercanonCost = ReadString("watercanonCost");
-            stringValues.a(ni.utils.str.Str.create("watercanonCost"), watercanonCost);
+            stringValues.set(ni.utils.str.Str.create("watercanonCost"), watercanonCost);
             pandaSpeed = ReadFloat("PandaSpeed");
-            floatValues.a(ni.utils.str.Str.create("PandaSpeed"), pandaSpeed);
+            floatValues.set(ni.utils.str.Str.create("PandaSpeed"), pandaSpeed);
             biographyAchieveIcon12 = ReadString("biographyAchieveIcon1_2");
-            stringValues.a(ni.utils.str.Str.create("biographyAchieveIcon1_2"), biographyAchieveIcon12);
+            stringValues.set(ni.utils.str.Str.create("biographyAchieveIcon1_2"), biographyAchieveIcon12);
             boosterRunspeed = ReadFloat("booster_runspeed");
-            floatValues.a(ni.utils.str.Str.create("booster_runspeed"), boosterRunspeed);
+            floatValues.set(ni.utils.str.Str.create("booster_runspeed"), boosterRunspeed);
             fbiFile4AllowedFromLevel = ReadInt("fbiFile4AllowedFromLevel");
-            intValues.a(ni.utils.str.Str.create("fbiFile4AllowedFromLevel"), fbiFile4AllowedFromLevel);
+            intValues.set(ni.utils.str.Str.create("fbiFile4AllowedFromLevel"), fbiFile4AllowedFromLevel);
             biographyAchieveIcon11 = ReadString("biographyAchieveIcon1_1");
-            stringValues.a(ni.utils.str.Str.create("biographyAchieveIcon1_1"), biographyAchieveIcon11);
+            stringValues.set(ni.utils.str.Str.create("biographyAchieveIcon1_1"), biographyAchieveIcon11);
             characterSpeed = ReadFloat("CharacterSpeed");
-            floatValues.a(ni.utils.str.Str.create("CharacterSpeed"), characterSpeed);
+            floatValues.set(ni.utils.str.Str.create("CharacterSpeed"), characterSpeed);
             protectiveColumn1 = ReadInt("protective_column1");
-            intValues.a(ni.utils.str.Str.create("protective_column1"), protectiveColumn1);
+            intValues.set(ni.utils.str.Str.create("protective_column1"), protectiveColumn1);
             // "ShopItemCost_10" and "ShopItemCost_1" are distinct keys, with exact-string keys on
             // both the read and the registration. Renumbering items means updating both the JSON
             // and this pair.
             shopItemCost10 = ReadInt("ShopItemCost_10");
-            intValues.a(ni.utils.str.Str.create("ShopItemCost_10"), shopItemCost10);
+            intValues.set(ni.utils.str.Str.create("ShopItemCost_10"), shopItemCost10);
             boatSpeed = ReadFloat("BoatSpeed");
-            floatValues.a(ni.utils.str.Str.create("BoatSpeed"), boatSpeed);
+            floatValues.set(ni.utils.str.Str.create("BoatSpeed"), boatSpeed);
             helicopterTakeOffTime = ReadFloat("helicopterTakeOffTime");
-            floatValues.a(ni.utils.str.Str.create("helicopterTakeOffTime"), helicopterTakeOffTime);
+            floatValues.set(ni.utils.str.Str.create("helicopterTakeOffTime"), helicopterTakeOffTime);
             shopItemCost11 = ReadInt("ShopItemCost_11");
-            intValues.a(ni.utils.str.Str.create("ShopItemCost_11"), shopItemCost11);
+            intValues.set(ni.utils.str.Str.create("ShopItemCost_11"), shopItemCost11);
             dogSpeed = ReadFloat("DogSpeed");
-            floatValues.a(ni.utils.str.Str.create("DogSpeed"), dogSpeed);
+            floatValues.set(ni.utils.str.Str.create("DogSpeed"), dogSpeed);
             fbiFile1AllowedFromLevel = ReadInt("fbiFile1AllowedFromLevel");
-            intValues.a(ni.utils.str.Str.create("fbiFile1AllowedFromLevel"), fbiFile1AllowedFromLevel);
+            intValues.set(ni.utils.str.Str.create("fbiFile1AllowedFromLevel"), fbiFile1AllowedFromLevel);
             biographyGroups7 = ReadInt("biographyGroups7");
-            intValues.a(ni.utils.str.Str.create("biographyGroups7"), biographyGroups7);
+            intValues.set(ni.utils.str.Str.create("biographyGroups7"), biographyGroups7);
             fbiFile6AllowedFromLevel = ReadInt("fbiFile6AllowedFromLevel");
-            intValues.a(ni.utils.str.Str.create("fbiFile6AllowedFromLevel"), fbiFile6AllowedFromLevel);
+            intValues.set(ni.utils.str.Str.create("fbiFile6AllowedFromLevel"), fbiFile6AllowedFromLevel);
             bookAncestors = ReadInt("book_ancestors");
-            intValues.a(ni.utils.str.Str.create("book_ancestors"), bookAncestors);
+            intValues.set(ni.utils.str.Str.create("book_ancestors"), bookAncestors);
             shopItem6Coeff = ReadFloat("ShopItem6_Coeff");
-            floatValues.a(ni.utils.str.Str.create("ShopItem6_Coeff"), shopItem6Coeff);
+            floatValues.set(ni.utils.str.Str.create("ShopItem6_Coeff"), shopItem6Coeff);
             boosterWoodAmuletIncValue = ReadInt("boosterWoodAmuletIncValue");
-            intValues.a(ni.utils.str.Str.create("boosterWoodAmuletIncValue"), boosterWoodAmuletIncValue);
+            intValues.set(ni.utils.str.Str.create("boosterWoodAmuletIncValue"), boosterWoodAmuletIncValue);
             medicSpeed = ReadFloat("MedicSpeed");
-            floatValues.a(ni.utils.str.Str.create("MedicSpeed"), medicSpeed);
+            floatValues.set(ni.utils.str.Str.create("MedicSpeed"), medicSpeed);
             shopItem9Coeff = ReadFloat("ShopItem9_Coeff");
-            floatValues.a(ni.utils.str.Str.create("ShopItem9_Coeff"), shopItem9Coeff);
+            floatValues.set(ni.utils.str.Str.create("ShopItem9_Coeff"), shopItem9Coeff);
             boosterStoneAmuletIncValue = ReadInt("boosterStoneAmuletIncValue");
-            intValues.a(ni.utils.str.Str.create("boosterStoneAmuletIncValue"), boosterStoneAmuletIncValue);
+            intValues.set(ni.utils.str.Str.create("boosterStoneAmuletIncValue"), boosterStoneAmuletIncValue);
             risingStairs = ReadInt("rising_stairs");
-            intValues.a(ni.utils.str.Str.create("rising_stairs"), risingStairs);
+            intValues.set(ni.utils.str.Str.create("rising_stairs"), risingStairs);
             timeoutBuildingIncome = ReadInt("TimeoutBuildingIncome");
-            intValues.a(ni.utils.str.Str.create("TimeoutBuildingIncome"), timeoutBuildingIncome);
+            intValues.set(ni.utils.str.Str.create("TimeoutBuildingIncome"), timeoutBuildingIncome);
             biographyGroups3 = ReadInt("biographyGroups3");
-            intValues.a(ni.utils.str.Str.create("biographyGroups3"), biographyGroups3);
+            intValues.set(ni.utils.str.Str.create("biographyGroups3"), biographyGroups3);
             shopItemCost8 = ReadInt("ShopItemCost_8");
-            intValues.a(ni.utils.str.Str.create("ShopItemCost_8"), shopItemCost8);
+            intValues.set(ni.utils.str.Str.create("ShopItemCost_8"), shopItemCost8);
             fbiFilesMinIndex = ReadInt("fbiFilesMinIndex");
-            intValues.a(ni.utils.str.Str.create("fbiFilesMinIndex"), fbiFilesMinIndex);
+            intValues.set(ni.utils.str.Str.create("fbiFilesMinIndex"), fbiFilesMinIndex);
             // levelInfoPopupOffsetY is read as a float, while mapInfoPopupOffsetY further down is
             // read as an int. Each is reachable by key only through the matching typed getter.
             levelInfoPopupOffsetY = ReadFloat("levelInfoPopupOffsetY");
-            floatValues.a(ni.utils.str.Str.create("levelInfoPopupOffsetY"), levelInfoPopupOffsetY);
+            floatValues.set(ni.utils.str.Str.create("levelInfoPopupOffsetY"), levelInfoPopupOffsetY);
             herasGarden = ReadInt("heras_garden");
-            intValues.a(ni.utils.str.Str.create("heras_garden"), herasGarden);
+            intValues.set(ni.utils.str.Str.create("heras_garden"), herasGarden);
             workerSpeed = ReadFloat("WorkerSpeed");
-            floatValues.a(ni.utils.str.Str.create("WorkerSpeed"), workerSpeed);
+            floatValues.set(ni.utils.str.Str.create("WorkerSpeed"), workerSpeed);
             shopItem4Coeff = ReadFloat("ShopItem4_Coeff");
-            floatValues.a(ni.utils.str.Str.create("ShopItem4_Coeff"), shopItem4Coeff);
+            floatValues.set(ni.utils.str.Str.create("ShopItem4_Coeff"), shopItem4Coeff);
             boosterHelicopterJobspeed = ReadFloat("booster_helicopter_jobspeed");
-            floatValues.a(ni.utils.str.Str.create("booster_helicopter_jobspeed"), boosterHelicopterJobspeed);
+            floatValues.set(ni.utils.str.Str.create("booster_helicopter_jobspeed"), boosterHelicopterJobspeed);
             mapInfoPopupHideTimeout = ReadInt("mapInfoPopupHideTimeout");
-            intValues.a(ni.utils.str.Str.create("mapInfoPopupHideTimeout"), mapInfoPopupHideTimeout);
+            intValues.set(ni.utils.str.Str.create("mapInfoPopupHideTimeout"), mapInfoPopupHideTimeout);
             shopItemCost1 = ReadInt("ShopItemCost_1");
-            intValues.a(ni.utils.str.Str.create("ShopItemCost_1"), shopItemCost1);
+            intValues.set(ni.utils.str.Str.create("ShopItemCost_1"), shopItemCost1);
             boosterWorkerJobspeedTime = ReadInt("boosterWorkerJobspeedTime");
-            intValues.a(ni.utils.str.Str.create("boosterWorkerJobspeedTime"), boosterWorkerJobspeedTime);
+            intValues.set(ni.utils.str.Str.create("boosterWorkerJobspeedTime"), boosterWorkerJobspeedTime);
             shopItemCost5 = ReadInt("ShopItemCost_5");
-            intValues.a(ni.utils.str.Str.create("ShopItemCost_5"), shopItemCost5);
+            intValues.set(ni.utils.str.Str.create("ShopItemCost_5"), shopItemCost5);
             boosterProductionspeed = ReadFloat("booster_productionspeed");
-            floatValues.a(ni.utils.str.Str.create("booster_productionspeed"), boosterProductionspeed);
+            floatValues.set(ni.utils.str.Str.create("booster_productionspeed"), boosterProductionspeed);
             maxWorkerIconsToShow = ReadInt("maxWorkerIconsToShow");
-            intValues.a(ni.utils.str.Str.create("maxWorkerIconsToShow"), maxWorkerIconsToShow);
+            intValues.set(ni.utils.str.Str.create("maxWorkerIconsToShow"), maxWorkerIconsToShow);
             agentSpeed = ReadFloat("AgentSpeed");
-            floatValues.a(ni.utils.str.Str.create("AgentSpeed"), agentSpeed);
+            floatValues.set(ni.utils.str.Str.create("AgentSpeed"), agentSpeed);
             fbiFile5AllowedFromLevel = ReadInt("fbiFile5AllowedFromLevel");
-            intValues.a(ni.utils.str.Str.create("fbiFile5AllowedFromLevel"), fbiFile5AllowedFromLevel);
+            intValues.set(ni.utils.str.Str.create("fbiFile5AllowedFromLevel"), fbiFile5AllowedFromLevel);
             idolZeus = ReadInt("idol_zeus");
-            intValues.a(ni.utils.str.Str.create("idol_zeus"), idolZeus);
+            intValues.set(ni.utils.str.Str.create("idol_zeus"), idolZeus);
             fbiFile2AllowedFromLevel = ReadInt("fbiFile2AllowedFromLevel");
-            intValues.a(ni.utils.str.Str.create("fbiFile2AllowedFromLevel"), fbiFile2AllowedFromLevel);
+            intValues.set(ni.utils.str.Str.create("fbiFile2AllowedFromLevel"), fbiFile2AllowedFromLevel);
             evidenceAvailableFromLevel = ReadInt("EvidenceAvailableFromLevel");
-            intValues.a(ni.utils.str.Str.create("EvidenceAvailableFromLevel"), evidenceAvailableFromLevel);
+            intValues.set(ni.utils.str.Str.create("EvidenceAvailableFromLevel"), evidenceAvailableFromLevel);
             boosterVehicleJobspeed = ReadFloat("booster_vehicle_jobspeed");
-            floatValues.a(ni.utils.str.Str.create("booster_vehicle_jobspeed"), boosterVehicleJobspeed);
+            floatValues.set(ni.utils.str.Str.create("booster_vehicle_jobspeed"), boosterVehicleJobspeed);
             fbiFilesMaxIndex = ReadInt("fbiFilesMaxIndex");
-            intValues.a(ni.utils.str.Str.create("fbiFilesMaxIndex"), fbiFilesMaxIndex);
+            intValues.set(ni.utils.str.Str.create("fbiFilesMaxIndex"), fbiFilesMaxIndex);
             biographyAchieveIcon06 = ReadString("biographyAchieveIcon0_6");
-            stringValues.a(ni.utils.str.Str.create("biographyAchieveIcon0_6"), biographyAchieveIcon06);
+            stringValues.set(ni.utils.str.Str.create("biographyAchieveIcon0_6"), biographyAchieveIcon06);
             biographyAchieveIcon07 = ReadString("biographyAchieveIcon0_7");
-            stringValues.a(ni.utils.str.Str.create("biographyAchieveIcon0_7"), biographyAchieveIcon07);
+            stringValues.set(ni.utils.str.Str.create("biographyAchieveIcon0_7"), biographyAchieveIcon07);
             helicopterSpeed = ReadFloat("HelicopterSpeed");
-            floatValues.a(ni.utils.str.Str.create("HelicopterSpeed"), helicopterSpeed);
+            floatValues.set(ni.utils.str.Str.create("HelicopterSpeed"), helicopterSpeed);
             biographyAchieveIcon04 = ReadString("biographyAchieveIcon0_4");
-            stringValues.a(ni.utils.str.Str.create("biographyAchieveIcon0_4"), biographyAchieveIcon04);
+            stringValues.set(ni.utils.str.Str.create("biographyAchieveIcon0_4"), biographyAchieveIcon04);
             shopItemCost4 = ReadInt("ShopItemCost_4");
-            intValues.a(ni.utils.str.Str.create("ShopItemCost_4"), shopItemCost4);
+            intValues.set(ni.utils.str.Str.create("ShopItemCost_4"), shopItemCost4);
             biographyAchieveIcon05 = ReadString("biographyAchieveIcon0_5");
-            stringValues.a(ni.utils.str.Str.create("biographyAchieveIcon0_5"), biographyAchieveIcon05);
+            stringValues.set(ni.utils.str.Str.create("biographyAchieveIcon0_5"), biographyAchieveIcon05);
             criminalTagsAmount = ReadInt("CriminalTagsAmount");
-            intValues.a(ni.utils.str.Str.create("CriminalTagsAmount"), criminalTagsAmount);
+            intValues.set(ni.utils.str.Str.create("CriminalTagsAmount"), criminalTagsAmount);
             biographyAchieveIcon02 = ReadString("biographyAchieveIcon0_2");
-            stringValues.a(ni.utils.str.Str.create("biographyAchieveIcon0_2"), biographyAchieveIcon02);
+            stringValues.set(ni.utils.str.Str.create("biographyAchieveIcon0_2"), biographyAchieveIcon02);
             biographyAchieveIcon03 = ReadString("biographyAchieveIcon0_3");
-            stringValues.a(ni.utils.str.Str.create("biographyAchieveIcon0_3"), biographyAchieveIcon03);
+            stringValues.set(ni.utils.str.Str.create("biographyAchieveIcon0_3"), biographyAchieveIcon03);
             biographyFriends1 = ReadInt("biographyFriends1");
-            intValues.a(ni.utils.str.Str.create("biographyFriends1"), biographyFriends1);
+            intValues.set(ni.utils.str.Str.create("biographyFriends1"), biographyFriends1);
             personBiographyMinIndex = ReadInt("personBiographyMinIndex");
-            intValues.a(ni.utils.str.Str.create("personBiographyMinIndex"), personBiographyMinIndex);
+            intValues.set(ni.utils.str.Str.create("personBiographyMinIndex"), personBiographyMinIndex);
             // booster_helicopter_runspeed is read with ReadInt and registered in the int table.
             // The other *_runspeed keys are floats. By-key access to this one therefore needs
             // GetInt, not GetFloat.
             boosterHelicopterRunspeed = ReadInt("booster_helicopter_runspeed");
-            intValues.a(ni.utils.str.Str.create("booster_helicopter_runspeed"), boosterHelicopterRunspeed);
+            intValues.set(ni.utils.str.Str.create("booster_helicopter_runspeed"), boosterHelicopterRunspeed);
             biographyFriends2 = ReadInt("biographyFriends2");
-            intValues.a(ni.utils.str.Str.create("biographyFriends2"), biographyFriends2);
+            intValues.set(ni.utils.str.Str.create("biographyFriends2"), biographyFriends2);
             personBiographyMaxIndex = ReadInt("personBiographyMaxIndex");
-            intValues.a(ni.utils.str.Str.create("personBiographyMaxIndex"), personBiographyMaxIndex);
+            intValues.set(ni.utils.str.Str.create("personBiographyMaxIndex"), personBiographyMaxIndex);
             biographyFriends3 = ReadInt("biographyFriends3");
-            intValues.a(ni.utils.str.Str.create("biographyFriends3"), biographyFriends3);
+            intValues.set(ni.utils.str.Str.create("biographyFriends3"), biographyFriends3);
             biographyAchieveIcon01 = ReadString("biographyAchieveIcon0_1");
-            stringValues.a(ni.utils.str.Str.create("biographyAchieveIcon0_1"), biographyAchieveIcon01);
+            stringValues.set(ni.utils.str.Str.create("biographyAchieveIcon0_1"), biographyAchieveIcon01);
             fbiFile7AllowedFromLevel = ReadInt("fbiFile7AllowedFromLevel");
-            intValues.a(ni.utils.str.Str.create("fbiFile7AllowedFromLevel"), fbiFile7AllowedFromLevel);
+            intValues.set(ni.utils.str.Str.create("fbiFile7AllowedFromLevel"), fbiFile7AllowedFromLevel);
             biographyFriends4 = ReadInt("biographyFriends4");
-            intValues.a(ni.utils.str.Str.create("biographyFriends4"), biographyFriends4);
+            intValues.set(ni.utils.str.Str.create("biographyFriends4"), biographyFriends4);
             boosterProduceTime = ReadInt("boosterProduceTime");
-            intValues.a(ni.utils.str.Str.create("boosterProduceTime"), boosterProduceTime);
+            intValues.set(ni.utils.str.Str.create("boosterProduceTime"), boosterProduceTime);
             shopItem8Coeff = ReadFloat("ShopItem8_Coeff");
-            floatValues.a(ni.utils.str.Str.create("ShopItem8_Coeff"), shopItem8Coeff);
+            floatValues.set(ni.utils.str.Str.create("ShopItem8_Coeff"), shopItem8Coeff);
             biographyFriends5 = ReadInt("biographyFriends5");
-            intValues.a(ni.utils.str.Str.create("biographyFriends5"), biographyFriends5);
+            intValues.set(ni.utils.str.Str.create("biographyFriends5"), biographyFriends5);
             buyWorkerTime = ReadInt("buyWorkerTime");
-            intValues.a(ni.utils.str.Str.create("buyWorkerTime"), buyWorkerTime);
+            intValues.set(ni.utils.str.Str.create("buyWorkerTime"), buyWorkerTime);
             evidencesAmount = ReadInt("EvidencesAmount");
-            intValues.a(ni.utils.str.Str.create("EvidencesAmount"), evidencesAmount);
+            intValues.set(ni.utils.str.Str.create("EvidencesAmount"), evidencesAmount);
             biographyFriends6 = ReadInt("biographyFriends6");
-            intValues.a(ni.utils.str.Str.create("biographyFriends6"), biographyFriends6);
+            intValues.set(ni.utils.str.Str.create("biographyFriends6"), biographyFriends6);
             menuButtonInfoPopupHideTimeout = ReadInt("menuButtonInfoPopupHideTimeout");
-            intValues.a(ni.utils.str.Str.create("menuButtonInfoPopupHideTimeout"), menuButtonInfoPopupHideTimeout);
+            intValues.set(ni.utils.str.Str.create("menuButtonInfoPopupHideTimeout"), menuButtonInfoPopupHideTimeout);
             biographyFriends7 = ReadInt("biographyFriends7");
-            intValues.a(ni.utils.str.Str.create("biographyFriends7"), biographyFriends7);
+            intValues.set(ni.utils.str.Str.create("biographyFriends7"), biographyFriends7);
             bulldozerSpeed = ReadFloat("BulldozerSpeed");
-            floatValues.a(ni.utils.str.Str.create("BulldozerSpeed"), bulldozerSpeed);
+            floatValues.set(ni.utils.str.Str.create("BulldozerSpeed"), bulldozerSpeed);
             dosimeterResult = ReadString("dosimeterResult");
-            stringValues.a(ni.utils.str.Str.create("dosimeterResult"), dosimeterResult);
+            stringValues.set(ni.utils.str.Str.create("dosimeterResult"), dosimeterResult);
             shopItemCost7 = ReadInt("ShopItemCost_7");
-            intValues.a(ni.utils.str.Str.create("ShopItemCost_7"), shopItemCost7);
+            intValues.set(ni.utils.str.Str.create("ShopItemCost_7"), shopItemCost7);
             boosterInfoPopupLifetime = ReadInt("boosterInfoPopupLifetime");
-            intValues.a(ni.utils.str.Str.create("boosterInfoPopupLifetime"), boosterInfoPopupLifetime);
+            intValues.set(ni.utils.str.Str.create("boosterInfoPopupLifetime"), boosterInfoPopupLifetime);
             biographyGroups2 = ReadInt("biographyGroups2");
-            intValues.a(ni.utils.str.Str.create("biographyGroups2"), biographyGroups2);
+            intValues.set(ni.utils.str.Str.create("biographyGroups2"), biographyGroups2);
             boosterStoneTime = ReadInt("boosterStoneTime");
-            intValues.a(ni.utils.str.Str.create("boosterStoneTime"), boosterStoneTime);
+            intValues.set(ni.utils.str.Str.create("boosterStoneTime"), boosterStoneTime);
             idolPower = ReadInt("idol_power");
-            intValues.a(ni.utils.str.Str.create("idol_power"), idolPower);
+            intValues.set(ni.utils.str.Str.create("idol_power"), idolPower);
             trainSpeed = ReadFloat("TrainSpeed");
-            floatValues.a(ni.utils.str.Str.create("TrainSpeed"), trainSpeed);
+            floatValues.set(ni.utils.str.Str.create("TrainSpeed"), trainSpeed);
             chainsawTargetRoles = ReadString("chainsawTargetRoles");
-            stringValues.a(ni.utils.str.Str.create("chainsawTargetRoles"), chainsawTargetRoles);
+            stringValues.set(ni.utils.str.Str.create("chainsawTargetRoles"), chainsawTargetRoles);
             biographyGroups4 = ReadInt("biographyGroups4");
-            intValues.a(ni.utils.str.Str.create("biographyGroups4"), biographyGroups4);
+            intValues.set(ni.utils.str.Str.create("biographyGroups4"), biographyGroups4);
             policemanSpeed = ReadFloat("PolicemanSpeed");
-            floatValues.a(ni.utils.str.Str.create("PolicemanSpeed"), policemanSpeed);
+            floatValues.set(ni.utils.str.Str.create("PolicemanSpeed"), policemanSpeed);
             dosimeterCost = ReadString("dosimeterCost");
-            stringValues.a(ni.utils.str.Str.create("dosimeterCost"), dosimeterCost);
+            stringValues.set(ni.utils.str.Str.create("dosimeterCost"), dosimeterCost);
             biographyFollowers2 = ReadInt("biographyFollowers2");
-            intValues.a(ni.utils.str.Str.create("biographyFollowers2"), biographyFollowers2);
+            intValues.set(ni.utils.str.Str.create("biographyFollowers2"), biographyFollowers2);
             liftCabineSpeed = ReadFloat("LiftCabineSpeed");
-            floatValues.a(ni.utils.str.Str.create("LiftCabineSpeed"), liftCabineSpeed);
+            floatValues.set(ni.utils.str.Str.create("LiftCabineSpeed"), liftCabineSpeed);
             levelInfoPopupShowTimeout = ReadInt("levelInfoPopupShowTimeout");
-            intValues.a(ni.utils.str.Str.create("levelInfoPopupShowTimeout"), levelInfoPopupShowTimeout);
+            intValues.set(ni.utils.str.Str.create("levelInfoPopupShowTimeout"), levelInfoPopupShowTimeout);
             biographyFollowers3 = ReadInt("biographyFollowers3");
-            intValues.a(ni.utils.str.Str.create("biographyFollowers3"), biographyFollowers3);
+            intValues.set(ni.utils.str.Str.create("biographyFollowers3"), biographyFollowers3);
             boosterGatherTime = ReadInt("boosterGatherTime");
-            intValues.a(ni.utils.str.Str.create("boosterGatherTime"), boosterGatherTime);
+            intValues.set(ni.utils.str.Str.create("boosterGatherTime"), boosterGatherTime);
             shopItem3Coeff = ReadFloat("ShopItem3_Coeff");
-            floatValues.a(ni.utils.str.Str.create("ShopItem3_Coeff"), shopItem3Coeff);
+            floatValues.set(ni.utils.str.Str.create("ShopItem3_Coeff"), shopItem3Coeff);
             helicopterLandingTime = ReadFloat("helicopterLandingTime");
-            floatValues.a(ni.utils.str.Str.create("helicopterLandingTime"), helicopterLandingTime);
+            floatValues.set(ni.utils.str.Str.create("helicopterLandingTime"), helicopterLandingTime);
             biographyGroups1 = ReadInt("biographyGroups1");
-            intValues.a(ni.utils.str.Str.create("biographyGroups1"), biographyGroups1);
+            intValues.set(ni.utils.str.Str.create("biographyGroups1"), biographyGroups1);
             firemanSpeed = ReadFloat("FiremanSpeed");
-            floatValues.a(ni.utils.str.Str.create("FiremanSpeed"), firemanSpeed);
+            floatValues.set(ni.utils.str.Str.create("FiremanSpeed"), firemanSpeed);
             boosterWoodTime = ReadInt("boosterWoodTime");
-            intValues.a(ni.utils.str.Str.create("boosterWoodTime"), boosterWoodTime);
+            intValues.set(ni.utils.str.Str.create("boosterWoodTime"), boosterWoodTime);
             shopItemCost9 = ReadInt("ShopItemCost_9");
-            intValues.a(ni.utils.str.Str.create("ShopItemCost_9"), shopItemCost9);
+            intValues.set(ni.utils.str.Str.create("ShopItemCost_9"), shopItemCost9);
             biographyFollowers1 = ReadInt("biographyFollowers1");
-            intValues.a(ni.utils.str.Str.create("biographyFollowers1"), biographyFollowers1);
+            intValues.set(ni.utils.str.Str.create("biographyFollowers1"), biographyFollowers1);
             biographyFollowers6 = ReadInt("biographyFollowers6");
-            intValues.a(ni.utils.str.Str.create("biographyFollowers6"), biographyFollowers6);
+            intValues.set(ni.utils.str.Str.create("biographyFollowers6"), biographyFollowers6);
             menuButtonInfoPopupShowTimeout = ReadInt("menuButtonInfoPopupShowTimeout");
-            intValues.a(ni.utils.str.Str.create("menuButtonInfoPopupShowTimeout"), menuButtonInfoPopupShowTimeout);
+            intValues.set(ni.utils.str.Str.create("menuButtonInfoPopupShowTimeout"), menuButtonInfoPopupShowTimeout);
             biographyFollowers7 = ReadInt("biographyFollowers7");
-            intValues.a(ni.utils.str.Str.create("biographyFollowers7"), biographyFollowers7);
+            intValues.set(ni.utils.str.Str.create("biographyFollowers7"), biographyFollowers7);
             boosterProductionspeedTime = ReadInt("boosterProductionspeedTime");
-            intValues.a(ni.utils.str.Str.create("boosterProductionspeedTime"), boosterProductionspeedTime);
+            intValues.set(ni.utils.str.Str.create("boosterProductionspeedTime"), boosterProductionspeedTime);
             boosterVehicleRunspeed = ReadFloat("booster_vehicle_runspeed");
-            floatValues.a(ni.utils.str.Str.create("booster_vehicle_runspeed"), boosterVehicleRunspeed);
+            floatValues.set(ni.utils.str.Str.create("booster_vehicle_runspeed"), boosterVehicleRunspeed);
             biographyFollowers4 = ReadInt("biographyFollowers4");
-            intValues.a(ni.utils.str.Str.create("biographyFollowers4"), biographyFollowers4);
+            intValues.set(ni.utils.str.Str.create("biographyFollowers4"), biographyFollowers4);
             boosterWoodAmuletVariable = ReadString("boosterWoodAmuletVariable");
-            stringValues.a(ni.utils.str.Str.create("boosterWoodAmuletVariable"), boosterWoodAmuletVariable);
+            stringValues.set(ni.utils.str.Str.create("boosterWoodAmuletVariable"), boosterWoodAmuletVariable);
             fbiFile3AllowedFromLevel = ReadInt("fbiFile3AllowedFromLevel");
-            intValues.a(ni.utils.str.Str.create("fbiFile3AllowedFromLevel"), fbiFile3AllowedFromLevel);
+            intValues.set(ni.utils.str.Str.create("fbiFile3AllowedFromLevel"), fbiFile3AllowedFromLevel);
             biographyFollowers5 = ReadInt("biographyFollowers5");
-            intValues.a(ni.utils.str.Str.create("biographyFollowers5"), biographyFollowers5);
+            intValues.set(ni.utils.str.Str.create("biographyFollowers5"), biographyFollowers5);
             shopItem1Coeff = ReadFloat("ShopItem1_Coeff");
-            floatValues.a(ni.utils.str.Str.create("ShopItem1_Coeff"), shopItem1Coeff);
+            floatValues.set(ni.utils.str.Str.create("ShopItem1_Coeff"), shopItem1Coeff);
             boosterWorkerRunspeed = ReadFloat("booster_worker_runspeed");
-            floatValues.a(ni.utils.str.Str.create("booster_worker_runspeed"), boosterWorkerRunspeed);
+            floatValues.set(ni.utils.str.Str.create("booster_worker_runspeed"), boosterWorkerRunspeed);
             helicopterStopEngineTime = ReadFloat("helicopterStopEngineTime");
-            floatValues.a(ni.utils.str.Str.create("helicopterStopEngineTime"), helicopterStopEngineTime);
+            floatValues.set(ni.utils.str.Str.create("helicopterStopEngineTime"), helicopterStopEngineTime);
             boostersCount = ReadInt("boostersCount");
-            intValues.a(ni.utils.str.Str.create("boostersCount"), boostersCount);
+            intValues.set(ni.utils.str.Str.create("boostersCount"), boostersCount);
             boosterJobspeedTime = ReadInt("boosterJobspeedTime");
-            intValues.a(ni.utils.str.Str.create("boosterJobspeedTime"), boosterJobspeedTime);
+            intValues.set(ni.utils.str.Str.create("boosterJobspeedTime"), boosterJobspeedTime);
             shopItemCost6 = ReadInt("ShopItemCost_6");
-            intValues.a(ni.utils.str.Str.create("ShopItemCost_6"), shopItemCost6);
+            intValues.set(ni.utils.str.Str.create("ShopItemCost_6"), shopItemCost6);
             biographyAchieveIcon24 = ReadString("biographyAchieveIcon2_4");
-            stringValues.a(ni.utils.str.Str.create("biographyAchieveIcon2_4"), biographyAchieveIcon24);
+            stringValues.set(ni.utils.str.Str.create("biographyAchieveIcon2_4"), biographyAchieveIcon24);
             biographyAchieveIcon25 = ReadString("biographyAchieveIcon2_5");
-            stringValues.a(ni.utils.str.Str.create("biographyAchieveIcon2_5"), biographyAchieveIcon25);
+            stringValues.set(ni.utils.str.Str.create("biographyAchieveIcon2_5"), biographyAchieveIcon25);
             biographyAchieveIcon26 = ReadString("biographyAchieveIcon2_6");
-            stringValues.a(ni.utils.str.Str.create("biographyAchieveIcon2_6"), biographyAchieveIcon26);
+            stringValues.set(ni.utils.str.Str.create("biographyAchieveIcon2_6"), biographyAchieveIcon26);
             levelInfoPopupHideTimeout = ReadInt("levelInfoPopupHideTimeout");
-            intValues.a(ni.utils.str.Str.create("levelInfoPopupHideTimeout"), levelInfoPopupHideTimeout);
+            intValues.set(ni.utils.str.Str.create("levelInfoPopupHideTimeout"), levelInfoPopupHideTimeout);
             biographyAchieveIcon27 = ReadString("biographyAchieveIcon2_7");
-            stringValues.a(ni.utils.str.Str.create("biographyAchieveIcon2_7"), biographyAchieveIcon27);
+            stringValues.set(ni.utils.str.Str.create("biographyAchieveIcon2_7"), biographyAchieveIcon27);
             fireEternity = ReadInt("fire_eternity");
-            intValues.a(ni.utils.str.Str.create("fire_eternity"), fireEternity);
+            intValues.set(ni.utils.str.Str.create("fire_eternity"), fireEternity);
             workerIdleTimeAfterJob = ReadInt("WorkerIdleTimeAfterJob");
-            intValues.a(ni.utils.str.Str.create("WorkerIdleTimeAfterJob"), workerIdleTimeAfterJob);
+            intValues.set(ni.utils.str.Str.create("WorkerIdleTimeAfterJob"), workerIdleTimeAfterJob);
             // Read as an int and registered in the int table, unlike levelInfoPopupOffsetY, which
             // is a float.
             mapInfoPopupOffsetY = ReadInt("mapInfoPopupOffsetY");
-            intValues.a(ni.utils.str.Str.create("mapInfoPopupOffsetY"), mapInfoPopupOffsetY);
+            intValues.set(ni.utils.str.Str.create("mapInfoPopupOffsetY"), mapInfoPopupOffsetY);
             mapInfoPopupShowTimeout = ReadInt("mapInfoPopupShowTimeout");
-            intValues.a(ni.utils.str.Str.create("mapInfoPopupShowTimeout"), mapInfoPopupShowTimeout);
+            intValues.set(ni.utils.str.Str.create("mapInfoPopupShowTimeout"), mapInfoPopupShowTimeout);
             // The "comment" entry of the file is loaded like any other string setting and is
             // exposed through Comment() and GetString("comment").
             comment = ReadString("comment");
-            stringValues.a(ni.utils.str.Str.create("comment"), comment);
+            stringValues.set(ni.utils.str.Str.create("comment"), comment);
             biographyAchieveIcon21 = ReadString("biographyAchieveIcon2_1");
-            stringValues.a(ni.utils.str.Str.create("biographyAchieveIcon2_1"), biographyAchieveIcon21);
+            stringValues.set(ni.utils.str.Str.create("biographyAchieveIcon2_1"), biographyAchieveIcon21);
             shopItem10Coeff = ReadFloat("ShopItem10_Coeff");
-            floatValues.a(ni.utils.str.Str.create("ShopItem10_Coeff"), shopItem10Coeff);
+            floatValues.set(ni.utils.str.Str.create("ShopItem10_Coeff"), shopItem10Coeff);
             biographyAchieveIcon22 = ReadString("biographyAchieveIcon2_2");
-            stringValues.a(ni.utils.str.Str.create("biographyAchieveIcon2_2"), biographyAchieveIcon22);
+            stringValues.set(ni.utils.str.Str.create("biographyAchieveIcon2_2"), biographyAchieveIcon22);
             biographyAchieveIcon23 = ReadString("biographyAchieveIcon2_3");
-            stringValues.a(ni.utils.str.Str.create("biographyAchieveIcon2_3"), biographyAchieveIcon23);
+            stringValues.set(ni.utils.str.Str.create("biographyAchieveIcon2_3"), biographyAchieveIcon23);
         }
         /// <summary>
         /// Returns 0 when the key is absent or its node has no value. A setting that is missing
@@ -684,7 +684,7 @@ namespace App.Settings
         /// </summary>
         public static int LookupInt(ni.utils.str.Str key)
         {
-            return (intValues.B(key));
+            return (intValues.get(key));
         }
         
         /// <summary>
@@ -702,7 +702,7 @@ namespace App.Settings
         /// </summary>
         public static float LookupFloat(ni.utils.str.Str key)
         {
-            return (floatValues.B(key));
+            return (floatValues.get(key));
         }
         
         /// <summary>
@@ -719,7 +719,7 @@ namespace App.Settings
         /// </summary>
         public static bool LookupBool(ni.utils.str.Str key)
         {
-            return (boolValues.B(key));
+            return (boolValues.get(key));
         }
         
         /// <summary>
@@ -737,7 +737,7 @@ namespace App.Settings
         /// </summary>
         public static ni.utils.str.Str LookupString(ni.utils.str.Str key)
         {
-            return (stringValues.B(key));
+            return (stringValues.get(key));
         }
         
         public static int LevelInfoPopupUpdateTime()

@@ -1,8 +1,13 @@
 using System.Collections.Generic;
+using Entities;
+using ni.core;
 using ni.events;
+using ni.game.based;
+using ni.game.logic;
 using ni.localization;
 using ni.sound;
 using ni.ui;
+using ni.utils.debug;
 using Synchronization;
 using UnityEngine;
 
@@ -14,12 +19,21 @@ namespace App.Settings
 	public static class GameContext
 	{
 		private static readonly Dictionary<string, List<string>> myEnumerations = new Dictionary<string, List<string>>();
+		private static IBootManager myBootManager;
+		private static bool myIsEditorMode;
 
 		public static readonly EventBus eventBus = new EventBus();
 		public static readonly JobScheduler jobScheduler = new JobScheduler();
+		/// <summary>The jobs of the level being played; cleared when a level loads.</summary>
+		public static readonly JobScheduler gameplayJobManager = new JobScheduler();
 		public static readonly WindowManager windowManager = new WindowManager();
 		public static readonly SoundManager soundManager = new SoundManager();
 		public static readonly Localization localization = new Localization();
+		public static readonly ExceptionManager exceptionManager = new ExceptionManager();
+		public static readonly CollisionGroupManager collisionGroupManager = new CollisionGroupManager();
+		public static readonly EntityEngine engine = new EntityEngine();
+		public static readonly LogicManager logicManager = new LogicManager();
+		public static readonly LevelManager levelManager = new LevelManager();
 
 		public static string buildVersion
 		{
@@ -29,7 +43,43 @@ namespace App.Settings
 		/// <summary>Runs the frame's due jobs; the boot manager calls it every frame.</summary>
 		public static void update()
 		{
-			jobScheduler.update(Mathf.RoundToInt(Time.deltaTime * 1000f));
+			int elapsed = Mathf.RoundToInt(Time.deltaTime * 1000f);
+			jobScheduler.update(elapsed);
+			gameplayJobManager.update(elapsed);
+		}
+
+		public static void setBootManager(IBootManager bootManager)
+		{
+			myBootManager = bootManager;
+		}
+
+		public static IBootManager getGame()
+		{
+			return myBootManager;
+		}
+
+		/// <summary>Whether the level editor is on.</summary>
+		public static bool isEditorMode()
+		{
+			return myIsEditorMode;
+		}
+
+		/// <summary>Whether the screen filters of effects stay on after the effect.</summary>
+		public static bool keepsScreenEffects()
+		{
+			return FeatureFlags.settings.getBool("keepScreenEffects", false);
+		}
+
+		/// <summary>The object that shows the game, whose screen filters apply to everything: the main camera's.</summary>
+		public static GameObject getGameScreen()
+		{
+			return Camera.main.gameObject;
+		}
+
+		/// <summary>Keeps a window of the framework's own, such as the shade between screens.</summary>
+		public static void addWindow(UIWindowBaseObject window)
+		{
+			windowManager.addWindow(window, WindowType.SystemTop);
 		}
 
 		/// <summary>Adds a value to the named enumeration; a name collects its values in order.</summary>

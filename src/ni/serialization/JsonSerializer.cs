@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Globalization;
 using ni.utils.json;
 using ni.utils.str;
@@ -6,15 +7,63 @@ using UnityEngine;
 namespace ni.serialization
 {
 	/// <summary>
-	/// Reads values out of one JSON object; each getter gives its default when the key is absent.
+	/// Reads and writes the values of one JSON object; each getter gives its default when the key is
+	/// absent, and serialize gives the object as text.
 	/// </summary>
 	public class JsonSerializer
 	{
 		private readonly JSONNode myRoot;
 
+		public JsonSerializer() : this(JSONNode.newObject())
+		{
+		}
+
 		public JsonSerializer(JSONNode root)
 		{
 			myRoot = root;
+		}
+
+		/// <summary>Reads the resource text file at the path into the target.</summary>
+		public static void unSerializeAsText(string path, IUnSerializable target)
+		{
+			target.unSerialize(createFromTextFile(Str.create(path), true));
+		}
+
+		public string serialize()
+		{
+			return myRoot.ToString();
+		}
+
+		public void add(string key, string value)
+		{
+			myRoot.setField(key, JSONNode.newValue(value, true));
+		}
+
+		public void add(string key, Str value)
+		{
+			add(key, value == null ? null : value.String);
+		}
+
+		public void add(string key, int value)
+		{
+			myRoot.setField(key, JSONNode.newValue(value.ToString(CultureInfo.InvariantCulture), false));
+		}
+
+		public void add(string key, float value)
+		{
+			myRoot.setField(key, JSONNode.newValue(value.ToString("R", CultureInfo.InvariantCulture), false));
+		}
+
+		public void add(string key, bool value)
+		{
+			myRoot.setField(key, JSONNode.newValue(value ? "true" : "false", false));
+		}
+
+		public Array addArray(string key)
+		{
+			JSONNode array = JSONNode.newArray();
+			myRoot.setField(key, array);
+			return new Array(array);
 		}
 
 		/// <summary>
@@ -51,9 +100,17 @@ namespace ni.serialization
 			return node == null ? null : node.Value;
 		}
 
-		public bool contains(string key)
+		/// <summary>The object's keys, in file order.</summary>
+		public List<string> getKeys()
 		{
-			return myRoot.getField(key) != null;
+			return myRoot.getKeys();
+		}
+
+		/// <summary>The object under the key, null when there is none.</summary>
+		public JsonSerializer getObject(string key)
+		{
+			JSONNode node = myRoot.getField(key);
+			return node != null && node.isObject() ? new JsonSerializer(node) : null;
 		}
 
 		public string getString(string key, string defaultValue)
@@ -118,9 +175,23 @@ namespace ni.serialization
 				return myNode.count();
 			}
 
+			/// <summary>The plain value at the index, as text.</summary>
+			public string getValue(int index)
+			{
+				return myNode.getItem(index).Value;
+			}
+
 			public JsonSerializer getItem(int index)
 			{
 				return new JsonSerializer(myNode.getItem(index));
+			}
+
+			/// <summary>Appends an empty object and gives its writer.</summary>
+			public JsonSerializer addItem()
+			{
+				JsonSerializer item = new JsonSerializer();
+				myNode.addItem(item.myRoot);
+				return item;
 			}
 		}
 	}

@@ -59,11 +59,12 @@ namespace ni.ui
 			return new List<UIWindowBaseObject>(myWindows);
 		}
 
+		/// <summary>Closes the windows of the screen; the top system windows stay over every screen.</summary>
 		public void removeAllWindows()
 		{
 			foreach (UIWindowBaseObject window in myWindows.ToArray())
-				window.destroy();
-			myWindows.Clear();
+				if (window.windowType != WindowType.SystemTop)
+					window.destroy();
 		}
 	}
 }

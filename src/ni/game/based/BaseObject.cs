@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using App.Settings;
+using Behaviours;
 using ni.events;
 using ni.serialization;
 using ni.utils;
@@ -23,6 +24,13 @@ namespace ni.game.based
 		private readonly List<IListenerHolder> myListeners = new List<IListenerHolder>();
 		private BaseObject myParent;
 		private bool myIsDestroyed;
+		private TransformDataComponent myTransformData;
+		private GameEntity myEntity;
+
+		public TransformDataComponent TransformDataComponent
+		{
+			get { return myTransformData ?? (myTransformData = new TransformDataComponent(transform)); }
+		}
 
 		/// <summary>
 		/// Creates a T (or the given subclass of it) on a new GameObject. onCreated runs at once unless
@@ -102,6 +110,14 @@ namespace ni.game.based
 			return null;
 		}
 
+		/// <summary>The object's entity in the game's world, made on first use and destroyed with the object.</summary>
+		public GameEntity getEntity()
+		{
+			if (myEntity == null)
+				myEntity = GameContext.engine.createEntity();
+			return myEntity;
+		}
+
 		public void setActive(bool isActive)
 		{
 			gameObject.SetActive(isActive);
@@ -160,6 +176,8 @@ namespace ni.game.based
 			foreach (IListenerHolder holder in myListeners)
 				holder.unlisten();
 			myListeners.Clear();
+			if (myEntity != null)
+				GameContext.engine.destroyEntity(myEntity);
 			detach();
 		}
 

@@ -19,7 +19,6 @@ using GameContext = App.Settings.GameContext;
 using TweenManager = App.Settings.TweenManager;
 using TweenFinishedCallback = App.Settings.TweenFinishedCallback;
 using EasingFunctions = App.Settings.EasingFunctions;
-using LinearEasing = App.Settings.LinearEasing;
 using TransformUtils = App.Settings.TransformUtils;
 using NumberTween = c.NumberTween;
 using TweenColor = e.TweenColor;
@@ -121,7 +120,7 @@ namespace ni.game.based
 		{
 			// InLevel turns true only 500 ms after LevelLoadedEvent, so handlers running right
 			// after the load still see it false.
-			GameContext.jobManager.createJob(500, () => { InLevel = true; }, "test");
+			GameContext.jobScheduler.schedule(500, () => { InLevel = true; }, "test");
 		}
 
 		private void onLevelUnLoadedHandler(LevelUnLoadedEvent anEvent)
@@ -207,10 +206,10 @@ namespace ni.game.based
 				destroyObjects(levelObject.ForegroundLayer.getChildren());
 			}
 			
-			GameContext.uiManager.removeAllWindows();
+			GameContext.windowManager.removeAllWindows();
 			
-			GameContext.audioManager.stopAllSounds();
-			GameContext.audioManager.releaseSounds();
+			GameContext.soundManager.stopAllSounds();
+			GameContext.soundManager.releaseSounds();
 
 			GameObject gameObjectFind = GameObject.Find("LevelObjects");
 			if (gameObjectFind != null)
@@ -256,7 +255,7 @@ namespace ni.game.based
 		
 		public void loadSceneAsync(string sceneName, int timeoutInMilliSeconds)
 		{
-			GameContext.jobManager.createJob(timeoutInMilliSeconds, () =>
+			GameContext.jobScheduler.schedule(timeoutInMilliSeconds, () =>
 			{
 				GameContext.levelManager.unloadAllScenes();
 				
@@ -368,7 +367,7 @@ namespace ni.game.based
 
 			destroyTween();
 
-			myShadingTween = new NumberTween(shadingTime, 1f, 0f, LinearEasing.linear, (object value) =>
+			myShadingTween = new NumberTween(shadingTime, 1f, 0f, EasingFunctions.linear, (object value) =>
 			{
 				myTint.alpha = (float) value;
 				myTint.updateShader();
@@ -394,7 +393,7 @@ namespace ni.game.based
 
 			GameContext.eventBus.fireEvent(startLoadingSceneEvent);
 			
-			GameContext.jobManager.createJob(timeoutInMilliSeconds, () =>
+			GameContext.jobScheduler.schedule(timeoutInMilliSeconds, () =>
 			{
 				getShadeWindow().setActive(false);
 
@@ -450,7 +449,7 @@ namespace ni.game.based
 
 				GameContext.eventBus.fireEvent(startLoadingSceneEvent);
 				
-				GameContext.jobManager.createJob(timeoutInMilliSeconds, () =>
+				GameContext.jobScheduler.schedule(timeoutInMilliSeconds, () =>
 				{
 					getShadeWindow().setActive(false);
 
@@ -467,7 +466,7 @@ namespace ni.game.based
 		{
 			myStates.push(windowPath);
 					
-			UIWindowBaseObject windowBaseObject = GameContext.uiManager.addWindowAsComponent(windowPath, typeof(T));
+			UIWindowBaseObject windowBaseObject = GameContext.windowManager.addWindowAsComponent(windowPath, typeof(T));
 			// The name "LevelObjects" lets unloadAllScenes find and destroy this window.
 			windowBaseObject.name = "LevelObjects";
 
@@ -479,7 +478,7 @@ namespace ni.game.based
 			TransformUtils.setPositionZ(windowBaseObject.transform, 900f);
 			windowBaseObject.TransformDataComponent.positionZ = 900f;
 
-			GameContext.uiManager.addWindow(windowBaseObject, WindowType.Main);
+			GameContext.windowManager.addWindow(windowBaseObject, WindowType.Main);
 
 			GameContext.eventBus.fireEvent(new UIWindowLoadedEvent(windowPath, windowBaseObject));
 		}
@@ -493,7 +492,7 @@ namespace ni.game.based
 		{
 			myStates.push(levelPath);
 			
-			GameContext.jobManager.createJob(0, () =>
+			GameContext.jobScheduler.schedule(0, () =>
 			{
 				List<CalcVarBase> variables = GameContext.logicManager.getVariables();
 
@@ -555,7 +554,7 @@ namespace ni.game.based
 					variables[i].setDefaultValue();
 				}
 				
-				GameContext.uiManager.addWindow(levelObject, WindowType.Main);
+				GameContext.windowManager.addWindow(levelObject, WindowType.Main);
 				
 				GameContext.eventBus.fireEvent(new LevelLoadedEvent(levelObject));
 			}, "__system_loadLevel");

@@ -187,7 +187,7 @@ namespace ni.game.based
 		/// </summary>
 		private void OnApplicationFocus(bool hasFocus) 
 		{
-			if (GameContext.isGameEditor())
+			if (GameContext.isEditorMode())
 			{
 				return;
 			}
@@ -314,7 +314,7 @@ namespace ni.game.based
 		/// </summary>
 		public void createWeatherEffects()
 		{
-			if(GameContext.isGameEditor())
+			if(GameContext.isEditorMode())
 			{
 				return;
 			}
@@ -330,7 +330,7 @@ namespace ni.game.based
 				{
 					if (myStartValues.Weather == "rain")
 					{
-						rainSound = GameContext.audioManager.playSound("rain", true);
+						rainSound = GameContext.soundManager.playSound("rain", true);
 						
 						myWeatherObject = ParticlesEffects.rain(Str.create(myStartValues.WeatherAnimator), Str.create(myStartValues.WeatherSequence), myStartValues.WeatherStartSizeX,	myStartValues.WeatherStartSizeY, myStartValues.WeatherParticleAngle + myStartValues.WeatherAngle,	myStartValues.WeatherIntensity, myStartValues.WeatherSpeed);
 						myWeatherObject.TransformDataComponent.pivotable = false;
@@ -406,7 +406,7 @@ namespace ni.game.based
 		
 		public void stopLightning()
 		{
-			GameContext.gameplayJobManager.removeJob(lightningJob);
+			GameContext.gameplayJobManager.cancel(lightningJob);
 		}
 
 		private ScheduledJob lightningJob;
@@ -418,9 +418,9 @@ namespace ni.game.based
 		/// </summary>
 		private void createLightningEffectJob(ParticlesObject rain)
 		{
-			lightningJob = GameContext.gameplayJobManager.createJob(NIMathUtils.randomNormal(10000, 15000), () =>
+			lightningJob = GameContext.gameplayJobManager.schedule(NIMathUtils.randomNormal(10000, 15000), () =>
 			{
-				GameContext.audioManager.playSound("lighting", false);
+				GameContext.soundManager.playSound("lighting", false);
 				
 				if(myAutoLightning == null)
 				{
@@ -460,7 +460,7 @@ namespace ni.game.based
 					tweenGroup.addTween(tween3);
 					tweenGroup.addTween(tween4);
 					
-					rain.getEntity().getComponent<TweenComponent>(TweenComponent.componentName).add(Str.create("lightning"), tweenGroup);
+					rain.getEntity().getComponent<TweenComponent>(TweenComponent.TypeId).add(Str.create("lightning"), tweenGroup);
 					
 					TweenManager.play(tweenGroup);
 

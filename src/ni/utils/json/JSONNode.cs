@@ -1,32 +1,58 @@
 using System.Collections.Generic;
-using System.Globalization;
+using System.Text;
+using System.Text.Encodings.Web;
 using System.Text.Json;
 
 namespace ni.utils.json
 {
 	/// <summary>
-	/// One node of a parsed JSON text: an object (keys in file order), an array, or a plain value
-	/// whose text is in Value (numbers and booleans as written, null for JSON null and containers).
+	/// One node of a JSON text: an object (keys in file order), an array, or a plain value whose text
+	/// is in Value (numbers and booleans as written, null for JSON null and containers).
 	/// </summary>
 	public class JSONNode
 	{
+		private static readonly JsonSerializerOptions myStringOptions = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
+
 		private readonly List<string> myKeys;
 		private readonly Dictionary<string, JSONNode> myFields;
 		private readonly List<JSONNode> myItems;
+		private readonly bool myIsString;
 
 		public string Value;
 
-		private JSONNode(List<string> keys, Dictionary<string, JSONNode> fields, List<JSONNode> items, string value)
+		private JSONNode(List<string> keys, Dictionary<string, JSONNode> fields, List<JSONNode> items, string value, bool isString)
 		{
 			myKeys = keys;
 			myFields = fields;
 			myItems = items;
 			Value = value;
+			myIsString = isString;
+		}
+
+		public static JSONNode newObject()
+		{
+			return new JSONNode(new List<string>(), new Dictionary<string, JSONNode>(), null, null, false);
+		}
+
+		public static JSONNode newArray()
+		{
+			return new JSONNode(null, null, new List<JSONNode>(), null, false);
+		}
+
+		/// <summary>A plain value: a string, or a number or boolean written as its text.</summary>
+		public static JSONNode newValue(string value, bool isString)
+		{
+			return new JSONNode(null, null, null, value, isString);
 		}
 
 		public bool isObject()
 		{
 			return myFields != null;
+		}
+
+		public List<string> getKeys()
+		{
+			return myKeys == null ? new List<string>() : new List<string>(myKeys);
 		}
 
 		public bool isArray()
@@ -43,6 +69,13 @@ namespace ni.utils.json
 			return node;
 		}
 
+		public void setField(string key, JSONNode value)
+		{
+			if (!myFields.ContainsKey(key))
+				myKeys.Add(key);
+			myFields[key] = value;
+		}
+
 		public int count()
 		{
 			return myItems != null ? myItems.Count : myFields != null ? myFields.Count : 0;
@@ -51,6 +84,11 @@ namespace ni.utils.json
 		public JSONNode getItem(int index)
 		{
 			return myItems[index];
+		}
+
+		public void addItem(JSONNode item)
+		{
+			myItems.Add(item);
 		}
 
 		public static JSONNode Parse(string text)
@@ -64,27 +102,61 @@ namespace ni.utils.json
 			switch (element.ValueKind)
 			{
 				case JsonValueKind.Object:
-					List<string> keys = new List<string>();
-					Dictionary<string, JSONNode> fields = new Dictionary<string, JSONNode>();
+					JSONNode result = newObject();
 					foreach (JsonProperty property in element.EnumerateObject())
-					{
-						if (!fields.ContainsKey(property.Name))
-							keys.Add(property.Name);
-						fields[property.Name] = fromElement(property.Value);
-					}
-					return new JSONNode(keys, fields, null, null);
+						result.setField(property.Name, fromElement(property.Value));
+					return result;
 				case JsonValueKind.Array:
-					List<JSONNode> items = new List<JSONNode>();
+					JSONNode array = newArray();
 					foreach (JsonElement item in element.EnumerateArray())
-						items.Add(fromElement(item));
-					return new JSONNode(null, null, items, null);
+						array.addItem(fromElement(item));
+					return array;
 				case JsonValueKind.String:
-					return new JSONNode(null, null, null, element.GetString());
+					return newValue(element.GetString(), true);
 				case JsonValueKind.Null:
-					return new JSONNode(null, null, null, null);
+					return newValue(null, false);
 				default:
-					return new JSONNode(null, null, null, element.GetRawText());
+					return newValue(element.GetRawText(), false);
 			}
+		}
+
+		/// <summary>The node as JSON text, indented with tabs.</summary>
+		public override string ToString()
+		{
+			StringBuilder text = new StringBuilder();
+			write(text, 0);
+			return text.ToString();
+		}
+
+		private void write(StringBuilder text, int depth)
+		{
+			if (myFields != null)
+			{
+				text.Append('{');
+				for (int i = 0; i < myKeys.Count; i++)
+				{
+					text.Append(i == 0 ? "\n" : ",\n").Append('\t', depth + 1).Append(quote(myKeys[i])).Append(": ");
+					myFields[myKeys[i]].write(text, depth + 1);
+				}
+				text.Append(myKeys.Count == 0 ? "" : "\n" + new string('\t', depth)).Append('}');
+			}
+			else if (myItems != null)
+			{
+				text.Append('[');
+				for (int i = 0; i < myItems.Count; i++)
+				{
+					text.Append(i == 0 ? "\n" : ",\n").Append('\t', depth + 1);
+					myItems[i].write(text, depth + 1);
+				}
+				text.Append(myItems.Count == 0 ? "" : "\n" + new string('\t', depth)).Append(']');
+			}
+			else
+				text.Append(Value == null ? "null" : myIsString ? quote(Value) : Value);
+		}
+
+		private static string quote(string value)
+		{
+			return System.Text.Json.JsonSerializer.Serialize(value, myStringOptions);
 		}
 	}
 }

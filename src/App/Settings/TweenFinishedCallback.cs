@@ -1,0 +1,4 @@
+namespace App.Settings
+{
+	public delegate void TweenFinishedCallback();
+}

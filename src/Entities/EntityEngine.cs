@@ -1,0 +1,56 @@
+using System;
+using System.Collections.Generic;
+using a;
+using Behaviours;
+using C;
+
+namespace Entities
+{
+	/// <summary>
+	/// Creates the entities of the game's world, keeps the living ones and answers queries on their
+	/// components.
+	/// </summary>
+	public class EntityEngine
+	{
+		private readonly List<GameEntity> myEntities = new List<GameEntity>();
+
+		public GameEntity createEntity()
+		{
+			GameEntity entity = new GameEntity();
+			myEntities.Add(entity);
+			return entity;
+		}
+
+		public void destroyEntity(Entity entity)
+		{
+			entity.myIsAlive = false;
+			myEntities.Remove((GameEntity)entity);
+			entity.resetComponents();
+		}
+
+		public int getComponentKey<T>() where T : ComponentKey
+		{
+			return P.A(typeof(T)).A();
+		}
+
+		public EntityMatcher allOfComponents(params Type[] types)
+		{
+			return new EntityMatcher(types, true);
+		}
+
+		public EntityMatcher anyOfComponents(params Type[] types)
+		{
+			return new EntityMatcher(types, false);
+		}
+
+		/// <summary>The living entities the matcher takes, oldest first.</summary>
+		public EntityCollection<Entity> getEntities(EntityMatcher matcher)
+		{
+			List<Entity> result = new List<Entity>();
+			foreach (GameEntity entity in myEntities)
+				if (matcher.matches(entity))
+					result.Add(entity);
+			return new EntityCollection<Entity>(result);
+		}
+	}
+}

@@ -1,0 +1,4 @@
+namespace Synchronization
+{
+	public delegate void ActionCallback();
+}

@@ -1,0 +1,4 @@
+namespace Synchronization
+{
+	public delegate bool ArrivalCondition();
+}

@@ -1,0 +1,68 @@
+using System;
+using System.Collections.Generic;
+using Behaviours;
+
+namespace a
+{
+	/// <summary>
+	/// An entity: its components, one per type, reached by the type's id.
+	/// </summary>
+	public class Entity
+	{
+		private readonly SortedDictionary<int, ComponentKey> myComponents = new SortedDictionary<int, ComponentKey>();
+		internal bool myIsAlive = true;
+
+		/// <summary>The component with the type id, or null.</summary>
+		public T getComponent<T>(int typeId) where T : ComponentKey
+		{
+			ComponentKey component;
+			myComponents.TryGetValue(typeId, out component);
+			return component as T;
+		}
+
+		/// <summary>Adds a new component of the type with the id (or keeps the one there) and gives it.</summary>
+		public ComponentKey add(int typeId)
+		{
+			ComponentKey component;
+			if (!myComponents.TryGetValue(typeId, out component))
+			{
+				component = (ComponentKey)Activator.CreateInstance(P.typeOf(typeId));
+				myComponents.Add(typeId, component);
+			}
+			return component;
+		}
+
+		public T add<T>(T component) where T : ComponentKey
+		{
+			myComponents[P.A(component.GetType()).A()] = component;
+			return component;
+		}
+
+		public void del(Type componentType)
+		{
+			myComponents.Remove(P.A(componentType).A());
+		}
+
+		/// <summary>Returns every component to its defaults, when the entity is destroyed.</summary>
+		internal void resetComponents()
+		{
+			foreach (ComponentKey component in myComponents.Values)
+				component.Reset();
+		}
+
+		public bool isAlive()
+		{
+			return myIsAlive;
+		}
+
+		public Entity asEntity()
+		{
+			return this;
+		}
+
+		public GameEntity E()
+		{
+			return (GameEntity)this;
+		}
+	}
+}

@@ -1,0 +1,19 @@
+using ni.animation.mesh;
+using Synchronization;
+
+namespace a
+{
+	/// <summary>
+	/// An animator as its finalizer sees it.
+	/// </summary>
+	public interface W
+	{
+		bool isActive();
+
+		/// <summary>
+		/// Lets the current sequence run to its end: false means the callback will come when it ends,
+		/// true that there is nothing to wait for.
+		/// </summary>
+		bool _sys_stopFinalization(ActionCallback callback, SequenceSwitchType switchType);
+	}
+}

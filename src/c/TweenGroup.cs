@@ -1,0 +1,37 @@
+using System.Collections.Generic;
+using App.Settings;
+
+namespace c
+{
+	/// <summary>
+	/// Tweens played one after another as one tween.
+	/// </summary>
+	public class TweenGroup : Tween
+	{
+		private readonly List<Tween> myTweens = new List<Tween>();
+		private int myCurrent;
+
+		public TweenGroup(bool isGameplay) : base(isGameplay)
+		{
+		}
+
+		public void addTween(Tween tween)
+		{
+			myTweens.Add(tween);
+		}
+
+		public override bool advance(float seconds)
+		{
+			while (myCurrent < myTweens.Count)
+			{
+				Tween current = myTweens[myCurrent];
+				if (!current.advance(seconds))
+					return false;
+				current.complete();
+				myCurrent++;
+				seconds = 0f;
+			}
+			return true;
+		}
+	}
+}

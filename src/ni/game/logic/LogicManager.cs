@@ -1,0 +1,69 @@
+using System;
+using System.Collections.Generic;
+using ni.serialization;
+using ni.utils.calc;
+using ni.utils.str;
+
+namespace ni.game.logic
+{
+	/// <summary>
+	/// The game's logic variables, declared in Config/variables: each with its name, default value
+	/// and the groups it belongs to.
+	/// </summary>
+	public class LogicManager
+	{
+		public class VariableNotFoundException : Exception
+		{
+			public readonly Str myVarName;
+
+			public VariableNotFoundException(Str varName) : base("logic variable not found: " + varName)
+			{
+				myVarName = varName;
+			}
+		}
+
+		private readonly List<CalcVarBase> myVariables = new List<CalcVarBase>();
+		private readonly Dictionary<Str, CalcVarBase> myByName = new Dictionary<Str, CalcVarBase>();
+		private readonly Dictionary<Str, List<CalcVarBase>> myGroups = new Dictionary<Str, List<CalcVarBase>>();
+
+		public LogicManager()
+		{
+			JsonSerializer.Array variables = JsonSerializer.createFromTextFile(Str.create("Config/variables"), true).getArray("variables");
+			for (int i = 0; i < variables.size(); i++)
+			{
+				JsonSerializer item = variables.getItem(i);
+				CalcVarBase variable = new CalcVarFloat(item.getStr("name"), item.getFloat("value", 0f));
+				myVariables.Add(variable);
+				myByName.Add(variable.getName(), variable);
+				JsonSerializer.Array groups = item.getArray("groups");
+				for (int j = 0; groups != null && j < groups.size(); j++)
+				{
+					Str group = Str.create(groups.getValue(j));
+					if (!myGroups.ContainsKey(group))
+						myGroups.Add(group, new List<CalcVarBase>());
+					myGroups[group].Add(variable);
+				}
+			}
+		}
+
+		public List<CalcVarBase> getVariables()
+		{
+			return new List<CalcVarBase>(myVariables);
+		}
+
+		/// <summary>The variables of the group; empty for a group no variable is in.</summary>
+		public List<CalcVarBase> getVariables(Str group)
+		{
+			List<CalcVarBase> variables;
+			return myGroups.TryGetValue(group, out variables) ? new List<CalcVarBase>(variables) : new List<CalcVarBase>();
+		}
+
+		public CalcVarBase getVariable(Str name)
+		{
+			CalcVarBase variable;
+			if (name == null || !myByName.TryGetValue(name, out variable))
+				throw new VariableNotFoundException(name);
+			return variable;
+		}
+	}
+}
