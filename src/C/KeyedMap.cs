@@ -4,7 +4,7 @@ namespace C
 {
 	/// <summary>
 	/// A dictionary whose lookups give the value type's default on a miss.
-	/// set and get; a(k) tells whether the key is held, b(k) removes, A() clears.
+	/// set, get and remove; a(k) tells whether the key is held, A() clears.
 	/// </summary>
 	public class KeyedMap<K, V>
 	{
@@ -27,9 +27,20 @@ namespace C
 			return myItems.ContainsKey(key);
 		}
 
-		public bool b(K key)
+		public bool remove(K key)
 		{
 			return myItems.Remove(key);
+		}
+
+		/// <summary>The value as a flag: false unless it is a true bool.</summary>
+		public bool getBool(K key)
+		{
+			return get(key) is bool flag && flag;
+		}
+
+		public int Count
+		{
+			get { return myItems.Count; }
 		}
 
 		public void A()

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using a;
 using Behaviours;
 using C;
+using LevelEditing;
 
 namespace Entities
 {
@@ -13,6 +14,7 @@ namespace Entities
 	public class EntityEngine
 	{
 		private readonly List<GameEntity> myEntities = new List<GameEntity>();
+		private readonly List<KeyValuePair<EntityMatcher, IEntityListener>> myListeners = new List<KeyValuePair<EntityMatcher, IEntityListener>>();
 
 		public GameEntity createEntity()
 		{
@@ -21,8 +23,24 @@ namespace Entities
 			return entity;
 		}
 
+		/// <summary>Has the listener hear the destroying of the entities the matcher takes.</summary>
+		public void addEntityListener(EntityMatcher matcher, IEntityListener listener)
+		{
+			myListeners.Add(new KeyValuePair<EntityMatcher, IEntityListener>(matcher, listener));
+		}
+
+		public T createComponent<T>() where T : ComponentKey, new()
+		{
+			return new T();
+		}
+
 		public void destroyEntity(Entity entity)
 		{
+			if (!entity.myIsAlive)
+				return;
+			foreach (KeyValuePair<EntityMatcher, IEntityListener> listener in myListeners.ToArray())
+				if (listener.Key.matches(entity))
+					listener.Value.entityRemoved(entity);
 			entity.myIsAlive = false;
 			myEntities.Remove((GameEntity)entity);
 			entity.resetComponents();

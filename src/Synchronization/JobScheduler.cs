@@ -5,11 +5,22 @@ namespace Synchronization
 	/// <summary>
 	/// Runs callbacks after a delay in milliseconds, from the frame loop's update. Jobs that fall due in
 	/// the same update run in the order they were scheduled; a job scheduled by a running job waits for
-	/// the next update, even with no delay.
+	/// the next update, even with no delay. Listeners are called at every update.
 	/// </summary>
 	public class JobScheduler
 	{
 		private readonly List<ScheduledJob> myJobs = new List<ScheduledJob>();
+		private readonly List<TimedListener> myListeners = new List<TimedListener>();
+
+		public void addListener(TimedListener listener)
+		{
+			myListeners.Add(listener);
+		}
+
+		public void removeListener(TimedListener listener)
+		{
+			myListeners.Remove(listener);
+		}
 
 		public ScheduledJob schedule(int delay, JobCallback callback, string name, bool repeat = false, int count = 0)
 		{
@@ -26,12 +37,13 @@ namespace Synchronization
 			myJobs.Remove(job);
 		}
 
-		/// <summary>Drops every waiting job.</summary>
+		/// <summary>Drops every waiting job and every listener.</summary>
 		public void clear()
 		{
 			foreach (ScheduledJob job in myJobs)
 				job.cancelled = true;
 			myJobs.Clear();
+			myListeners.Clear();
 		}
 
 		public void update(int elapsedMilliseconds)
@@ -50,6 +62,9 @@ namespace Synchronization
 					job.remaining += System.Math.Max(job.delay, 1);
 				job.callback();
 			}
+			foreach (TimedListener listener in myListeners.ToArray())
+				if (myListeners.Contains(listener))
+					listener.call(elapsedMilliseconds);
 		}
 	}
 }

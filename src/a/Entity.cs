@@ -43,11 +43,41 @@ namespace a
 			myComponents.Remove(P.A(componentType).A());
 		}
 
+		public IEnumerable<ComponentKey> getComponents()
+		{
+			return myComponents.Values;
+		}
+
 		/// <summary>Returns every component to its defaults, when the entity is destroyed.</summary>
 		internal void resetComponents()
 		{
 			foreach (ComponentKey component in myComponents.Values)
 				component.Reset();
+		}
+
+		/// <summary>The tween under the name in the entity's tween component, or null.</summary>
+		public App.Settings.Tween getTweenFromTweenComponent(ni.utils.str.Str name)
+		{
+			e.TweenComponent tweens = getComponent<e.TweenComponent>(e.TweenComponent.TypeId);
+			return tweens == null ? null : tweens.getTween(name);
+		}
+
+		/// <summary>Keeps the tween under the name in the entity's tween component, playing it when asked.</summary>
+		public void addTweenToTweenComponent(ni.utils.str.Str name, App.Settings.Tween tween, bool play)
+		{
+			e.TweenComponent tweens = getComponent<e.TweenComponent>(e.TweenComponent.TypeId);
+			if (tweens == null)
+				return;
+			tweens.addTween(name, tween);
+			if (play)
+				tween.play();
+		}
+
+		public void destroyTweenFromTweenComponent(ni.utils.str.Str name)
+		{
+			e.TweenComponent tweens = getComponent<e.TweenComponent>(e.TweenComponent.TypeId);
+			if (tweens != null)
+				tweens.destroyTween(name);
 		}
 
 		public bool isAlive()

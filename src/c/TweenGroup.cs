@@ -15,6 +15,18 @@ namespace c
 		{
 		}
 
+		public TweenGroup(Tween[] tweens, bool isGameplay) : base(isGameplay)
+		{
+			myTweens.AddRange(tweens);
+		}
+
+		protected internal override void reset()
+		{
+			myCurrent = 0;
+			foreach (Tween tween in myTweens)
+				tween.reset();
+		}
+
 		public void addTween(Tween tween)
 		{
 			myTweens.Add(tween);

@@ -14,20 +14,64 @@ namespace e
 		public static readonly int TypeId = global::a.P.A(typeof(TweenComponent)).A();
 
 		private readonly Dictionary<Str, Tween> myTweens = new Dictionary<Str, Tween>();
+		private readonly Dictionary<Str, Tween> myTimeScaleTweens = new Dictionary<Str, Tween>();
 
-		public void add(Str name, Tween tween)
+		private static void put(Dictionary<Str, Tween> tweens, Str name, Tween tween)
 		{
 			Tween old;
-			if (myTweens.TryGetValue(name, out old) && old != tween)
+			if (tweens.TryGetValue(name, out old) && old != tween)
 				old.destroy(false);
-			myTweens[name] = tween;
+			tweens[name] = tween;
+		}
+
+		public void addTween(Str name, Tween tween)
+		{
+			put(myTweens, name, tween);
+		}
+
+		/// <summary>The tween under the name, or null.</summary>
+		public Tween getTween(Str name)
+		{
+			Tween tween;
+			myTweens.TryGetValue(name, out tween);
+			return tween;
+		}
+
+		/// <summary>Keeps a tween that scales the entity's time (such as a boost's bounce) under the name.</summary>
+		public void addTimeScaleTween(Str name, Tween tween)
+		{
+			put(myTimeScaleTweens, name, tween);
+		}
+
+		public Tween timeScaleTween(Str name)
+		{
+			Tween tween;
+			myTimeScaleTweens.TryGetValue(name, out tween);
+			return tween;
+		}
+
+		/// <summary>Destroys the tween under the name, of either kind.</summary>
+		public void destroyTween(Str name)
+		{
+			foreach (Dictionary<Str, Tween> tweens in new[] { myTweens, myTimeScaleTweens })
+			{
+				Tween tween;
+				if (tweens.TryGetValue(name, out tween))
+				{
+					tween.destroy(false);
+					tweens.Remove(name);
+				}
+			}
 		}
 
 		public override void Reset()
 		{
 			foreach (Tween tween in myTweens.Values)
 				tween.destroy(false);
+			foreach (Tween tween in myTimeScaleTweens.Values)
+				tween.destroy(false);
 			myTweens.Clear();
+			myTimeScaleTweens.Clear();
 		}
 	}
 }

@@ -8,6 +8,8 @@ namespace UnityEngine
 		/// <summary>Called with each logged line; the EngineHost keeps them.</summary>
 		internal static event Action<LogType, string> logged;
 
+		public static readonly Logger unityLogger = new Logger();
+
 		public static void Log(object message) { write(LogType.Log, message); }
 		public static void LogWarning(object message) { write(LogType.Warning, message); }
 		public static void LogError(object message) { write(LogType.Error, message); }
@@ -23,11 +25,18 @@ namespace UnityEngine
 
 		private static void write(LogType type, object message)
 		{
+			if (!unityLogger.logEnabled)
+				return;
 			string text = (type == LogType.Log ? "" : type + ": ") + message;
 			Console.WriteLine(text);
 			if (logged != null)
 				logged(type, text);
 		}
+	}
+
+	public class Logger
+	{
+		public bool logEnabled = true;
 	}
 
 	public enum LogType

@@ -144,7 +144,7 @@ namespace UnityEngine
 			Input.mousePosition = myNextMouse;
 		}
 
-		/// <summary>OnMouseEnter/Exit/Down/Up/UpAsButton go to the object whose collider is nearest under the mouse.</summary>
+		/// <summary>OnMouseEnter/Over/Exit/Down/Up/UpAsButton go to the object whose collider is nearest under the mouse.</summary>
 		private static void sendMouseMessages()
 		{
 			Camera camera = Camera.main;
@@ -161,6 +161,7 @@ namespace UnityEngine
 				myHovered = hit;
 				send(hit, "OnMouseEnter");
 			}
+			send(hit, "OnMouseOver");
 			if (Input.GetMouseButtonDown(0))
 			{
 				myMouseDownOn = hit;

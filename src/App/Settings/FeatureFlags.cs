@@ -15,6 +15,12 @@ namespace App.Settings
 			get { return mySettings; }
 		}
 
+		/// <summary>Whether the game runs on a phone or tablet.</summary>
+		public static bool isMobilePlatform()
+		{
+			return mySettings.getBool("mobile", false);
+		}
+
 		public static bool isCheatsAvailable()
 		{
 			return mySettings.getBool("cheats", false);

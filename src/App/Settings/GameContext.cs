@@ -32,6 +32,7 @@ namespace App.Settings
 		public static readonly ExceptionManager exceptionManager = new ExceptionManager();
 		public static readonly CollisionGroupManager collisionGroupManager = new CollisionGroupManager();
 		public static readonly EntityEngine engine = new EntityEngine();
+		public static readonly EntityManager entityManager = new EntityManager();
 		public static readonly LogicManager logicManager = new LogicManager();
 		public static readonly LevelManager levelManager = new LevelManager();
 

@@ -8,5 +8,10 @@ namespace App.Settings
 		{
 			return (float)Math.Sin(t * Math.PI / 2);
 		}
+
+		public static float easeInOut(float t)
+		{
+			return (float)(1 - Math.Cos(t * Math.PI)) / 2f;
+		}
 	}
 }

@@ -9,6 +9,7 @@ namespace App.Settings
 	public static class TweenManager
 	{
 		private static readonly List<Tween> myTweens = new List<Tween>();
+		private static float myLastScaleSound = float.NegativeInfinity;
 
 		public static void play(Tween tween)
 		{
@@ -29,12 +30,26 @@ namespace App.Settings
 					tween.destroy(false);
 		}
 
+		/// <summary>Plays the springy sound of a scale tween, unless one has just started.</summary>
+		public static void playRandomScaleSoundIfCan(Tween tween)
+		{
+			if (Time.time - myLastScaleSound < 0.3f)
+				return;
+			myLastScaleSound = Time.time;
+			GameContext.soundManager.playSound("scale" + ni.utils.math.NIMathUtils.randomNormal(1, 3), false);
+		}
+
 		public static void update()
 		{
 			foreach (Tween tween in myTweens.ToArray())
 			{
 				if (!myTweens.Contains(tween) || !tween.advance(Time.deltaTime))
 					continue;
+				if (tween.isLooping())
+				{
+					tween.restart();
+					continue;
+				}
 				myTweens.Remove(tween);
 				tween.complete();
 			}

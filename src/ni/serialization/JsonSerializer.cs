@@ -145,6 +145,22 @@ namespace ni.serialization
 			return defaultValue;
 		}
 
+		/// <summary>The number rounded to two decimals.</summary>
+		public float getFloatRounded2(string key, float defaultValue)
+		{
+			return (float)System.Math.Round(getFloat(key, defaultValue), 2, System.MidpointRounding.AwayFromZero);
+		}
+
+		/// <summary>Gives the number (or the default) and whether the key holds one.</summary>
+		public bool _getFloat(string key, out float value, float defaultValue)
+		{
+			value = getFloat(key, float.NaN);
+			bool present = !float.IsNaN(value);
+			if (!present)
+				value = defaultValue;
+			return present;
+		}
+
 		public bool getBool(string key, bool defaultValue = false)
 		{
 			string value = getValue(key);

@@ -1,9 +1,29 @@
+using System.Collections.Generic;
+using ni.utils.str;
+
 namespace ni.ai.b3
 {
 	/// <summary>
-	/// The memory of an entity's behaviour tree.
+	/// The memory of an entity's behaviour tree: the tree it runs and its variables.
 	/// </summary>
 	public class Blackboard
 	{
+		private Node myRootTask;
+		private readonly Dictionary<Str, object> myVars = new Dictionary<Str, object>();
+
+		public void setRootTask(Node rootTask)
+		{
+			myRootTask = rootTask;
+		}
+
+		public Node getRootTask()
+		{
+			return myRootTask;
+		}
+
+		public void setBoolVar(Str name, bool value)
+		{
+			myVars[name] = value;
+		}
 	}
 }

@@ -2,11 +2,15 @@ using System;
 using System.Collections.Generic;
 using App.Settings;
 using Behaviours;
+using LevelEditing;
+using ni.animation.mesh;
+using Synchronization;
 using ni.events;
 using ni.serialization;
 using ni.utils;
 using ni.utils.str;
 using UnityEngine;
+using e;
 
 namespace ni.game.based
 {
@@ -26,6 +30,15 @@ namespace ni.game.based
 		private bool myIsDestroyed;
 		private TransformDataComponent myTransformData;
 		private GameEntity myEntity;
+		private readonly List<ActionCallback> myHoverEnterDelegates = new List<ActionCallback>();
+		private readonly List<ActionCallback> myHoverLeaveDelegates = new List<ActionCallback>();
+		private readonly List<SequencePart> myParts = new List<SequencePart>();
+		private ActionCallback myRBClickListener;
+
+		public readonly RendererHolder rendererHolder = new RendererHolder();
+
+		/// <summary>What the object is when it is a part of another.</summary>
+		public PartTypeEnum PartType = PartTypeEnum.normal;
 
 		public TransformDataComponent TransformDataComponent
 		{
@@ -110,12 +123,162 @@ namespace ni.game.based
 			return null;
 		}
 
-		/// <summary>The object's entity in the game's world, made on first use and destroyed with the object.</summary>
+		/// <summary>
+		/// The object's entity in the game's world, made on first use with the object as what shows it,
+		/// and destroyed with the object.
+		/// </summary>
 		public GameEntity getEntity()
 		{
 			if (myEntity == null)
+			{
 				myEntity = GameContext.engine.createEntity();
+				((TransformDataComponent2)myEntity.add(TransformDataComponent2.TypeId)).setDrawer(this);
+			}
 			return myEntity;
+		}
+
+		public Str getName()
+		{
+			return Str.create(name);
+		}
+
+		/// <summary>Whether the object runs (an animator plays only while enabled).</summary>
+		public void setEnabled(bool isEnabled)
+		{
+			enabled = isEnabled;
+		}
+
+		/// <summary>The size of the object's picture in its own units; a plain object is one unit square.</summary>
+		public virtual Vector2 getBoundsSize()
+		{
+			return Vector2.one;
+		}
+
+		/// <summary>The box the picture takes, in the object's own space: it stands on its position.</summary>
+		public Bounds calculateFrameAABB()
+		{
+			Vector2 size = getBoundsSize();
+			return new Bounds(new Vector3(0f, size.y / 2f, 0f), new Vector3(size.x, size.y, 0f));
+		}
+
+		/// <summary>The box of the picture at its largest; pictures here do not change size.</summary>
+		public Bounds calculateMaxAABB()
+		{
+			return calculateFrameAABB();
+		}
+
+		/// <summary>Whether two boxes, each around its owner's position, overlap.</summary>
+		public static bool areIntersected(Vector2 position0, Bounds bounds0, Vector2 position1, Bounds bounds1)
+		{
+			Bounds first = new Bounds(bounds0.center + (Vector3)position0, bounds0.size);
+			Bounds second = new Bounds(bounds1.center + (Vector3)position1, bounds1.size);
+			return first.min.x <= second.max.x && first.max.x >= second.min.x && first.min.y <= second.max.y && first.max.y >= second.min.y;
+		}
+
+		/// <summary>Makes the picture clickable: a box collider the size of the picture.</summary>
+		public void addCollider()
+		{
+			Bounds box = calculateFrameAABB();
+			BoxCollider collider = GetComponent<BoxCollider>() ?? AddComponent<BoxCollider>();
+			collider.center = box.center;
+			collider.size = new Vector3(box.size.x, box.size.y, 0.01f);
+		}
+
+		public void removeCollider()
+		{
+			BoxCollider collider = GetComponent<BoxCollider>();
+			if (collider != null)
+				UnityEngine.Object.DestroyImmediate(collider);
+		}
+
+		public Collider getCollider()
+		{
+			return GetComponent<Collider>();
+		}
+
+		/// <summary>
+		/// Whether a ray hit on the collider met a drawn pixel. Pictures carry no pixel data here, so
+		/// the whole box counts as drawn.
+		/// </summary>
+		public bool testAlphaForHit(RaycastHit hit)
+		{
+			return hit.collider == getCollider();
+		}
+
+		public void addOnHoverEnterDelegate(ActionCallback callback)
+		{
+			myHoverEnterDelegates.Add(callback);
+		}
+
+		public void removeOnHoverEnterDelegate(ActionCallback callback)
+		{
+			myHoverEnterDelegates.Remove(callback);
+		}
+
+		public void addOnHoverLeaveDelegate(ActionCallback callback)
+		{
+			myHoverLeaveDelegates.Add(callback);
+		}
+
+		public void removeOnHoverLeaveDelegate(ActionCallback callback)
+		{
+			myHoverLeaveDelegates.Remove(callback);
+		}
+
+		public void setRBClickListener(ActionCallback listener)
+		{
+			myRBClickListener = listener;
+		}
+
+		private void OnMouseEnter()
+		{
+			foreach (ActionCallback callback in myHoverEnterDelegates.ToArray())
+				callback();
+		}
+
+		private void OnMouseExit()
+		{
+			foreach (ActionCallback callback in myHoverLeaveDelegates.ToArray())
+				callback();
+		}
+
+		private void OnMouseOver()
+		{
+			if (myRBClickListener != null && Input.GetMouseButtonUp(1))
+				myRBClickListener();
+		}
+
+		/// <summary>Attaches a part at the position (in this object's space).</summary>
+		public void addPart(Str partName, BaseObject part, Vector3 position, PartTypeEnum type, bool isActive = true)
+		{
+			part.PartType = type;
+			addChild(part, position);
+			part.setActive(isActive);
+			myParts.Add(new SequencePart(partName, part));
+		}
+
+		public void removePart(BaseObject part)
+		{
+			myParts.RemoveAll(p => p.mySequencePart == part);
+			if (part.myParent == this)
+				part.Parent = null;
+		}
+
+		public List<SequencePart> getParts()
+		{
+			return new List<SequencePart>(myParts);
+		}
+
+		/// <summary>Brings the indicator parts in front of everything on the grid layer at the depth.</summary>
+		public void updateUpPartsPosition(float gridZ)
+		{
+			foreach (SequencePart part in myParts)
+			{
+				if (part.mySequencePart.PartType != PartTypeEnum.indicator)
+					continue;
+				Vector3 position = part.mySequencePart.transform.position;
+				part.mySequencePart.transform.position = new Vector3(position.x, position.y, gridZ - 100f);
+			}
 		}
 
 		public void setActive(bool isActive)

@@ -126,25 +126,25 @@ namespace ni.game.based
 				for (int i = 0; i < myGraph.getNodesCount(); ++i)
 				{
 					Node<SpotNode> node = myGraph.getNode(i);
-					TransformDataComponent2 nodeEntity = node.getValue().myEntity.get<TransformDataComponent2>(TransformDataComponent2.TypeId);
-					if (nodeEntity.getView()._sys_gameObject.activeSelf)
+					TransformDataComponent2 nodeEntity = node.getValue().myEntity.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId);
+					if (nodeEntity.getBaseObject().gameObject.activeSelf)
 					{
 						// Each spot gets a reference to its SpotNode so blockers can be attached
 						// to the node later. In the editor, only spots whose view is active get
 						// this reference.
-						node.getValue().myEntity.get<SpotComponent>(SpotComponent.TypeId).Spot.mySpotData =  node.getValue();
+						node.getValue().myEntity.getComponent<SpotComponent>(SpotComponent.TypeId).Spot.mySpotData =  node.getValue();
 						List<Node<SpotNode>> children = node.getChildren();
 						for (int k = 0; k < children.Count; k++)
 						{
-							TransformDataComponent2 childrenNodeEntity = children[k].getValue().myEntity.get<TransformDataComponent2>(TransformDataComponent2.TypeId);
-							if (childrenNodeEntity.getView()._sys_gameObject.activeSelf)
+							TransformDataComponent2 childrenNodeEntity = children[k].getValue().myEntity.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId);
+							if (childrenNodeEntity.getBaseObject().gameObject.activeSelf)
 							{
 								// The debug lines are pushed 1 unit towards the camera on z so
 								// they draw in front of the spots. They are parented under the
 								// technical object so the next rebuild destroys them together.
 								Component line = DrawUtils.createLine(
-									nodeEntity.getView()._sys_transform.position + new Vector3(0, 0, -1),
-									childrenNodeEntity.getView()._sys_transform.position + new Vector3(0, 0, -1),
+									nodeEntity.getBaseObject().transform.position + new Vector3(0, 0, -1),
+									childrenNodeEntity.getBaseObject().transform.position + new Vector3(0, 0, -1),
 									0.025f, 0.025f);
 								line.transform.SetParent(myTechnicalObject.transform);
 							}
@@ -189,7 +189,7 @@ namespace ni.game.based
 				float resultDistance = float.MaxValue;
 				for (int i = 0; i < spotEntities.size(); ++i)
 				{
-					Spot spot = spotEntities.get(i).get<SpotComponent>(SpotComponent.TypeId).Spot;
+					Spot spot = spotEntities.get(i).getComponent<SpotComponent>(SpotComponent.TypeId).Spot;
 					if (GameContext.isEditorMode())
 					{
 						// In the editor, this loop also resets every spot's frame to match its
@@ -197,7 +197,7 @@ namespace ni.game.based
 						spot.setFrame(spot.getType());
 					}
 					
-					Vector2 spotPosition =  spotEntities.get(i).get<TransformDataComponent2>(TransformDataComponent2.TypeId).getPosition();
+					Vector2 spotPosition =  spotEntities.get(i).getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId).getPosition();
 					// Squared distance is enough for comparing distances and avoids a square root.
 					// An empty collection returns -1.
 					float distance = ((Vector2)position - spotPosition).sqrMagnitude;
@@ -225,9 +225,9 @@ namespace ni.game.based
 
 				for (int i = 0; i < spotEntities.size(); ++i)
 				{
-					Spot spot = spotEntities.get(i).get<SpotComponent>(SpotComponent.TypeId).Spot;
+					Spot spot = spotEntities.get(i).getComponent<SpotComponent>(SpotComponent.TypeId).Spot;
 					_spots.set(i, spot);
-					_spotsPositions.set(i, spotEntities.get(i).get<TransformDataComponent2>(TransformDataComponent2.TypeId).getPosition());
+					_spotsPositions.set(i, spotEntities.get(i).getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId).getPosition());
 				}
 
 				isSpotInfoInited = true;
@@ -267,28 +267,28 @@ namespace ni.game.based
 		public void addEntity(int layer, Entity entity)
 		{
 			myGameObjects[layer].Add((GameEntity)entity);
-			entity.get<LayerState>(LayerState.TypeId).layerNumber = layer;
-			TransformDataComponent2 animatorObj = entity.get<TransformDataComponent2>(TransformDataComponent2.TypeId);
-			getGridLayer().addChild(animatorObj.getView(), animatorObj.getPosition());
+			entity.getComponent<LayerState>(LayerState.TypeId).layerNumber = layer;
+			TransformDataComponent2 animatorObj = entity.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId);
+			getGridLayer().addChild(animatorObj.getBaseObject(), animatorObj.getPosition());
 		}
 
 		public void removeEntity(Entity entity)
 		{
-			LayerState drawerSpace = entity.get<LayerState>(LayerState.TypeId);
+			LayerState drawerSpace = entity.getComponent<LayerState>(LayerState.TypeId);
 			// This relies on layerNumber still matching the list the entity is actually in.
 			myGameObjects[drawerSpace.layerNumber].Remove((GameEntity)entity);
 		}
 
 		public void changeEntityLayer(int layer, Entity entity)
 		{
-			LayerState drawerSpace = entity.get<LayerState>(LayerState.TypeId);
+			LayerState drawerSpace = entity.getComponent<LayerState>(LayerState.TypeId);
 			myGameObjects[drawerSpace.layerNumber].Remove((GameEntity)entity);
 			addEntity(layer, entity);
 		}
 
 		public void moveEntityUpOnLayer(Entity entity)
 		{
-			LayerState drawerSpace = entity.get<LayerState>(LayerState.TypeId);
+			LayerState drawerSpace = entity.getComponent<LayerState>(LayerState.TypeId);
 			List<GameEntity> entities = this.myGameObjects[drawerSpace.layerNumber];
 			int index = entities.IndexOf((GameEntity)entity);
 			// An entity that is not on its layer list gets IndexOf -1. Only the
@@ -304,7 +304,7 @@ namespace ni.game.based
 
 		public void moveEntityDownOnLayer(Entity entity)
 		{
-			LayerState drawerSpace = entity.get<LayerState>(LayerState.TypeId);
+			LayerState drawerSpace = entity.getComponent<LayerState>(LayerState.TypeId);
 			List<GameEntity> entities = this.myGameObjects[drawerSpace.layerNumber];
 			int index = entities.IndexOf((GameEntity)entity);
 			if (index == 0)
@@ -318,7 +318,7 @@ namespace ni.game.based
 
 		public void moveEntityTopUpOnLayer(Entity entity)
 		{
-			LayerState drawerSpace = entity.get<LayerState>(LayerState.TypeId);
+			LayerState drawerSpace = entity.getComponent<LayerState>(LayerState.TypeId);
 			List<GameEntity> entities = this.myGameObjects[drawerSpace.layerNumber];
 			int index = entities.IndexOf((GameEntity)entity);
 			if (index == entities.Count - 1)
@@ -330,7 +330,7 @@ namespace ni.game.based
 
 		public void moveEntityTopDownOnLayer(GameEntity entity)
 		{
-			LayerState drawerSpace = entity.get<LayerState>(LayerState.TypeId);
+			LayerState drawerSpace = entity.getComponent<LayerState>(LayerState.TypeId);
 			List<GameEntity> entities = this.myGameObjects[drawerSpace.layerNumber];
 			int index = entities.IndexOf(entity);
 			if (index == 0)
@@ -367,8 +367,8 @@ namespace ni.game.based
 		{
 			entities.Sort(delegate (GameEntity x, GameEntity y)
 			{
-				int xlayer = x.get<LayerState>(LayerState.TypeId).layerNumber;
-				int ylayer = y.get<LayerState>(LayerState.TypeId).layerNumber;
+				int xlayer = x.getComponent<LayerState>(LayerState.TypeId).layerNumber;
+				int ylayer = y.getComponent<LayerState>(LayerState.TypeId).layerNumber;
 				if (xlayer == ylayer)
 				{
 					List<GameEntity> layerEntities = this.myGameObjects[xlayer];
@@ -393,13 +393,13 @@ namespace ni.game.based
 			List<GameEntity> tmp = myGameObjects[layer];
 			for (int i = 0; i < tmp.Count; i++)
 			{
-				tmp[i].get<LayerState>(LayerState.TypeId).layerNumber = anotherLayer;
+				tmp[i].getComponent<LayerState>(LayerState.TypeId).layerNumber = anotherLayer;
 			}
 			
 			List<GameEntity> another = myGameObjects[anotherLayer];
 			for (int i = 0; i < another.Count; i++)
 			{
-				another[i].get<LayerState>(LayerState.TypeId).layerNumber = layer;
+				another[i].getComponent<LayerState>(LayerState.TypeId).layerNumber = layer;
 			}
 			
 			myGameObjects[layer] = another;
@@ -420,7 +420,7 @@ namespace ni.game.based
 				GameEntity entity = entities[i];
 				if (entity.isAlive())
 				{
-					entity.get<TransformDataComponent2>(TransformDataComponent2.TypeId).z = z;
+					entity.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId).z = z;
 					z += 0.001f;
 				}
 				else
@@ -458,9 +458,9 @@ namespace ni.game.based
 			{
 				GameEntity blockerEntity = (GameEntity) entities.get(j).asEntity();
 
-				if (blockerEntity.get<ActionCleanupComponent>(ActionCleanupComponent.TypeId).myCore.isSpotBlocker())
+				if (blockerEntity.getComponent<ActionCleanupComponent>(ActionCleanupComponent.TypeId).myGameObjectDescriptor.isSpotBlocker())
 				{
-					BlockerComponent blocker = blockerEntity.get<BlockerComponent>(BlockerComponent.TypeId);
+					BlockerComponent blocker = blockerEntity.getComponent<BlockerComponent>(BlockerComponent.TypeId);
 					// Each blocker marks the spot nearest to each of its blocker dots. If it has
 					// no dots, it marks the spot nearest to its own position. The spots it marked
 					// are stored under BlockedSpot.
@@ -473,7 +473,7 @@ namespace ni.game.based
 					{
 						for (int i = 0; i < dots.size(); i++)
 						{
-							Spot nearestSpot =  findNearestSpot(BlockerComponent.getDotPosition(blockerEntity, dots.get(i), null, false));
+							Spot nearestSpot =  findNearestSpot(BlockerComponent.calculatePositionFromEntityToSpace(blockerEntity, dots.get(i), null, false));
                             
 							if (nearestSpot!=null)
 							{
@@ -492,7 +492,7 @@ namespace ni.game.based
 							spot.mySpotData.addBlocker(blockerEntity);
 						}
 					}
-					blockerEntity.get<WorkState>(WorkState.TypeId).values.set(str_BlockedSpot,s);
+					blockerEntity.getComponent<WorkState>(WorkState.TypeId).values.set(str_BlockedSpot,s);
 				}
 			}
 
@@ -548,9 +548,9 @@ namespace ni.game.based
 			listenEvents<EntityClickEvent>(delegate (EntityClickEvent evt)
 			{
 				// The bounce is queued as a task rather than played inside the event handler.
-				GameContext.taskManager.addTask(0, delegate
+				GameContext.gameplayJobManager.schedule(0, delegate
 				{
-					TweenComponent bounceComponent = evt.myEntity.get<TweenComponent>(TweenComponent.TypeId);
+					TweenComponent bounceComponent = evt.myEntity.getComponent<TweenComponent>(TweenComponent.TypeId);
 
 					// Reuse the tween if it still exists, otherwise create it anew
 					if (bounceComponent != null)
@@ -574,7 +574,7 @@ namespace ni.game.based
 			EntityCollection<Entity> animators = GameContext.engine.getEntities(GameContext.engine.allOfComponents(typeof(AnimationFinalizer)).build());
 			for (int i = 0; i < animators.size(); i++)
 			{
-				AnimationFinalizer animatorComponent = animators.get(i).get<AnimationFinalizer>(AnimationFinalizer.TypeId);
+				AnimationFinalizer animatorComponent = animators.get(i).getComponent<AnimationFinalizer>(AnimationFinalizer.TypeId);
 				// Active runnable animators are stepped once so they show a frame right after
 				// loading.
 				if (animatorComponent.isRunnable && animatorComponent.animator.isActiveDeeply())
@@ -590,7 +590,7 @@ namespace ni.game.based
 
 			// Set-up after loading is queued on the async engine, so it runs after onLoaded
 			// returns and not during deserialisation.
-			GameContext.asyncEngine.addTask(0, delegate
+			GameContext.gameplayJobManager.schedule(0, delegate
 			{
 				initAfterLoading();
 			}, "initAfterLoading", false, 0);
@@ -603,10 +603,10 @@ namespace ni.game.based
 			float gridZ = getGridLayer().transform.position.z;
 			for (int i = 0; i < entities.size(); i++)
 			{
-				TransformDataComponent2 drawer = ((GameEntity) entities.get(i).asEntity()).get<TransformDataComponent2>(TransformDataComponent2.TypeId);
-				if (drawer!=null && drawer.getView() != null)
+				TransformDataComponent2 drawer = ((GameEntity) entities.get(i).asEntity()).getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId);
+				if (drawer!=null && drawer.getBaseObject() != null)
 				{
-					drawer.getView().updateUpPartsPosition(gridZ);
+					drawer.getBaseObject().updateUpPartsPosition(gridZ);
 				}
 			}
 		}
@@ -641,7 +641,7 @@ namespace ni.game.based
 			}
 			levelObject.updateZOrder();
 			
-			BaseObject.addDestroyHandler(new HookHandler(destroyCallback));
+			addDestroyHandler(new HookHandler(destroyCallback));
 
 			if (!GameContext.isEditorMode())
 			{
@@ -732,7 +732,7 @@ namespace ni.game.based
 					// layerNumber is set to the index of the list holding the entity before
 					// saving, so the saved value always matches the entity's position in the
 					// layers array.
-					entity.get<LayerState>(LayerState.TypeId).layerNumber = i;
+					entity.getComponent<LayerState>(LayerState.TypeId).layerNumber = i;
 
 					EntityUtils.serialize(entity, gameObject);
 				}
@@ -780,19 +780,19 @@ namespace ni.game.based
 			GameEntity entity = _createEntity(spot.getEntity());
 
 			// SPOT COMPONENT
-			SpotComponent spotComponent = entity.get<SpotComponent>(GameContext.engine.getComponentKey<SpotComponent>());
+			SpotComponent spotComponent = entity.getComponent<SpotComponent>(GameContext.engine.getComponentKey<SpotComponent>());
 			spotComponent.Spot = spot;
 
 			spotComponent.Spot.setup(0.24f, GameContext.isEditorMode());
 			spotComponent.Spot.setType(type);
 			
-			InteractionComponent entityIdentified = entity.get<InteractionComponent>(InteractionComponent.TypeId);
+			InteractionComponent entityIdentified = entity.getComponent<InteractionComponent>(InteractionComponent.TypeId);
 			entityIdentified.setName(Str.create("spot"));
-			BlockerComponent stateComponent = entity.get<BlockerComponent>(GameContext.engine.getComponentKey<BlockerComponent>());
+			BlockerComponent stateComponent = entity.getComponent<BlockerComponent>(GameContext.engine.getComponentKey<BlockerComponent>());
 			stateComponent.reset();
 			stateComponent.setNamed(entityIdentified.getNamedInstance());
 
-			TransformDataComponent2 drawComponent = entity.get<TransformDataComponent2>(TransformDataComponent2.TypeId);
+			TransformDataComponent2 drawComponent = entity.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId);
 			drawComponent.setDrawer(spotComponent.Spot);
 			drawComponent.visible = true;
 
@@ -800,12 +800,12 @@ namespace ni.game.based
 
 			spotComponent.Spot.addOnHoverEnterDelegate(delegate()
 			{
-				GameContext.levelEvents.fireEvent(new EntityHoverEnterEvent(entity));
+				GameContext.eventBus.fireEvent(new EntityHoverEnterEvent(entity));
 			});
 			spotComponent.Spot.addOnHoverLeaveDelegate(delegate()
 			{
 				
-				GameContext.levelEvents.fireEvent(new EntityHoverLeaveEvent(entity));
+				GameContext.eventBus.fireEvent(new EntityHoverLeaveEvent(entity));
 			});
 
 			return entity;
@@ -848,57 +848,57 @@ namespace ni.game.based
 			}
 
 
-			TransformDataComponent2 drawComponent = entity.get<TransformDataComponent2>(TransformDataComponent2.TypeId);
+			TransformDataComponent2 drawComponent = entity.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId);
 			drawComponent.setDrawer(meshAnimator);
 			drawComponent.visible = true;
-			entity.get<RendererComponent>(RendererComponent.TypeId).enableRender = true;
+			entity.getComponent<RendererComponent>(RendererComponent.TypeId).enableRender = true;
 		
-			InteractionComponent entityIdentifyComponent = entity.get<InteractionComponent>(InteractionComponent.TypeId);
+			InteractionComponent entityIdentifyComponent = entity.getComponent<InteractionComponent>(InteractionComponent.TypeId);
 			entityIdentifyComponent.setName(meshAnimatorObjectName);
 			entityIdentifyComponent.setLocale(locale);
 			
-			entity.get<LayerState>(LayerState.TypeId).layerNumber = layerNumber;
+			entity.getComponent<LayerState>(LayerState.TypeId).layerNumber = layerNumber;
 				
-			BlockerComponent stateComponent = entity.get<BlockerComponent>(GameContext.engine.getComponentKey<BlockerComponent>());
+			BlockerComponent stateComponent = entity.getComponent<BlockerComponent>(GameContext.engine.getComponentKey<BlockerComponent>());
 			stateComponent.reset();
 			stateComponent.setNamed(entityIdentifyComponent.getNamedInstance());
 
-			ActivatableComponent activatableComponent = entity.get<ActivatableComponent>(ActivatableComponent.TypeId);
+			ActivatableComponent activatableComponent = entity.getComponent<ActivatableComponent>(ActivatableComponent.TypeId);
 			activatableComponent.myEnableLocked = true;
 
-			meshAnimator._sys_transform.position = new Vector3(0, 0, 0.001f);
+			meshAnimator.transform.position = new Vector3(0, 0, 0.001f);
 
-			MeshAnimatorComponent animComponent = entity.get<MeshAnimatorComponent>(MeshAnimatorComponent.TypeId);
+			MeshAnimatorComponent animComponent = entity.getComponent<MeshAnimatorComponent>(MeshAnimatorComponent.TypeId);
 			if (animComponent != null)
 			{
 				if (!Str.isNullOrEmpty(sequenceName))
 				{
 					try
 					{
-						animComponent.getFrameAnimator().setSequence(sequenceName, animComponent.FRAME_ANIMATOR_SWITCH_TYPE);
+						animComponent.getMeshAnimator().setSequence(sequenceName, animComponent.FRAME_ANIMATOR_SWITCH_TYPE);
 					}
 					catch (NullArgumentException)
 					{
-						animComponent.getFrameAnimator().setSequence(
-							animComponent.getFrameAnimator().getDefaultSequence(), SequenceSwitchType.Normal);
+						animComponent.getMeshAnimator().setSequence(
+							animComponent.getMeshAnimator().getDefaultSequence(), SequenceSwitchType.Normal);
 					}
 				}
 				else
 				{
-					animComponent.getFrameAnimator().setSequence(
-						animComponent.getFrameAnimator().getDefaultSequence(), SequenceSwitchType.Normal);
+					animComponent.getMeshAnimator().setSequence(
+						animComponent.getMeshAnimator().getDefaultSequence(), SequenceSwitchType.Normal);
 				}
-				animComponent.getFrameAnimator().setCameraIndex(camera);
+				animComponent.getMeshAnimator().setCameraIndex(camera);
 			
 				if (fps > 0)
 				{
-					animComponent.getFrameAnimator().setCurrentSequenceFPS(fps);
+					animComponent.getMeshAnimator().setCurrentSequenceFPS(fps);
 				}
 			}
 
 		meshAnimator.rendererHolder.useAlphaWithCollider = useAlphaWithCollider;
 		
-			AnimationFinalizer frameAnimatorComponent = entity.get<AnimationFinalizer>(AnimationFinalizer.TypeId);
+			AnimationFinalizer frameAnimatorComponent = entity.getComponent<AnimationFinalizer>(AnimationFinalizer.TypeId);
 			if (frameAnimatorComponent != null)
 			{
 				frameAnimatorComponent.SetEnabledAtRuntime(enableAtRuntime);
@@ -953,7 +953,7 @@ namespace ni.game.based
 				ret = createEntityForAnimator(entityJson.getStr("name"), entityJson.getStr("sequenceName"), entityJson);
 				
 				// Force change sequance for upgrades
-				MeshAnimatorComponent animComponent = ret.get<MeshAnimatorComponent>(MeshAnimatorComponent.TypeId);
+				MeshAnimatorComponent animComponent = ret.getComponent<MeshAnimatorComponent>(MeshAnimatorComponent.TypeId);
 
 				if (animComponent != null)
 				{
@@ -970,7 +970,7 @@ namespace ni.game.based
 			if (ret != null)
 			{
 				EntityUtils.unSerialize(ret, entityJson);
-				TransformDataComponent2 drawSpaceCmp = ret.get<TransformDataComponent2>(TransformDataComponent2.TypeId);
+				TransformDataComponent2 drawSpaceCmp = ret.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId);
 				
 				// The x and y position is read after EntityUtils.unSerialize, so these rounded
 				// values take precedence over anything that call sets.
@@ -981,7 +981,7 @@ namespace ni.game.based
 				// manager.
 				if (!GameContext.isEditorMode() && !entityJson.getBool("isDecor", false))
 				{
-					GameContext.levelDataManager.bindEntity(ret);
+					GameContext.entityManager.bindEntity(ret);
 				}
 			}
 
@@ -1000,7 +1000,7 @@ namespace ni.game.based
 			if (null == featuresUnderBoost)
 			{
 				featuresUnderBoost = new List<FeatureBase>();
-				myFeaturesUnderBoostProductionSpeed.put(label, featuresUnderBoost);
+				myFeaturesUnderBoostProductionSpeed.set(label, featuresUnderBoost);
 			}
 
 			List<GameEntity> entities = EntityRegistry.entitiesForLabel(label);
@@ -1021,7 +1021,7 @@ namespace ni.game.based
 					// The lambda captures the coeff, label and list of the first call. A later
 					// call for the same label only calls listen() again, so new entities keep
 					// getting the coeff that was first registered.
-					slh = GameContext.levelEvents.registerListener<AddLabelActionEvent>(
+					slh = GameContext.eventBus.registerListener<AddLabelActionEvent>(
 						(evt) =>
 						{
 							// This compares references, not contents, so it only matches when the
@@ -1043,7 +1043,7 @@ namespace ni.game.based
 								}
 							}
 						});
-					myAddLabelListeners.put(label, slh);
+					myAddLabelListeners.set(label, slh);
 				}
 				else
 				{
@@ -1070,10 +1070,10 @@ namespace ni.game.based
 
 		private void applyProductionSpeedEffect(GameEntity entity, float coeff, Str label, List<FeatureBase> featuresUnderBoost)
 		{
-			ActionCleanupComponent cleanupComponent = entity.get<ActionCleanupComponent>(ActionCleanupComponent.TypeId);
+			ActionCleanupComponent cleanupComponent = entity.getComponent<ActionCleanupComponent>(ActionCleanupComponent.TypeId);
 			if (cleanupComponent!=null)
 			{
-				FeatureBase featureBase = cleanupComponent.myCore.getFeature(SystemStrings.str_itemProduction);
+				FeatureBase featureBase = cleanupComponent.myGameObjectDescriptor.getFeature(SystemStrings.str_itemProduction);
 
 				if (featureBase != null)
 				{
@@ -1085,7 +1085,7 @@ namespace ni.game.based
 					}
 				}
 
-				featureBase = cleanupComponent.myCore.getFeature(SystemStrings.str_autoproduction);
+				featureBase = cleanupComponent.myGameObjectDescriptor.getFeature(SystemStrings.str_autoproduction);
 
 				if (featureBase != null)
 				{
@@ -1105,7 +1105,7 @@ namespace ni.game.based
 			// 1 destroys that tween instead.
 			if (!NIMathUtils.equal(coeff, 1))
 			{
-				TweenComponent bounceFeature = entity.get<TweenComponent>(TweenComponent.TypeId);
+				TweenComponent bounceFeature = entity.getComponent<TweenComponent>(TweenComponent.TypeId);
 				if (null != bounceFeature)
 				{
 					App.Settings.Tween lt = bounceFeature.timeScaleTween(label);
@@ -1125,7 +1125,7 @@ namespace ni.game.based
 			}
 			else
 			{
-				TweenComponent bounceFeature = entity.get<TweenComponent>(TweenComponent.TypeId);
+				TweenComponent bounceFeature = entity.getComponent<TweenComponent>(TweenComponent.TypeId);
 				if (null != bounceFeature)
 				{
 					bounceFeature.destroyTween(label);
@@ -1135,7 +1135,7 @@ namespace ni.game.based
 
 		private static void updateCoeffForRemainingTime(float coeff, GameEntity entity, FeatureBase feature)
 		{
-			WorkState s = entity.get<WorkState>(WorkState.TypeId);
+			WorkState s = entity.getComponent<WorkState>(WorkState.TypeId);
 			if (s != null)
 			{
 				TimerTween tween = FeatureBase.getTimerTweenForFeature(s, feature.id);
@@ -1159,7 +1159,7 @@ namespace ni.game.based
 			{
 				// When an entity with an InteractionComponent is removed, its named registration
 				// (if it has a name) and its EntityRegistry entry are removed too.
-				InteractionComponent identifyComponent = entity.get<InteractionComponent>(InteractionComponent.TypeId);
+				InteractionComponent identifyComponent = entity.getComponent<InteractionComponent>(InteractionComponent.TypeId);
 				if (!Str.isNullOrEmpty(identifyComponent.getName()))
 				{
 					InteractionComponent.unregisterNamed(identifyComponent.getName(), (GameEntity) entity.asEntity());
@@ -1174,8 +1174,8 @@ namespace ni.game.based
 	{
 		public int Compare(T x, T y)
 		{
-			InteractionComponent xIdComponent = x.get<InteractionComponent>(InteractionComponent.TypeId);
-			InteractionComponent yIdComponent = y.get<InteractionComponent>(InteractionComponent.TypeId);
+			InteractionComponent xIdComponent = x.getComponent<InteractionComponent>(InteractionComponent.TypeId);
+			InteractionComponent yIdComponent = y.getComponent<InteractionComponent>(InteractionComponent.TypeId);
 
 			// Entities from a custom layer sort after all others and keep no order among
 			// themselves. The remaining entities sort by y from highest to lowest.
@@ -1191,8 +1191,8 @@ namespace ni.game.based
 				return -1;
 			
 			
-		   TransformDataComponent2 xDrawerComponent = x.get<TransformDataComponent2>(TransformDataComponent2.TypeId);
-		   TransformDataComponent2 yDrawerComponent = y.get<TransformDataComponent2>(TransformDataComponent2.TypeId);
+		   TransformDataComponent2 xDrawerComponent = x.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId);
+		   TransformDataComponent2 yDrawerComponent = y.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId);
 			if (xDrawerComponent.y < yDrawerComponent.y)
 				return 1;
 			else

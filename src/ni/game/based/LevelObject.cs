@@ -460,7 +460,7 @@ namespace ni.game.based
 					tweenGroup.addTween(tween3);
 					tweenGroup.addTween(tween4);
 					
-					rain.getEntity().getComponent<TweenComponent>(TweenComponent.TypeId).add(Str.create("lightning"), tweenGroup);
+					rain.getEntity().getComponent<TweenComponent>(TweenComponent.TypeId).addTween(Str.create("lightning"), tweenGroup);
 					
 					TweenManager.play(tweenGroup);
 

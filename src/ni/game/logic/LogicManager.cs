@@ -32,7 +32,8 @@ namespace ni.game.logic
 			for (int i = 0; i < variables.size(); i++)
 			{
 				JsonSerializer item = variables.getItem(i);
-				CalcVarBase variable = new CalcVarFloat(item.getStr("name"), item.getFloat("value", 0f));
+				float value = item.getFloat("value", 0f);
+				CalcVarBase variable = new CalcVarFloat(item.getStr("name"), value, value, item.getString("description", ""));
 				myVariables.Add(variable);
 				myByName.Add(variable.getName(), variable);
 				JsonSerializer.Array groups = item.getArray("groups");

@@ -41,6 +41,16 @@ namespace ni.utils.calc
 				listener(this, oldValue, newValue);
 		}
 
+		public void inc(float amount)
+		{
+			setValue(ni.utils.math.TypeConvert.asFloat(getValue()) + amount);
+		}
+
+		public void dec(float amount)
+		{
+			setValue(ni.utils.math.TypeConvert.asFloat(getValue()) - amount);
+		}
+
 		/// <summary>Registers the listener; the id it gives removes it.</summary>
 		public int addValueListener(ValueListener listener)
 		{

@@ -9,12 +9,14 @@ namespace ni.utils.calc
 	public class CalcVarFloat : CalcVarBase
 	{
 		private readonly float myDefaultValue;
+		private readonly string myDescription;
 		private float myValue;
 
-		public CalcVarFloat(Str name, float defaultValue) : base(name)
+		public CalcVarFloat(Str name, float value, float defaultValue, string description) : base(name)
 		{
+			myValue = value;
 			myDefaultValue = defaultValue;
-			myValue = defaultValue;
+			myDescription = description;
 		}
 
 		public override object getValue()

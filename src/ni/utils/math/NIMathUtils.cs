@@ -28,5 +28,24 @@ namespace ni.utils.math
 		{
 			return float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out result);
 		}
+
+		/// <summary>The number in the text (invariant culture); 0 when there is none.</summary>
+		public static float ParseToFloat(string text)
+		{
+			float result;
+			TryParse(text == null ? null : text.Trim(), out result);
+			return result;
+		}
+
+		/// <summary>Whether the two numbers are equal but for float rounding.</summary>
+		public static bool equal(float a, float b)
+		{
+			return System.Math.Abs(a - b) < 1e-5f;
+		}
+
+		public static float roundXdigits(float value, int digits)
+		{
+			return (float)System.Math.Round(value, digits, System.MidpointRounding.AwayFromZero);
+		}
 	}
 }

@@ -2,12 +2,9 @@ using System;
 using System.Collections.Generic;
 using App.Settings;
 using Behaviours;
-using Containers;
 using Entities;
 using LevelEditing;
-using Rendering;
 using Synchronization;
-using Tweening;
 using ni.algo.graph;
 using ni.animation;
 using ni.animation.mesh;
@@ -15,7 +12,6 @@ using ni.events;
 using ni.game.based;
 using ni.game.gameresources.events;
 using ni.game.logic.actions;
-using ni.game.logic.flowcontrol;
 using ni.game.logic.workqueue;
 using ni.game.spots;
 using ni.serialization;
@@ -25,6 +21,10 @@ using ni.utils.calc;
 using ni.utils.math;
 using ni.utils.str;
 using UnityEngine;
+using a;
+using C;
+using c;
+using e;
 
 namespace ni.game.logic.features
 {
@@ -217,7 +217,7 @@ namespace ni.game.logic.features
         {
             if (!Str.isNullOrEmpty(myTimeVarName))
             {
-                return TypeConvert.asFloat(GameContext.blackBoard.getVariable(myTimeVarName).getValue());
+                return TypeConvert.asFloat(GameContext.logicManager.getVariable(myTimeVarName).getValue());
             }
 
             if (myTime != 0)
@@ -235,7 +235,7 @@ namespace ni.game.logic.features
                     if (timeString.StartsWith("$"))
                     {
                         return TypeConvert.asFloat(
-                            GameContext.blackBoard.getVariable(Str.create(timeString.Substring(1)))
+                            GameContext.logicManager.getVariable(Str.create(timeString.Substring(1)))
                                 .getValue());
                     }
 
@@ -314,7 +314,7 @@ namespace ni.game.logic.features
             for (int i = 0; i < costList.Count; i++)
             {
                 CalcVarBase cost = costList[i];
-                if (TypeConvert.asFloat(GameContext.blackBoard.getVariable(cost.getName())
+                if (TypeConvert.asFloat(GameContext.logicManager.getVariable(cost.getName())
                         .getValue()) < TypeConvert.asFloat(cost.getValue()))
                 {
                     return false;
@@ -332,7 +332,7 @@ namespace ni.game.logic.features
         protected bool checkPath(GameEntity entity, Str workerRole = null)
         {
             ActorWorkFeature actorWorkFeature =
-                (ActorWorkFeature)entity.get<ActionCleanupComponent>(ActionCleanupComponent.TypeId).featureContainer.getFeature(
+                (ActorWorkFeature)entity.getComponent<ActionCleanupComponent>(ActionCleanupComponent.TypeId).myGameObjectDescriptor.getFeature(
                     SystemStrings.str_actorWork);
             if (actorWorkFeature != null && actorWorkFeature.getTotalActorsCount() == 0)
             {
@@ -371,8 +371,8 @@ namespace ni.game.logic.features
             {
                 condition = () =>
                 {
-                    WorkState workComponent = entity.get<WorkState>(WorkState.TypeId);
-                    return workComponent != null && workComponent.values.findVariable(SystemStrings.str_acceptedForWork) != null ||
+                    WorkState workComponent = entity.getComponent<WorkState>(WorkState.TypeId);
+                    return workComponent != null && workComponent.values.get(SystemStrings.str_acceptedForWork) != null ||
                            canDoActions();
                 };
             }
@@ -405,7 +405,7 @@ namespace ni.game.logic.features
             for (int i = 0; i < costList.Count; i++)
             {
                 CalcVarBase cost = costList[i];
-                GameContext.blackBoard.getVariable(cost.getName())
+                GameContext.logicManager.getVariable(cost.getName())
                               .dec(TypeConvert.asFloat(cost.getValue()));
             }
         }
@@ -416,7 +416,7 @@ namespace ni.game.logic.features
             for (int i = 0; i < costList.Count; i++)
             {
                 CalcVarBase cost = costList[i];
-                GameContext.blackBoard.getVariable(cost.getName())
+                GameContext.logicManager.getVariable(cost.getName())
                               .inc(TypeConvert.asFloat(cost.getValue()));
             }
         }
@@ -447,7 +447,7 @@ namespace ni.game.logic.features
         /// </summary>
         public virtual void bind(GameEntity entity)
         {
-            ActionCleanupComponent gameObjectDescriptorComponent = entity.get<ActionCleanupComponent>(ActionCleanupComponent.TypeId);
+            ActionCleanupComponent gameObjectDescriptorComponent = entity.getComponent<ActionCleanupComponent>(ActionCleanupComponent.TypeId);
 
             if (myCostVarName != Str.Empty)
             {
@@ -461,7 +461,7 @@ namespace ni.game.logic.features
                 setupIndicator(entity, gameObjectDescriptorComponent);
             }
 
-            WorkState blackboardComponent = entity.get<WorkState>(WorkState.TypeId);
+            WorkState blackboardComponent = entity.getComponent<WorkState>(WorkState.TypeId);
 
             ni.serialization.JsonSerializer.Array conds = myFeatureJson.getArray("conditions");
             if (conds != null)
@@ -479,7 +479,7 @@ namespace ni.game.logic.features
                         Str var = condition.getStr("var");
                         // A variable that is missing or not a string reads as null, so it matches
                         // only when the JSON value is also null.
-                        string value = blackboardComponent.values.findVariable(var) as string;
+                        string value = blackboardComponent.values.get(var) as string;
                         if (condition.getString("op", "") == "!=")
                         {
                             if (value == condition.getString("value", ""))
@@ -582,7 +582,7 @@ namespace ni.game.logic.features
                         {
                             // The cleanup callback calls unlisten on both holders unconditionally,
                             // even if they were already removed after a successful check.
-                            blackboardComponent.values.addVariable(myUnbindKey, SystemStrings.str_unbinded);
+                            blackboardComponent.values.set(myUnbindKey, SystemStrings.str_unbinded);
 
                             holderActionEvent.unlisten();
                             holderBindEvent.unlisten();
@@ -590,8 +590,8 @@ namespace ni.game.logic.features
                     }
                     else if (conditionType == SystemStrings.str_click)
                     {
-                        var interactivityComponent = entity.get<MeshAnimatorComponent>(MeshAnimatorComponent.TypeId);
-                        MeshAnimator meshAnimator = interactivityComponent.meshAnimator();
+                        var interactivityComponent = entity.getComponent<MeshAnimatorComponent>(MeshAnimatorComponent.TypeId);
+                        MeshAnimator meshAnimator = interactivityComponent.getMeshAnimator();
                         meshAnimator.addCollider();
                         Condition cond = new Condition(conditionBlock) {type = conditionType};
 
@@ -617,19 +617,19 @@ namespace ni.game.logic.features
                         meshAnimator.addLBClickListener(leftButtonClickListenerHolder);
                         gameObjectDescriptorComponent.addForCleanup(this, () =>
                         {
-                            blackboardComponent.values.addVariable(myUnbindKey, SystemStrings.str_unbinded);
+                            blackboardComponent.values.set(myUnbindKey, SystemStrings.str_unbinded);
 
                             meshAnimator.removeCollider();
                             meshAnimator.removeLBClickListener(leftButtonClickListenerHolder);
                             meshAnimator.setRBClickListener(null);
-                            entity.get<RendererComponent>(RendererComponent.TypeId).forceUpdate = true;
+                            entity.getComponent<RendererComponent>(RendererComponent.TypeId).forceUpdate = true;
                         });
                     }
                     else if (conditionType == SystemStrings.str_hoverEnter ||
                              conditionType == SystemStrings.str_hoverEnterOnce)
                     {
-                        var interactivityComponent = entity.get<MeshAnimatorComponent>(MeshAnimatorComponent.TypeId);
-                        BaseObject meshAnimator = interactivityComponent.meshAnimator();
+                        var interactivityComponent = entity.getComponent<MeshAnimatorComponent>(MeshAnimatorComponent.TypeId);
+                        BaseObject meshAnimator = interactivityComponent.getMeshAnimator();
                         meshAnimator.addCollider();
                         Condition cond = new Condition(conditionBlock) {type = conditionType};
 
@@ -643,7 +643,7 @@ namespace ni.game.logic.features
                                 new ActionEvent("hoverEnterCondition:" + meshAnimator.getName()));
                             // The condition check and the actions are deferred by a zero-delay
                             // call. The hover event is fired before that call runs.
-                            GameContext.timer.delayCall(0,
+                            GameContext.gameplayJobManager.schedule(0,
                                                         () =>
                                                         {
                                                             if (cond.checkAllConditions())
@@ -662,21 +662,21 @@ namespace ni.game.logic.features
                         meshAnimator.addOnHoverEnterDelegate(hoverDelegate);
                         gameObjectDescriptorComponent.addForCleanup(this, () =>
                         {
-                            blackboardComponent.values.addVariable(myUnbindKey, SystemStrings.str_unbinded);
+                            blackboardComponent.values.set(myUnbindKey, SystemStrings.str_unbinded);
 
                             meshAnimator.removeOnHoverEnterDelegate(hoverDelegate);
                         });
                     }
                     else if (conditionType == SystemStrings.str_hoverLeave)
                     {
-                        var interactivityComponent = entity.get<MeshAnimatorComponent>(MeshAnimatorComponent.TypeId);
-                        BaseObject meshAnimator = interactivityComponent.meshAnimator();
+                        var interactivityComponent = entity.getComponent<MeshAnimatorComponent>(MeshAnimatorComponent.TypeId);
+                        BaseObject meshAnimator = interactivityComponent.getMeshAnimator();
                         meshAnimator.addCollider();
                         Condition cond = new Condition(conditionBlock) {type = conditionType};
 
                         ActionCallback hoverDelegate = () =>
                         {
-                            GameContext.timer.delayCall(0,
+                            GameContext.gameplayJobManager.schedule(0,
                                                                   () =>
                                                                   {
                                                                       if (cond.checkAllConditions())
@@ -691,7 +691,7 @@ namespace ni.game.logic.features
                         meshAnimator.addOnHoverLeaveDelegate(hoverDelegate);
                         gameObjectDescriptorComponent.addForCleanup(this, () =>
                         {
-                            blackboardComponent.values.addVariable(myUnbindKey, SystemStrings.str_unbinded);
+                            blackboardComponent.values.set(myUnbindKey, SystemStrings.str_unbinded);
 
                             meshAnimator.removeOnHoverLeaveDelegate(hoverDelegate);
                         });
@@ -711,7 +711,7 @@ namespace ni.game.logic.features
                         {
                             myTimeVarName = Str.create(timeString.Substring(1));
                             myTime = TypeConvert.asFloat(
-                                GameContext.blackBoard.getVariable(myTimeVarName).getValue());
+                                GameContext.logicManager.getVariable(myTimeVarName).getValue());
                         }
                         else
                         {
@@ -795,7 +795,7 @@ namespace ni.game.logic.features
 
                         gameObjectDescriptorComponent.addForCleanup(this, () =>
                         {
-                            blackboardComponent.values.addVariable(myUnbindKey, SystemStrings.str_unbinded);
+                            blackboardComponent.values.set(myUnbindKey, SystemStrings.str_unbinded);
                             cancelTimerTween(entity);
                         });
                     }
@@ -810,7 +810,7 @@ namespace ni.game.logic.features
 
             // This runs after all triggers are wired, so it clears any unbound marker left by an
             // earlier unbind.
-            blackboardComponent.values.removeVariable(myUnbindKey);
+            blackboardComponent.values.remove(myUnbindKey);
         }
 
         protected void setupIndicator(GameEntity entity, ActionCleanupComponent gameObjectDescriptorComponent)
@@ -818,8 +818,8 @@ namespace ni.game.logic.features
             MeshAnimator indicator = (MeshAnimator)AnimatorRegistry.createFromResource(myIndicator);
             indicator.setSequence(SystemStrings.str_idle0);
 
-            var levelComponent = entity.get<TransformDataComponent2>(TransformDataComponent2.TypeId);
-            BaseObject meshAnimator = levelComponent.meshAnimator();
+            var levelComponent = entity.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId);
+            BaseObject meshAnimator = levelComponent.getBaseObject();
             meshAnimator.addPart(SystemStrings.str_indicator, indicator, Vector3.zero, PartTypeEnum.indicator);
 
             ArrivalCondition condition = null;
@@ -845,7 +845,7 @@ namespace ni.game.logic.features
 
             // The highlight is polled every 250 units of the update timer, and it is also
             // refreshed at once on spot and worker-role events.
-            ScheduledJob updateIndicatorJob = GameContext.updateTimer.delayCall(250,
+            ScheduledJob updateIndicatorJob = GameContext.gameplayJobManager.schedule(250,
                                                      () =>
                                                      {
                                                          updateHighlight(entity, indicator, SystemStrings.str_idle1, SystemStrings.str_idle0,
@@ -870,7 +870,7 @@ namespace ni.game.logic.features
                     TweenFactory.createInstance(indicator, true, 1.0f, 0.0f, 0.5f),
                         }, false).onCompleted(true);
 
-                TweenManager.addTween(showAndHideIndicatorTween);
+                TweenManager.play(showAndHideIndicatorTween);
             }
 
             gameObjectDescriptorComponent.addForCleanup(this, () =>
@@ -882,16 +882,16 @@ namespace ni.game.logic.features
 
                 if (showAndHideIndicatorTween != null)
                 {
-                    TweenManager.removeTween(showAndHideIndicatorTween);
+                    TweenManager.stop(showAndHideIndicatorTween);
                 }
 
 
-                GameContext.updateTimer.removeCall(updateIndicatorJob);
+                GameContext.gameplayJobManager.cancel(updateIndicatorJob);
 
                 meshAnimator.removePart(indicator);
                 // The indicator is destroyed in a deferred call after it is detached, and it is
                 // checked for being alive first because it may already be gone by then.
-                GameContext.updateTimer.delayCall(0, () =>
+                GameContext.gameplayJobManager.schedule(0, () =>
                 {
                     if (indicator.isAlive())
                     {
@@ -957,10 +957,10 @@ namespace ni.game.logic.features
 
         private void setupTimerProgressBar(GameEntity entity, Str timerCondition)
         {
-            var levelComponent = entity.get<TransformDataComponent2>(TransformDataComponent2.TypeId);
+            var levelComponent = entity.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId);
             
-            var gameObjectDescriptorComponent = entity.get<ActionCleanupComponent>(ActionCleanupComponent.TypeId);
-            var blackboardComponent = entity.get<WorkState>(WorkState.TypeId);
+            var gameObjectDescriptorComponent = entity.getComponent<ActionCleanupComponent>(ActionCleanupComponent.TypeId);
+            var blackboardComponent = entity.getComponent<WorkState>(WorkState.TypeId);
 
             // For "always" the bar is shown at once. For "hover" it starts invisible and fades
             // with hover. Any other value creates no bar.
@@ -976,30 +976,30 @@ namespace ni.game.logic.features
                     createProgressBar(entity, blackboardComponent, myStrWorkProgressBar);
                 progressBar.setAlpha(0.0f);
 
-                BaseObject meshAnimator = levelComponent.meshAnimator();
+                BaseObject meshAnimator = levelComponent.getBaseObject();
                 meshAnimator.addCollider();
 
                 ActionCallback hoverEnterDelegate = () =>
                 {
                     // Each fade first destroys the opposite fade tween, so the two never run at
                     // the same time.
-                    GameContext.timer.delayCall(0,
+                    GameContext.gameplayJobManager.schedule(0,
                                 () =>
                                 {
                                     progressBar.getEntity()
                                                .destroyTweenFromTweenComponent(SystemStrings.str_tweenHideProgressBar);
-                                    TweenManager.addTween(setupShowProgressBarTween(progressBar));
+                                    TweenManager.play(setupShowProgressBarTween(progressBar));
                                 }, "show PBar");
                 };
                 meshAnimator.addOnHoverEnterDelegate(hoverEnterDelegate);
                 ActionCallback hoverLeaveDelegate = () =>
                 {
-                    GameContext.timer.delayCall(0,
+                    GameContext.gameplayJobManager.schedule(0,
                                 () =>
                                 {
                                     progressBar.getEntity()
                                                .destroyTweenFromTweenComponent(SystemStrings.str_tweenShowProgressBar);
-                                    TweenManager.addTween(setupHideProgressBarTween(progressBar));
+                                    TweenManager.play(setupHideProgressBarTween(progressBar));
                                 }, "hide PBar");
                 };
 
@@ -1009,7 +1009,7 @@ namespace ni.game.logic.features
                 {
                     progressBar.getEntity().destroyTweenFromTweenComponent(SystemStrings.str_tweenHideProgressBar);
                     progressBar.getEntity().destroyTweenFromTweenComponent(SystemStrings.str_tweenShowProgressBar);
-                    blackboardComponent.values.addVariable(myUnbindKey, SystemStrings.str_unbinded);
+                    blackboardComponent.values.set(myUnbindKey, SystemStrings.str_unbinded);
                     meshAnimator.removeOnHoverEnterDelegate(hoverEnterDelegate);
                     meshAnimator.removeOnHoverLeaveDelegate(hoverLeaveDelegate);
                 });
@@ -1028,7 +1028,7 @@ namespace ni.game.logic.features
                 tween = new NumberTween(0.3f,
                                        progressBar.getAlpha(),
                                        1.0f
-                                       , TweenEase.sineInOut
+                                       , SineEasing.easeInOut
                                        , value => { progressBar.setAlpha((float)value); }, true);
 
                 progressBar.getEntity()
@@ -1037,7 +1037,7 @@ namespace ni.game.logic.features
 
             // The tween is removed before restart, so the caller's addTween does not register it
             // twice.
-            TweenManager.removeTween(tween);
+            TweenManager.stop(tween);
             tween.restart();
 
             return tween;
@@ -1051,7 +1051,7 @@ namespace ni.game.logic.features
                 tween = new NumberTween(0.3f,
                                        progressBar.getAlpha(),
                                        0.0f,
-                                       TweenEase.sineOut, value =>
+                                       SineEasing.easeOut, value =>
                                        {
                                            progressBar.setAlpha((float)value);
                                        }, true);
@@ -1059,7 +1059,7 @@ namespace ni.game.logic.features
                            .addTweenToTweenComponent(SystemStrings.str_tweenHideProgressBar, tween, true);
             }
 
-            TweenManager.removeTween(tween);
+            TweenManager.stop(tween);
             tween.restart();
 
             return tween;
@@ -1069,14 +1069,14 @@ namespace ni.game.logic.features
                                               Str strWorkProgressBar)
         {
             ProgressBarControl progressBar =
-                blackboardComponent.values.findVariable(strWorkProgressBar) as ProgressBarControl;
+                blackboardComponent.values.get(strWorkProgressBar) as ProgressBarControl;
             if (progressBar != null)
             {
                 // Bars are pooled, so one is deactivated and its blackboard entry cleared before
                 // going back to the pool, where a later timer can reuse it.
                 progressBar.setActive(false);
                 ProgressBarControl.pushToPool(progressBar);
-                blackboardComponent.values.removeVariable(strWorkProgressBar);
+                blackboardComponent.values.remove(strWorkProgressBar);
             }
         }
 
@@ -1085,7 +1085,7 @@ namespace ni.game.logic.features
                                               Str strWorkProgressBar)
         {
             ProgressBarControl progressBar =
-                blackboardComponent.values.findVariable(strWorkProgressBar) as ProgressBarControl;
+                blackboardComponent.values.get(strWorkProgressBar) as ProgressBarControl;
             if (progressBar != null)
             {
                 progressBar.setValue(currentWorkPercentage);
@@ -1099,13 +1099,13 @@ namespace ni.game.logic.features
             ProgressBarControl progressBar = ProgressBarControl.getFromPool("UnitWorkProgressBarControl");
             progressBar.setActive(true);
 
-            blackboardComponent.values.addVariable(strWorkProgressBar, progressBar);
+            blackboardComponent.values.set(strWorkProgressBar, progressBar);
 
-            var spatialComponent = entity.get<TransformDataComponent2>(TransformDataComponent2.TypeId);
+            var spatialComponent = entity.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId);
             // The bar sits just above the entity position, rounded to two digits, at a fixed depth
             // of 650.
-            progressBar.transform.position = new Vector3(NIMathUtils.roundXdigits(spatialComponent.X, 2),
-                NIMathUtils.roundXdigits(spatialComponent.Y, 2) + 0.08f, 650f);
+            progressBar.transform.position = new Vector3(NIMathUtils.roundXdigits(spatialComponent.x, 2),
+                NIMathUtils.roundXdigits(spatialComponent.y, 2) + 0.08f, 650f);
             return progressBar;
         }
 
@@ -1116,7 +1116,7 @@ namespace ni.game.logic.features
 
         public bool hasTimerTween(GameEntity entity)
         {
-            return getTimerTweenForFeature(entity.get<WorkState>(WorkState.TypeId), myId) != null;
+            return getTimerTweenForFeature(entity.getComponent<WorkState>(WorkState.TypeId), myId) != null;
         }
 
         protected void createTimerTween(GameEntity entity, float time, bool isRepeatable,
@@ -1125,7 +1125,7 @@ namespace ni.game.logic.features
         {
             // The progress callback finds the bar by name on every tick, so ticks before the bar
             // exists, or after it is removed, do nothing.
-            WorkState blackboardComponent = entity.get<WorkState>(WorkState.TypeId);
+            WorkState blackboardComponent = entity.getComponent<WorkState>(WorkState.TypeId);
             TimerTween tween =
                 new TimerTween(time, (value) => { updateProgressBar(blackboardComponent, value, myStrWorkProgressBar); },
                                tweenCompletedDelegate, isRepeatable, timerCheckpoints);
@@ -1141,7 +1141,7 @@ namespace ni.game.logic.features
 
         public void cancelTimerTween(GameEntity entity)
         {
-            WorkState blackboardComponent = entity.get<WorkState>(WorkState.TypeId);
+            WorkState blackboardComponent = entity.getComponent<WorkState>(WorkState.TypeId);
             var tweenTimer = getTimerTweenForFeature(blackboardComponent, myId);
 
             if (tweenTimer != null)
@@ -1157,7 +1157,7 @@ namespace ni.game.logic.features
         /// </summary>
         public void restartTimerTween(GameEntity entity)
         {
-            WorkState blackboardComponent = entity.get<WorkState>(WorkState.TypeId);
+            WorkState blackboardComponent = entity.getComponent<WorkState>(WorkState.TypeId);
             var tweenTimer = getTimerTweenForFeature(blackboardComponent, myId);
             if (tweenTimer != null)
             {
@@ -1172,7 +1172,7 @@ namespace ni.game.logic.features
         public virtual void unbind(GameEntity entity)
         {
             ActionCleanupComponent gameObjectDescriptorComponent =
-                entity.get<ActionCleanupComponent>(ActionCleanupComponent.TypeId);
+                entity.getComponent<ActionCleanupComponent>(ActionCleanupComponent.TypeId);
 
             // Unbinding goes through the cleanup component, which holds the callbacks that bind
             // and setupIndicator registered for this feature.
@@ -1185,15 +1185,15 @@ namespace ni.game.logic.features
         /// </summary>
         private void addTimer(WorkState blackboardComponent, int id, TimerTween job)
         {
-            KeyedMap<int, TimerTween> dic = blackboardComponent.values.findVariable(str_feature_timerTween) as KeyedMap<int, TimerTween>;
+            KeyedMap<int, TimerTween> dic = blackboardComponent.values.get(str_feature_timerTween) as KeyedMap<int, TimerTween>;
 
             if (dic == null)
             {
                 dic = new KeyedMap<int, TimerTween>();
-                blackboardComponent.values.addVariable(str_feature_timerTween, dic);
+                blackboardComponent.values.set(str_feature_timerTween, dic);
             }
 
-            dic.add(id, job);
+            dic.set(id, job);
         }
 
         private static void removeTimer(WorkState blackboardComponent, int id,
@@ -1201,7 +1201,7 @@ namespace ni.game.logic.features
         {
             removeProgressBar(blackboardComponent, strWorkProgressBar);
 
-            KeyedMap<int, TimerTween> dic = blackboardComponent.values.findVariable(str_feature_timerTween) as KeyedMap<int, TimerTween>;
+            KeyedMap<int, TimerTween> dic = blackboardComponent.values.get(str_feature_timerTween) as KeyedMap<int, TimerTween>;
             if (dic != null)
             {
                 dic.remove(id);
@@ -1209,7 +1209,7 @@ namespace ni.game.logic.features
                 // returns null instead of an empty map.
                 if (dic.Count == 0)
                 {
-                    blackboardComponent.values.removeVariable(str_feature_timerTween);
+                    blackboardComponent.values.remove(str_feature_timerTween);
                 }
             }
         }
@@ -1217,7 +1217,7 @@ namespace ni.game.logic.features
 
         public static TimerTween getTimerTweenForFeature(WorkState blackboardComponent, int id)
         {
-            KeyedMap<int, TimerTween> dic = blackboardComponent.values.findVariable(str_feature_timerTween) as KeyedMap<int, TimerTween>;
+            KeyedMap<int, TimerTween> dic = blackboardComponent.values.get(str_feature_timerTween) as KeyedMap<int, TimerTween>;
             if (dic != null)
             {
                 return dic.get(id);

@@ -40,7 +40,7 @@ namespace ni.game.logic.features
         {
             FeatureBase returnValue;
             var name = featureJson.getStr("name");
-            var fabricMethod = myFeaturesMap.value(name);
+            var fabricMethod = myFeaturesMap.get(name);
             // An unknown or missing name falls back to a plain FeatureBase, so loading never fails
             // on a name that is not registered.
             if (fabricMethod != null)

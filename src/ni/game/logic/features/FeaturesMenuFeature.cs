@@ -129,9 +129,9 @@ namespace ni.game.logic.features
             WorkState blackboardComponent = entity.getComponent<WorkState>(WorkState.TypeId);
             // Opens the menu only while the entity is not accepted for work and click actions are
             // not disabled.
-            if (blackboardComponent.values.value(SystemStrings.str_acceptedForWork) == null && !blackboardComponent.values.getBool(SystemStrings.str_clickActionsDisabled))
+            if (blackboardComponent.values.get(SystemStrings.str_acceptedForWork) == null && !blackboardComponent.values.getBool(SystemStrings.str_clickActionsDisabled))
             {
-                GameContext.eventDispatcher.fireEvent(new FeaturesMenuEvent(this, entity, true));
+                GameContext.eventBus.fireEvent(new FeaturesMenuEvent(this, entity, true));
             }
         }
 
@@ -147,7 +147,7 @@ namespace ni.game.logic.features
             var meshAnimator = transformDataComponent.getBaseObject();
             meshAnimator.addPart(SystemStrings.str_indicator, indicator, UnityEngine.Vector3.zero, PartTypeEnum.indicator, false);
             // Polls every 350 time units: idle1 while the upgrade can be done, idle0 otherwise.
-            var job = GameContext.timerManager.createAndRunJob(350, () =>
+            var job = GameContext.gameplayJobManager.schedule(350, () =>
             {
                 if (condition())
                 {
@@ -159,13 +159,13 @@ namespace ni.game.logic.features
                 }
             }, "updateBuildingIndicator", true);
             // Cleanup stops polling and detaches the part before destroying it.
-            gameObjectDescriptorComponent.addDestroyAction(this, () =>
+            gameObjectDescriptorComponent.addForCleanup(this, () =>
             {
-                GameContext.timerManager.cancel(job);
+                GameContext.gameplayJobManager.cancel(job);
                 meshAnimator.removePart(indicator);
                 // The destroy is deferred to a zero-delay job, and the alive check protects
                 // against an indicator that is already gone by then.
-                GameContext.timerManager.createAndRunJob(0, () =>
+                GameContext.gameplayJobManager.schedule(0, () =>
                 {
                     if (indicator.isAlive())
                     {

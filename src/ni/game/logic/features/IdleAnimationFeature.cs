@@ -6,6 +6,7 @@ using ni.animation.mesh;
 using ni.serialization;
 using ni.utils.str;
 using Synchronization;
+using ni.utils.math;
 
 namespace ni.game.logic.features
 {
@@ -79,31 +80,31 @@ namespace ni.game.logic.features
         /// </summary>
         private void queue(GameEntity entity, MeshAnimatorComponent mac, Animation animation, WorkState bbc)
         {
-            var job = GameContext.timerManager.createAndRunJob(animation.rMin, animation.rMax, () =>
+            var job = GameContext.gameplayJobManager.schedule(NIMathUtils.randomNormal(animation.rMin, animation.rMax), () =>
             {
                 // Plays only if the base sequence is current and the worker is parked; otherwise
                 // it just reschedules.
-                if (mac.getMesh().getCurrentSequenceName() == myBaseAnimation && entity.getComponent<WorkState>(WorkState.TypeId).values.value(SystemStrings.str_worker_parked) != null)
+                if (mac.getMeshAnimator().getCurrentSequenceName() == myBaseAnimation && entity.getComponent<WorkState>(WorkState.TypeId).values.get(SystemStrings.str_worker_parked) != null)
                 {
                     var deltaTimeUpdaterComponent = entity.getComponent<AnimationFinalizer>(AnimationFinalizer.TypeId);
                     deltaTimeUpdaterComponent.Finish(() =>
                     {
-                        mac.getMesh().setSequence(animation.name);
+                        mac.getMeshAnimator().setSequence(animation.name);
                         deltaTimeUpdaterComponent.Complete();
                     }, SequenceSwitchType.Normal);
                     // With a positive idleTime the animation is cut off by a timer; otherwise it
                     // ends after a number of end hooks.
                     if (animation.idleTime > 0)
                     {
-                        var cancelIdleJob = GameContext.timerManager.createAndRunJob(animation.idleTime, () =>
+                        var cancelIdleJob = GameContext.gameplayJobManager.schedule(animation.idleTime, () =>
                         {
                             // Returns to base only if nothing else has replaced the animation in
                             // the meantime.
-                            if (mac.getMesh().getCurrentSequenceName() == animation.name)
+                            if (mac.getMeshAnimator().getCurrentSequenceName() == animation.name)
                             {
                                 deltaTimeUpdaterComponent.Finish(() =>
                                 {
-                                    mac.getMesh().setSequence(myBaseAnimation, mySkipBaseIn);
+                                    mac.getMeshAnimator().setSequence(myBaseAnimation, mySkipBaseIn);
                                     deltaTimeUpdaterComponent.Complete();
                                 }, SequenceSwitchType.Normal);
                             }
@@ -114,7 +115,7 @@ namespace ni.game.logic.features
                     }
                     else
                     {
-                        mac.getMesh().setEndAnimationHook(() =>
+                        mac.getMeshAnimator().setEndAnimationHook(() =>
                         {
                             animation.idleCurrentCount++;
                             // Hook calls are counted against twice idleCount; for example, with
@@ -122,7 +123,7 @@ namespace ni.game.logic.features
                             if (animation.idleCurrentCount >= animation.idleCount * 2)
                             {
                                 animation.idleCurrentCount = 0;
-                                mac.getMesh().setSequence(myBaseAnimation, mySkipBaseIn);
+                                mac.getMeshAnimator().setSequence(myBaseAnimation, mySkipBaseIn);
                             }
                         });
                     }
@@ -131,10 +132,10 @@ namespace ni.game.logic.features
             }, animation.animId.String);
             // Cancels the job already stored under this key so only one pending attempt per
             // animation exists.
-            var cancelJob = bbc.values.value(animation.animId) as ScheduledJob;
+            var cancelJob = bbc.values.get(animation.animId) as ScheduledJob;
             if (cancelJob != null)
             {
-                GameContext.timerManager.cancel(cancelJob);
+                GameContext.gameplayJobManager.cancel(cancelJob);
             }
 
             bbc.values.set(animation.animId, job);
@@ -161,19 +162,19 @@ namespace ni.game.logic.features
             for (int i = 0; i < myAnimations.size(); i++)
             {
                 Animation animation = myAnimations.get(i);
-                var cancelJob = blackboardComponent.values.value(animation.animId) as ScheduledJob;
+                var cancelJob = blackboardComponent.values.get(animation.animId) as ScheduledJob;
                 if (cancelJob != null)
                 {
-                    GameContext.timerManager.cancel(cancelJob);
-                    blackboardComponent.values.removeValue(animation.animId);
+                    GameContext.gameplayJobManager.cancel(cancelJob);
+                    blackboardComponent.values.remove(animation.animId);
                 }
             }
 
-            var job = blackboardComponent.values.value(cancelIdle) as ScheduledJob;
+            var job = blackboardComponent.values.get(cancelIdle) as ScheduledJob;
             if (job != null)
             {
-                GameContext.timerManager.cancel(job);
-                blackboardComponent.values.removeValue(cancelIdle);
+                GameContext.gameplayJobManager.cancel(job);
+                blackboardComponent.values.remove(cancelIdle);
             }
 
             base.unbind(entity);

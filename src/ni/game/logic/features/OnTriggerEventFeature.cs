@@ -33,7 +33,7 @@ namespace ni.game.logic.features
         {
             base.bind(entity);
             var blackboardComponent = entity.getComponent<WorkState>(WorkState.TypeId);
-            IListenerHolder listener = blackboardComponent.values.value(str_OnTriggerEventFeatureData) as IListenerHolder;
+            IListenerHolder listener = blackboardComponent.values.get(str_OnTriggerEventFeatureData) as IListenerHolder;
             // Dropping an earlier listener stops the actions from running twice after a second
             // bind.
             if (listener != null)
@@ -42,7 +42,7 @@ namespace ni.game.logic.features
             }
             blackboardComponent.values.set(
                                         str_OnTriggerEventFeatureData, 
-                                        GameContext.eventDispatcher.registerListener<TriggerCompletedEvent>(
+                                        GameContext.eventBus.registerListener<TriggerCompletedEvent>(
                                             action =>
                                             {
                                                 if (action.TRIGGER_ACTION.Equals(myTriggerEvent.String))
@@ -53,7 +53,7 @@ namespace ni.game.logic.features
                                                     {
                                                         // The listener is read again from the blackboard, so
                                                         // the one registered below is the one dropped.
-                                                        listener = (IListenerHolder)blackboardComponent.values.value(str_OnTriggerEventFeatureData);
+                                                        listener = (IListenerHolder)blackboardComponent.values.get(str_OnTriggerEventFeatureData);
                                                         if (listener != null)
                                                         {
                                                             listener.unlisten();
@@ -68,11 +68,11 @@ namespace ni.game.logic.features
         {
             base.unbind(entity);
             var blackboardComponent = entity.getComponent<WorkState>(WorkState.TypeId);
-            IListenerHolder listener = blackboardComponent.values.value(str_OnTriggerEventFeatureData) as IListenerHolder;
+            IListenerHolder listener = blackboardComponent.values.get(str_OnTriggerEventFeatureData) as IListenerHolder;
             if (listener != null)
             {
                 listener.unlisten();
-                blackboardComponent.values.removeValue(str_OnTriggerEventFeatureData);
+                blackboardComponent.values.remove(str_OnTriggerEventFeatureData);
             }
         }
     }

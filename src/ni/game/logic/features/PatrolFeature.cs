@@ -82,8 +82,8 @@ namespace ni.game.logic.features
             // Patrol starts only when both marks are named, found and resolve to two different
             // nearest spots.
             if (ni.utils.str.Str.isNullOrEmpty(myDotNameA) || ni.utils.str.Str.isNullOrEmpty(myDotNameB)) return;
-            var spotMarkA = BlockerComponent.findDotByName(entity, myDotNameA);
-            var spotMarkB = BlockerComponent.findDotByName(entity, myDotNameB);
+            var spotMarkA = BlockerComponent.findDotByIdAndData(entity, myDotNameA);
+            var spotMarkB = BlockerComponent.findDotByIdAndData(entity, myDotNameB);
 
             if (spotMarkA == null || spotMarkB == null) return;
 
@@ -109,12 +109,12 @@ namespace ni.game.logic.features
                 // The speed becomes 0 while moving is disabled or the entity is accepted for work,
                 // which holds the patrol without cancelling it.
                 if (isSpeedChanged)
-                    entity.getComponent<MoveSpeedComponent>(MoveSpeedComponent.TypeId).GetSpeed = () =>
+                    entity.getComponent<MoveSpeedComponent>(MoveSpeedComponent.TypeId).speedProvider = () =>
                             {
                                 var blackboard = entity.getComponent<WorkState>(WorkState.TypeId);
                                 if (blackboard != null)
                                 {
-                                    if (blackboard.values.value(SystemStrings.str_disableMoving) != null || blackboard.values.value(SystemStrings.str_acceptedForWork) != null)
+                                    if (blackboard.values.get(SystemStrings.str_disableMoving) != null || blackboard.values.get(SystemStrings.str_acceptedForWork) != null)
                                     {
                                         return 0f;
                                     }
@@ -127,10 +127,10 @@ namespace ni.game.logic.features
                 var pathFollowerComponent = entity.getComponent<PathFollowerComponent>(PathFollowerComponent.TypeId);
                 // Removes the arrival listener left by an earlier bind so two loops never run
                 // together.
-                TimedListener listenerBase = blackboardComponent.values.value(str_listenerPatrol) as TimedListener;
+                TimedListener listenerBase = blackboardComponent.values.get(str_listenerPatrol) as TimedListener;
                 if (listenerBase != null)
                 {
-                    GameContext.timerManager.removeListener(listenerBase);
+                    GameContext.gameplayJobManager.removeListener(listenerBase);
                 }
 
                 ScheduledJob idleJob = null;
@@ -148,7 +148,7 @@ namespace ni.game.logic.features
                             if (!pathFollowerComponent.hasDestination)
                             {
                                 toA = false;
-                                GameContext.timerManager.removeListener(listenerA);
+                                GameContext.gameplayJobManager.removeListener(listenerA);
 
                                 List<Node<SpotNode>> path = getPathToSpot(lo, spotA, spotB);
                                 // With a positive waitTime the character idles first and moves
@@ -156,7 +156,7 @@ namespace ni.game.logic.features
                                 if (myWaitTime > 0)
                                 {
                                     setIdleSequence(orientationComponent, meshAnimatorComponent);
-                                    idleJob = GameContext.timerManager.createAndRunJob(myWaitTime, () =>
+                                    idleJob = GameContext.gameplayJobManager.schedule(myWaitTime, () =>
                                             {
                                                 startPatrol(pathFollowerComponent, path, meshAnimatorComponent, blackboardComponent, listenerB);
                                             }, "idleJobPatrol");
@@ -173,14 +173,14 @@ namespace ni.game.logic.features
                             if (!pathFollowerComponent.hasDestination)
                             {
                                 toA = true;
-                                GameContext.timerManager.removeListener(listenerB);
+                                GameContext.gameplayJobManager.removeListener(listenerB);
 
                                 List<Node<SpotNode>> path = getPathToSpot(lo, spotB, spotA);
 
                                 if (myWaitTime > 0)
                                 {
                                     setIdleSequence(orientationComponent, meshAnimatorComponent);
-                                    idleJob = GameContext.timerManager.createAndRunJob(myWaitTime, () =>
+                                    idleJob = GameContext.gameplayJobManager.schedule(myWaitTime, () =>
                                             {
                                                 startPatrol(pathFollowerComponent, path, meshAnimatorComponent, blackboardComponent, listenerA);
                                             }, "idleJobPatrol");
@@ -191,7 +191,7 @@ namespace ni.game.logic.features
                             }
                         });
 
-                IListenerHolder checkMarkListener = GameContext.eventDispatcher.registerListener<CheckMarkEvent>(
+                IListenerHolder checkMarkListener = GameContext.eventBus.registerListener<CheckMarkEvent>(
                     (evt) =>
                     {
                         if (evt.targetEntity == entity)
@@ -203,14 +203,14 @@ namespace ni.game.logic.features
                                 // the arrival listener is removed so the leg does not continue.
                                 if (!pathFollowerComponent.hasDestination)
                                 {
-                                    GameContext.timerManager.cancel(blackboardComponent.values.value(str_idleJobPatrol) as ScheduledJob);
+                                    GameContext.gameplayJobManager.cancel(blackboardComponent.values.get(str_idleJobPatrol) as ScheduledJob);
                                 }
                                 else
                                 {
                                     if (toA)
-                                        GameContext.timerManager.removeListener(listenerA);
+                                        GameContext.gameplayJobManager.removeListener(listenerA);
                                     else
-                                        GameContext.timerManager.removeListener(listenerB);
+                                        GameContext.gameplayJobManager.removeListener(listenerB);
                                 }
                             }
                             if (evt.isCanceled)
@@ -220,7 +220,7 @@ namespace ni.game.logic.features
                                 setRunSequence(meshAnimatorComponent);
                                 List<Node<SpotNode>> pathToSpot;
                                 TimedListener listenerHolder;
-                                var currentSpot = lo.findNearestSpot(transformDataComponent.GetPosition());
+                                var currentSpot = lo.findNearestSpot(transformDataComponent.getPosition());
                                 if (toA)
                                 {
                                     pathToSpot = getPathToSpot(lo, currentSpot, spotA);
@@ -235,7 +235,7 @@ namespace ni.game.logic.features
                             }
                         }
                     });
-                gameObjectDescriptorComponent.addDestroyAction(this, () =>
+                gameObjectDescriptorComponent.addForCleanup(this, () =>
                     {
                         if (checkMarkListener != null)
                         {
@@ -244,7 +244,7 @@ namespace ni.game.logic.features
                     });
 
                 // The first leg always runs from the nearest spot to A.
-                var currentSpot1 = lo.findNearestSpot(transformDataComponent.GetPosition());
+                var currentSpot1 = lo.findNearestSpot(transformDataComponent.getPosition());
                 List<Node<SpotNode>> path1 = getPathToSpot(lo, currentSpot1, spotA);
                 startPatrol(pathFollowerComponent, path1, meshAnimatorComponent, blackboardComponent, listenerA);
             }
@@ -262,15 +262,15 @@ namespace ni.game.logic.features
             sendOnPath(pathFollowerComponent, path);
             setRunSequence(meshAnimatorComponent);
             blackboardComponent.values.set(str_listenerPatrol, listener);
-            GameContext.timerManager.addListener(listener);
+            GameContext.gameplayJobManager.addListener(listener);
         }
 
         private void setRunSequence(MeshAnimatorComponent meshAnimatorComponent)
         {
             if (ni.utils.str.Str.isNullOrEmpty(mySequenceRun))
-                meshAnimatorComponent.getMesh().setSequence(SystemStrings.str_run0);
+                meshAnimatorComponent.getMeshAnimator().setSequence(SystemStrings.str_run0);
             else
-                meshAnimatorComponent.getMesh().setSequence(mySequenceRun);
+                meshAnimatorComponent.getMeshAnimator().setSequence(mySequenceRun);
         }
 
         private void setIdleSequence(CameraComponent orientationComponent, MeshAnimatorComponent meshAnimatorComponent, int idleSequenceIndex = 0)
@@ -286,17 +286,17 @@ namespace ni.game.logic.features
                     var idleSequence = utils.str.Str.create(myIdleSequences[idleSequenceIndex]);
                     if (!ni.utils.str.Str.isNullOrEmpty(idleSequence))
                     {
-                        meshAnimatorComponent.getMesh().setSequence(idleSequence);
+                        meshAnimatorComponent.getMeshAnimator().setSequence(idleSequence);
                     }
 
                     if (myIdleCamera[idleSequenceIndex] > -1 && orientationComponent != null)
                     {
-                        orientationComponent.setCameraIndex(myIdleCamera[idleSequenceIndex], meshAnimatorComponent.getMesh().getCamerasCount());
+                        orientationComponent.setCameraIndex(myIdleCamera[idleSequenceIndex], meshAnimatorComponent.getMeshAnimator().getCamerasCount());
                     }
                 }
             }
             else
-                meshAnimatorComponent.getMesh().setSequence(SystemStrings.str_idle);
+                meshAnimatorComponent.getMeshAnimator().setSequence(SystemStrings.str_idle);
         }
 
         /// <summary>
@@ -312,7 +312,7 @@ namespace ni.game.logic.features
                 pathFollowerComponent.myPath.Add(node.getValue().myPosition);
                 if (node.getValue().myEntity != null)
                 {
-                    pathFollowerComponent.usedSpot = node.getValue();
+                    pathFollowerComponent.myLastSpotNode = node.getValue();
 
                 }
             }
@@ -338,15 +338,15 @@ namespace ni.game.logic.features
             var pathFollowerComponent = entity.getComponent<PathFollowerComponent>(PathFollowerComponent.TypeId);
             pathFollowerComponent.reset();
             var blackboardComponent = entity.getComponent<WorkState>(WorkState.TypeId);
-            TimedListener listener = blackboardComponent.values.value(str_listenerPatrol) as TimedListener;
+            TimedListener listener = blackboardComponent.values.get(str_listenerPatrol) as TimedListener;
             if(listener!=null)
             {
-                GameContext.timerManager.removeListener(listener);
+                GameContext.gameplayJobManager.removeListener(listener);
             }
-            blackboardComponent.values.removeValue(str_listenerPatrol);
+            blackboardComponent.values.remove(str_listenerPatrol);
 
-            GameContext.timerManager.cancel(blackboardComponent.values.value(str_idleJobPatrol) as ScheduledJob);
-            blackboardComponent.values.removeValue(str_idleJobPatrol);
+            GameContext.gameplayJobManager.cancel(blackboardComponent.values.get(str_idleJobPatrol) as ScheduledJob);
+            blackboardComponent.values.remove(str_idleJobPatrol);
 
         }
     }

@@ -5,23 +5,22 @@ using ni.animation.mesh;
 using ni.game.based;
 using ni.game.gameresources.events;
 using ni.game.logic.features;
-using ni.game.resources;
 using ni.game.spots;
 using ni.game.units;
 using ni.utils;
 using ni.utils.draw;
 using ni.utils.str;
 using UnityEngine;
-using ni.game.gameresources.attributes;
 using ni.serialization;
 using ni.algo.graph;
-using ni.game.logic.workqueue.actorpath;
-using ni.utils.b2d;
 using ni.game.logic;
 using App.Settings;
 using Behaviours;
 using LevelEditing;
 using Synchronization;
+using a;
+using C;
+using e;
 
 namespace ni.game.logic.workqueue
 {
@@ -60,43 +59,43 @@ namespace ni.game.logic.workqueue
                 UnitWorkQueue.incWorker(myRole, entity);
 
                 UnitsManager.insertBrain(entity, AIEngine.getBTree(SystemStrings.str_idle));
-                ActionCleanupComponent actorWorkerComponent = entity.get<ActionCleanupComponent>(ActionCleanupComponent.TypeId);
-                GameContext.actors.getRoleTypeHandler(actorWorkerComponent.myGameObjectDescriptor.getRoleType()).Invoke(entity, myRole);
+                ActionCleanupComponent actorWorkerComponent = entity.getComponent<ActionCleanupComponent>(ActionCleanupComponent.TypeId);
+                GameContext.entityManager.getRoleTypeHandler(actorWorkerComponent.myGameObjectDescriptor.getRoleType()).Invoke(entity, myRole);
 
-                TransformDataComponent2 tdcWorker = entity.get<TransformDataComponent2>(TransformDataComponent2.TypeId);
-                WorkState attributeMapComponent = entity.get<WorkState>(WorkState.TypeId);
+                TransformDataComponent2 tdcWorker = entity.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId);
+                WorkState attributeMapComponent = entity.getComponent<WorkState>(WorkState.TypeId);
                 attributeMapComponent.values.set(str_worker_parked, true);
                 tdcWorker.recalcTransform();
 
-                CameraComponent cameraSequenceFeature = entity.get<CameraComponent>(CameraComponent.TypeId);
-                MeshAnimatorComponent acWorker = entity.get<MeshAnimatorComponent>(MeshAnimatorComponent.TypeId);
+                CameraComponent cameraSequenceFeature = entity.getComponent<CameraComponent>(CameraComponent.TypeId);
+                MeshAnimatorComponent acWorker = entity.getComponent<MeshAnimatorComponent>(MeshAnimatorComponent.TypeId);
                 cameraSequenceFeature
-                    .selectCamera(acWorker.get().getCameraIndex(), acWorker.get().getCamerasCount());
+                    .setCameraIndex(acWorker.getMeshAnimator().getCameraIndex(), acWorker.getMeshAnimator().getCamerasCount());
                 // The starting camera and position are stored so the worker can return to them
                 // later.
-                UnitWorkQueue.storeInitialCameraAndPosition(attributeMapComponent, acWorker.get().getCameraIndex(), tdcWorker.getWorldPosition(), acWorker.get().getCurrentSequenceIndex());
+                UnitWorkQueue.storeInitialCameraAndPosition(attributeMapComponent, acWorker.getMeshAnimator().getCameraIndex(), tdcWorker.getWorldPosition(), acWorker.getMeshAnimator().getCurrentSequenceIndex());
 
                 BaseObject workerBase = BaseObject.createObject<BaseObject>(null, true);
                 myWorkerBaseEntity = workerBase.getEntity();
-                myWorkerBaseEntity.add(GameContext.world.createComponent<TemplateComponent>());
-                TransformDataComponent2 tdcWorkerBase = myWorkerBaseEntity.get<TransformDataComponent2>(TransformDataComponent2.TypeId);
-                tdcWorkerBase.set(workerBase);
+                myWorkerBaseEntity.add(GameContext.engine.createComponent<TemplateComponent>());
+                TransformDataComponent2 tdcWorkerBase = myWorkerBaseEntity.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId);
+                tdcWorkerBase.setDrawer(workerBase);
                 workerBase.name = "WORKERBASE: " + myRole;
                 ((EELevelObject)LevelObject.getLevelObject()).getGridLayer().addChild(workerBase, Vector3.zero, false);
                 tdcWorkerBase.ownerLocalPositionX = tdcWorker.ownerLocalPositionX;
                 tdcWorkerBase.ownerLocalPositionY = tdcWorker.ownerLocalPositionY;
                 // put the worker base at the worker's depth
-                GameContext.beforeUpdate.addActionBeforeUpdate(0,
+                GameContext.gameplayJobManager.schedule(0,
                     new JobCallback(() =>
                     {
                         // Read here rather than at bind time, so the base uses the worker's depth
                         // as it is on the next update.
-                        tdcWorkerBase.ownerLocalPositionZ = tdcWorker.getBaseObject()._sys_transform.localPosition.z;
-                        GameContext.events.fireEvent(new ActionEvent("registerWorkerRole"));
+                        tdcWorkerBase.ownerLocalPositionZ = tdcWorker.getBaseObject().transform.localPosition.z;
+                        GameContext.eventBus.fireEvent(new ActionEvent("registerWorkerRole"));
                     }), "create worker base", false, 0);
             }
 
-            GameContext.events.fireEvent(new WorkerBaseFeatureEvent(entity, this));
+            GameContext.eventBus.fireEvent(new WorkerBaseFeatureEvent(entity, this));
         }
 
         public override void unbind(GameEntity entity)
@@ -154,7 +153,7 @@ namespace ni.game.logic.workqueue
         {
             if (myShowImpassablePath != null)
             {
-                GameContext.scheduler.removeDelegateProcessor(myShowImpassablePath);
+                GameContext.gameplayJobManager.cancel(myShowImpassablePath);
                 myShowImpassablePath = null;
             }
 
@@ -163,7 +162,7 @@ namespace ni.game.logic.workqueue
                 for (Int32 i = 0; i < myCreateImpassablePath.Count; i++)
                 {
                     ScheduledJob delegateProcessor = myCreateImpassablePath[i];
-                    GameContext.scheduler.removeDelegateProcessor(delegateProcessor);
+                    GameContext.gameplayJobManager.cancel(delegateProcessor);
                 }
 
                 myCreateImpassablePath.Clear();
@@ -171,7 +170,7 @@ namespace ni.game.logic.workqueue
 
             for (Int32 i = 0; i < myImpossiblePath.Count; i++)
             {
-                GameContext.world.destroyEntity(myImpossiblePath[i]);
+                GameContext.engine.destroyEntity(myImpossiblePath[i]);
             }
 
             myImpossiblePath.Clear();
@@ -219,12 +218,12 @@ namespace ni.game.logic.workqueue
             }
             else
             {
-                GameObjectDescriptor descriptor = GameContext.actors.getDescriptor(workerRole);
+                GameObjectDescriptor descriptor = GameContext.entityManager.getDescriptor(workerRole);
                 if (descriptor != null && descriptor.getBaseRole() != null)
                 {
                     foreach(Str baseRole in descriptor.getBaseRole())
                     {
-                        List<GameEntity> entities = GameContext.actors.getEntitiesWithRole(baseRole);
+                        List<GameEntity> entities = GameContext.entityManager.getEntitiesWithRole(baseRole);
                         if (entities.Count > 0)
                         {
                             path = findPath(entities[0], itemToWorkOn, null, searchPathToDot);
@@ -266,11 +265,11 @@ namespace ni.game.logic.workqueue
                         for (Int32 i = 0; i < blockers.Count; i++)
                         {
                             GameEntity blockerEntity = blockers[i];
-                            Tween blockerTween = EntityUtils.getTweenFromTweenComponent(blockerEntity, TweenFactory.highlightKey);
+                            Tween blockerTween = blockerEntity.getTweenFromTweenComponent(TweenFactory.highlightKey);
                             if (blockerTween == null)
                             {
                                 blockerTween = TweenFactory.pulse(blockerEntity, true);
-                                EntityUtils.addTweenToTweenComponent(blockerEntity, TweenFactory.highlightKey, blockerTween, false);
+                                blockerEntity.addTweenToTweenComponent(TweenFactory.highlightKey, blockerTween, false);
                             }
                             blockerTween.start();
                             TweenManager.play(blockerTween);
@@ -292,7 +291,7 @@ namespace ni.game.logic.workqueue
                     // The whole display is torn down 1000 time units after it starts. The handle
                     // is cleared first so destroyImpossiblePath does not remove the job that is
                     // currently running.
-                    myShowImpassablePath = GameContext.scheduler.addDelegateProcessor(1000,
+                    myShowImpassablePath = GameContext.gameplayJobManager.schedule(1000,
                         new JobCallback(() =>
                         {
                             myShowImpassablePath = null;
@@ -375,10 +374,10 @@ namespace ni.game.logic.workqueue
             }
 
             EELevelObject eeLevelObject = (EELevelObject)LevelObject.getLevelObject();
-            Vector3 startPosition = from.get<TransformDataComponent2>(TransformDataComponent2.TypeId).getWorldPosition();
+            Vector3 startPosition = from.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId).getWorldPosition();
             Spot myFromSpot = eeLevelObject.findNearestSpot(startPosition);
 
-            TransformDataComponent2 transformDataComponent = to.get<TransformDataComponent2>(TransformDataComponent2.TypeId);
+            TransformDataComponent2 transformDataComponent = to.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId);
             if (transformDataComponent == null)
             {
                 return null;
@@ -391,7 +390,7 @@ namespace ni.game.logic.workqueue
 
             if (searchPathToDot && interactionDot != null)
             {
-                desiredPosition = BlockerComponent.getInteractionDotInSpace(to, interactionDot, transformDataComponent, false);
+                desiredPosition = BlockerComponent.calculatePositionFromEntityToSpace(to, interactionDot, transformDataComponent, false);
                 desiredSpot = eeLevelObject.findNearestSpot(desiredPosition);
             }
             else
@@ -426,7 +425,7 @@ namespace ni.game.logic.workqueue
                 if (!Str.isNullOrEmpty(interactionDotName))
                 {
                     myDotsResult.Clear();
-                    BlockerComponent dotsComponent = to.get<BlockerComponent>(BlockerComponent.TypeId);
+                    BlockerComponent dotsComponent = to.getComponent<BlockerComponent>(BlockerComponent.TypeId);
                     dotsComponent.lookup(myDotsResult);
                     // remove all extra interaction dots
                     for (Int32 i = myDotsResult.Count - 1; i >= 0; i--)
@@ -467,7 +466,7 @@ namespace ni.game.logic.workqueue
                         myDotsPositionsResult.clear();
                         for (Int32 i = 0; i < myDotsResult.Count; i++)
                         {
-                            myDotsPositionsResult.add(BlockerComponent.getInteractionDotInSpace(to, myDotsResult[i], transformDataComponent, false));
+                            myDotsPositionsResult.add(BlockerComponent.calculatePositionFromEntityToSpace(to, myDotsResult[i], transformDataComponent, false));
                         }
                         // The returned index is valid for both myDotsResult and
                         // myDotsPositionsResult because both were filled in the same order.
@@ -504,7 +503,7 @@ namespace ni.game.logic.workqueue
         {
             // Waypoints appear one after another, 5 units apart. For example, index 4 is shown at
             // 20.
-            ScheduledJob delegateProcessor = GameContext.scheduler.addDelegateProcessor(5 * index, new JobCallback(() => { _createWayPoint(path, index); }), "show waypoints", false, 0);
+            ScheduledJob delegateProcessor = GameContext.gameplayJobManager.schedule(5 * index, new JobCallback(() => { _createWayPoint(path, index); }), "show waypoints", false, 0);
             myCreateImpassablePath.Add(delegateProcessor);
         }
 
@@ -512,7 +511,7 @@ namespace ni.game.logic.workqueue
         {
             GameEntity e = EELevelObject.createEntityForAnimator(str_wrongpoint, SystemStrings.str_idle0, null);
 
-            BaseObject ta = e.get<TransformDataComponent2>(TransformDataComponent2.TypeId).getBaseObject();
+            BaseObject ta = e.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId).getBaseObject();
             Vector3 position = path[index].getValue().myPosition;
             // Once a blocked spot is drawn, the flag stays set, so every later waypoint of this
             // display is also red.
@@ -545,7 +544,7 @@ namespace ni.game.logic.workqueue
                 }
             }
 
-            TweenComponent tweenComponent = e.get<TweenComponent>(TweenComponent.TypeId);
+            TweenComponent tweenComponent = e.getComponent<TweenComponent>(TweenComponent.TypeId);
 
             if (tweenComponent != null)
             {
@@ -629,7 +628,7 @@ namespace ni.game.logic.workqueue
                 return false;
             }
 
-            GameObjectDescriptor gameObjectDescriptor = GameContext.actors.getDescriptor(actorRole);
+            GameObjectDescriptor gameObjectDescriptor = GameContext.entityManager.getDescriptor(actorRole);
             if (gameObjectDescriptor != null && gameObjectDescriptor.isIgnoreSpots())
             {
                 return true;
@@ -706,11 +705,11 @@ namespace ni.game.logic.workqueue
         /// </summary>
         public bool processWorkRequest(AddEntityToQueueEvent evt, List<Node<SpotNode>> path, Entity worker)
         {
-            BlackboardState roleComponent = worker.get<BlackboardState>(BlackboardState.TypeId);
+            BlackboardState roleComponent = worker.getComponent<BlackboardState>(BlackboardState.TypeId);
             
             roleComponent.blackboard.setRootTask(AIEngine.getBTree(SystemStrings.str_runToWork));
-            MeshAnimator skin = worker.get<MeshAnimatorComponent>(MeshAnimatorComponent.TypeId).get();
-            ActionCleanupComponent actorWorkerComponent = worker.get<ActionCleanupComponent>(ActionCleanupComponent.TypeId);
+            MeshAnimator skin = worker.getComponent<MeshAnimatorComponent>(MeshAnimatorComponent.TypeId).getMeshAnimator();
+            ActionCleanupComponent actorWorkerComponent = worker.getComponent<ActionCleanupComponent>(ActionCleanupComponent.TypeId);
             Str actorRole = actorWorkerComponent.myGameObjectDescriptor.getRole();
             // Falls back to the default run sequence when the first actor data for this role sets
             // none.
@@ -723,7 +722,7 @@ namespace ni.game.logic.workqueue
                 skin.setSequence(evt.getActorData(actorRole, 0).myActorRunSequence, SequenceSwitchType.Normal);
             }
 
-            PathFollowerComponent pathFollowerComponent = worker.get<PathFollowerComponent>(PathFollowerComponent.TypeId);
+            PathFollowerComponent pathFollowerComponent = worker.getComponent<PathFollowerComponent>(PathFollowerComponent.TypeId);
             pathFollowerComponent.reset();
             pathFollowerComponent.myPaused = true;
             skin.setActive(true);
@@ -750,21 +749,21 @@ namespace ni.game.logic.workqueue
                 }
             }
 
-            SpeedComponent tweenWorkerRunComponent = worker.get<SpeedComponent>(SpeedComponent.TypeId);
+            SpeedComponent tweenWorkerRunComponent = worker.getComponent<SpeedComponent>(SpeedComponent.TypeId);
             tweenWorkerRunComponent.myAddEntityToQueueEvent = evt;
             tweenWorkerRunComponent.myWorkerBaseFeature = this;
             tweenWorkerRunComponent.bFinishedMove = false;
-            tweenWorkerRunComponent.myActorWorkerComponent = evt.myEntity.get<ActionCleanupComponent>(ActionCleanupComponent.TypeId);
+            tweenWorkerRunComponent.myActorWorkerComponent = evt.myEntity.getComponent<ActionCleanupComponent>(ActionCleanupComponent.TypeId);
 
             roleComponent.blackboard.setBoolVar(SystemStrings.str_IsRunningToWork, true);
-            GameContext.events.fireEvent(new WorkerRunningToEntity(worker, actorRole, evt.myEntity));
+            GameContext.eventBus.fireEvent(new WorkerRunningToEntity(worker, actorRole, evt.myEntity));
 
             return true;
         }
 
         private static bool getTargetForUnitWithoutBase(Entity target, out Vector2 targetPosition, out Bounds boundsTarget)
         {
-            ActionCleanupComponent acTarget = target.get<ActionCleanupComponent>(ActionCleanupComponent.TypeId);
+            ActionCleanupComponent acTarget = target.getComponent<ActionCleanupComponent>(ActionCleanupComponent.TypeId);
             
             if (!(acTarget.myGameObjectDescriptor.getFeature(SystemStrings.str_workerBase) is WorkerBaseFeature))
             {
@@ -834,13 +833,13 @@ namespace ni.game.logic.workqueue
                 return false;
             }
 
-            TransformDataComponent2 tdcWorker = worker.get<TransformDataComponent2>(TransformDataComponent2.TypeId);
+            TransformDataComponent2 tdcWorker = worker.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId);
             if (tdcWorker == null)
             {
                 throw new NullComponentException("tdcWorker cannot be null");
             }
             Vector2 wp = BlockerComponent.getDesiredPosition(worker, null);
-            TransformDataComponent2 tdcTarget = target.get<TransformDataComponent2>(TransformDataComponent2.TypeId);
+            TransformDataComponent2 tdcTarget = target.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId);
             if (tdcTarget == null)
             {
                 throw new NullComponentException("tdcTarget cannot be null");

@@ -1,0 +1,65 @@
+using Behaviours;
+using c;
+using LevelEditing;
+using ni.animation.mesh;
+using ni.game.based;
+using ni.utils.str;
+using UnityEngine;
+
+namespace App.Settings
+{
+	/// <summary>
+	/// The game's ready-made tweens.
+	/// </summary>
+	public static class TweenFactory
+	{
+		/// <summary>The name a blocker's highlight pulse is kept under in its tween component.</summary>
+		public static readonly Str highlightKey = Str.create("highlight");
+
+		/// <summary>Fades the animator's alpha from one value to another over the seconds.</summary>
+		public static Tween createInstance(MeshAnimator target, bool isGameplay, float from, float to, float duration)
+		{
+			return new NumberTween(duration, from, to, EasingFunctions.linear, value => target.setAlpha((float)value), isGameplay);
+		}
+
+		/// <summary>Fades the entity's animator to the alpha over the seconds (from transparent when asked).</summary>
+		public static Tween alpha(GameEntity entity, float duration, float alpha, bool isGameplay, bool fromTransparent)
+		{
+			MeshAnimatorComponent animator = entity.getComponent<MeshAnimatorComponent>(MeshAnimatorComponent.TypeId);
+			if (animator == null)
+				return null;
+			return createInstance(animator.getMeshAnimator(), isGameplay, fromTransparent ? 0f : 1f, alpha, duration);
+		}
+
+		/// <summary>Scales the entity's picture up and back, once.</summary>
+		private static Tween scaleUpAndBack(GameEntity entity, float scale, float seconds, bool isGameplay)
+		{
+			Transform view = entity.getComponent<e.TransformDataComponent2>(e.TransformDataComponent2.TypeId).getBaseObject().transform;
+			Vector3 size = view.localScale;
+			return new NumberTween(seconds, 0f, 1f, EasingFunctions.linear, value =>
+			{
+				float t = (float)value;
+				float factor = 1f + (scale - 1f) * (1f - System.Math.Abs(2f * t - 1f));
+				view.localScale = new Vector3(size.x * factor, size.y * factor, size.z);
+			}, isGameplay);
+		}
+
+		/// <summary>A looping pulse that draws the eye to a blocker.</summary>
+		public static Tween pulse(GameEntity entity, bool isGameplay)
+		{
+			return scaleUpAndBack(entity, 1.15f, 0.6f, isGameplay).onCompleted(true);
+		}
+
+		/// <summary>The bounce of a boosted entity.</summary>
+		public static Tween createBounceTween(GameEntity entity, bool isGameplay)
+		{
+			return scaleUpAndBack(entity, 1.1f, 0.4f, isGameplay);
+		}
+
+		/// <summary>The bounce of a clicked entity.</summary>
+		public static Tween createClickTween(GameEntity entity, bool isGameplay)
+		{
+			return scaleUpAndBack(entity, 1.05f, 0.2f, isGameplay);
+		}
+	}
+}

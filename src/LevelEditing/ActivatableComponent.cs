@@ -1,0 +1,20 @@
+using a;
+using Behaviours;
+
+namespace LevelEditing
+{
+	/// <summary>
+	/// Whether an entity may be switched on and off; a locked one keeps its state.
+	/// </summary>
+	public class ActivatableComponent : ComponentKey
+	{
+		public static readonly int TypeId = P.A(typeof(ActivatableComponent)).A();
+
+		public bool myEnableLocked;
+
+		public override void Reset()
+		{
+			myEnableLocked = false;
+		}
+	}
+}

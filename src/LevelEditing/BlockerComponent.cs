@@ -1,0 +1,120 @@
+using System.Collections.Generic;
+using a;
+using Behaviours;
+using C;
+using ni.animation.mesh;
+using ni.game.spots;
+using ni.utils.str;
+using UnityEngine;
+using e;
+
+namespace LevelEditing
+{
+	/// <summary>
+	/// The dots of an entity (copied from its object's data), which of them are forbidden, and the
+	/// interaction dot chosen for the current work.
+	/// </summary>
+	public class BlockerComponent : ComponentKey
+	{
+		public static readonly int TypeId = P.A(typeof(BlockerComponent)).A();
+
+		private readonly List<Dot> myDots = new List<Dot>();
+		private readonly HashSet<int> myForbidden = new HashSet<int>();
+		private int myInteractionDot = -1;
+
+		public void reset()
+		{
+			myDots.Clear();
+			myForbidden.Clear();
+			myInteractionDot = -1;
+		}
+
+		/// <summary>Takes the dots of the object's data.</summary>
+		public void setNamed(AnimationTimings named)
+		{
+			myDots.Clear();
+			foreach (Dot dot in named.dots)
+				myDots.Add(dot.clone());
+		}
+
+		/// <summary>Adds the dots with the data (name) to the result.</summary>
+		public void getVectors(Str data, BoolFlagSet<Dot> result)
+		{
+			foreach (Dot dot in myDots)
+				if (dot.myData == data)
+					result.add(dot);
+		}
+
+		/// <summary>Adds every dot to the result.</summary>
+		public void lookup(List<Dot> result)
+		{
+			result.AddRange(myDots);
+		}
+
+		public bool isForbidden(int dotId)
+		{
+			return myForbidden.Contains(dotId);
+		}
+
+		public void setInteractionDot(int dotId)
+		{
+			myInteractionDot = dotId;
+		}
+
+		/// <summary>
+		/// The entity's dot with the data: the chosen interaction dot when it has that data, else the
+		/// first such dot; null when there is none.
+		/// </summary>
+		public static Dot findDotByIdAndData(Entity entity, Str data)
+		{
+			BlockerComponent blocker = entity.getComponent<BlockerComponent>(TypeId);
+			if (blocker == null)
+				return null;
+			Dot found = null;
+			foreach (Dot dot in blocker.myDots)
+			{
+				if (dot.myData != data)
+					continue;
+				if (dot.myId == blocker.myInteractionDot)
+					return dot;
+				if (found == null)
+					found = dot;
+			}
+			return found;
+		}
+
+		/// <summary>
+		/// Where the dot of the entity is: in the grid layer's space (the entity's place plus the dot,
+		/// scaled as the entity is shown), or in the world when inWorld is set.
+		/// </summary>
+		public static Vector3 calculatePositionFromEntityToSpace(Entity entity, Dot dot, TransformDataComponent2 transform, bool inWorld)
+		{
+			if (transform == null)
+				transform = entity.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId);
+			if (inWorld && transform.getBaseObject() != null)
+				return transform.getBaseObject().transform.TransformPoint(dot.myPosition);
+			Vector3 scale = transform.getBaseObject() == null ? Vector3.one : transform.getBaseObject().transform.localScale;
+			return new Vector3(transform.x + dot.myPosition.x * scale.x, transform.y + dot.myPosition.y * scale.y, transform.z + dot.myPosition.z);
+		}
+
+		/// <summary>The entity's place in the grid layer's space (in the world when inWorld is set).</summary>
+		public static Vector3 getPosition(Entity entity, TransformDataComponent2 transform, bool inWorld = false)
+		{
+			if (transform == null)
+				transform = entity.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId);
+			return inWorld ? transform.getWorldPosition() : new Vector3(transform.x, transform.y, transform.z);
+		}
+
+		/// <summary>Where a worker goes to for the entity: the dot with the name (the interaction dot when none is named), else the entity's place.</summary>
+		public static Vector3 getDesiredPosition(Entity entity, Str dotName)
+		{
+			Dot dot = findDotByIdAndData(entity, Str.isNullOrEmpty(dotName) ? ni.game.logic.SystemStrings.str_interaction : dotName);
+			return dot == null ? getPosition(entity, null) : calculatePositionFromEntityToSpace(entity, dot, null, false);
+		}
+
+		public override void Reset()
+		{
+			reset();
+		}
+	}
+}

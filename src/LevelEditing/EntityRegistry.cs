@@ -1,0 +1,68 @@
+using System.Collections.Generic;
+using a;
+using Behaviours;
+using ni.utils.str;
+
+namespace LevelEditing
+{
+	/// <summary>
+	/// An entity's role and labels; the registry lists the living animated entities by role and by
+	/// label.
+	/// </summary>
+	public class EntityRegistry : ComponentKey
+	{
+		public static readonly int TypeId = P.A(typeof(EntityRegistry)).A();
+
+		private static readonly List<GameEntity> myEntities = new List<GameEntity>();
+
+		private Str myRole;
+		private readonly List<Str> myLabels = new List<Str>();
+
+		/// <summary>Lists an animated entity, under its object name too.</summary>
+		public static void initAnimator(GameEntity entity)
+		{
+			if (!myEntities.Contains(entity))
+				myEntities.Add(entity);
+			InteractionComponent interaction = entity.getComponent<InteractionComponent>(InteractionComponent.TypeId);
+			if (interaction != null && !Str.isNullOrEmpty(interaction.getName()))
+				InteractionComponent.registerNamed(interaction.getName(), entity);
+		}
+
+		public static void unregister(GameEntity entity)
+		{
+			myEntities.Remove(entity);
+		}
+
+		public void setRole(Str role)
+		{
+			myRole = role;
+		}
+
+		public void addLabel(Str label)
+		{
+			if (!myLabels.Contains(label))
+				myLabels.Add(label);
+		}
+
+		public static List<GameEntity> getEntitiesWithRole(Str role)
+		{
+			return myEntities.FindAll(entity => entity.isAlive() && registryOf(entity).myRole == role);
+		}
+
+		public static List<GameEntity> entitiesForLabel(Str label)
+		{
+			return myEntities.FindAll(entity => entity.isAlive() && registryOf(entity).myLabels.Contains(label));
+		}
+
+		private static EntityRegistry registryOf(GameEntity entity)
+		{
+			return entity.getComponent<EntityRegistry>(TypeId) ?? new EntityRegistry();
+		}
+
+		public override void Reset()
+		{
+			myRole = null;
+			myLabels.Clear();
+		}
+	}
+}

@@ -1,0 +1,75 @@
+using System.Collections.Generic;
+using a;
+using Behaviours;
+using ni.animation.mesh;
+using ni.utils.str;
+using e;
+
+namespace LevelEditing
+{
+	/// <summary>
+	/// Who an entity is: its object name and localized name. Entities are also listed by name.
+	/// </summary>
+	public class InteractionComponent : ComponentKey
+	{
+		public static readonly int TypeId = P.A(typeof(InteractionComponent)).A();
+
+		private static readonly Dictionary<Str, List<GameEntity>> myNamed = new Dictionary<Str, List<GameEntity>>();
+
+		private Str myName;
+		private Str myLocale;
+		private bool myIsFromCustomLayer;
+
+		/// <summary>A decoration: shown, but never bound to its object's features.</summary>
+		public bool isDecor;
+
+		public void setName(Str name)
+		{
+			myName = name;
+		}
+
+		public Str getName()
+		{
+			return myName;
+		}
+
+		public void setLocale(Str locale)
+		{
+			myLocale = locale;
+		}
+
+		public bool getIsFromCustomLayer()
+		{
+			return myIsFromCustomLayer;
+		}
+
+		/// <summary>The data of the object this entity is an instance of (its dots among them).</summary>
+		public AnimationTimings getNamedInstance()
+		{
+			return TransformDataComponent2.getConfigInfo(myName);
+		}
+
+		public static void registerNamed(Str name, GameEntity entity)
+		{
+			List<GameEntity> entities;
+			if (!myNamed.TryGetValue(name, out entities))
+				myNamed.Add(name, entities = new List<GameEntity>());
+			entities.Add(entity);
+		}
+
+		public static void unregisterNamed(Str name, GameEntity entity)
+		{
+			List<GameEntity> entities;
+			if (myNamed.TryGetValue(name, out entities))
+				entities.Remove(entity);
+		}
+
+		public override void Reset()
+		{
+			myName = null;
+			myLocale = null;
+			myIsFromCustomLayer = false;
+			isDecor = false;
+		}
+	}
+}

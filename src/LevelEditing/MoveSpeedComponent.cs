@@ -1,0 +1,20 @@
+using a;
+using Behaviours;
+
+namespace LevelEditing
+{
+	/// <summary>
+	/// How fast an entity walks, in units a second, as its speed provider says at each step.
+	/// </summary>
+	public class MoveSpeedComponent : ComponentKey
+	{
+		public static readonly int TypeId = P.A(typeof(MoveSpeedComponent)).A();
+
+		public SpeedProvider speedProvider;
+
+		public override void Reset()
+		{
+			speedProvider = null;
+		}
+	}
+}

@@ -1,0 +1,41 @@
+using System.Collections.Generic;
+using a;
+using Behaviours;
+using ni.game.spots;
+using Synchronization;
+using UnityEngine;
+
+namespace LevelEditing
+{
+	/// <summary>
+	/// A route an entity walks, point by point, in the grid layer: paused entities stand still; the
+	/// walk ends at the last point or as soon as the arrival condition holds.
+	/// </summary>
+	public class PathFollowerComponent : ComponentKey
+	{
+		public static readonly int TypeId = P.A(typeof(PathFollowerComponent)).A();
+
+		public readonly List<Vector3> myPath = new List<Vector3>();
+		public int currentPos;
+		public bool myPaused;
+		public bool hasDestination;
+		public ArrivalCondition myArrivalPredicate;
+		/// <summary>The last spot of the route, the one the entity stands on at its end.</summary>
+		public SpotNode myLastSpotNode;
+
+		public void reset()
+		{
+			myPath.Clear();
+			currentPos = 0;
+			myPaused = false;
+			hasDestination = false;
+			myArrivalPredicate = null;
+			myLastSpotNode = null;
+		}
+
+		public override void Reset()
+		{
+			reset();
+		}
+	}
+}

@@ -1,0 +1,4 @@
+namespace LevelEditing
+{
+	public delegate float SpeedProvider();
+}

@@ -1,0 +1,29 @@
+using a;
+using Behaviours;
+using LevelEditing;
+using ni.game.logic.workqueue;
+
+namespace e
+{
+	/// <summary>
+	/// A worker's run to its work: the request it serves, the base it came from, the target's
+	/// cleanup component, and whether it has arrived.
+	/// </summary>
+	public class SpeedComponent : ComponentKey
+	{
+		public static readonly int TypeId = P.A(typeof(SpeedComponent)).A();
+
+		public AddEntityToQueueEvent myAddEntityToQueueEvent;
+		public WorkerBaseFeature myWorkerBaseFeature;
+		public bool bFinishedMove;
+		public ActionCleanupComponent myActorWorkerComponent;
+
+		public override void Reset()
+		{
+			myAddEntityToQueueEvent = null;
+			myWorkerBaseFeature = null;
+			bFinishedMove = false;
+			myActorWorkerComponent = null;
+		}
+	}
+}

@@ -1,0 +1,9 @@
+namespace ni.ai.b3
+{
+	public enum NodeResult
+	{
+		Running,
+		Success,
+		Failure
+	}
+}

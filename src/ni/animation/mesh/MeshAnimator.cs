@@ -1,0 +1,188 @@
+using System.Collections.Generic;
+using a;
+using ni.game.based;
+using ni.utils.str;
+using Synchronization;
+using UnityEngine;
+
+namespace ni.animation.mesh
+{
+	/// <summary>
+	/// Plays an object's sequences frame by frame from the frame loop: each sequence loops, and at
+	/// each end the end hook runs and a pending finalization is called back. A left click on its
+	/// collider calls its click listeners. It keeps what it shows and draws nothing.
+	/// </summary>
+	public class MeshAnimator : BaseObject, W
+	{
+		private AnimationTimings myInfo = new AnimationTimings();
+		private Str myCurrentSequence;
+		private int myFps;
+		private float myFrame;
+		private int myCameraIndex;
+		private float myAlpha = 1f;
+		private ActionCallback myFinalizationCallback;
+		private ActionCallback myEndAnimationHook;
+		private readonly List<ActionCallback> myLBClickListeners = new List<ActionCallback>();
+
+		/// <summary>Takes the animator's data and starts its default sequence.</summary>
+		public void setInfo(AnimationTimings info)
+		{
+			myInfo = info;
+			if (info.defaultSequence != null)
+				setSequence(info.defaultSequence, SequenceSwitchType.Force);
+		}
+
+		public Str getDefaultSequence()
+		{
+			return myInfo.defaultSequence;
+		}
+
+		/// <summary>
+		/// Starts the sequence from its first frame; Normal keeps a sequence already playing going on.
+		/// A sequence the animator lacks throws NullArgumentException.
+		/// </summary>
+		public void setSequence(Str sequenceName, SequenceSwitchType switchType = SequenceSwitchType.Normal)
+		{
+			AnimationTimings.Sequence sequence;
+			if (sequenceName == null || !myInfo.sequences.TryGetValue(sequenceName, out sequence))
+				throw new NullArgumentException("no sequence " + sequenceName + " in " + name);
+			if (sequenceName == myCurrentSequence && switchType == SequenceSwitchType.Normal)
+				return;
+			myCurrentSequence = sequenceName;
+			myFps = sequence.fps;
+			myFrame = 0f;
+		}
+
+		public Str getCurrentSequenceName(bool withCamera = false)
+		{
+			return myCurrentSequence;
+		}
+
+		public int getCurrentSequenceIndex()
+		{
+			int index = 0;
+			foreach (Str sequenceName in myInfo.sequences.Keys)
+			{
+				if (sequenceName == myCurrentSequence)
+					return index;
+				index++;
+			}
+			return -1;
+		}
+
+		public int getCurrentSequenceFPS()
+		{
+			return myFps;
+		}
+
+		public void setCurrentSequenceFPS(int fps)
+		{
+			myFps = fps;
+		}
+
+		public int getCameraIndex()
+		{
+			return myCameraIndex;
+		}
+
+		public void setCameraIndex(int cameraIndex)
+		{
+			myCameraIndex = cameraIndex;
+		}
+
+		public int getCamerasCount()
+		{
+			return myInfo.cameras;
+		}
+
+		public void setAlpha(float alpha)
+		{
+			myAlpha = alpha;
+		}
+
+		public override Vector2 getBoundsSize()
+		{
+			return new Vector2(myInfo.width, myInfo.height);
+		}
+
+		public void addLBClickListener(ActionCallback listener)
+		{
+			myLBClickListeners.Add(listener);
+		}
+
+		public void removeLBClickListener(ActionCallback listener)
+		{
+			myLBClickListeners.Remove(listener);
+		}
+
+		private void OnMouseUpAsButton()
+		{
+			foreach (ActionCallback listener in myLBClickListeners.ToArray())
+				listener();
+		}
+
+		/// <summary>Runs at the end of every play of a sequence.</summary>
+		public void setEndAnimationHook(ActionCallback hook)
+		{
+			myEndAnimationHook = hook;
+		}
+
+		public bool isActive()
+		{
+			return isActiveAndEnabled;
+		}
+
+		public bool isActiveDeeply()
+		{
+			return isActiveAndEnabled && isAlive();
+		}
+
+		/// <summary>Moves the animation on by the milliseconds and the whole frames.</summary>
+		public void update(int elapsedMilliseconds, int frames)
+		{
+			advance(elapsedMilliseconds / 1000f * myFps + frames);
+		}
+
+		/// <summary>
+		/// Lets the current sequence play to its end and calls back then (false); when the animator
+		/// does not play, it calls back at once (true).
+		/// </summary>
+		public bool _sys_stopFinalization(ActionCallback callback, SequenceSwitchType switchType)
+		{
+			if (!isActive() || myCurrentSequence == null)
+			{
+				callback();
+				return true;
+			}
+			myFinalizationCallback = callback;
+			return false;
+		}
+
+		private void Update()
+		{
+			advance(Time.deltaTime * myFps);
+		}
+
+		private void advance(float frames)
+		{
+			AnimationTimings.Sequence sequence;
+			if (myCurrentSequence == null || !myInfo.sequences.TryGetValue(myCurrentSequence, out sequence))
+				return;
+			myFrame += frames;
+			while (sequence.frames > 0 && myFrame >= sequence.frames)
+			{
+				myFrame -= sequence.frames;
+				if (myEndAnimationHook != null)
+					myEndAnimationHook();
+				if (myFinalizationCallback != null)
+				{
+					ActionCallback callback = myFinalizationCallback;
+					myFinalizationCallback = null;
+					callback();
+				}
+				if (myCurrentSequence == null || !myInfo.sequences.TryGetValue(myCurrentSequence, out sequence))
+					return;
+			}
+		}
+	}
+}

@@ -1,0 +1,61 @@
+using a;
+using Behaviours;
+using e;
+using LevelEditing;
+using ni.animation.mesh;
+using ni.game.logic;
+using ni.game.logic.features;
+using ni.serialization;
+
+namespace ni.game.based
+{
+	public static class EntityUtils
+	{
+		/// <summary>
+		/// Writes the entity as a level object: a spot with its type, or an animated object with its
+		/// name and sequence; its place, whether it is a decoration, and its components' data.
+		/// </summary>
+		public static void serialize(GameEntity entity, JsonSerializer json)
+		{
+			SpotComponent spot = entity.getComponent<SpotComponent>(SpotComponent.TypeId);
+			InteractionComponent interaction = entity.getComponent<InteractionComponent>(InteractionComponent.TypeId);
+			if (spot != null)
+			{
+				json.add("type", "spot");
+				json.add("t", spot.Spot.getType());
+			}
+			else
+			{
+				json.add("type", "meshAnimator");
+				json.add("name", interaction.getName());
+				MeshAnimatorComponent animator = entity.getComponent<MeshAnimatorComponent>(MeshAnimatorComponent.TypeId);
+				if (animator != null)
+					json.add("sequenceName", animator.getMeshAnimator().getCurrentSequenceName());
+			}
+			TransformDataComponent2 transform = entity.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId);
+			json.add("x", transform.x);
+			json.add("y", transform.y);
+			if (interaction != null && interaction.isDecor)
+				json.add("isDecor", true);
+			foreach (ComponentKey component in entity.getComponents())
+				component.serialize(json);
+		}
+
+		/// <summary>Reads the level object's data into the entity's components.</summary>
+		public static void unSerialize(GameEntity entity, JsonSerializer json)
+		{
+			InteractionComponent interaction = entity.getComponent<InteractionComponent>(InteractionComponent.TypeId);
+			if (interaction != null)
+				interaction.isDecor = json.getBool("isDecor", false);
+			foreach (ComponentKey component in entity.getComponents())
+				component.unSerialize(json);
+		}
+
+		/// <summary>The actor work feature of the entity's object, or null.</summary>
+		public static ActorWorkFeature getActorWorkFeature(Entity entity)
+		{
+			ActionCleanupComponent cleanup = entity.getComponent<ActionCleanupComponent>(ActionCleanupComponent.TypeId);
+			return cleanup == null ? null : cleanup.myGameObjectDescriptor.getFeature(SystemStrings.str_actorWork) as ActorWorkFeature;
+		}
+	}
+}

@@ -1,0 +1,36 @@
+using UnityEngine;
+
+namespace ni.game.based
+{
+	/// <summary>
+	/// How an object's picture is drawn: whether it is, its tint (RGB and transparency), its tiling,
+	/// and whether its transparent pixels let clicks through. There is no renderer here, so the
+	/// values are kept and updateShader has nothing to hand them to.
+	/// </summary>
+	public class RendererHolder
+	{
+		public bool Enabled = true;
+		public bool useAlphaWithCollider = true;
+		public Vector4 rgbt = new Vector4(1f, 1f, 1f, 1f);
+		public Vector2 tilingScale = Vector2.one;
+
+		public void setColor(Color color)
+		{
+			rgbt = new Vector4(color.r, color.g, color.b, color.a);
+		}
+
+		public void setRGBT(Vector4 value)
+		{
+			rgbt = value;
+		}
+
+		public void tiling(float scaleX, float scaleY)
+		{
+			tilingScale = new Vector2(scaleX, scaleY);
+		}
+
+		public void updateShader()
+		{
+		}
+	}
+}
