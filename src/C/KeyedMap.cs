@@ -15,10 +15,14 @@ namespace C
 			myItems[key] = value;
 		}
 
+		/// <summary>The value under the key; the default on a miss or a null key.</summary>
 		public V get(K key)
 		{
 			V value;
-			myItems.TryGetValue(key, out value);
+			if (key != null)
+				myItems.TryGetValue(key, out value);
+			else
+				value = default(V);
 			return value;
 		}
 

@@ -3,13 +3,15 @@ using System.Collections.Generic;
 using a;
 using Behaviours;
 using C;
+using e;
 using LevelEditing;
+using ni.game.based;
 
 namespace Entities
 {
 	/// <summary>
 	/// Creates the entities of the game's world, keeps the living ones and answers queries on their
-	/// components.
+	/// components. Destroying an entity unbinds its features and destroys the object that shows it.
 	/// </summary>
 	public class EntityEngine
 	{
@@ -41,9 +43,16 @@ namespace Entities
 			foreach (KeyValuePair<EntityMatcher, IEntityListener> listener in myListeners.ToArray())
 				if (listener.Key.matches(entity))
 					listener.Value.entityRemoved(entity);
+			ActionCleanupComponent cleanup = entity.getComponent<ActionCleanupComponent>(ActionCleanupComponent.TypeId);
+			if (cleanup != null && cleanup.myGameObjectDescriptor != null)
+				cleanup.myGameObjectDescriptor.unbind((GameEntity)entity);
 			entity.myIsAlive = false;
 			myEntities.Remove((GameEntity)entity);
+			TransformDataComponent2 transform = entity.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId);
+			BaseObject view = transform == null ? null : transform.getBaseObject();
 			entity.resetComponents();
+			if (view != null && view.isAlive())
+				view.destroy();
 		}
 
 		public int getComponentKey<T>() where T : ComponentKey

@@ -20,12 +20,14 @@ namespace LevelEditing
 
 		private readonly List<Dot> myDots = new List<Dot>();
 		private readonly HashSet<int> myForbidden = new HashSet<int>();
+		private readonly HashSet<int> myBusy = new HashSet<int>();
 		private int myInteractionDot = -1;
 
 		public void reset()
 		{
 			myDots.Clear();
 			myForbidden.Clear();
+			myBusy.Clear();
 			myInteractionDot = -1;
 		}
 
@@ -49,6 +51,25 @@ namespace LevelEditing
 		public void lookup(List<Dot> result)
 		{
 			result.AddRange(myDots);
+		}
+
+		/// <summary>Adds the dots with the data (name) to the result.</summary>
+		public void getDotsByPos(Str data, List<Dot> result)
+		{
+			foreach (Dot dot in myDots)
+				if (dot.myData == data)
+					result.Add(dot);
+		}
+
+		/// <summary>Whether somebody stands on the dot.</summary>
+		public bool isDotBusy(int dotId)
+		{
+			return myBusy.Contains(dotId);
+		}
+
+		public void occupyDot(int dotId)
+		{
+			myBusy.Add(dotId);
 		}
 
 		public bool isForbidden(int dotId)
@@ -95,6 +116,18 @@ namespace LevelEditing
 				return transform.getBaseObject().transform.TransformPoint(dot.myPosition);
 			Vector3 scale = transform.getBaseObject() == null ? Vector3.one : transform.getBaseObject().transform.localScale;
 			return new Vector3(transform.x + dot.myPosition.x * scale.x, transform.y + dot.myPosition.y * scale.y, transform.z + dot.myPosition.z);
+		}
+
+		/// <summary>Where the entity's dot with the name is in the grid layer's space; the entity's place when it has none.</summary>
+		public static Vector3 getDot(Entity entity, Str dotName)
+		{
+			Dot dot = findDotByIdAndData(entity, dotName);
+			return dot == null ? getPosition(entity, null) : getDot(entity, dot);
+		}
+
+		public static Vector3 getDot(Entity entity, Dot dot)
+		{
+			return calculatePositionFromEntityToSpace(entity, dot, null, false);
 		}
 
 		/// <summary>The entity's place in the grid layer's space (in the world when inWorld is set).</summary>

@@ -44,6 +44,11 @@ namespace LevelEditing
 				myLabels.Add(label);
 		}
 
+		public void rmLabel(Str label)
+		{
+			myLabels.Remove(label);
+		}
+
 		public static List<GameEntity> getEntitiesWithRole(Str role)
 		{
 			return myEntities.FindAll(entity => entity.isAlive() && registryOf(entity).myRole == role);

@@ -23,6 +23,21 @@ namespace LevelEditing
 		/// <summary>A decoration: shown, but never bound to its object's features.</summary>
 		public bool isDecor;
 
+		private bool myEventsEnabled = true;
+
+		/// <summary>Announces an interaction with the object as ActionEvent "eventName:objectName".</summary>
+		public void fireEvent(string eventName)
+		{
+			if (myEventsEnabled)
+				App.Settings.GameContext.eventBus.fireEvent(new ni.game.gameresources.events.ActionEvent(eventName + ":" + myName));
+		}
+
+		/// <summary>Stops the object's interaction events, when it leaves the game.</summary>
+		public void removeEvents()
+		{
+			myEventsEnabled = false;
+		}
+
 		public void setName(Str name)
 		{
 			myName = name;
@@ -70,6 +85,7 @@ namespace LevelEditing
 			myLocale = null;
 			myIsFromCustomLayer = false;
 			isDecor = false;
+			myEventsEnabled = true;
 		}
 	}
 }

@@ -19,6 +19,8 @@ namespace LevelEditing
 		public int currentPos;
 		public bool myPaused;
 		public bool hasDestination;
+		/// <summary>The route goes straight to its points, over spots and blockers.</summary>
+		public bool myIgnore;
 		public ArrivalCondition myArrivalPredicate;
 		/// <summary>The last spot of the route, the one the entity stands on at its end.</summary>
 		public SpotNode myLastSpotNode;
@@ -29,6 +31,7 @@ namespace LevelEditing
 			currentPos = 0;
 			myPaused = false;
 			hasDestination = false;
+			myIgnore = false;
 			myArrivalPredicate = null;
 			myLastSpotNode = null;
 		}

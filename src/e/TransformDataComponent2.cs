@@ -77,6 +77,14 @@ namespace e
 			recalcTransform();
 		}
 
+		public void setPosition(Vector3 position)
+		{
+			myX = position.x;
+			myY = position.y;
+			myZ = position.z;
+			recalcTransform();
+		}
+
 		/// <summary>The showing object's place in the world.</summary>
 		public Vector3 getWorldPosition()
 		{

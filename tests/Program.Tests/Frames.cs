@@ -1,6 +1,8 @@
 using System;
 using App.Settings;
+using ni.animation;
 using ni.core;
+using ni.game.based;
 using ni.game.logic;
 using ni.serialization;
 using UnityEngine;
@@ -33,10 +35,26 @@ namespace Program.Tests
 			TweenManager.update();
 		}
 
+		/// <summary>A fresh scene with the boot's setup: data model, animators, objects' descriptors, level type.</summary>
 		public static void start()
 		{
 			EngineHost.reset();
 			GameContext.setBootManager(new GameObject("TestBoot").AddComponent<Frames>());
+			AnimatorRegistry.loadRegistry();
+			AnimatorRegistry.loadObjectsData();
+			GameContext.levelManager.setLevelObjectType(typeof(EELevelObject));
+		}
+
+		/// <summary>Loads the level and steps until it is loaded and set up.</summary>
+		public static EELevelObject loadLevel(string path, bool directFile = false)
+		{
+			LevelObject loaded = null;
+			ni.events.IListenerHolder holder = GameContext.eventBus.registerListener<LevelLoadedEvent>(evt => loaded = evt.levelObject);
+			GameContext.levelManager.loadLevelAsync(ni.utils.str.Str.create(path), 0, true, directFile);
+			until(() => loaded != null);
+			holder.unlisten();
+			EngineHost.step(2);
+			return (EELevelObject)loaded;
 		}
 
 		public static void click(Component target)

@@ -113,12 +113,18 @@ namespace ni.serialization
 			return node != null && node.isObject() ? new JsonSerializer(node) : null;
 		}
 
-		public string getString(string key, string defaultValue)
+		public string getString(string key, string defaultValue = "")
 		{
 			return getValue(key) ?? defaultValue;
 		}
 
-		public Str getStr(string key, Str defaultValue = null)
+		/// <summary>The text under the key; Str.Empty when there is none.</summary>
+		public Str getStr(string key)
+		{
+			return getStr(key, Str.Empty);
+		}
+
+		public Str getStr(string key, Str defaultValue)
 		{
 			string value = getValue(key);
 			return value == null ? defaultValue : Str.create(value);
@@ -152,7 +158,7 @@ namespace ni.serialization
 		}
 
 		/// <summary>Gives the number (or the default) and whether the key holds one.</summary>
-		public bool _getFloat(string key, out float value, float defaultValue)
+		public bool _getFloat(string key, out float value, float defaultValue = 0f)
 		{
 			value = getFloat(key, float.NaN);
 			bool present = !float.IsNaN(value);

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Behaviours;
 using ni.utils.str;
 
 namespace ni.ai.b3
@@ -8,7 +9,13 @@ namespace ni.ai.b3
 	/// </summary>
 	public class Blackboard
 	{
+		public readonly GameEntity owner;
 		private Node myRootTask;
+
+		public Blackboard(GameEntity owner)
+		{
+			this.owner = owner;
+		}
 		private readonly Dictionary<Str, object> myVars = new Dictionary<Str, object>();
 
 		public void setRootTask(Node rootTask)

@@ -23,6 +23,8 @@ namespace ni.animation.mesh
 		private ActionCallback myFinalizationCallback;
 		private ActionCallback myEndAnimationHook;
 		private readonly List<ActionCallback> myLBClickListeners = new List<ActionCallback>();
+		private readonly Dictionary<Str, int> myOutLengths = new Dictionary<Str, int>();
+		private Color myGizmoColor;
 
 		/// <summary>Takes the animator's data and starts its default sequence.</summary>
 		public void setInfo(AnimationTimings info)
@@ -127,6 +129,18 @@ namespace ni.animation.mesh
 			myEndAnimationHook = hook;
 		}
 
+		/// <summary>Plays the sequence for the frames (out of its own) before its end is reached.</summary>
+		public void setOutSequenceLength(Str sequenceName, int frames)
+		{
+			myOutLengths[sequenceName] = frames;
+		}
+
+		/// <summary>The colour the animator's outline is drawn in when gizmos are shown; nothing is drawn here.</summary>
+		public void drawGizmos(Color color)
+		{
+			myGizmoColor = color;
+		}
+
 		public bool isActive()
 		{
 			return isActiveAndEnabled;
@@ -169,9 +183,12 @@ namespace ni.animation.mesh
 			if (myCurrentSequence == null || !myInfo.sequences.TryGetValue(myCurrentSequence, out sequence))
 				return;
 			myFrame += frames;
-			while (sequence.frames > 0 && myFrame >= sequence.frames)
+			int length;
+			if (!myOutLengths.TryGetValue(myCurrentSequence, out length))
+				length = sequence.frames;
+			while (length > 0 && myFrame >= length)
 			{
-				myFrame -= sequence.frames;
+				myFrame -= length;
 				if (myEndAnimationHook != null)
 					myEndAnimationHook();
 				if (myFinalizationCallback != null)
@@ -182,6 +199,8 @@ namespace ni.animation.mesh
 				}
 				if (myCurrentSequence == null || !myInfo.sequences.TryGetValue(myCurrentSequence, out sequence))
 					return;
+				if (!myOutLengths.TryGetValue(myCurrentSequence, out length))
+					length = sequence.frames;
 			}
 		}
 	}

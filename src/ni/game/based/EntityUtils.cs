@@ -4,6 +4,7 @@ using e;
 using LevelEditing;
 using ni.animation.mesh;
 using ni.game.logic;
+using ni.game.logic.actions;
 using ni.game.logic.features;
 using ni.serialization;
 
@@ -49,6 +50,37 @@ namespace ni.game.based
 				interaction.isDecor = json.getBool("isDecor", false);
 			foreach (ComponentKey component in entity.getComponents())
 				component.unSerialize(json);
+		}
+
+		public static bool isEntityValid(Entity entity)
+		{
+			return entity != null && entity.isAlive();
+		}
+
+		/// <summary>Shows or hides the entity's object and says so with EntityShowHideEvent.</summary>
+		public static void showEntity(bool isShown, GameEntity entity)
+		{
+			entity.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId).getBaseObject().setActive(isShown);
+			App.Settings.GameContext.eventBus.fireEvent(new EntityShowHideEvent(entity, isShown));
+		}
+
+		/// <summary>
+		/// Turns the entity to face the point: of its animator's camera angles, spread evenly around
+		/// the circle from the right, the one nearest the point's direction.
+		/// </summary>
+		public static void rotateEntityToPoint(GameEntity entity, UnityEngine.Vector3 point)
+		{
+			MeshAnimatorComponent animator = entity.getComponent<MeshAnimatorComponent>(MeshAnimatorComponent.TypeId);
+			if (animator == null)
+				return;
+			UnityEngine.Vector2 direction = (UnityEngine.Vector2)point - entity.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId).getPosition();
+			int count = animator.getMeshAnimator().getCamerasCount();
+			float angle = UnityEngine.Mathf.Atan2(direction.y, direction.x) * UnityEngine.Mathf.Rad2Deg;
+			int index = ((int)System.Math.Round(angle / (360f / count)) % count + count) % count;
+			animator.getMeshAnimator().setCameraIndex(index);
+			CameraComponent camera = entity.getComponent<CameraComponent>(CameraComponent.TypeId);
+			if (camera != null)
+				camera.setCameraIndex(index, count);
 		}
 
 		/// <summary>The actor work feature of the entity's object, or null.</summary>

@@ -65,6 +65,13 @@ namespace ni.game.logic
 			return myIsIgnoreSpots;
 		}
 
+		/// <summary>Unbinds each feature from the entity.</summary>
+		public void unbind(Behaviours.GameEntity entity)
+		{
+			foreach (FeatureBase feature in myFeatures)
+				feature.unbind(entity);
+		}
+
 		/// <summary>The feature with the name, or null.</summary>
 		public FeatureBase getFeature(Str featureName)
 		{

@@ -59,6 +59,11 @@ namespace ni.game.logic
 			return myGroups.TryGetValue(group, out variables) ? new List<CalcVarBase>(variables) : new List<CalcVarBase>();
 		}
 
+		public int getVariableValueAsInt(Str name)
+		{
+			return (int)ni.utils.math.TypeConvert.asFloat(getVariable(name).getValue());
+		}
+
 		public CalcVarBase getVariable(Str name)
 		{
 			CalcVarBase variable;

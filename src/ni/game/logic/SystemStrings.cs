@@ -23,7 +23,7 @@ namespace ni.game.logic
 		public static readonly Str str_bagResult = Str.create("bagResult");
 		public static readonly Str str_bigSelector = Str.create("bigSelector");
 		public static readonly Str str_blackboard = Str.create("blackboard");
-		public static readonly Str str_blockedSpot = Str.create("blockedSpot");
+		public static readonly Str str_blockedSpot = Str.create("BlockedSpot");
 		public static readonly Str str_blocker = Str.create("blocker");
 		public static readonly Str str_blue = Str.create("blue");
 		public static readonly Str str_buyObject = Str.create("buyObject");

@@ -1,3 +1,4 @@
+using LevelEditing;
 using ni.game.based;
 using UnityEngine;
 
@@ -13,6 +14,14 @@ namespace ni.game.spots
 		public float myRadius;
 		public SpotNode mySpotData;
 		private int myFrame;
+
+		/// <summary>The spot's entity is a spot with a name and dots.</summary>
+		protected override void onCreated()
+		{
+			base.onCreated();
+			foreach (int typeId in new[] { SpotComponent.TypeId, InteractionComponent.TypeId, BlockerComponent.TypeId })
+				getEntity().add(typeId);
+		}
 
 		/// <summary>Sets the reach; in the editor the spot can be picked with the mouse.</summary>
 		public void setup(float radius, bool isEditorMode)

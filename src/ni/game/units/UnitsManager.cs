@@ -1,6 +1,13 @@
+using System.Collections.Generic;
+using a;
 using Behaviours;
+using e;
 using LevelEditing;
 using ni.ai.b3;
+using ni.algo.graph;
+using ni.game.logic.workqueue;
+using ni.game.spots;
+using ni.utils.str;
 
 namespace ni.game.units
 {
@@ -10,8 +17,39 @@ namespace ni.game.units
 		public static void insertBrain(GameEntity entity, Node tree)
 		{
 			BlackboardState state = (BlackboardState)entity.add(BlackboardState.TypeId);
-			state.blackboard = new Blackboard();
+			state.blackboard = new Blackboard(entity);
 			state.blackboard.setRootTask(tree);
+		}
+
+		/// <summary>
+		/// Sends the character along the spots to the target (to the dot, or to the dot with the
+		/// name); straight to it when the spots give no way.
+		/// </summary>
+		public static void sendCharacterToFollowTarget(GameEntity character, Entity target, Str dotName = null, Dot dot = null)
+		{
+			PathFollowerComponent follower = character.getComponent<PathFollowerComponent>(PathFollowerComponent.TypeId);
+			follower.reset();
+			follower.hasDestination = true;
+			List<Node<SpotNode>> path = WorkerBaseFeature.findPath(character, target, dotName);
+			if (path == null)
+			{
+				follower.myPath.Add(dot != null ? BlockerComponent.getDot(target, dot) : BlockerComponent.getDot(target, dotName));
+				return;
+			}
+			foreach (Node<SpotNode> node in path)
+			{
+				follower.myPath.Add(node.getValue().myPosition);
+				if (node.getValue().myEntity != null)
+					follower.myLastSpotNode = node.getValue();
+			}
+			if (dot != null)
+				follower.myPath[follower.myPath.Count - 1] = BlockerComponent.getDot(target, dot);
+		}
+
+		/// <summary>Puts the entity at the target's dot with the name.</summary>
+		public static void placeEntityAtDot(GameEntity entity, Str dotName, Entity target)
+		{
+			entity.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId).setPosition(BlockerComponent.getDot(target, dotName));
 		}
 	}
 }

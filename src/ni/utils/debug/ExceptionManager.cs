@@ -15,7 +15,7 @@ namespace ni.utils.debug
 
 		public void addException(Exception exception, string message, string fix)
 		{
-			Debug.LogError((message.Length > 0 ? message + ": " : "") + exception.Message + (fix.Length > 0 ? " (" + fix + ")" : ""));
+			Debug.LogError((message.Length > 0 ? message + ": " : "") + (fix.Length > 0 ? "(" + fix + ") " : "") + exception);
 		}
 	}
 }

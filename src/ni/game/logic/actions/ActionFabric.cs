@@ -14,6 +14,23 @@ namespace ni.game.logic.actions
 		static ActionFabric()
 		{
 			registerAction(SystemStrings.str_changeVariables, new ChangeVariablesAction());
+			registerAction(Str.create("popCreateObject"), new PopCreateObjectAction());
+			registerAction(Str.create("pushDestroyObject"), new PushDestroyObjectAction());
+			registerAction(SystemStrings.str_queueForWork, new QueueForWorkAction());
+			registerAction(Str.create("random"), new RandomAction());
+			registerAction(Str.create("removeLabel"), new RemoveLabelAction());
+			registerAction(Str.create("rotateBlackboardObjectToTargetDot"), new RotateBlackboardObjectToTargetDotAction());
+			registerAction(Str.create("sendAllCharacters"), new SendAllCharacters());
+			registerAction(Str.create("sendCharacter"), new SendCharacter());
+			registerAction(Str.create("show"), new ShowHideAction(true));
+			registerAction(Str.create("hide"), new ShowHideAction(false));
+			registerAction(Str.create("spendCost"), new SpendCostAction());
+			registerAction(SystemStrings.str_stopMeshAnimator, new StopMeshAnimator());
+			registerAction(Str.create("playMeshAnimator"), new StopMeshAnimator());
+			registerAction(Str.create("teleport"), new TeleportAction());
+			registerAction(Str.create("trace"), new TraceAction());
+			registerAction(Str.create("unblockSpot"), new UnblockSpotAction());
+			registerAction(Str.create("writeBlackboard"), new WriteBlackboardAction());
 		}
 
 		/// <summary>Registers the prototype under the name; a name registered again takes the new one.</summary>

@@ -16,6 +16,7 @@ using ni.utils;
 using ni.utils.str;
 using Synchronization;
 using UnityEngine;
+using ni.game.gameresources.events;
 
 namespace ni.game.logic.actions {
     /// <summary>
@@ -48,24 +49,24 @@ namespace ni.game.logic.actions {
                 // restored first.
                 mesh.setSequence(mesh.getDefaultSequence());
                 GameEntity meshEntity = mesh.getEntity();
-                MeshAnimatorComponent vMesh = meshEntity.get<MeshAnimatorComponent>(MeshAnimatorComponent.TypeId);
+                MeshAnimatorComponent vMesh = meshEntity.getComponent<MeshAnimatorComponent>(MeshAnimatorComponent.TypeId);
                 if (vMesh != null) {
                     MeshAnimator meshAnim = vMesh.getMeshAnimator();
                     meshAnim.drawGizmos(Color.red);
                     ((EELevelObject) LevelObject.getLevelObject()).getGridLayer()
                         .addChild(meshAnim, default);
-                    TransformDataComponent2 transform = meshEntity.get<TransformDataComponent2>(TransformDataComponent2.TypeId);
+                    TransformDataComponent2 transform = meshEntity.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId);
                     transform.setPosition(BlockerComponent.getDot(entity, myDot));
                     // Pulls the spawned mesh 0.005 units toward lower z than the dot it is placed
                     // on. For example, a dot at z = 1.0 puts the mesh at z = 0.995.
                     transform.z -= 0.005f;
-                    transform.applyUp();
-                    meshEntity.add(GameContext.instance
-                        .takeFromPool<WorkState>());
+                    transform.recalcTransform();
+                    meshEntity.add(GameContext.engine
+                        .createComponent<WorkState>());
                     
-                    meshEntity.get<InteractionComponent>(InteractionComponent.TypeId).setObjName(myObjName);
+                    meshEntity.getComponent<InteractionComponent>(InteractionComponent.TypeId).setName(myObjName);
                     // The new entity is bound after its WorkState and object name are set.
-                    GameContext.biletsManager.bindEntity(meshEntity);
+                    GameContext.entityManager.bindEntity(meshEntity);
                     complete();
                     return;
                 }
@@ -89,17 +90,17 @@ namespace ni.game.logic.actions {
                 return;
             }
             if (checkAllConditions(entity)) {
-                ActionCleanupComponent unit = entity.get<ActionCleanupComponent>(ActionCleanupComponent.TypeId);
-                if (unit != null && unit.myBiletUnit != null) {
+                ActionCleanupComponent unit = entity.getComponent<ActionCleanupComponent>(ActionCleanupComponent.TypeId);
+                if (unit != null && unit.myGameObjectDescriptor != null) {
                     // The unit is unbound before the cleanup component that references it is
                     // deleted.
-                    unit.myBiletUnit.unbind(entity);
+                    unit.myGameObjectDescriptor.unbind(entity);
                 }
 
-                MeshAnimatorComponent vMesh = entity.get<MeshAnimatorComponent>(MeshAnimatorComponent.TypeId);
+                MeshAnimatorComponent vMesh = entity.getComponent<MeshAnimatorComponent>(MeshAnimatorComponent.TypeId);
                 entity.del(typeof(WorkState));
                 entity.del(typeof(ActionCleanupComponent));
-                entity.get<InteractionComponent>(InteractionComponent.TypeId).removeEvents();
+                entity.getComponent<InteractionComponent>(InteractionComponent.TypeId).removeEvents();
                 // The animator goes back to the pool under its own name, the key it would be
                 // popped with.
                 MeshAnimatorPool.pushMeshAnimator(vMesh.getMeshAnimator().getName(), vMesh.getMeshAnimator());
@@ -137,24 +138,24 @@ namespace ni.game.logic.actions {
                 {
                     // A blocked path or a feature that cannot act reports the request as refused
                     // and ends the action without queueing it.
-                    GameContext.rStack.fireEvent<CantDoActionsEvent>(new CantDoActionsEvent(workRequest));
+                    GameContext.eventBus.fireEvent<CantDoActionsEvent>(new CantDoActionsEvent(workRequest));
                     complete();
                     return;
                 }
                 else
                 {
-                    GameContext.rStack.fireEvent<AddEntityToQueueEvent>(workRequest);
+                    GameContext.eventBus.fireEvent<AddEntityToQueueEvent>(workRequest);
                 }
 
                 if (!myBlockCancel) {
-                    TransformDataComponent2 vTransform = entityToWorkOn.get<TransformDataComponent2>(TransformDataComponent2.TypeId);
-                    BaseObject mesh = vTransform.getView();
+                    TransformDataComponent2 vTransform = entityToWorkOn.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId);
+                    BaseObject mesh = vTransform.getBaseObject();
                     mesh.addCollider();
                     mesh.setRBClickListener(delegate() {
-                        GameContext.rStack.fireEvent(new CancelWorkOnItemEvent(
+                        GameContext.eventBus.fireEvent(new CancelWorkOnItemEvent(
                             entityToWorkOn, workRequest
                         ));
-                        InteractionComponent vMesh = entityToWorkOn.get<InteractionComponent>(InteractionComponent.TypeId);
+                        InteractionComponent vMesh = entityToWorkOn.getComponent<InteractionComponent>(InteractionComponent.TypeId);
                         if (vMesh != null) {
                             vMesh.fireEvent("RbuttonClick");
                         }
@@ -174,7 +175,7 @@ namespace ni.game.logic.actions {
             for (int i = 0; i < roles.Count; i++) {
                 // Roles whose descriptor ignores spots skip the path check entirely, so they never
                 // block queueing.
-                if (!GameContext.biletsManager.getDescriptor(roles[i])
+                if (!GameContext.entityManager.getDescriptor(roles[i])
                         .isIgnoreSpots()) {
                     WorkerBaseFeature _;
                     var path = WorkerBaseFeature.findPathTo(entityToWorkOn, out _, roles[i], feature.searchPathToDot);
@@ -262,16 +263,16 @@ namespace ni.game.logic.actions {
             if (checkAllConditions(entity)) {
                 GameEntity targetEntity = null;
                 if (myActionTarget == SystemStrings.str_byVar) {
-                    WorkState blackboard = entity.get<WorkState>(WorkState.TypeId);
+                    WorkState blackboard = entity.getComponent<WorkState>(WorkState.TypeId);
                     if (blackboard != null) {
-                        targetEntity = blackboard.values.getVar(myVar) as GameEntity;
+                        targetEntity = blackboard.values.get(myVar) as GameEntity;
                     }
                 } else {
                     targetEntity = entity;
                 }
 
                 if (targetEntity != null) {
-                    EntityRegistry labels = targetEntity.get<EntityRegistry>(EntityRegistry.TypeId);
+                    EntityRegistry labels = targetEntity.getComponent<EntityRegistry>(EntityRegistry.TypeId);
                     if (labels != null) {
                         labels.rmLabel(myLabel);
                     }
@@ -306,9 +307,9 @@ namespace ni.game.logic.actions {
                 return;
             }
             if (checkAllConditions(entity)) {
-                WorkState blackboard = entity.get<WorkState>(WorkState.TypeId);
+                WorkState blackboard = entity.getComponent<WorkState>(WorkState.TypeId);
                 if (blackboard != null) {
-                    GameEntity varEntity = blackboard.values.getVar(myVar) as GameEntity;
+                    GameEntity varEntity = blackboard.values.get(myVar) as GameEntity;
                     if (varEntity != null && !Str.isNullOrEmpty(myDot)) {
                         EntityUtils.rotateEntityToPoint(varEntity, BlockerComponent.getDot(entity, myDot));
                     }
@@ -350,7 +351,7 @@ namespace ni.game.logic.actions {
             base.process(feature, entity, complete);
             if (checkAllConditions(entity))
             {
-                List<GameEntity> targets = GameContext.biletsManager.getEntitiesWithRole(myTargetRole);
+                List<GameEntity> targets = GameContext.entityManager.getEntitiesWithRole(myTargetRole);
                 if (targets == null || targets.Count == 0)
                 {
                     complete();
@@ -359,7 +360,7 @@ namespace ni.game.logic.actions {
                 // Every character follows the first entity that has the target role.
                 Entity target = targets[0];
 
-                List<GameEntity> characters = GameContext.biletsManager.getEntitiesWithRole(myCharacterRole);
+                List<GameEntity> characters = GameContext.entityManager.getEntitiesWithRole(myCharacterRole);
                 if (characters == null || characters.Count == 0)
                 {
                     complete();
@@ -370,17 +371,17 @@ namespace ni.game.logic.actions {
                 {
                     GameEntity character = characters[i];
 
-                    InteractionComponent componentVMesh = character.get<InteractionComponent>(InteractionComponent.TypeId);
+                    InteractionComponent componentVMesh = character.getComponent<InteractionComponent>(InteractionComponent.TypeId);
                     // An empty object name matches every character with the role. Otherwise only
                     // characters whose object name is equal are sent.
                     if (Str.isNullOrEmpty(myObjName) ||
-                        componentVMesh.getObjName() == myObjName)
+                        componentVMesh.getName() == myObjName)
                     {
                         UnitsManager.sendCharacterToFollowTarget(character, target);
-                        BlackboardState componentAi = character.get<BlackboardState>(BlackboardState.TypeId);
+                        BlackboardState componentAi = character.getComponent<BlackboardState>(BlackboardState.TypeId);
                         componentAi.blackboard = new ni.ai.b3.Blackboard(character);
                         componentAi.blackboard.setRootTask(ni.ai.b3.AIEngine.getBTree(SystemStrings.str_idle));
-                        MeshAnimatorComponent vMesh = character.get<MeshAnimatorComponent>(MeshAnimatorComponent.TypeId);
+                        MeshAnimatorComponent vMesh = character.getComponent<MeshAnimatorComponent>(MeshAnimatorComponent.TypeId);
                         if (Str.isNullOrEmpty(myCharacterSequence))
                         {
                             vMesh.getMeshAnimator().setSequence(SystemStrings.str_run0);
@@ -395,13 +396,13 @@ namespace ni.game.logic.actions {
                             // The delegate reads the WorkState on each call. Speed is 0 while
                             // either the disableMoving or the acceptedForWork variable is set, and
                             // the configured speed otherwise.
-                            entity.get<MoveSpeedComponent>(MoveSpeedComponent.TypeId).myGetSpeedDelegate = delegate()
+                            entity.getComponent<MoveSpeedComponent>(MoveSpeedComponent.TypeId).speedProvider = delegate()
                             {
-                                WorkState blackboard = entity.get<WorkState>(WorkState.TypeId);
+                                WorkState blackboard = entity.getComponent<WorkState>(WorkState.TypeId);
                                 if (blackboard != null
                                     && (
-                                        blackboard.values.getVar(SystemStrings.str_disableMoving) != null
-                                        || blackboard.values.getVar(SystemStrings.str_acceptedForWork) != null
+                                        blackboard.values.get(SystemStrings.str_disableMoving) != null
+                                        || blackboard.values.get(SystemStrings.str_acceptedForWork) != null
                                     )) {
                                     return 0f;
                                 }
@@ -471,12 +472,12 @@ namespace ni.game.logic.actions {
                 List<GameEntity> targets;
                 List<GameEntity> alternatives;
                 if (mySearchBy==SystemStrings.str_role) {
-                    targets = GameContext.biletsManager.getEntitiesWithRole(myTarget);
-                    alternatives = GameContext.biletsManager.getEntitiesWithRole(myAlternative);
+                    targets = GameContext.entityManager.getEntitiesWithRole(myTarget);
+                    alternatives = GameContext.entityManager.getEntitiesWithRole(myAlternative);
                 }
                 else if (mySearchBy == SystemStrings.str_label) {
-                    targets = EntityRegistry.getEntities(myTarget);
-                    alternatives = EntityRegistry.getEntities(myAlternative);
+                    targets = EntityRegistry.entitiesForLabel(myTarget);
+                    alternatives = EntityRegistry.entitiesForLabel(myAlternative);
                 } else {
                     complete();
                     return;
@@ -545,7 +546,7 @@ namespace ni.game.logic.actions {
                 else if (sendToFreeDot)
                 {
                     List<Dot> dots = new List<Dot>();
-                    var actorFeature = target.get<BlockerComponent>(BlockerComponent.TypeId);
+                    var actorFeature = target.getComponent<BlockerComponent>(BlockerComponent.TypeId);
                     actorFeature.getDotsByPos(myTargetDot, dots);
 
                     // The character is sent to the first dot that is not busy, and that dot is
@@ -567,11 +568,11 @@ namespace ni.game.logic.actions {
 
                 // The AI is given a fresh blackboard rooted at path following. This replaces
                 // whatever tree the character was running.
-                BlackboardState ai = entity.get<BlackboardState>(BlackboardState.TypeId);
+                BlackboardState ai = entity.getComponent<BlackboardState>(BlackboardState.TypeId);
                 ai.blackboard = new ni.ai.b3.Blackboard(entity);
 
                 ai.blackboard.setRootTask(ni.ai.b3.AIEngine.getBTree(SystemStrings.str_pathFollowing));
-                WorkState blackboard = entity.get<WorkState>(WorkState.TypeId);
+                WorkState blackboard = entity.getComponent<WorkState>(WorkState.TypeId);
                 ActionsAtPlace actionsAtPlace = new ActionsAtPlace(feature, myActions);
                 // The at-place actions are stored in the blackboard as a callback for the path
                 // follower to invoke on arrival. Their completion callback does nothing.
@@ -581,9 +582,9 @@ namespace ni.game.logic.actions {
                 };
                 // The callback is stored under the same key name that the JSON uses for the
                 // at-place actions list.
-                blackboard.values.setVar(SystemStrings.str_actionsAtPlace, (object) actionAtPlace);
+                blackboard.values.set(SystemStrings.str_actionsAtPlace, (object) actionAtPlace);
 
-                MeshAnimatorComponent vMesh = entity.get<MeshAnimatorComponent>(MeshAnimatorComponent.TypeId);
+                MeshAnimatorComponent vMesh = entity.getComponent<MeshAnimatorComponent>(MeshAnimatorComponent.TypeId);
                 if (Str.isNullOrEmpty(myCharacterSequence)) {
                     vMesh.getMeshAnimator().setSequence(SystemStrings.str_run0);
                 }
@@ -594,13 +595,13 @@ namespace ni.game.logic.actions {
 
                 if (isSpeedChanged)
                 {
-                    entity.get<MoveSpeedComponent>(MoveSpeedComponent.TypeId).myGetSpeedDelegate = delegate()
+                    entity.getComponent<MoveSpeedComponent>(MoveSpeedComponent.TypeId).speedProvider = delegate()
                     {
                         return mySpeed;
                     };
                 }
 
-                GameContext.rStack.fireEvent(new SendCharacterActionEvent(entity, target, this));
+                GameContext.eventBus.fireEvent(new SendCharacterActionEvent(entity, target, this));
             }
             complete();
         }
@@ -620,18 +621,18 @@ namespace ni.game.logic.actions {
                 position = BlockerComponent.getDot(target, dotName);
             }
 
-            PathFollowerComponent component = character.get<PathFollowerComponent>(PathFollowerComponent.TypeId);
+            PathFollowerComponent component = character.getComponent<PathFollowerComponent>(PathFollowerComponent.TypeId);
             if (component == null)
             {
-                component = character.add<PathFollowerComponent>(GameContext.instance
-                    .takeFromPool<PathFollowerComponent>());
+                component = character.add<PathFollowerComponent>(GameContext.engine
+                    .createComponent<PathFollowerComponent>());
             }
 
-            component.clear();
+            component.reset();
             component.myIgnore = true;
             // The single waypoint sits 0.01 lower in z than the dot. For example, a dot at z = 2.0
             // gives a waypoint at z = 1.99.
-            component.myPositions.Add(new Vector3(position.x, position.y, position.z - 0.01f));
+            component.myPath.Add(new Vector3(position.x, position.y, position.z - 0.01f));
         }
 
         private List<GameEntity> getTargetsWithUnblockedPath(GameEntity entity, List<GameEntity> targets)
@@ -754,13 +755,13 @@ namespace ni.game.logic.actions {
 
         public override void process(FeatureBase feature, GameEntity entity, ActionCallback complete) {
             feature.spendCost();
-            TransformDataComponent2 transform = entity.get<TransformDataComponent2>(TransformDataComponent2.TypeId);
+            TransformDataComponent2 transform = entity.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId);
             List<ni.utils.calc.CalcVarBase> resourcesSpent = feature.getCost();
             // The cost is spent first. The removal event fires only when the cost list is not
             // empty, and it is placed at the view's world position.
             if (resourcesSpent.Count > 0) {
-                GameContext.rStack.fireEvent(new ResourcesRemovedEvent(
-                    resourcesSpent, transform.getView()
+                GameContext.eventBus.fireEvent(new ResourcesRemovedEvent(
+                    resourcesSpent, transform.getBaseObject()
                         .transform.position));
             }
 
@@ -809,7 +810,7 @@ namespace ni.game.logic.actions {
 
         private int getOutLength() {
             if (!Str.isNullOrEmpty(myOutLengthVarName)) {
-                return GameContext.variables.getVariableValueAsInt(myOutLengthVarName);
+                return GameContext.logicManager.getVariableValueAsInt(myOutLengthVarName);
             }
 
             return myOutLength;
@@ -822,7 +823,7 @@ namespace ni.game.logic.actions {
                 return;
             }
             if (checkAllConditions(entity)) {
-                AnimationFinalizer anim = entity.get<AnimationFinalizer>(AnimationFinalizer.TypeId);
+                AnimationFinalizer anim = entity.getComponent<AnimationFinalizer>(AnimationFinalizer.TypeId);
                 // In play mode the pending animation is completed at once and the chain continues
                 // without waiting.
                 if (myIsPlay) {
@@ -834,7 +835,7 @@ namespace ni.game.logic.actions {
                 int length = getOutLength();
                 // A length of 0 leaves the out-sequence length as it is.
                 if (length != 0) {
-                    MeshAnimatorComponent vMesh = entity.get<MeshAnimatorComponent>(MeshAnimatorComponent.TypeId);
+                    MeshAnimatorComponent vMesh = entity.getComponent<MeshAnimatorComponent>(MeshAnimatorComponent.TypeId);
                     MeshAnimator animator = vMesh.getMeshAnimator();
                     if (mySpeedCoeff == SystemStrings.str_none) {
                         animator.setOutSequenceLength(vMesh.getMeshAnimator().getCurrentSequenceName(), length
@@ -901,19 +902,19 @@ namespace ni.game.logic.actions {
             {
                 List<GameEntity> targets;
                 if (mySearchBy == SystemStrings.str_role) {
-                    targets = GameContext.biletsManager.getEntitiesWithRole(myTarget);
+                    targets = GameContext.entityManager.getEntitiesWithRole(myTarget);
                 }
                 else
                 if (mySearchBy == SystemStrings.str_label) {
-                    targets = EntityRegistry.getEntities(myTarget);
+                    targets = EntityRegistry.entitiesForLabel(myTarget);
                 }
                 else if (mySearchBy == SystemStrings.str_position)
                 {
                     // The blackboard value under the key must be a Vector3, otherwise the unboxing
                     // cast throws.
-                    Vector3 position = (Vector3)entity.get<WorkState>(WorkState.TypeId)
-                        .values.getVar(myBlackboardKey);
-                    entity.get<TransformDataComponent2>(TransformDataComponent2.TypeId).setPosition(
+                    Vector3 position = (Vector3)entity.getComponent<WorkState>(WorkState.TypeId)
+                        .values.get(myBlackboardKey);
+                    entity.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId).setPosition(
                         position
                         );
                     complete();
@@ -973,20 +974,20 @@ namespace ni.game.logic.actions {
             }
             if (checkAllConditions(entity))
             {
-                ActionCleanupComponent spotBlocker = entity.get<ActionCleanupComponent>(ActionCleanupComponent.TypeId);
-                if (spotBlocker.myBiletUnit.isSpotBlocker())
+                ActionCleanupComponent spotBlocker = entity.getComponent<ActionCleanupComponent>(ActionCleanupComponent.TypeId);
+                if (spotBlocker.myGameObjectDescriptor.isSpotBlocker())
                 {
-                    WorkState blackboard = entity.get<WorkState>(WorkState.TypeId);
+                    WorkState blackboard = entity.getComponent<WorkState>(WorkState.TypeId);
                     // Each blocked spot drops this entity as a blocker, then the list is removed
                     // so the spots are not released twice.
-                    if (blackboard.values.getVar(SystemStrings.str_blockedSpot) != null) {
+                    if (blackboard.values.get(SystemStrings.str_blockedSpot) != null) {
                         BoolFlagSet<Spot> blockedSpots 
-                            = (BoolFlagSet<Spot>)blackboard.values.getVar(SystemStrings.str_blockedSpot);
+                            = (BoolFlagSet<Spot>)blackboard.values.get(SystemStrings.str_blockedSpot);
                         for (int i = 0; i < blockedSpots.size(); i++) {
                             blockedSpots.get(i).mySpotData.removeBlocker(entity);
                         }
 
-                        blackboard.values.deleteVar(SystemStrings.str_blockedSpot);
+                        blackboard.values.remove(SystemStrings.str_blockedSpot);
                     }
                 }
             }
@@ -1035,11 +1036,11 @@ namespace ni.game.logic.actions {
                 return;
             }
             if (checkAllConditions(entity)) {
-                WorkState componentBlackboard = entity.get<WorkState>(WorkState.TypeId);
+                WorkState componentBlackboard = entity.getComponent<WorkState>(WorkState.TypeId);
                 if (componentBlackboard != null) {
                     GameEntity targetEntity;
                     if (myActionTarget == SystemStrings.str_byVar) {
-                        targetEntity = componentBlackboard.values.getVar(myVar) as GameEntity;
+                        targetEntity = componentBlackboard.values.get(myVar) as GameEntity;
                     }
                     else
                     {
@@ -1052,7 +1053,7 @@ namespace ni.game.logic.actions {
                         // the caller's.
                         if (myActionTarget == SystemStrings.str_byVar)
                         {
-                            actionTargetBlackboard = targetEntity.get<WorkState>(WorkState.TypeId);
+                            actionTargetBlackboard = targetEntity.getComponent<WorkState>(WorkState.TypeId);
                         }
                         else
                         {
@@ -1063,9 +1064,9 @@ namespace ni.game.logic.actions {
                             // With clear set, the variable named by var is deleted before the new
                             // value is written. Both operate on the same blackboard.
                             if (myIsClear) {
-                                actionTargetBlackboard.values.deleteVar(myVar);
+                                actionTargetBlackboard.values.remove(myVar);
                             }
-                            actionTargetBlackboard.values.writeVar(myVarName, getVarValue(entity));
+                            actionTargetBlackboard.values.set(myVarName, getVarValue(entity));
                         }
 
                         // The nested actions run against the target entity, and they take over the
@@ -1084,7 +1085,7 @@ namespace ni.game.logic.actions {
             // other string is stored as is.
             switch (myVarValue) {
                 case "position": {
-                        return entity.get<TransformDataComponent2>(TransformDataComponent2.TypeId).getPosition();
+                        return entity.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId).getPosition();
                     }
                 default: {
                     return myVarValue;

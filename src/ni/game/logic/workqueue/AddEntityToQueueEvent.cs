@@ -13,7 +13,7 @@ namespace ni.game.logic.workqueue
 		public readonly GameEntity myEntity;
 		public readonly ActorWorkFeature myActorWorkFeature;
 
-		public AddEntityToQueueEvent(GameEntity entity, ActorWorkFeature actorWorkFeature)
+		public AddEntityToQueueEvent(ActorWorkFeature actorWorkFeature, GameEntity entity)
 		{
 			myEntity = entity;
 			myActorWorkFeature = actorWorkFeature;
