@@ -45,14 +45,21 @@ namespace Program.Tests
 			GameContext.levelManager.setLevelObjectType(typeof(EELevelObject));
 		}
 
-		/// <summary>Loads the level and steps until it is loaded and set up.</summary>
-		public static EELevelObject loadLevel(string path, bool directFile = false)
+		/// <summary>Loads the level and steps until LevelLoadedEvent has come.</summary>
+		public static LevelObject load(string path, bool directFile = false)
 		{
 			LevelObject loaded = null;
 			ni.events.IListenerHolder holder = GameContext.eventBus.registerListener<LevelLoadedEvent>(evt => loaded = evt.levelObject);
 			GameContext.levelManager.loadLevelAsync(ni.utils.str.Str.create(path), 0, true, directFile);
 			until(() => loaded != null);
 			holder.unlisten();
+			return loaded;
+		}
+
+		/// <summary>Loads the level and steps on until its objects are set up.</summary>
+		public static EELevelObject loadLevel(string path, bool directFile = false)
+		{
+			LevelObject loaded = load(path, directFile);
 			EngineHost.step(2);
 			return (EELevelObject)loaded;
 		}

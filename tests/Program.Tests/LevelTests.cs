@@ -31,12 +31,7 @@ namespace Program.Tests
 
 		private static LevelObject load(string path)
 		{
-			LevelObject loaded = null;
-			IListenerHolder holder = GameContext.eventBus.registerListener<LevelLoadedEvent>(evt => loaded = evt.levelObject);
-			GameContext.levelManager.loadLevelAsync(Str.create(path), 0);
-			Frames.until(() => loaded != null);
-			holder.unlisten();
-			return loaded;
+			return Frames.load(path);
 		}
 
 		private void stopRecording()

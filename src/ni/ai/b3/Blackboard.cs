@@ -23,11 +23,6 @@ namespace ni.ai.b3
 			myRootTask = rootTask;
 		}
 
-		public Node getRootTask()
-		{
-			return myRootTask;
-		}
-
 		public void setBoolVar(Str name, bool value)
 		{
 			myVars[name] = value;
