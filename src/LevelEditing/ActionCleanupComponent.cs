@@ -14,6 +14,8 @@ namespace LevelEditing
 	public class ActionCleanupComponent : ComponentKey
 	{
 		public static readonly int TypeId = P.A(typeof(ActionCleanupComponent)).A();
+		/// <summary>The type id (twin: TypeId).</summary>
+		public static readonly int drj = TypeId;
 
 		public GameObjectDescriptor myGameObjectDescriptor;
 		private readonly Dictionary<FeatureBase, List<ActionCallback>> myCleanups = new Dictionary<FeatureBase, List<ActionCallback>>();

@@ -17,6 +17,8 @@ namespace LevelEditing
 	public class BlockerComponent : ComponentKey
 	{
 		public static readonly int TypeId = P.A(typeof(BlockerComponent)).A();
+		/// <summary>The type id (twin: TypeId).</summary>
+		public static readonly int dqy = TypeId;
 
 		private readonly List<Dot> myDots = new List<Dot>();
 		private readonly HashSet<int> myForbidden = new HashSet<int>();

@@ -38,6 +38,11 @@ namespace LevelEditing
 			myRole = role;
 		}
 
+		public Str getRole()
+		{
+			return myRole;
+		}
+
 		public void addLabel(Str label)
 		{
 			if (!myLabels.Contains(label))

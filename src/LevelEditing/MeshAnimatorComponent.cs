@@ -10,6 +10,8 @@ namespace LevelEditing
 	public class MeshAnimatorComponent : ComponentKey
 	{
 		public static readonly int TypeId = P.A(typeof(MeshAnimatorComponent)).A();
+		/// <summary>The type id (twin: TypeId).</summary>
+		public static readonly int drs = TypeId;
 
 		private MeshAnimator myMeshAnimator;
 

@@ -1,3 +1,5 @@
+using App.Settings;
+using ni.events;
 using UnityEngine;
 
 namespace a
@@ -7,10 +9,29 @@ namespace a
 	/// </summary>
 	public static class AppBootstrap
 	{
+		private static bool myIsGamePaused;
+
 		/// <summary>Turns the log output on or off.</summary>
 		public static void enableLogging(bool isEnabled)
 		{
 			Debug.unityLogger.logEnabled = isEnabled;
+		}
+
+		/// <summary>
+		/// Pauses the game (the level's jobs wait) or lets it go on; a change of state sends
+		/// PopupToggleEvent.
+		/// </summary>
+		public static void setGamePaused(bool isPaused)
+		{
+			if (myIsGamePaused == isPaused)
+				return;
+			myIsGamePaused = isPaused;
+			GameContext.eventBus.fireEvent(new PopupToggleEvent());
+		}
+
+		public static bool isGamePaused()
+		{
+			return myIsGamePaused;
 		}
 	}
 }

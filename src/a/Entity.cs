@@ -20,6 +20,25 @@ namespace a
 			return component as T;
 		}
 
+		/// <summary>The component with the type id, or null (twin: getComponent).</summary>
+		public T a<T>(int typeId) where T : ComponentKey
+		{
+			return getComponent<T>(typeId);
+		}
+
+		/// <summary>The value under the key in the entity's work state, or null.</summary>
+		public object getObjectFromBlackboard(ni.utils.str.Str key)
+		{
+			LevelEditing.WorkState state = getComponent<LevelEditing.WorkState>(LevelEditing.WorkState.TypeId);
+			return state == null ? null : state.values.get(key);
+		}
+
+		/// <summary>Keeps the value under the key in the entity's work state.</summary>
+		public void setBlackboardValue(ni.utils.str.Str key, object value)
+		{
+			((LevelEditing.WorkState)add(LevelEditing.WorkState.TypeId)).values.set(key, value);
+		}
+
 		/// <summary>Adds a new component of the type with the id (or keeps the one there) and gives it.</summary>
 		public ComponentKey add(int typeId)
 		{

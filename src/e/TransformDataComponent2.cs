@@ -15,6 +15,8 @@ namespace e
 	public class TransformDataComponent2 : ComponentKey
 	{
 		public static readonly int TypeId = P.A(typeof(TransformDataComponent2)).A();
+		/// <summary>The type id (twin: TypeId).</summary>
+		public static readonly int dto = TypeId;
 
 		private BaseObject myView;
 		private float myX;
@@ -63,6 +65,18 @@ namespace e
 		{
 			get { return myZ; }
 			set { myZ = value; recalcTransform(); }
+		}
+
+		/// <summary>The showing object's horizontal scale (negative when it is flipped).</summary>
+		public float E()
+		{
+			return myView == null ? 1f : myView.transform.localScale.x;
+		}
+
+		/// <summary>The showing object's vertical scale.</summary>
+		public float e()
+		{
+			return myView == null ? 1f : myView.transform.localScale.y;
 		}
 
 		public Vector2 getPosition()

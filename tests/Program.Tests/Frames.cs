@@ -4,7 +4,10 @@ using ni.animation;
 using ni.core;
 using ni.game.based;
 using ni.game.logic;
+using ni.game.logic.actions;
 using ni.serialization;
+using ni.utils.str;
+using rescueteam.logic.features;
 using UnityEngine;
 
 namespace Program.Tests
@@ -35,10 +38,18 @@ namespace Program.Tests
 			TweenManager.update();
 		}
 
-		/// <summary>A fresh scene with the boot's setup: data model, animators, objects' descriptors, level type.</summary>
+		/// <summary>
+		/// A fresh scene with the boot's setup: the game going on, preferences in a new folder of their
+		/// own, data model, the game's actions, animators, objects' descriptors, level type.
+		/// </summary>
 		public static void start()
 		{
 			EngineHost.reset();
+			a.AppBootstrap.setGamePaused(false);
+			Application.persistentDataPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "ProgramTests", System.Guid.NewGuid().ToString("N"));
+			GameContext.Preferences.load();
+			ActionFabric.registerAction(Str.create("addPart"), new AddPartAction());
+			ActionFabric.registerAction(Str.create("changePart"), new ChangePartAction());
 			GameContext.setBootManager(new GameObject("TestBoot").AddComponent<Frames>());
 			AnimatorRegistry.loadRegistry();
 			AnimatorRegistry.loadObjectsData();

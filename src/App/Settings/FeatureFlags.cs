@@ -49,6 +49,30 @@ namespace App.Settings
 			return mySettings.getFloat("levelTimeMultiplier", 1f);
 		}
 
+		/// <summary>How many main levels there are (levelsCount); the extra levels come after them.</summary>
+		public static int aR()
+		{
+			return mySettings.getInt("levelsCount", 3);
+		}
+
+		/// <summary>How many extra levels there are (extraLevelsCount).</summary>
+		public static int ad()
+		{
+			return mySettings.getInt("extraLevelsCount", 0);
+		}
+
+		/// <summary>With af(), the level guide pages past the first level not yet passed (openAllLevels).</summary>
+		public static bool a()
+		{
+			return mySettings.getBool("openAllLevels", false);
+		}
+
+		/// <summary>With a(), the level guide pages past the first level not yet passed (openAllGuides).</summary>
+		public static bool af()
+		{
+			return mySettings.getBool("openAllGuides", false);
+		}
+
 		/// <summary>The collector's edition, with the extra content.</summary>
 		public static bool isExtra()
 		{

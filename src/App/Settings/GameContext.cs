@@ -24,8 +24,10 @@ namespace App.Settings
 
 		public static readonly EventBus eventBus = new EventBus();
 		public static readonly JobScheduler jobScheduler = new JobScheduler();
-		/// <summary>The jobs of the level being played; cleared when a level loads.</summary>
+		/// <summary>The jobs of the level being played; cleared when a level loads, they wait while the game is paused.</summary>
 		public static readonly JobScheduler gameplayJobManager = new JobScheduler();
+		/// <summary>The level's jobs that go on while the game is paused; cleared when a level loads.</summary>
+		public static readonly JobScheduler jobManager = new JobScheduler();
 		public static readonly WindowManager windowManager = new WindowManager();
 		public static readonly SoundManager soundManager = new SoundManager();
 		public static readonly Localization localization = new Localization();
@@ -35,6 +37,13 @@ namespace App.Settings
 		public static readonly EntityManager entityManager = new EntityManager();
 		public static readonly LogicManager logicManager = new LogicManager();
 		public static readonly LevelManager levelManager = new LevelManager();
+		public static readonly Preferences Preferences = new Preferences();
+
+		/// <summary>The event bus under another name (twin: eventBus).</summary>
+		public static EventBus eventManager
+		{
+			get { return eventBus; }
+		}
 
 		public static string buildVersion
 		{
@@ -46,7 +55,9 @@ namespace App.Settings
 		{
 			int elapsed = Mathf.RoundToInt(Time.deltaTime * 1000f);
 			jobScheduler.update(elapsed);
-			gameplayJobManager.update(elapsed);
+			jobManager.update(elapsed);
+			if (!a.AppBootstrap.isGamePaused())
+				gameplayJobManager.update(elapsed);
 		}
 
 		public static void setBootManager(IBootManager bootManager)
@@ -57,6 +68,24 @@ namespace App.Settings
 		public static IBootManager getGame()
 		{
 			return myBootManager;
+		}
+
+		/// <summary>The name that starts the current player's preference keys.</summary>
+		public static ni.utils.str.Str getCurrentPlayerName()
+		{
+			return Preferences.getCurrentPlayerName();
+		}
+
+		/// <summary>Whether the level guide shows the level's times (the setting showLevelTimes).</summary>
+		public static bool f()
+		{
+			return FeatureFlags.settings.getBool("showLevelTimes", true);
+		}
+
+		/// <summary>Puts the object into the level being played.</summary>
+		public static void addToCurrentLevel(BaseObject obj)
+		{
+			LevelObject.getLevelObject().addChild(obj);
 		}
 
 		/// <summary>Whether the level editor is on.</summary>

@@ -10,6 +10,26 @@ namespace App.Settings
 			transform.localPosition = new Vector3(position.x, position.y, z);
 		}
 
+		/// <summary>Puts the transform's object and all below it on the layer.</summary>
+		public static void A(Transform transform, int layer)
+		{
+			transform.gameObject.layer = layer;
+			for (int i = 0; i < transform.childCount; i++)
+				A(transform.GetChild(i), layer);
+		}
+
+		/// <summary>The position moved up by dy.</summary>
+		public static Vector3 a(Vector3 position, float dy)
+		{
+			return new Vector3(position.x, position.y + dy, position.z);
+		}
+
+		/// <summary>The position moved right by dx.</summary>
+		public static Vector3 addX(Vector3 position, float dx)
+		{
+			return new Vector3(position.x + dx, position.y, position.z);
+		}
+
 		public static T getOrAddComponent<T>(GameObject gameObject) where T : Component
 		{
 			T component = gameObject.GetComponent<T>();

@@ -31,6 +31,28 @@ namespace App.Settings
 			return createInstance(animator.getMeshAnimator(), isGameplay, fromTransparent ? 0f : 1f, alpha, duration);
 		}
 
+		/// <summary>Shows a window: it grows from 0.8 of its size to its size in 0.2 s.</summary>
+		public static Tween A(BaseObject window)
+		{
+			Transform view = window.transform;
+			Vector3 size = view.localScale;
+			view.localScale = size * 0.8f;
+			return new NumberTween(0.2f, 0.8f, 1f, EasingFunctions.linear, value => view.localScale = size * (float)value, false);
+		}
+
+		/// <summary>Scales the object from the from to the to multiple of the scale it has now, over the seconds.</summary>
+		public static Tween scaleTween(Transform target, float from, float to, bool isGameplay, float duration)
+		{
+			Vector3 size = target.localScale;
+			return new NumberTween(duration, from, to, EasingFunctions.linear, value => target.localScale = size * (float)value, isGameplay);
+		}
+
+		/// <summary>Fades the renderer's alpha from one value to another over the seconds along the easing (evenly when null).</summary>
+		public static Tween alphaTween(RendererHolder target, bool isGameplay, float from, float to, float duration, EaseFunction ease)
+		{
+			return new NumberTween(duration, from, to, ease, value => target.setAlpha((float)value), isGameplay);
+		}
+
 		/// <summary>Scales the entity's picture up and back, once.</summary>
 		private static Tween scaleUpAndBack(GameEntity entity, float scale, float seconds, bool isGameplay)
 		{

@@ -66,6 +66,12 @@ namespace ni.animation
 			return animatorName != null && myInfos.TryGetValue(animatorName, out info) ? info : null;
 		}
 
+		/// <summary>As createFromResource, given as the animator's type.</summary>
+		public static T createFromResource<T>(Str animatorName, bool withEntity) where T : BaseObject
+		{
+			return (T)createFromResource(animatorName, withEntity);
+		}
+
 		/// <summary>
 		/// A new animator of the name playing its default sequence (never one from a pool, whatever
 		/// isPooled says); with an entity, the entity gets the components of a shown, animated,

@@ -63,6 +63,16 @@ namespace ni.core
 			}
 		}
 
+		/// <summary>The resource's place in the order resources are shown in ("resourceOrder"); -1 when it has none.</summary>
+		public int getResourceOrder(Str resourceName)
+		{
+			JsonSerializer.Array order = myData.getArray("resourceOrder");
+			for (int i = 0; order != null && i < order.size(); i++)
+				if (order.getValue(i) == resourceName.String)
+					return i;
+			return -1;
+		}
+
 		/// <summary>The level's strings, or null for a level the model lacks.</summary>
 		public KeyedMap<Str, Str> getLevelStrings(int levelNumber)
 		{

@@ -147,8 +147,8 @@ namespace rescueteam.logic
 
         public static bool isShopItemPurchased(int itemNum)
         {
-            Str nameStart = GameContext.g();
-            return GameContext.bjh.B(nameStart + "_SHOP_ITEM_PURCHASED_" + itemNum);
+            Str nameStart = GameContext.getCurrentPlayerName();
+            return GameContext.Preferences.getBool(nameStart + "_SHOP_ITEM_PURCHASED_" + itemNum);
         }
 
         public static Str getRandomIdleSequence(GameEntity entity)
@@ -165,39 +165,39 @@ namespace rescueteam.logic
 
         public static int getEvidenceVariableValue(int evidenceIndex)
         {
-            return GameContext.bje.getVariableValueAsInt(Str.create("evidence" + evidenceIndex));
+            return GameContext.logicManager.getVariableValueAsInt(Str.create("evidence" + evidenceIndex));
         }
 
         public static bool isEvidenceFound(string evidenceIndexString)
         {
-            return GameContext.bjh.a(GameContext.g() + "_EVIDENCE_FOUND_" + evidenceIndexString, false);
+            return GameContext.Preferences.getBool(GameContext.getCurrentPlayerName() + "_EVIDENCE_FOUND_" + evidenceIndexString, false);
         }
 
         public static int getCriminalTagVariableValue(int criminalTagIndex)
         {
-            return GameContext.bje.getVariableValueAsInt(Str.create("criminalTag" + criminalTagIndex));
+            return GameContext.logicManager.getVariableValueAsInt(Str.create("criminalTag" + criminalTagIndex));
         }
 
         public static bool isCriminalTagFound(int criminalTagIndex)
         {
-            return GameContext.bjh.a(GameContext.g() + "_CRIMINAL_TAG_FOUND_" + criminalTagIndex, false);
+            return GameContext.Preferences.getBool(GameContext.getCurrentPlayerName() + "_CRIMINAL_TAG_FOUND_" + criminalTagIndex, false);
         }
 
         public static bool isCriminalTagWasShown(int criminalTagIndex)
         {
-            return GameContext.bjh.a(GameContext.g() + "_CRIMINAL_TAG_SHOWN_" + criminalTagIndex, false);
+            return GameContext.Preferences.getBool(GameContext.getCurrentPlayerName() + "_CRIMINAL_TAG_SHOWN_" + criminalTagIndex, false);
         }
 
         public static void setCriminalTagShown(int criminalTagIndex)
         {
-            GameContext.bjh.A(GameContext.g() + "_CRIMINAL_TAG_SHOWN_" + criminalTagIndex, true);
+            GameContext.Preferences.setBool(GameContext.getCurrentPlayerName() + "_CRIMINAL_TAG_SHOWN_" + criminalTagIndex, true);
         }
 
         public static void setTotalCoinsText(TextObjectTMP textObject)
         {
             if (textObject != null)
             {
-                int totalCoins = GameContext.bjh.A(GameContext.g() + "_SHOP_POINTS");
+                int totalCoins = GameContext.Preferences.getInt(GameContext.getCurrentPlayerName() + "_SHOP_POINTS");
                 textObject.setTextAsIs(StringUtils.formatInt(totalCoins));
             }
         }

@@ -10,14 +10,14 @@ using ni.utils;
 using ni.utils.str;
 using ni.utils.math;
 using ni.ui;
-using ni.game.based.ui;
+using ni.game.based.ui; using NIButtonMesh = ni.game.based.ui.NIButton;
 using ni.camera;
 using ni.game.based.text;
 using ni.game.logic;
 using ni.utils.messages;
 using ni.game.based.messages;
 using App.Settings;
-using LevelEditing;
+using LevelEditing; using C; using Entity = a.Entity;
 using Synchronization;
 
 namespace rescueteam.ui
@@ -173,7 +173,7 @@ namespace rescueteam.ui
         {
             ScheduledJob job = (ScheduledJob)entity.getObjectFromBlackboard(str_otherCirclesRunnerJob);
             if (job != null)
-                GameContext.jobManager.removeJob(job);
+                GameContext.jobManager.cancel(job);
         }
 
         public static void addCirclesEffect(Entity entity, Str circlesColor = null, int circlesCount = maxCirclesCount, bool stopOnClick = false)
@@ -187,21 +187,21 @@ namespace rescueteam.ui
 
             //если уже есть крупгы - удаляем их, чтобы не было дубликатов
 
-            MeshAnimatorComponent original = entity.get<MeshAnimatorComponent>(MeshAnimatorComponent.typeId);
+            MeshAnimatorComponent original = entity.getComponent<MeshAnimatorComponent>(MeshAnimatorComponent.TypeId);
 
             // The first circle starts immediately. The rest are repeated every 800 ms,
             // circlesCount - 1 times, so the total number of circles is circlesCount.
-            GameContext.jobManager.addJob(0, new JobCallback(() =>
+            GameContext.jobManager.schedule(0, new JobCallback(() =>
             {
-                _runCircle(original.getObject(), circlesColor);
+                _runCircle(original.getMeshAnimator(), circlesColor);
             }), "FirstCircleRunnerJob", false, 0);
 
             if (circlesCount > 1)
             {
                 ScheduledJob otherCirclesRunnerJob =
-                    GameContext.jobManager.addJob(800, new JobCallback(() =>
+                    GameContext.jobManager.schedule(800, new JobCallback(() =>
                 {
-                    _runCircle(original.getObject(), circlesColor);
+                    _runCircle(original.getMeshAnimator(), circlesColor);
                 }), "OtherCirclesRunnerJob", true, circlesCount - 1);
 
                 // The job handle is stored so that removeCirclesEffect can find and cancel it
@@ -215,7 +215,7 @@ namespace rescueteam.ui
                 // effect does not stop it at once. The variable is captured so the callback can
                 // unregister itself after the first click.
                 IListenerHolder mouseClickListener = null;
-                GameContext.jobManager.addJob(1000, new JobCallback(() =>
+                GameContext.jobManager.schedule(1000, new JobCallback(() =>
                 {
                     mouseClickListener = GameContext.eventManager.registerListener<MouseClickEvent>(new EventCallback<MouseClickEvent>((evt) =>
                     {
@@ -234,6 +234,8 @@ namespace rescueteam.ui
                     for (int i = 0; i < myUsedCircles.Count; i++)
                         freeCircle(myUsedCircles[i], false);
                     myUsedCircles.Clear();
+                    // The pooled circles wait in a holder of the level and go with it.
+                    myCirclesPool.A();
                 }));
 
             }
@@ -257,19 +259,19 @@ namespace rescueteam.ui
             circle.rendererHolder.updateShader();
 
             // Grows the circle; the argument meanings are not verifiable from here.
-            TweenManager.run(TweenFactory.scaleTween(circle.transform, 0.3f, 2.4f, true, 3f));
+            TweenManager.play(TweenFactory.scaleTween(circle.transform, 0.3f, 2.4f, true, 3f));
 
             Tween alphaTween = TweenFactory.alphaTween(circle.rendererHolder, true, 1, 0, 0.7f, null);
-            alphaTween.addFinishedListener(new TweenFinishedCallback(() =>
+            alphaTween.addCompletedHandler(new TweenFinishedCallback(() =>
             {
                 freeCircle(circle);
             }));
 
             // The fade is delayed 2300 ms, then lasts 0.7 s. When the fade finishes, the circle
             // returns to the pool.
-            GameContext.jobManager.addJob(2300, new JobCallback(() =>
+            GameContext.jobManager.schedule(2300, new JobCallback(() =>
             {
-                TweenManager.run(alphaTween);
+                TweenManager.play(alphaTween);
             }), "AlphaTweenRunnerJob", false, 0);
 
         }
@@ -329,7 +331,7 @@ namespace rescueteam.ui
         /// </summary>
         private static Stack<MeshAnimator> getCirclesStack(Str color)
         {
-            Stack<MeshAnimator> resStack = myCirclesPool.getValueOrDefault(color);
+            Stack<MeshAnimator> resStack = myCirclesPool.get(color);
             if (resStack == null)
             {
                 resStack = new Stack<MeshAnimator>();

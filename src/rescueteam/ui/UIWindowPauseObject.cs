@@ -6,7 +6,7 @@ using ni.manuscript;
 using ni.events;
 using ni.utils.messages;
 using ni.game.based.text;
-using ni.game.based.ui;
+using ni.game.based.ui; using NIButtonMesh = ni.game.based.ui.NIButton; using NIButtonBaseMesh = ni.game.based.ui.NIButtonBase; using AppBootstrap = a.AppBootstrap;
 using ni.camera;
 using ni.animation.mesh;
 using rescueteam.ui.extra;
@@ -19,7 +19,7 @@ namespace rescueteam.ui
     /// <summary>
     /// Pause window. Showing it pauses the app; hiding it unpauses.
     /// </summary>
-    public class UIWindowPauseObject : UIWindowBase
+    public class UIWindowPauseObject : UIWindowBaseObject
     {
         NIButtonMesh myContinueButton;
         NIButtonMesh myReplayButton;
@@ -66,14 +66,14 @@ namespace rescueteam.ui
             // before the fog-open starts. The window is registered and shown in the completion
             // callback.
             LevelManager.InLevel = false;
-            AppBootstrap.setPaused(true);
+            AppBootstrap.setGamePaused(true);
             GameContext.eventManager.fireEvent<PauseWindowEvent>(new PauseWindowEvent(true));
             LogicHelper.removeDarkenFromWindow(this);
-            GameContext.windowsManager.openWithFog<UIWindowPauseObject>(
+            GameContext.windowManager.openWithFog<UIWindowPauseObject>(
                 this,
                 () =>
                 {
-                    GameContext.windowsManager.addWindow(this, WindowType.System);
+                    GameContext.windowManager.addWindow(this, WindowType.System);
                     onShow();
 
                 },
@@ -88,7 +88,7 @@ namespace rescueteam.ui
             if (myContinueButton != null)
                 myContinueButton.setEnabled(true);
 
-            AppBootstrap.setPaused(false);
+            AppBootstrap.setGamePaused(false);
 
         }
 
@@ -119,7 +119,7 @@ namespace rescueteam.ui
             //резюмим скрипты
             ManuscriptEngine.enableScriptsForType(SystemStrings.str_tutorial, OptionsWindow.lastTutorialScriptsState);
 
-            GameContext.globalJobManager.addJob(0, new JobCallback(() =>
+            GameContext.jobScheduler.schedule(0, new JobCallback(() =>
             {
                 GameContext.eventManager.fireEvent<PauseWindowEvent>(new PauseWindowEvent(false));
             }), "FirePauseWindowEventJob", false, 0);

@@ -24,6 +24,7 @@ namespace ni.animation.mesh
 		private ActionCallback myEndAnimationHook;
 		private readonly List<ActionCallback> myLBClickListeners = new List<ActionCallback>();
 		private readonly Dictionary<Str, int> myOutLengths = new Dictionary<Str, int>();
+		private readonly Dictionary<Str, int> mySequenceFps = new Dictionary<Str, int>();
 		private Color myGizmoColor;
 
 		/// <summary>Takes the animator's data and starts its default sequence.</summary>
@@ -51,7 +52,8 @@ namespace ni.animation.mesh
 			if (sequenceName == myCurrentSequence && switchType == SequenceSwitchType.Normal)
 				return;
 			myCurrentSequence = sequenceName;
-			myFps = sequence.fps;
+			if (!mySequenceFps.TryGetValue(sequenceName, out myFps))
+				myFps = sequence.fps;
 			myFrame = 0f;
 		}
 
@@ -80,6 +82,24 @@ namespace ni.animation.mesh
 		public void setCurrentSequenceFPS(int fps)
 		{
 			myFps = fps;
+		}
+
+		/// <summary>Plays the sequence (the current one when null) at the frame rate from now on.</summary>
+		public void setSequenceFPS(Str sequenceName, int fps)
+		{
+			if (sequenceName == null)
+				sequenceName = myCurrentSequence;
+			if (sequenceName == null)
+				return;
+			mySequenceFps[sequenceName] = fps;
+			if (sequenceName == myCurrentSequence)
+				myFps = fps;
+		}
+
+		/// <summary>Goes to the frame of the current sequence.</summary>
+		public void setFrame(int frame)
+		{
+			myFrame = frame;
 		}
 
 		public int getCameraIndex()

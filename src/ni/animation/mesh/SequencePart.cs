@@ -8,12 +8,12 @@ namespace ni.animation.mesh
 	/// </summary>
 	public class SequencePart
 	{
-		public readonly Str myName;
+		public readonly Str mySequenceName;
 		public readonly BaseObject mySequencePart;
 
 		public SequencePart(Str name, BaseObject part)
 		{
-			myName = name;
+			mySequenceName = name;
 			mySequencePart = part;
 		}
 	}

@@ -4,6 +4,7 @@ using App.Settings;
 using Behaviours;
 using LevelEditing;
 using ni.animation.mesh;
+using ni.game.based.text;
 using Synchronization;
 using ni.events;
 using ni.serialization;
@@ -257,6 +258,13 @@ namespace ni.game.based
 			myParts.Add(new SequencePart(partName, part));
 		}
 
+		/// <summary>The part attached under the name, or null.</summary>
+		public BaseObject getPart(Str partName)
+		{
+			SequencePart part = myParts.Find(p => p.mySequenceName == partName);
+			return part == null ? null : part.mySequencePart;
+		}
+
 		public void removePart(BaseObject part)
 		{
 			myParts.RemoveAll(p => p.mySequencePart == part);
@@ -279,6 +287,22 @@ namespace ni.game.based
 				Vector3 position = part.mySequencePart.transform.position;
 				part.mySequencePart.transform.position = new Vector3(position.x, position.y, gridZ - 100f);
 			}
+		}
+
+		/// <summary>Sets the text of the named child text ("%key%" parts translated); nothing when there is no such child.</summary>
+		public void setText(string childName, string text)
+		{
+			TextObjectTMP child = getChildByName<TextObjectTMP>(childName);
+			if (child != null)
+				child.setText(text);
+		}
+
+		/// <summary>Sets the text of the named child text as it is; nothing when there is no such child.</summary>
+		public void setTextAsIs(string childName, string text)
+		{
+			TextObjectTMP child = getChildByName<TextObjectTMP>(childName);
+			if (child != null)
+				child.setTextAsIs(text);
 		}
 
 		public void setActive(bool isActive)

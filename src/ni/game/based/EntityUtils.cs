@@ -83,6 +83,26 @@ namespace ni.game.based
 				camera.setCameraIndex(index, count);
 		}
 
+		/// <summary>The value under the key in the entity's work state, or null.</summary>
+		public static object getObjectFromBlackboard(Entity entity, ni.utils.str.Str key)
+		{
+			return entity.getObjectFromBlackboard(key);
+		}
+
+		/// <summary>The descriptor of the entity's object, or null.</summary>
+		public static GameObjectDescriptor getGameObjectDescriptor(Entity entity)
+		{
+			ActionCleanupComponent cleanup = entity.getComponent<ActionCleanupComponent>(ActionCleanupComponent.TypeId);
+			return cleanup == null ? null : cleanup.myGameObjectDescriptor;
+		}
+
+		/// <summary>The entity's role, or null when it has none.</summary>
+		public static ni.utils.str.Str getRole(Entity entity)
+		{
+			EntityRegistry registry = entity.getComponent<EntityRegistry>(EntityRegistry.TypeId);
+			return registry == null ? null : registry.getRole();
+		}
+
 		/// <summary>The actor work feature of the entity's object, or null.</summary>
 		public static ActorWorkFeature getActorWorkFeature(Entity entity)
 		{

@@ -417,6 +417,7 @@ namespace ni.game.based
 			
 			TweenManager.destroyGameplayTweens();
 			GameContext.gameplayJobManager.clear();
+			GameContext.jobManager.clear();
 
 			if(withShading)
 			{
@@ -442,6 +443,7 @@ namespace ni.game.based
 
 			TweenManager.destroyGameplayTweens();
 			GameContext.gameplayJobManager.clear();
+			GameContext.jobManager.clear();
 
 			createShadingTween(() =>
 			{

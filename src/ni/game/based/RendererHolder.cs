@@ -24,6 +24,12 @@ namespace ni.game.based
 			rgbt = value;
 		}
 
+		/// <summary>The transparency (1 opaque, 0 invisible), the tint kept.</summary>
+		public void setAlpha(float alpha)
+		{
+			rgbt.w = alpha;
+		}
+
 		public void tiling(float scaleX, float scaleY)
 		{
 			tilingScale = new Vector2(scaleX, scaleY);

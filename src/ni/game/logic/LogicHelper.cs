@@ -1,3 +1,6 @@
+using App.Settings;
+using ni.animation.mesh;
+using ni.game.based;
 using ni.utils.str;
 
 namespace ni.game.logic
@@ -13,6 +16,39 @@ namespace ni.game.logic
 			if (Str.isNullOrEmpty(switchVar))
 				return true;
 			return ni.utils.math.TypeConvert.asFloat(App.Settings.GameContext.logicManager.getVariable(switchVar).getValue()) != 0f;
+		}
+
+		/// <summary>Whether the levels are played from the extra map: the last map the player entered.</summary>
+		public static bool isExtraMode()
+		{
+			return GameContext.Preferences.getString("LAST_MAP_ENTER_ACTION", "").StartsWith("GOTO_EXTRA_MAP");
+		}
+
+		/// <summary>The lowest level number the current player has not completed.</summary>
+		public static int getFirstNotPassedLevel()
+		{
+			int level = 1;
+			while (GameContext.Preferences.getBool(GameContext.getCurrentPlayerName() + "_COMPLETED_LEVEL_" + level, false))
+				level++;
+			return level;
+		}
+
+		/// <summary>The icon of a resource or a role: the animator "sourcesico" and the name.</summary>
+		public static Str getIconName(Str name)
+		{
+			return Str.create("sourcesico" + name);
+		}
+
+		/// <summary>Gives the pictures of the window (over darkened objects) back their colour.</summary>
+		public static void removeDarkenFromWindow(BaseObject window)
+		{
+			foreach (BaseObject child in window.getChildren())
+			{
+				MeshAnimatorObject picture = child as MeshAnimatorObject;
+				if (picture != null)
+					picture.setDarken(false);
+				removeDarkenFromWindow(child);
+			}
 		}
 	}
 }

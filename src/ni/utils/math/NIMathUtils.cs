@@ -37,6 +37,14 @@ namespace ni.utils.math
 			return result;
 		}
 
+		/// <summary>The whole number in the text (invariant culture); 0 when there is none.</summary>
+		public static int ParseToInt(string text)
+		{
+			int result;
+			TryParse(text == null ? null : text.Trim(), out result);
+			return result;
+		}
+
 		/// <summary>Whether the two numbers are equal but for float rounding.</summary>
 		public static bool equal(float a, float b)
 		{

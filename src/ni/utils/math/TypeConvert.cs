@@ -17,5 +17,11 @@ namespace ni.utils.math
 				return Convert.ToSingle(value, CultureInfo.InvariantCulture);
 			return 0f;
 		}
+
+		/// <summary>As asFloat, cut to a whole number.</summary>
+		public static int asInt(object value)
+		{
+			return (int)asFloat(value);
+		}
 	}
 }

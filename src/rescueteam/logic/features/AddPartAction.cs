@@ -54,7 +54,7 @@ namespace rescueteam.logic.features
 
             if (checkAllConditions(entity))
             {
-                MeshAnimator entityMesh = entity.a<MeshAnimatorComponent>(MeshAnimatorComponent.drs).C();
+                MeshAnimator entityMesh = entity.a<MeshAnimatorComponent>(MeshAnimatorComponent.drs).getMeshAnimator();
                 ActionCleanupComponent cleanupComponent = entity.a<ActionCleanupComponent>(ActionCleanupComponent.drj);
 
                 BlockerComponent spots = entity.a<BlockerComponent>(BlockerComponent.dqy);
@@ -78,7 +78,7 @@ namespace rescueteam.logic.features
                         entityMesh.addPart(
                         Str.create("part" + i),
                         partAnimator,
-                        spots.B(Str.create("dot" + i)).myPosition,
+                        BlockerComponent.findDotByIdAndData(entity, Str.create("dot" + i)).myPosition,
                         PartTypeEnum.normal,
                         true);
                     }
@@ -107,10 +107,10 @@ namespace rescueteam.logic.features
                     // destroyed in a later job, checking that it is still alive first.
                     if (isDestroyed)
                     {
-                        cleanupComponent.A(feature, new ActionCallback(() =>
+                        cleanupComponent.addForCleanup(feature, new ActionCallback(() =>
                         {
                             entityMesh.removePart(part);
-                            GameContext.bix.A(
+                            GameContext.jobScheduler.schedule(
                                 0,
                                 new JobCallback(() =>
                                 {
@@ -139,7 +139,7 @@ namespace rescueteam.logic.features
         private Vector3 getPartPosition(GameEntity entity)
         {
             TransformDataComponent2 transformData = entity.a<TransformDataComponent2>(TransformDataComponent2.dto);
-            Dot dot = entity.a<BlockerComponent>(BlockerComponent.dqy).B(myDot);
+            Dot dot = BlockerComponent.findDotByIdAndData(entity, myDot);
             Vector3 dotPosition = dot.myPosition;
 
             if (ignoreFlipForDotPosition)
@@ -192,7 +192,7 @@ namespace rescueteam.logic.features
 
             if (checkAllConditions(entity))
             {
-                List<SequencePart> parts = entity.a<MeshAnimatorComponent>(MeshAnimatorComponent.drs).C().getParts();
+                List<SequencePart> parts = entity.a<MeshAnimatorComponent>(MeshAnimatorComponent.drs).getMeshAnimator().getParts();
 
                 if (searchFoolName)
                 {

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using ni.game.based.ui;
+using ni.game.based.ui; using NIButtonMesh = ni.game.based.ui.NIButton;
 using ni.utils.str;
 using ni.game.logic;
 using ni.game.based;
@@ -20,7 +20,7 @@ namespace rescueteam.ui.extra
     /// Window showing one level's guide text, earned stars, three-star target time, best time and
     /// the level's resource amounts.
     /// </summary>
-    public class LevelGuideWindow : UIWindowBase
+    public class LevelGuideWindow : UIWindowBaseObject
     {
         private static readonly Str str_DataWindows_ExtraBoxLevelGuide = Str.create("Data/Windows/ExtraBoxLevelGuide");
         private static readonly Str str_DataWindows_ExtraBoxLevelGuideOnLevel = Str.create("Data/Windows/ExtraBoxLevelGuideOnLevel");
@@ -36,14 +36,14 @@ namespace rescueteam.ui.extra
             // replaced with the level number.
             if (isExtraLevel)
             {
-                setTextAsIs("levelGuideLabel", GameContext.bjd.A("%extra_level_guide_label%").Replace("{}", NumberText.ToText(levelNumber, false)));
+                setTextAsIs("levelGuideLabel", GameContext.localization.getStr("%extra_level_guide_label%").Replace("{}", NumberText.ToText(levelNumber, false)));
             }
             else
             {
-                setTextAsIs("levelGuideLabel", GameContext.bjd.A("%level_guide_label%").Replace("{}", NumberText.ToText(levelNumber, false)));
+                setTextAsIs("levelGuideLabel", GameContext.localization.getStr("%level_guide_label%").Replace("{}", NumberText.ToText(levelNumber, false)));
             }
 
-            setText("secondTitleText", String.Format(GameContext.bjd.a(Str.create("%level_number%")), NumberText.ToText(levelNumber, false)));
+            setText("secondTitleText", String.Format(GameContext.localization.getStr(Str.create("%level_number%")), NumberText.ToText(levelNumber, false)));
 
             NIButtonMesh prevButton = this.getChildByName<NIButtonMesh>("LeftButton");
             NIButtonMesh nextButton = this.getChildByName<NIButtonMesh>("RightButton");
@@ -75,9 +75,9 @@ namespace rescueteam.ui.extra
 
             // Saved values are keyed by this prefix plus the level number, for example prefix +
             // "_STARS_LEVEL_5" for level 5.
-            Str nameStart = GameContext.g();
+            Str nameStart = GameContext.getCurrentPlayerName();
 
-            int starsAmount = GameContext.bjh.A(nameStart + "_STARS_LEVEL_" + levelNumber);
+            int starsAmount = GameContext.Preferences.getInt(nameStart + "_STARS_LEVEL_" + levelNumber);
             // Exactly three star objects, Star0 to Star2, exist; with 2 stars saved, Star0 and
             // Star1 are shown and Star2 is hidden.
             for (int i = 0; i < 3; i++)
@@ -93,8 +93,8 @@ namespace rescueteam.ui.extra
                 // reused on later page turns.
                 if (myGameDataModel == null)
                 {
-                    myGameDataModel = GameContext.E().getGameDataModel();
-                    myGameDataModel.readStartData();
+                    myGameDataModel = GameContext.getGame().getGameDataModel();
+                    myGameDataModel.readData();
                 }
 
                 LevelData levelData = myGameDataModel.getLevelData(levelNumber);
@@ -112,7 +112,7 @@ namespace rescueteam.ui.extra
 
                 // Unlike the stars key, the best-time key includes "EXTRA_" for extra levels, so
                 // normal and extra levels with the same number keep separate best times.
-                int myTime = GameContext.bjh.A(nameStart + "_BEST_TIME_LEVEL_" + levelPrefix + levelNumber);
+                int myTime = GameContext.Preferences.getInt(nameStart + "_BEST_TIME_LEVEL_" + levelPrefix + levelNumber);
 
                 setTextAsIs("yourTime", StringUtils.millisecondsToTimeString(myTime));
             }
@@ -169,19 +169,19 @@ namespace rescueteam.ui.extra
                         logo.myMeshAnimator.gameObject.layer = LayerMask.NameToLayer("SlideArea");
                     }
 
-                    DataModel dataModel = GameContext.E().getGameDataModel();
+                    DataModel dataModel = GameContext.getGame().getGameDataModel();
                     // Re-reads the game data model each time an item is built, separately from the
                     // cached model used for the times.
                     dataModel.readData();
                     LevelData leveldata = dataModel.getLevelData(levelNumber);
 
-                    List<CalcVarBase> listVars = GameContext.bje.getVariables(SystemStrings.str_resource);
+                    List<CalcVarBase> listVars = GameContext.logicManager.getVariables(SystemStrings.str_resource);
 
                     for (int i = 0; i < listVars.Count; i++)
                     {
                         Str resName = listVars[i].getName();
 
-                        int order = GameContext.E().getGameDataModel().getResourceOrder(resName);
+                        int order = GameContext.getGame().getGameDataModel().getResourceOrder(resName);
                         // Only resources with a non-negative order get a slot; the order picks the
                         // matching resourceIcon/resourceText pair.
                         if (order >= 0)
@@ -217,11 +217,11 @@ namespace rescueteam.ui.extra
         {
             if (isOnLevel)
             {
-                return GameContext.bjg.openWindowWithFog<LevelGuideWindow>(str_DataWindows_ExtraBoxLevelGuideOnLevel, WindowType.System, TweenFactory.A);
+                return GameContext.windowManager.openWindowWithFog<LevelGuideWindow>(str_DataWindows_ExtraBoxLevelGuideOnLevel, WindowType.System, TweenFactory.A);
             }
             else
             {
-                return GameContext.bjg.openWindowWithFog<LevelGuideWindow>(str_DataWindows_ExtraBoxLevelGuide, WindowType.System, TweenFactory.A);
+                return GameContext.windowManager.openWindowWithFog<LevelGuideWindow>(str_DataWindows_ExtraBoxLevelGuide, WindowType.System, TweenFactory.A);
             }
         }
 
@@ -235,7 +235,7 @@ namespace rescueteam.ui.extra
     /// Window that pages through character biographies between the configured minimum and maximum
     /// index.
     /// </summary>
-    public class PersonBiographyWindow : UIWindowBase
+    public class PersonBiographyWindow : UIWindowBaseObject
     {
         public void setup(int index)
         {
@@ -327,7 +327,7 @@ namespace rescueteam.ui.extra
                     // Block text may hold "{n}" markers; each is removed from the text and
                     // replaced by a row of n stars. Splitting on '{' leaves text before the first
                     // marker in element 0, which is kept as is.
-                    string[] spls4 = GameContext.bjd.A("%biographyPerson" + index + "TextBlock4%").Split('{');
+                    string[] spls4 = GameContext.localization.getStr("%biographyPerson" + index + "TextBlock4%").Split('{');
 
                     DisplayObject holder4 = obj.getChildByName<DisplayObject>("starsHolder1");
 
@@ -366,7 +366,7 @@ namespace rescueteam.ui.extra
                     Vector3 pos4 = textBlock6.transform.localPosition;
                     // This offset uses 0.45, not the shared gap.
                     textBlock6.transform.localPosition = TransformUtils.a(pos4, -textBlock5.getTextHeight() - 0.45f);
-                    string[] spls6 = GameContext.bjd.A("%biographyPerson" + index + "TextBlock6%").Split('{');
+                    string[] spls6 = GameContext.localization.getStr("%biographyPerson" + index + "TextBlock6%").Split('{');
 
                     DisplayObject holder6 = obj.getChildByName<DisplayObject>("starsHolder2");
 

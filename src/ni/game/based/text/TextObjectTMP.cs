@@ -7,9 +7,13 @@ namespace ni.game.based.text
 {
 	/// <summary>
 	/// A text label ("text" in a layout). setText translates "%key%" parts; setTextAsIs does not.
+	/// There is no font here: each character is CharWidth wide and each line LineHeight high.
 	/// </summary>
 	public class TextObjectTMP : BaseObject
 	{
+		public const float CharWidth = 0.15f;
+		public const float LineHeight = 0.3f;
+
 		private TextMesh textMesh
 		{
 			get { return GetComponent<TextMesh>() ?? AddComponent<TextMesh>(); }
@@ -24,6 +28,26 @@ namespace ni.game.based.text
 		public void setTextAsIs(string text)
 		{
 			textMesh.text = text;
+		}
+
+		/// <summary>The width of the longest line.</summary>
+		public float getTextWidth()
+		{
+			int longest = 0;
+			foreach (string line in lines())
+				longest = System.Math.Max(longest, line.Length);
+			return longest * CharWidth;
+		}
+
+		public float getTextHeight()
+		{
+			return lines().Length * LineHeight;
+		}
+
+		private string[] lines()
+		{
+			string text = textMesh.text;
+			return string.IsNullOrEmpty(text) ? new string[0] : text.Split('\n');
 		}
 
 		protected override void _unSerializeImpl(JsonSerializer serializer, bool callOnCreate)

@@ -1,4 +1,6 @@
+using App.Settings;
 using ni.game.based;
+using ni.game.gameresources.events;
 using ni.serialization;
 using UnityEngine;
 
@@ -6,13 +8,15 @@ namespace ni.game.based.ui
 {
 	/// <summary>
 	/// A clickable object: a mouse click on its collider ("width" by "height" units in a layout)
-	/// presses it and calls its listeners.
+	/// presses it and calls its listeners; a layout's "action" is sent as an ActionEvent on each press.
+	/// A disabled button takes no clicks.
 	/// </summary>
 	public class NIButtonBase : BaseObject
 	{
 		public delegate void onButtonPressed(NIButtonBase button);
 
 		private event onButtonPressed myListeners;
+		private string myAction;
 
 		public void addListener(onButtonPressed listener)
 		{
@@ -24,10 +28,17 @@ namespace ni.game.based.ui
 			myListeners -= listener;
 		}
 
+		public void removeAllListeners()
+		{
+			myListeners = null;
+		}
+
 		public void press()
 		{
 			if (myListeners != null)
 				myListeners(this);
+			if (myAction != null)
+				GameContext.eventBus.fireEvent(new ActionEvent(myAction, null));
 		}
 
 		private void OnMouseUpAsButton()
@@ -39,6 +50,7 @@ namespace ni.game.based.ui
 		{
 			BoxCollider box = GetComponent<BoxCollider>() ?? AddComponent<BoxCollider>();
 			box.size = new Vector3(serializer.getFloat("width", 2f), serializer.getFloat("height", 1f), 1f);
+			myAction = serializer.getString("action", null);
 			base._unSerializeImpl(serializer, callOnCreate);
 		}
 	}

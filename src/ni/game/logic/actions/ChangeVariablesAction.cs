@@ -4,6 +4,7 @@ using Behaviours;
 using ni.game.based;
 using ni.game.logic.features;
 using ni.serialization;
+using ni.utils.calc;
 using ni.utils.math;
 using ni.utils.str;
 using Synchronization;
@@ -38,6 +39,19 @@ namespace ni.game.logic.actions
 			Str custom = level.getLevelString(myCustomVariable);
 			if (custom != Str.Empty)
 				myChanges = custom.String;
+		}
+
+		/// <summary>The changes, each as a variable of the name holding the amount.</summary>
+		public List<CalcVarBase> getVariables()
+		{
+			List<CalcVarBase> variables = new List<CalcVarBase>();
+			foreach (string change in myChanges.Split(new[] { ';' }, System.StringSplitOptions.RemoveEmptyEntries))
+			{
+				string[] nameAndAmount = change.Split('=');
+				float amount = NIMathUtils.ParseToFloat(nameAndAmount[1]);
+				variables.Add(new CalcVarFloat(Str.create(nameAndAmount[0].Trim()), amount, amount, ""));
+			}
+			return variables;
 		}
 
 		public override void process(FeatureBase feature, GameEntity entity, ActionCallback complete)
