@@ -4,6 +4,7 @@ using Behaviours;
 using C;
 using ni.animation.mesh;
 using ni.game.spots;
+using ni.serialization;
 using ni.utils.str;
 using UnityEngine;
 using e;
@@ -20,10 +21,43 @@ namespace LevelEditing
 		/// <summary>The type id (twin: TypeId).</summary>
 		public static readonly int dqy = TypeId;
 
+		private static readonly Dictionary<Str, List<Dot>> mySceneDots = new Dictionary<Str, List<Dot>>();
+
 		private readonly List<Dot> myDots = new List<Dot>();
 		private readonly HashSet<int> myForbidden = new HashSet<int>();
 		private readonly HashSet<int> myBusy = new HashSet<int>();
 		private int myInteractionDot = -1;
+
+		/// <summary>
+		/// Reads the dots the scene gives objects besides their pictures' (Config/sceneDots: per
+		/// object name, its dots with their data and place).
+		/// </summary>
+		public static void preload()
+		{
+			mySceneDots.Clear();
+			JsonSerializer data = JsonSerializer.createFromTextFile(Str.create("Config/sceneDots"), true);
+			foreach (string objectName in data.getKeys())
+			{
+				List<Dot> dots = new List<Dot>();
+				JsonSerializer.Array items = data.getArray(objectName);
+				for (int i = 0; items != null && i < items.size(); i++)
+				{
+					JsonSerializer item = items.getItem(i);
+					dots.Add(new Dot(item.getInt("id", i), item.getStr("data"), new Vector3(item.getFloat("x", 0f), item.getFloat("y", 0f), item.getFloat("z", 0f))));
+				}
+				mySceneDots[Str.create(objectName)] = dots;
+			}
+		}
+
+		/// <summary>The scene's dot with the data for the entity's object, or null.</summary>
+		public static Dot getSceneDot(Entity entity, Str data)
+		{
+			InteractionComponent interaction = entity.getComponent<InteractionComponent>(InteractionComponent.TypeId);
+			List<Dot> dots;
+			if (interaction == null || !mySceneDots.TryGetValue(interaction.getName(), out dots))
+				return null;
+			return dots.Find(dot => dot.myData == data);
+		}
 
 		public void reset()
 		{

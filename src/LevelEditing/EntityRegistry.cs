@@ -28,6 +28,11 @@ namespace LevelEditing
 				InteractionComponent.registerNamed(interaction.getName(), entity);
 		}
 
+		public static void removeAll()
+		{
+			myEntities.Clear();
+		}
+
 		public static void unregister(GameEntity entity)
 		{
 			myEntities.Remove(entity);
@@ -41,6 +46,24 @@ namespace LevelEditing
 		public Str getRole()
 		{
 			return myRole;
+		}
+
+		/// <summary>Every role the entity plays: its role, then its labels.</summary>
+		public List<Str> roles
+		{
+			get
+			{
+				List<Str> all = new List<Str>(myLabels);
+				if (myRole != null)
+					all.Insert(0, myRole);
+				return all;
+			}
+		}
+
+		/// <summary>Whether the entity carries the label.</summary>
+		public static bool hasLabel(GameEntity entity, Str label)
+		{
+			return registryOf(entity).myLabels.Contains(label);
 		}
 
 		public void addLabel(Str label)

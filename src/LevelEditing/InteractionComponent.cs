@@ -25,6 +25,13 @@ namespace LevelEditing
 
 		private bool myEventsEnabled = true;
 
+		/// <summary>The role its object's descriptor gives, or null for an object without one.</summary>
+		public Str getRole()
+		{
+			ni.game.logic.GameObjectDescriptor descriptor = App.Settings.GameContext.entityManager.getGameObjectDescriptor(myName);
+			return descriptor == null ? null : descriptor.getRole();
+		}
+
 		/// <summary>Announces an interaction with the object as ActionEvent "eventName:objectName".</summary>
 		public void fireEvent(string eventName)
 		{
@@ -46,6 +53,12 @@ namespace LevelEditing
 		public Str getName()
 		{
 			return myName;
+		}
+
+		/// <summary>The name the object is shown under (a string key such as "%dog%").</summary>
+		public Str getLocale()
+		{
+			return myLocale;
 		}
 
 		public void setLocale(Str locale)

@@ -12,6 +12,13 @@ namespace LevelEditing
 
 		public SpeedProvider speedProvider;
 
+		/// <summary>The speed provider under another name (twin: speedProvider).</summary>
+		public SpeedProvider runSpeed
+		{
+			get { return speedProvider; }
+			set { speedProvider = value; }
+		}
+
 		public override void Reset()
 		{
 			speedProvider = null;

@@ -24,6 +24,8 @@ namespace LevelEditing
 		public ArrivalCondition myArrivalPredicate;
 		/// <summary>The last spot of the route, the one the entity stands on at its end.</summary>
 		public SpotNode myLastSpotNode;
+		/// <summary>Called once when the walk along the path has ended.</summary>
+		public ActionCallback onPathComplete;
 
 		public void reset()
 		{
@@ -34,6 +36,7 @@ namespace LevelEditing
 			myIgnore = false;
 			myArrivalPredicate = null;
 			myLastSpotNode = null;
+			onPathComplete = null;
 		}
 
 		public override void Reset()

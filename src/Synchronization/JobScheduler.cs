@@ -29,6 +29,25 @@ namespace Synchronization
 			return job;
 		}
 
+		/// <summary>The same as schedule (twin).</summary>
+		public ScheduledJob doInMainThread(int delay, JobCallback callback, string name, bool repeat = false, int count = 0)
+		{
+			return schedule(delay, callback, name, repeat, count);
+		}
+
+		/// <summary>Holds the job where it is until resume.</summary>
+		public void stop(ScheduledJob job)
+		{
+			if (job != null)
+				job.isStopped = true;
+		}
+
+		public void resume(ScheduledJob job)
+		{
+			if (job != null)
+				job.isStopped = false;
+		}
+
 		public void cancel(ScheduledJob job)
 		{
 			if (job == null)
@@ -50,10 +69,11 @@ namespace Synchronization
 		{
 			ScheduledJob[] jobs = myJobs.ToArray();
 			foreach (ScheduledJob job in jobs)
-				job.remaining -= elapsedMilliseconds;
+				if (!job.isStopped)
+					job.remaining -= elapsedMilliseconds;
 			foreach (ScheduledJob job in jobs)
 			{
-				if (job.cancelled || job.remaining > 0)
+				if (job.cancelled || job.isStopped || job.remaining > 0)
 					continue;
 				job.runs++;
 				if (job.isDone())

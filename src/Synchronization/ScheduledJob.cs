@@ -14,6 +14,8 @@ namespace Synchronization
 		internal int remaining;
 		internal int runs;
 		internal bool cancelled;
+		/// <summary>Held by its scheduler: its time does not run.</summary>
+		public bool isStopped;
 
 		internal ScheduledJob(int delay, JobCallback callback, string name, bool repeat, int count)
 		{

@@ -10,6 +10,7 @@ namespace a
 	public static class AppBootstrap
 	{
 		private static bool myIsGamePaused;
+		private static bool myIsInBackground;
 
 		/// <summary>Turns the log output on or off.</summary>
 		public static void enableLogging(bool isEnabled)
@@ -32,6 +33,19 @@ namespace a
 		public static bool isGamePaused()
 		{
 			return myIsGamePaused;
+		}
+
+		/// <summary>The application was paused or goes on (OnApplicationPause): the game pauses with it.</summary>
+		public static void onGamePaused(bool isPaused)
+		{
+			if (isPaused)
+				setGamePaused(true);
+		}
+
+		/// <summary>Whether the application is behind other windows (it has lost the focus).</summary>
+		public static void setInBackground(bool isInBackground)
+		{
+			myIsInBackground = isInBackground;
 		}
 	}
 }

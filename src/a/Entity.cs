@@ -26,6 +26,24 @@ namespace a
 			return getComponent<T>(typeId);
 		}
 
+		/// <summary>The component with the type id, or null (twin: getComponent).</summary>
+		public T getPart<T>(int typeId) where T : ComponentKey
+		{
+			return getComponent<T>(typeId);
+		}
+
+		/// <summary>Adds the component and gives it (twin: add).</summary>
+		public T getPart<T>(ComponentKey component) where T : ComponentKey
+		{
+			return (T)add(component);
+		}
+
+		/// <summary>The component with the type id, or null (twin: getComponent).</summary>
+		public T getC<T>(int typeId) where T : ComponentKey
+		{
+			return getComponent<T>(typeId);
+		}
+
 		/// <summary>The value under the key in the entity's work state, or null.</summary>
 		public object getObjectFromBlackboard(ni.utils.str.Str key)
 		{

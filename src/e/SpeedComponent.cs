@@ -17,6 +17,8 @@ namespace e
 		public WorkerBaseFeature myWorkerBaseFeature;
 		public bool bFinishedMove;
 		public ActionCleanupComponent myActorWorkerComponent;
+		/// <summary>How fast the entity works (a factor on its work's speed); null for 1.</summary>
+		public SpeedProvider jobSpeed;
 
 		public override void Reset()
 		{
@@ -24,6 +26,7 @@ namespace e
 			myWorkerBaseFeature = null;
 			bFinishedMove = false;
 			myActorWorkerComponent = null;
+			jobSpeed = null;
 		}
 	}
 }

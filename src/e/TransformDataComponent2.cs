@@ -28,10 +28,18 @@ namespace e
 		private float myHeightScale = 1f;
 		public bool visible = true;
 
+		private static AnimationTimings myDefaultInfo = new AnimationTimings();
+
+		/// <summary>Makes the defaults an animator without data gets afresh, at the game's start.</summary>
+		public static void initialize()
+		{
+			myDefaultInfo = new AnimationTimings();
+		}
+
 		/// <summary>The data of the animator with the name; an unknown name gives the defaults.</summary>
 		public static AnimationTimings getConfigInfo(Str animatorName)
 		{
-			return AnimatorRegistry.getInfo(animatorName) ?? new AnimationTimings();
+			return AnimatorRegistry.getInfo(animatorName) ?? myDefaultInfo;
 		}
 
 		/// <summary>Binds the showing object; the entity takes the object's place as its own.</summary>
@@ -67,16 +75,60 @@ namespace e
 			set { myZ = value; recalcTransform(); }
 		}
 
-		/// <summary>The showing object's horizontal scale (negative when it is flipped).</summary>
-		public float E()
+		/// <summary>The horizontal scale (negative when the picture is flipped).</summary>
+		public float getScaleX()
 		{
-			return myView == null ? 1f : myView.transform.localScale.x;
+			return myWidthScale;
 		}
 
-		/// <summary>The showing object's vertical scale.</summary>
+		public float getScaleY()
+		{
+			return myHeightScale;
+		}
+
+		/// <summary>The horizontal scale (twin: getScaleX).</summary>
+		public float E()
+		{
+			return getScaleX();
+		}
+
+		/// <summary>The vertical scale (twin: getScaleY).</summary>
 		public float e()
 		{
-			return myView == null ? 1f : myView.transform.localScale.y;
+			return getScaleY();
+		}
+
+		/// <summary>Sets both scales and shows them.</summary>
+		public void setScale(float scaleX, float scaleY)
+		{
+			setWidthScale(scaleX);
+			setHeightScale(scaleY);
+			update();
+		}
+
+		/// <summary>Sets the horizontal scale (twin: setWidthScale); updateAABB shows it.</summary>
+		public void setScaleX(float scale)
+		{
+			setWidthScale(scale);
+		}
+
+		/// <summary>The showing object's turn about the view axis, in degrees.</summary>
+		public float getRotation()
+		{
+			return myView == null ? 0f : myView.transform.localEulerAngles.z;
+		}
+
+		/// <summary>The x of the entity's place (twin: x).</summary>
+		public float positionX
+		{
+			get { return x; }
+			set { x = value; }
+		}
+
+		/// <summary>Shows the size, so that the bounds read afterwards are the scaled ones (twin: update).</summary>
+		public void updateAABB()
+		{
+			update();
 		}
 
 		public Vector2 getPosition()

@@ -115,7 +115,7 @@ namespace rescueteam
 				{
 					if(!allConditionsCheckState)
 					{
-						List<GameEntity> list=GameContext.EntityModel.getEntitiesWithRole(RescueTeamStrings.str_rescuebase);
+						List<GameEntity> list=GameContext.entityManager.getEntitiesWithRole(RescueTeamStrings.str_rescuebase);
 						if(list!=null&&list.Count>0)
 						{
 							WorkerBaseFeature workerBaseFeature;
@@ -184,7 +184,7 @@ namespace rescueteam
 			// preloader.
 			GameContext.JobRunner.schedule(0, new JobCallback(delegate
 			{
-				GameContext.CursorManager.readCursorTextures(CursorAnimation.GetFrames());
+				GameContext.cursorManager.readCursorTextures(CursorAnimation.GetFrames());
 			}), "loading", false, 0);
 			GameContext.JobRunner.schedule(0, new JobCallback(delegate
 			{
@@ -378,7 +378,7 @@ namespace rescueteam
 		{
 			// The indicator is removed and destroyed only while it is still alive, so a repeated
 			// unbind does not destroy it twice.
-			BaseObject bO=entity.getPart<MeshAnimatorComponent>(MeshAnimatorComponent.TypeId).getBaseObject();
+			BaseObject bO=entity.getPart<MeshAnimatorComponent>(MeshAnimatorComponent.TypeId).getMeshAnimator();
 			BaseObject part=bO.getPart(SystemStrings.str_indicator);
 			if(part!=null && part.isAlive())
 			{
@@ -416,7 +416,7 @@ namespace rescueteam
 					tweenUp, 
 					tweenDown
 				}, true);
-				tweenGroup.setRecursive(true);
+				tweenGroup.onCompleted(true);
 				// In debug mode the tween runs only if EnableMovingIndicators is true, which is
 				// the default. Outside debug mode it always runs.
 				if (!FeatureFlags.isDebugMode() || (FeatureFlags.isDebugMode() && DebugConfig.getBool("EnableMovingIndicators", true)))
@@ -583,7 +583,7 @@ namespace rescueteam
 					{
 						if (trigger_ACTION == "levelCompleted")
 						{
-							GameContext.DelayedJobRunner.schedule(500, new JobCallback(delegate
+							GameContext.jobScheduler.schedule(500, new JobCallback(delegate
 							{
 								this.completeLevel();
 							}), "completeLevel", false, 0);
@@ -596,7 +596,7 @@ namespace rescueteam
 				}
 				else
 				{
-					GameContext.EntityModel.getCraftRecipeByName(Str.create((string)action.myParameter)).setIsOpenByUser(true);
+					GameContext.entityManager.getCraftRecipeByName(Str.create((string)action.myParameter)).setIsOpenByUser(true);
 					GameContext.EventRunner.fireEvent(new CraftRecipeOpenEvent((string)action.myParameter));
 				}
 			});
@@ -607,25 +607,25 @@ namespace rescueteam
 				CalcVarBase calcVarBase=GameContext.GlobalVariables.tryGetVariable(evt.RESOURCE_NAME);
 				if (calcVarBase != null)
 				{
-					calcVarBase.setValue(evt.AMOUNT);
+					calcVarBase.setValue(evt.VALUE);
 				}
 			});
 			// Speeds are delegates, so coefficients and shop purchases are read again on every
 			// call rather than fixed at spawn. The animal mesh names are matched first. The other
 			// characters are then matched by role.
-			GameContext.EntityModel.registerRoleTypeHandler(SystemStrings.str_character, (GameObjectDescriptorManager.EntityFunction)delegate(GameEntity character, Str role)
+			GameContext.entityManager.registerRoleTypeHandler(SystemStrings.str_character, (GameObjectDescriptorManager.EntityFunction)delegate(GameEntity character, Str role)
 			{
 				SpeedComponent speed = character.getPart<SpeedComponent>(SpeedComponent.TypeId);
 				// Speed components are created only when missing, so a repeated call keeps the
 				// existing parts and just replaces the delegates.
 				if (speed == null)
 				{
-					speed = character.getPart<SpeedComponent>((ComponentKey)GameContext.ComponentPool.create<SpeedComponent>());
+					speed = character.getPart<SpeedComponent>((ComponentKey)GameContext.engine.createComponent<SpeedComponent>());
 				}
 				MoveSpeedComponent moveSpeed = character.getPart<MoveSpeedComponent>(MoveSpeedComponent.TypeId);
 				if (moveSpeed == null)
 				{
-					moveSpeed = character.getPart<MoveSpeedComponent>((ComponentKey)GameContext.ComponentPool.create<MoveSpeedComponent>());
+					moveSpeed = character.getPart<MoveSpeedComponent>((ComponentKey)GameContext.engine.createComponent<MoveSpeedComponent>());
 				}
 				switch (EntityUtils.getMeshAnimatorName(character).String)
 				{
@@ -870,17 +870,17 @@ namespace rescueteam
 				}
 			});
 			// The "people" role uses one flat character speed and ignores the role.
-			GameContext.EntityModel.registerRoleTypeHandler(Str.create("people"), (GameObjectDescriptorManager.EntityFunction)delegate(GameEntity character, Str role)
+			GameContext.entityManager.registerRoleTypeHandler(Str.create("people"), (GameObjectDescriptorManager.EntityFunction)delegate(GameEntity character, Str role)
 			{
 				SpeedComponent speed = character.getPart<SpeedComponent>(SpeedComponent.TypeId);
 				if (speed == null)
 				{
-					speed = character.getPart<SpeedComponent>((ComponentKey)GameContext.ComponentPool.create<SpeedComponent>());
+					speed = character.getPart<SpeedComponent>((ComponentKey)GameContext.engine.createComponent<SpeedComponent>());
 				}
 				MoveSpeedComponent moveSpeed = character.getPart<MoveSpeedComponent>(MoveSpeedComponent.TypeId);
 				if (moveSpeed == null)
 				{
-					moveSpeed = character.getPart<MoveSpeedComponent>((ComponentKey)GameContext.ComponentPool.create<MoveSpeedComponent>());
+					moveSpeed = character.getPart<MoveSpeedComponent>((ComponentKey)GameContext.engine.createComponent<MoveSpeedComponent>());
 				}
 				moveSpeed.runSpeed = delegate()
 				{
@@ -997,7 +997,7 @@ namespace rescueteam
 			}
 			// The delayed job pauses the game, removes the fog and fireworks, and after the
 			// afterword shows the win popup with its sound.
-			ScheduledJob jobLevelCompleted=GameContext.DelayedJobRunner.schedule(wait, new JobCallback(delegate()
+			ScheduledJob jobLevelCompleted=GameContext.jobScheduler.schedule(wait, new JobCallback(delegate()
 			{
 				AppBootstrap.setGamePaused(true);
 				if(fogScreen!=null)
@@ -1019,7 +1019,7 @@ namespace rescueteam
 			// killed so it does not act on a dead level.
 			levelObject.addDestroyHandler(new HookHandler(delegate()
 			{
-				GameContext.DelayedJobRunner.kill(jobLevelCompleted);
+				GameContext.jobScheduler.cancel(jobLevelCompleted);
 			}), null);
 		}
 		
@@ -1347,7 +1347,7 @@ namespace rescueteam
 			}
 			catch (Exception ex)
 			{
-				GameContext.ExceptionSolver.registerException(ex, "");
+				GameContext.exceptionManager.registerException(ex, "");
 			}
 			AchieveManager.reset("achieve");
 			// Shop items 0 to 8 are mirrored into global counters as 1 or 0 for the new player.
@@ -1585,7 +1585,7 @@ namespace rescueteam
 			ActionCleanupComponent component=targetEntity.getPart<ActionCleanupComponent>(ActionCleanupComponent.TypeId);
 			if(component!=null)
 			{
-				GameObjectDescriptor gameObjectDescriptor=component.descriptor;
+				GameObjectDescriptor gameObjectDescriptor=component.myGameObjectDescriptor;
 				if(gameObjectDescriptor!=null)
 				{
 					Str roleType=gameObjectDescriptor.getRoleType();

@@ -27,7 +27,7 @@ using ni.manuscript;
 using ni.manuscript.expressions;
 using ni.manuscript.expressions.functions;
 using ni.ui;
-using ni.utils;
+using ni.utils; using Entity = a.Entity; using AppBootstrap = a.AppBootstrap; using NumberTween = c.NumberTween; using TweenGroup = c.TweenGroup; using TransformDataComponent2 = e.TransformDataComponent2;
 using ni.utils.calc;
 using ni.utils.math;
 using ni.utils.str;
@@ -225,7 +225,7 @@ namespace rescueteam
 
 		private static void addFog()
 		{
-			fogScreen = GameContext.levelObject.createFogScreen(WindowType.System);
+			fogScreen = GameContext.windowManager.createFogScreen(WindowType.System);
 			fogScreen.name = "fog: levelLoaded";
 		}
 
@@ -355,7 +355,7 @@ namespace rescueteam
 
 					if (myStartDialog != null)
 					{
-						GameContext.getBootManager().processDialog(myStartDialog, onStartDialogCompleted);
+						GameContext.getGame().processDialog(myStartDialog, onStartDialogCompleted);
 					}
 					else
 					{
@@ -606,7 +606,7 @@ namespace rescueteam
 							TweenFactory.aniAlpha( mySpecialSelector.rendererHolder, true, 1f, 0f, 1f, EaseKind.easeOut )
 						};
 						mySpecialSelectorTween = new TweenGroup( tweens, true );
-						mySpecialSelectorTween.setOnComplete ( () =>
+						mySpecialSelectorTween.addCompletedHandler ( () =>
 						{
 							removeSpecialSelector();
 						});
@@ -1207,9 +1207,9 @@ namespace rescueteam
 					
 					// The last path point is replaced with the owner dot of the target before
 					// altitude is added, so the helicopter returns over its actual pad.
-					int index = paths.pathPoints.Count;
+					int index = paths.myPath.Count;
 					if(index > 0)
-						paths.pathPoints[ index - 1 ] = BlockerComponent.getPositionInDot( evt.myTarget, SystemStrings.str_owner );
+						paths.myPath[ index - 1 ] = BlockerComponent.getDot( evt.myTarget, SystemStrings.str_owner );
 						
 					helicopterSetTargetPositionAltitudeAndDistance( paths );
 					paths.onPathComplete = () =>
@@ -1369,7 +1369,7 @@ namespace rescueteam
 				}
 			}, true );
 			TweenManager.add( tween );
-			tween.setOnComplete( () =>
+			tween.addCompletedHandler( () =>
 			{
 				speedComponent.speedProvider = speedDelegateOnFinish;
 			});
@@ -1387,7 +1387,7 @@ namespace rescueteam
 			
 			float x0 = transformDataComponent.x;
 			float y0 = transformDataComponent.y;
-			Vector3 targetPos = BlockerComponent.getPositionInDot( target, dotName );
+			Vector3 targetPos = BlockerComponent.getDot( target, dotName );
 			
 			Tween tween = new NumberTween( GameConfig.HelicopterLandingTime() / myHelicopterRunSpeedCoeff, 0f, 1f, EasingFunctions.linear, ( value ) => 
 			{
@@ -1405,7 +1405,7 @@ namespace rescueteam
 				}
 			}, true );
 			TweenManager.add( tween );
-			tween.setOnComplete( () =>
+			tween.addCompletedHandler( () =>
 			{
 				speedComponent.speedProvider = speedDelegateOnFinish;
 				if ( complete != null )
@@ -1421,13 +1421,13 @@ namespace rescueteam
 		
 		private void helicopterSetTargetPositionAltitudeAndDistance( PathFollowerComponent pathFollowerComponent, float offsetX = 0, float z = -99.5f )
 		{
-			int index = pathFollowerComponent.pathPoints.Count;
+			int index = pathFollowerComponent.myPath.Count;
 			if(index > 0)
 			{
-				Vector3 targetPos = pathFollowerComponent.pathPoints[ index - 1 ];
+				Vector3 targetPos = pathFollowerComponent.myPath[ index - 1 ];
 				// The last path point is raised by the flight altitude and moved to a fixed z, so
 				// the path ends in the air above the target. Landing later descends from there.
-				pathFollowerComponent.pathPoints[ index - 1 ] = new Vector3( targetPos.x + offsetX, targetPos.y + GameConfig.HelicopterAltitude(), z );
+				pathFollowerComponent.myPath[ index - 1 ] = new Vector3( targetPos.x + offsetX, targetPos.y + GameConfig.HelicopterAltitude(), z );
 			}
 		}
 
@@ -1487,7 +1487,7 @@ namespace rescueteam
 			}
 			// Without a first click to wait for, the prompt stays hidden and myStartGameplay keeps
 			// its old static value.
-			if( ((RescueTeamBootManager)GameContext.getBootManager()).myWaitForFirstClick )
+			if( ((RescueTeamBootManager)GameContext.getGame()).myWaitForFirstClick )
 			{
 				myStartLevelText.setActive ( true );
 				TweenManager.add ( myStartLevelTextTween );
@@ -1516,7 +1516,7 @@ namespace rescueteam
 			// only re-add the hide delegate.
 			if ( myLevelStartWindow == null )
 			{
-				myLevelStartWindow = GameContext.levelObject.openWindow< LevelStartWindow >( str_DataWindows_LevelStartWindow, WindowType.System, null, false );
+				myLevelStartWindow = GameContext.windowManager.openWindow< LevelStartWindow >( str_DataWindows_LevelStartWindow, WindowType.System, null, false );
 				GameContext.moveToPersistentRoot( myLevelStartWindow );
 				myLevelStartWindow.hideNow();
 				myLevelStartWindow.addOnBeforeHideDelegate( () => 
@@ -1588,7 +1588,7 @@ namespace rescueteam
 		{
 			// Returns at once when the hint checkbox is on or unset, since the default is true;
 			// otherwise tutorial scripts are switched off and skip to their end command.
-			if ( GameContext.dataStorage.getBool ( "CURRENT_HINT_CHECKBOX_STATE", true ) )
+			if ( GameContext.Preferences.getBool ( "CURRENT_HINT_CHECKBOX_STATE", true ) )
 				return;
 			manuscript.setType( str_tutorial_ );
 			ManuscriptEngine.enableScriptsForType( SystemStrings.str_tutorial, false );
@@ -1785,17 +1785,17 @@ namespace rescueteam
 			{
 				// Order matters: queued work on the item is cancelled before its completion and
 				// return-to-base actions run.
-				FeatureBase feature = cleanupComponent.descriptor.getFeature( SystemStrings.str_queueForWork );
+				FeatureBase feature = cleanupComponent.myGameObjectDescriptor.getFeature( SystemStrings.str_queueForWork );
 				if( feature != null && feature.getActionByType( SystemStrings.str_queueForWork) is QueueForWorkAction )
 				{
 					UnitWorkQueue.tryCancelWorkOnItem( entity );
 				}
-				feature = cleanupComponent.descriptor.getFeature( SystemStrings.str_workCompleted );
+				feature = cleanupComponent.myGameObjectDescriptor.getFeature( SystemStrings.str_workCompleted );
 				if( feature != null ) 
 				{
 					feature.doActions( entity, null );
 				}
-				feature = cleanupComponent.descriptor.getFeature( SystemStrings.str_returnedToBase );
+				feature = cleanupComponent.myGameObjectDescriptor.getFeature( SystemStrings.str_returnedToBase );
 				if( feature != null ) 
 				{
 					createFlashOverResource( entity );
@@ -1812,7 +1812,7 @@ namespace rescueteam
 								// Resources fly toward the first registered worker base; with no
 								// bases the resources are still credited but no
 								// ResourcesAddedEvent fires.
-								var target = workerBasesList[ 0 ].myWorkerBaseEntity.getC< TransformDataComponent2 >( TransformDataComponent2.TypeId ).getOwner().transform.position;
+								var target = workerBasesList[ 0 ].myWorkerBaseEntity.getC< TransformDataComponent2 >( TransformDataComponent2.TypeId ).getBaseObject().transform.position;
 								GameContext.eventManager.fireEvent( new ResourcesAddedEvent( variables, target ) );
 							}
 						}
@@ -1859,7 +1859,7 @@ namespace rescueteam
 		public override bool upgradeAllBuildings()
 		{
 			var foundSuitableBuilding = false;
-			for ( var id = 0; id < FeatureFlags.LayersCount(); ++id )
+			for ( var id = 0; id < FeatureFlags.getLayersCount(); ++id )
 			{
 				var entities = getEntities ( id );
 				for( var i = 0; i < entities.Count; ++i )

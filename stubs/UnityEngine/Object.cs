@@ -32,6 +32,14 @@ namespace UnityEngine
 			myDestroyed = true;
 		}
 
+		/// <summary>Keeps the object (a root) when the scenes are unloaded.</summary>
+		public static void DontDestroyOnLoad(Object target)
+		{
+			GameObject gameObject = target is Component component ? component.gameObject : target as GameObject;
+			if (gameObject != null)
+				gameObject.scene = SceneManagement.SceneManager.persistentScene;
+		}
+
 		public static bool operator ==(Object a, Object b)
 		{
 			bool aNull = ReferenceEquals(a, null) || a.myDestroyed;

@@ -1,59 +1,33 @@
 using System;
 using App.Settings;
-using ni.animation;
-using ni.core;
 using ni.game.based;
-using ni.game.logic;
-using ni.game.logic.actions;
-using ni.serialization;
-using ni.utils.str;
-using rescueteam.logic.features;
+using ni.ui;
+using rescueteam;
 using UnityEngine;
 
 namespace Program.Tests
 {
 	/// <summary>
-	/// Test helper standing in for the boot manager: a fresh scene whose boot object gives the data
-	/// model and runs the game's per-frame updates in the boot manager's order; and helpers to click
-	/// objects and to step frames until something holds.
+	/// Starts the game as the start does, and helpers to load levels, click objects and step frames
+	/// until something holds.
 	/// </summary>
-	public class Frames : MonoBehaviour, IBootManager
+	public static class Frames
 	{
-		private DataModel myDataModel;
-
-		public DataModel getGameDataModel()
-		{
-			if (myDataModel == null)
-			{
-				myDataModel = new DataModel();
-				JsonSerializer.unSerializeAsText("Config/dataModel", myDataModel);
-			}
-			return myDataModel;
-		}
-
-		private void Update()
-		{
-			Trigger.syncCheckTriggers();
-			GameContext.update();
-			TweenManager.update();
-		}
-
 		/// <summary>
-		/// A fresh scene with the boot's setup: the game going on, preferences in a new folder of their
-		/// own, data model, the game's actions, animators, objects' descriptors, level type.
+		/// A new game: fresh services, a new scene, preferences in a new folder of their own, and the
+		/// boot object with RescueTeamBootManager, stepped until the main menu is up.
 		/// </summary>
-		public static void start()
+		public static RescueTeamBootManager start()
 		{
+			GameContext.reset();
 			EngineHost.reset();
 			a.AppBootstrap.setGamePaused(false);
-			Application.persistentDataPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "ProgramTests", System.Guid.NewGuid().ToString("N"));
-			GameContext.Preferences.load();
-			ActionFabric.registerAction(Str.create("addPart"), new AddPartAction());
-			ActionFabric.registerAction(Str.create("changePart"), new ChangePartAction());
-			GameContext.setBootManager(new GameObject("TestBoot").AddComponent<Frames>());
-			AnimatorRegistry.loadRegistry();
-			AnimatorRegistry.loadObjectsData();
-			GameContext.levelManager.setLevelObjectType(typeof(EELevelObject));
+			Application.persistentDataPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "ProgramTests", Guid.NewGuid().ToString("N"));
+			bool menuLoaded = false;
+			GameContext.eventBus.registerListener<UIWindowLoadedEvent>(evt => menuLoaded = true);
+			RescueTeamBootManager boot = new GameObject("Boot").AddComponent<RescueTeamBootManager>();
+			until(() => menuLoaded);
+			return boot;
 		}
 
 		/// <summary>Loads the level and steps until LevelLoadedEvent has come.</summary>
@@ -67,11 +41,18 @@ namespace Program.Tests
 			return loaded;
 		}
 
-		/// <summary>Loads the level and steps on until its objects are set up.</summary>
+		/// <summary>
+		/// Loads the level and starts it as a player does: the start window's Start, then a click on
+		/// the play area; steps until the game goes on.
+		/// </summary>
 		public static EELevelObject loadLevel(string path, bool directFile = false)
 		{
 			LevelObject loaded = load(path, directFile);
-			EngineHost.step(2);
+			until(() => rescueteam.RescueTeamLevel.myLevelStartWindow != null && rescueteam.RescueTeamLevel.myLevelStartWindow.isAlive() && rescueteam.RescueTeamLevel.myLevelStartWindow.isActive());
+			click(rescueteam.RescueTeamLevel.myLevelStartWindow.getChildByName<ni.game.based.ui.NIButton>("StartButton"));
+			until(() => LevelManager.InLevel);
+			EngineHost.click(2, 2);
+			until(() => !a.AppBootstrap.isGamePaused());
 			return (EELevelObject)loaded;
 		}
 

@@ -151,9 +151,9 @@ namespace Program.Tests
 			EELevelObject level = Frames.loadLevel("Data/Levels/level002");
 			holder.unlisten();
 			WorkerBaseFeatureEvent registered = bases.Single();
-			Assert.Same(entityNamed(level, "rescuebase"), registered.entity);
-			Assert.Contains(registered.feature, UnitWorkQueue.getWorkerBases(SystemStrings.str_worker));
-			Assert.Same(registered.entity, registered.feature.myWorkerBaseEntity);
+			Assert.Same(entityNamed(level, "rescuebase"), registered.myWorker);
+			Assert.Contains(registered.myWorkerBaseFeature, UnitWorkQueue.getWorkerBases(SystemStrings.str_worker));
+			Assert.Same(registered.myWorker, registered.myWorkerBaseFeature.myWorkerBaseEntity);
 			// A base of a level that is gone is no longer registered.
 			Frames.loadLevel("Data/Levels/level002");
 			Assert.Single(UnitWorkQueue.getWorkerBases(SystemStrings.str_worker));

@@ -56,9 +56,10 @@ namespace Program.Tests
 			Assert.Equal(1, level.getLevelNum());
 			Assert.Equal(Str.create("The first rescue"), level.getLevelString(Str.create("levelName")));
 			Assert.Same(Str.Empty, level.getLevelString(Str.create("noSuchString")));
-			Assert.Equal(60000f, level.getLevel3StarsTime());
-			Assert.Equal(90000f, level.getLevel2StarsTime());
-			Assert.Equal(120000f, level.getLevelMaxTime());
+			// The first player plays as a newbie, who has more time for three stars.
+			Assert.Equal(60000f + GameConfig.NewbieMode3StarsExtraTime(), level.getLevel3StarsTime());
+			Assert.Equal(94500f, level.getLevel2StarsTime());
+			Assert.Equal(126000f, level.getLevelMaxTime());
 			Assert.Matches("^scene[0-9]+$", SceneManager.GetActiveScene().name);
 			Assert.Equal(900f, level.transform.position.z);
 			Assert.Equal(new[] { 900f, 750f, 600f }, new[] { level.BackgroundLayer, level.GridgroundLayer, level.ForegroundLayer }.Select(layer => layer.transform.position.z));
@@ -113,13 +114,10 @@ namespace Program.Tests
 			Frames.until(() => myEvents.OfType<LevelLoadedEvent>().Any());
 			stopRecording();
 
-			GameContext.levelManager.createUnshadingTween(0.2f);
+			// The boot unshades the loaded level in 0.5 s.
 			UIWindowBaseObject shade = GameContext.levelManager.getShadeWindow();
 			Assert.True(shade.gameObject.activeSelf);
-			EngineHost.step(5);
-			Assert.True(shade.gameObject.activeSelf);
-			EngineHost.step(5);
-			Assert.False(shade.gameObject.activeSelf);
+			Assert.InRange(Frames.until(() => !shade.gameObject.activeSelf), 20, 26);
 			Assert.Equal(0f, shade.GetComponentInChildren<TweenColor>().alpha);
 		}
 

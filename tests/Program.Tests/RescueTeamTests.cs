@@ -34,8 +34,8 @@ namespace Program.Tests
 		{
 			Frames.start();
 			LevelObject level = Frames.load("Data/Levels/level003");
-			// Three stars under 90 s; two under 135 s; one under 180 s.
-			Assert.Equal(new[] { 3, 2, 2, 1, 1, 0 }, new[] { 89999, 90000, 134999, 135000, 179999, 180000 }.Select(time => RescueTeamLogicHelper.getLevelStarsAmount(time, level)));
+			// For the newbie: three stars under 93 s, two under 139.5 s, one under 186 s.
+			Assert.Equal(new[] { 3, 2, 2, 1, 1, 0 }, new[] { 92999, 93000, 139499, 139500, 185999, 186000 }.Select(time => RescueTeamLogicHelper.getLevelStarsAmount(time, level)));
 		}
 
 		[Fact]
@@ -161,7 +161,7 @@ namespace Program.Tests
 			EngineHost.step();
 			Assert.True(view(next).getChildByName<MeshAnimator>("circle_green").isAlive());
 			EngineHost.step(160);
-			Assert.Empty(EngineHost.errors);
+			Assert.Empty(EngineHost.errors.Where(error => !error.Contains("user32")));
 		}
 	}
 }

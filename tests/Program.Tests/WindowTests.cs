@@ -38,12 +38,10 @@ namespace Program.Tests
 			myHolders.ForEach(holder => holder.unlisten());
 		}
 
-		/// <summary>The pause box as the boot makes it: opened at its path, then hidden until the game pauses.</summary>
-		private static UIWindowPauseObject pauseWindow(string path)
+		/// <summary>The pause box the boot made, kept over the screens.</summary>
+		private static UIWindowPauseObject pauseWindow()
 		{
-			UIWindowPauseObject window = GameContext.windowManager.openWindow<UIWindowPauseObject>(Str.create(path), WindowType.System);
-			window.hideNow();
-			return window;
+			return GameContext.windowManager.getWindows().OfType<UIWindowPauseObject>().Single();
 		}
 
 		private static string text(BaseObject window, string child)
@@ -53,7 +51,7 @@ namespace Program.Tests
 
 		private static BaseObject fog()
 		{
-			return GameContext.windowManager.getWindows().SingleOrDefault(window => window.name == "fog");
+			return GameContext.windowManager.getWindows().SingleOrDefault(window => window.name == "fog" && window.isAlive());
 		}
 
 		[Fact]
@@ -61,15 +59,16 @@ namespace Program.Tests
 		{
 			Frames.start();
 			Frames.loadLevel("Data/Levels/level003");
-			UIWindowPauseObject pause = pauseWindow("Data/Windows/PauseGameBoxStandard");
+			UIWindowPauseObject pause = pauseWindow();
+			Assert.Equal("PauseGameBoxStandard", pause.name);
 			Assert.False(pause.isActive());
 			bool levelJobRan = false;
 			record();
 
-			pause.showNow();
+			GameContext.eventBus.fireEvent(new ActionEvent("PAUSE_GAME"));
 			GameContext.gameplayJobManager.schedule(0, () => levelJobRan = true, "levelJob");
 			EngineHost.step(3);
-			Assert.Equal(new[] { "PopupToggleEvent True", "PauseWindowEvent True" }, myEvents);
+			Assert.Equal(new[] { "PopupToggleEvent True", "PauseWindowEvent True", "PAUSE_GAME" }, myEvents);
 			Assert.True(a.AppBootstrap.isGamePaused());
 			Assert.False(levelJobRan);
 			Assert.True(pause.isActive());
@@ -79,6 +78,10 @@ namespace Program.Tests
 
 			Frames.click(pause.getChildByName<NIButton>("MenuButton"));
 			Assert.Equal("GOTO_MAP_WITH_CONFIRMATION", myEvents.Last());
+			ConfirmationWindowMesh question = GameContext.windowManager.getWindows().OfType<ConfirmationWindowMesh>().Single();
+			Assert.Equal("Go to the map?", text(question, "FirstText"));
+			Frames.click(question.getChildByName<NIButton>("CancelButton"));
+			Assert.False(question.isAlive());
 			myEvents.Clear();
 			Frames.click(pause.getChildByName<NIButton>("ContinueButton"));
 			Assert.Equal(new[] { "PopupToggleEvent False" }, myEvents);
@@ -93,10 +96,21 @@ namespace Program.Tests
 		[Fact]
 		public void PauseWindowOpensTheGuideOfItsLevelAndUnloadingTheLevelUnpauses()
 		{
-			Frames.start();
+			FieldInfo settings = typeof(FeatureFlags).GetField("mySettings", BindingFlags.NonPublic | BindingFlags.Static);
+			object standard = settings.GetValue(null);
+			settings.SetValue(null, new JsonSerializer(JSONNode.Parse("{\"levelsCollectorMode\": true}")));
+			try
+			{
+				Frames.start();
+			}
+			finally
+			{
+				settings.SetValue(null, standard);
+			}
 			Frames.loadLevel("Data/Levels/level002");
-			UIWindowPauseObject pause = pauseWindow("Data/Windows/PauseGameBoxCollector");
-			pause.showNow();
+			UIWindowPauseObject pause = pauseWindow();
+			Assert.Equal("PauseGameBoxCollector", pause.name);
+			GameContext.eventBus.fireEvent(new ActionEvent("PAUSE_GAME"));
 			EngineHost.step();
 
 			Frames.click(pause.getChildByName<NIButton>("GuideButton"));
@@ -106,8 +120,13 @@ namespace Program.Tests
 			Assert.True(guide.transform.position.z < pause.transform.position.z);
 			Assert.True(a.AppBootstrap.isGamePaused());
 
+			record();
 			Frames.load("Data/Levels/level001");
-			Assert.False(a.AppBootstrap.isGamePaused());
+			stopRecording();
+			// The pause box goes with the level and the game goes on, until the next level starts paused.
+			Assert.False(pause.isActive());
+			Assert.Null(fog());
+			Assert.Equal(new[] { "beforeLevelUnLoaded", "PopupToggleEvent False", "PopupToggleEvent True" }, myEvents.Where(evt => evt.StartsWith("PopupToggle") || evt == "beforeLevelUnLoaded"));
 		}
 
 		[Fact]

@@ -7,6 +7,7 @@ using ni.game.logic;
 using ni.localization;
 using ni.sound;
 using ni.ui;
+using ni.ui.shortcuts;
 using ni.utils.debug;
 using Synchronization;
 using UnityEngine;
@@ -19,25 +20,139 @@ namespace App.Settings
 	public static class GameContext
 	{
 		private static readonly Dictionary<string, List<string>> myEnumerations = new Dictionary<string, List<string>>();
-		private static IBootManager myBootManager;
+		private static BaseBootManager myBootManager;
 		private static bool myIsEditorMode;
 
-		public static readonly EventBus eventBus = new EventBus();
-		public static readonly JobScheduler jobScheduler = new JobScheduler();
+		public static EventBus eventBus;
+		public static JobScheduler jobScheduler;
 		/// <summary>The jobs of the level being played; cleared when a level loads, they wait while the game is paused.</summary>
-		public static readonly JobScheduler gameplayJobManager = new JobScheduler();
+		public static JobScheduler gameplayJobManager;
 		/// <summary>The level's jobs that go on while the game is paused; cleared when a level loads.</summary>
-		public static readonly JobScheduler jobManager = new JobScheduler();
-		public static readonly WindowManager windowManager = new WindowManager();
-		public static readonly SoundManager soundManager = new SoundManager();
-		public static readonly Localization localization = new Localization();
-		public static readonly ExceptionManager exceptionManager = new ExceptionManager();
-		public static readonly CollisionGroupManager collisionGroupManager = new CollisionGroupManager();
-		public static readonly EntityEngine engine = new EntityEngine();
-		public static readonly EntityManager entityManager = new EntityManager();
-		public static readonly LogicManager logicManager = new LogicManager();
-		public static readonly LevelManager levelManager = new LevelManager();
-		public static readonly Preferences Preferences = new Preferences();
+		public static JobScheduler jobManager;
+		public static WindowManager windowManager;
+		public static SoundManager soundManager;
+		public static Localization localization;
+		public static ExceptionManager exceptionManager;
+		public static CollisionGroupManager collisionGroupManager;
+		public static EntityEngine engine;
+		public static GameObjectDescriptorManager entityManager;
+		public static LogicManager logicManager;
+		public static LevelManager levelManager;
+		public static Preferences Preferences;
+		public static StartupSteps startupSteps;
+		public static ShortcutManager shortcutManager;
+		public static ScreenManager screenManager;
+		public static MouseControlManager mouseControlManager;
+		public static LevelGoalManager levelGoalManager;
+		public static RoleManager roleManager;
+		public static CursorManager cursorManager;
+
+		static GameContext()
+		{
+			reset();
+		}
+
+		/// <summary>Makes the services afresh, for a new game in the same process (each test's boot).</summary>
+		public static void reset()
+		{
+			eventBus = new EventBus();
+			jobScheduler = new JobScheduler();
+			gameplayJobManager = new JobScheduler();
+			jobManager = new JobScheduler();
+			windowManager = new WindowManager();
+			soundManager = new SoundManager();
+			localization = new Localization();
+			exceptionManager = new ExceptionManager();
+			collisionGroupManager = new CollisionGroupManager();
+			engine = new EntityEngine();
+			entityManager = new GameObjectDescriptorManager();
+			logicManager = new LogicManager();
+			levelManager = new LevelManager();
+			Preferences = new Preferences();
+			startupSteps = new StartupSteps();
+			shortcutManager = new ShortcutManager();
+			screenManager = new ScreenManager();
+			mouseControlManager = new MouseControlManager();
+			levelGoalManager = new LevelGoalManager();
+			roleManager = new RoleManager();
+			cursorManager = new CursorManager();
+			myEnumerations.Clear();
+			myBootManager = null;
+			myIsEditorMode = false;
+			myIsInitialized = false;
+			myIsLevelTimerReady = false;
+			myLevelTime = 0f;
+			localizedCaption = null;
+			localizedTitle = null;
+			myLandingPlace = null;
+		}
+
+		public static string localizedCaption;
+		public static string localizedTitle;
+		private static BaseObject myLandingPlace;
+		private static bool myIsInitialized;
+		private static bool myIsLevelTimerReady;
+		private static float myLevelTime;
+
+		/// <summary>The window manager under another name (twin: windowManager).</summary>
+		public static WindowManager WindowManager
+		{
+			get { return windowManager; }
+		}
+
+		/// <summary>The logic variables under another name (twin: logicManager).</summary>
+		public static LogicManager variableManager
+		{
+			get { return logicManager; }
+		}
+
+		/// <summary>The logic variables, the game's global ones among them, under another name (twin: logicManager).</summary>
+		public static LogicManager GlobalVariables
+		{
+			get { return logicManager; }
+		}
+
+		/// <summary>The job scheduler under another name (twin: jobScheduler).</summary>
+		public static JobScheduler JobRunner
+		{
+			get { return jobScheduler; }
+		}
+
+		/// <summary>The level's jobs under another name (twin: gameplayJobManager).</summary>
+		public static JobScheduler gameJobManager
+		{
+			get { return gameplayJobManager; }
+		}
+
+		/// <summary>The level loader under another name (twin: levelManager).</summary>
+		public static LevelManager LevelLoader
+		{
+			get { return levelManager; }
+		}
+
+		/// <summary>The event bus under another name (twin: eventBus).</summary>
+		public static EventBus EventRunner
+		{
+			get { return eventBus; }
+		}
+
+		/// <summary>The level loader under another name (twin: levelManager).</summary>
+		public static LevelManager sceneManager
+		{
+			get { return levelManager; }
+		}
+
+		/// <summary>The sound manager under another name (twin: soundManager).</summary>
+		public static SoundManager SoundManager
+		{
+			get { return soundManager; }
+		}
+
+		/// <summary>The preferences under another name (twin: Preferences).</summary>
+		public static Preferences profileService
+		{
+			get { return Preferences; }
+		}
 
 		/// <summary>The event bus under another name (twin: eventBus).</summary>
 		public static EventBus eventManager
@@ -57,17 +172,133 @@ namespace App.Settings
 			jobScheduler.update(elapsed);
 			jobManager.update(elapsed);
 			if (!a.AppBootstrap.isGamePaused())
+			{
 				gameplayJobManager.update(elapsed);
+				myLevelTime += elapsed;
+			}
+			shortcutManager.update();
 		}
 
-		public static void setBootManager(IBootManager bootManager)
+		public static void setBootManager(BaseBootManager bootManager)
 		{
 			myBootManager = bootManager;
 		}
 
-		public static IBootManager getGame()
+		/// <summary>The running game: the boot manager that registered itself.</summary>
+		public static BaseBootManager getGame()
 		{
 			return myBootManager;
+		}
+
+		/// <summary>Readies the services for the game, once: the level timer follows the levels' loading.</summary>
+		public static void initialize()
+		{
+			if (myIsInitialized)
+				return;
+			myIsInitialized = true;
+			eventBus.registerListener<LevelLoadedEvent>(evt =>
+			{
+				myLevelTime = 0f;
+				myIsLevelTimerReady = true;
+			});
+			eventBus.registerListener<LevelUnLoadedEvent>(evt => myIsLevelTimerReady = false);
+		}
+
+		/// <summary>Whether a level is on and its time counts.</summary>
+		public static bool isLevelTimerReady()
+		{
+			return myIsLevelTimerReady;
+		}
+
+		/// <summary>The time the level has been played (not paused), in milliseconds.</summary>
+		public static float getLevelTime()
+		{
+			return myLevelTime;
+		}
+
+		/// <summary>The object the game keeps its landing place in, for the hover selectors.</summary>
+		public static void setLandingPlace(BaseObject landingPlace)
+		{
+			myLandingPlace = landingPlace;
+		}
+
+		public static void debugEnableLogs(bool isEnabled)
+		{
+			a.AppBootstrap.enableLogging(isEnabled);
+		}
+
+		/// <summary>Applies the quality the settings ask for (graphicsQuality, 0 the lowest).</summary>
+		public static void applyGraphicsSettings()
+		{
+			QualitySettings.SetQualityLevel(FeatureFlags.settings.getInt("graphicsQuality", 0), true);
+		}
+
+		/// <summary>Whether levels are played from the tactical map (tacticalMapMode).</summary>
+		public static bool isTacticalMapMode()
+		{
+			return FeatureFlags.settings.getBool("tacticalMapMode", false);
+		}
+
+		/// <summary>Whether a recorded game is being replayed (replaySession); a replay saves nothing.</summary>
+		public static bool isReplaySession()
+		{
+			return FeatureFlags.settings.getBool("replaySession", false);
+		}
+
+		/// <summary>Keeps the object (a window too) over every screen and level change.</summary>
+		public static void moveToPersistentRoot(BaseObject obj)
+		{
+			Object.DontDestroyOnLoad(obj.gameObject);
+			windowManager.keep(obj);
+		}
+
+		/// <summary>The same as moveToPersistentRoot (twin).</summary>
+		public static void addObjectAfterPause(BaseObject obj)
+		{
+			moveToPersistentRoot(obj);
+		}
+
+		public static void setupPlayerSlot(int index, ni.utils.str.Str name, bool isTimed, bool isOpen)
+		{
+			Preferences.setupPlayerSlot(index, name, isTimed, isOpen);
+		}
+
+		public static int getPlayerSlotsCount()
+		{
+			return Preferences.getPlayerSlotsCount();
+		}
+
+		public static ni.utils.str.Str getPlayerSlotName(int index)
+		{
+			return Preferences.getPlayerSlotName(index);
+		}
+
+		/// <summary>The difficulty the current player plays at: the name of its player slot.</summary>
+		public static ni.utils.str.Str getDifficulty()
+		{
+			return Preferences.getCurrentPlayerName();
+		}
+
+		public static Camera getMainCamera()
+		{
+			return Camera.main;
+		}
+
+		public static bool hasMainCamera()
+		{
+			return Camera.main != null;
+		}
+
+		/// <summary>The camera that shows the game.</summary>
+		public static Camera getCameraHolder()
+		{
+			return Camera.main;
+		}
+
+		/// <summary>Whether the game runs under a test of its own making (testMode); a level then skips its start.</summary>
+		public static bool isTest()
+		{
+			return FeatureFlags.settings.getBool("testMode", false);
 		}
 
 		/// <summary>The name that starts the current player's preference keys.</summary>

@@ -24,6 +24,25 @@ namespace App.Settings
 			return new Vector3(position.x, position.y + dy, position.z);
 		}
 
+		/// <summary>Keeps the object in front of the main camera, at the distance, wherever the camera goes.</summary>
+		public static void attachToCamera(Transform transform, float distance)
+		{
+			transform.SetParent(Camera.main.transform, false);
+			transform.localPosition = new Vector3(transform.localPosition.x, transform.localPosition.y, distance);
+		}
+
+		/// <summary>Anchors the object to the screen: it stays in front of the main camera at the distance (twin: attachToCamera).</summary>
+		public static void setAnchor(Transform transform, float distance)
+		{
+			attachToCamera(transform, distance);
+		}
+
+		/// <summary>Moves the object right by dx.</summary>
+		public static void translateX(Transform transform, float dx)
+		{
+			transform.localPosition = addX(transform.localPosition, dx);
+		}
+
 		/// <summary>The position moved right by dx.</summary>
 		public static Vector3 addX(Vector3 position, float dx)
 		{
@@ -34,6 +53,12 @@ namespace App.Settings
 		{
 			T component = gameObject.GetComponent<T>();
 			return component != null ? component : gameObject.AddComponent<T>();
+		}
+
+		/// <summary>The component of the object the given one is on, added when it has none.</summary>
+		public static T getOrAddComponent<T>(Component onObject) where T : Component
+		{
+			return getOrAddComponent<T>(onObject.gameObject);
 		}
 	}
 }

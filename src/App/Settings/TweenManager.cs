@@ -17,6 +17,18 @@ namespace App.Settings
 				myTweens.Add(tween);
 		}
 
+		/// <summary>The same as play (twin).</summary>
+		public static void add(Tween tween)
+		{
+			play(tween);
+		}
+
+		/// <summary>Whether the tween is playing.</summary>
+		public static bool isActive(Tween tween)
+		{
+			return myTweens.Contains(tween);
+		}
+
 		public static void stop(Tween tween)
 		{
 			myTweens.Remove(tween);

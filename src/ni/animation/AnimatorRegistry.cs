@@ -66,6 +66,15 @@ namespace ni.animation
 			return animatorName != null && myInfos.TryGetValue(animatorName, out info) ? info : null;
 		}
 
+		/// <summary>As createFromResource, given as the animator's type, and put into the parent when there is one.</summary>
+		public static T createFromResource<T>(Str animatorName, bool withEntity, bool isPooled, BaseObject parent) where T : BaseObject
+		{
+			T animator = (T)createFromResource(animatorName, withEntity, isPooled);
+			if (parent != null)
+				parent.addChild(animator);
+			return animator;
+		}
+
 		/// <summary>As createFromResource, given as the animator's type.</summary>
 		public static T createFromResource<T>(Str animatorName, bool withEntity) where T : BaseObject
 		{

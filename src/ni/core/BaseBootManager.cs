@@ -13,7 +13,7 @@ using ni.game.based;
 using ni.game.logic;
 using ni.game.logic.actions;
 using ni.game.logic.workqueue;
-using ni.game.achievements;
+using ni.game.achievements; using a; using e; using ni.game.based.messages;
 
 using ni.manuscript;
 using ni.utils;
@@ -148,7 +148,7 @@ public abstract class BaseBootManager : MonoBehaviour {
 		// On level unload, achievements and the profile are saved before scripts and tweens are
 		// torn down. Any dialog still running is cancelled so its completion callback does not
 		// fire into the next level.
-		GameContext.eventDispatcher.registerListener<LevelUnLoadedEvent>(delegate(LevelUnLoadedEvent evt) {
+		GameContext.eventBus.registerListener<LevelUnLoadedEvent>(delegate(LevelUnLoadedEvent evt) {
 			AchieveManager.save("achieve");
 			GameContext.profileService.save(false);
 			ManuscriptEngine.removeAll();
@@ -211,7 +211,7 @@ public abstract class BaseBootManager : MonoBehaviour {
 		GameContext.shortcutManager.registerShortcutAction(str_AppFPS, delegate {
 			FpsStats fpsStats = GameContext.getMainCamera().GetComponent<FpsStats>();
 			if (fpsStats == null) {
-				TransformUtils.addComponent<FpsStats>(GameContext.getMainCamera());
+				TransformUtils.getOrAddComponent<FpsStats>(GameContext.getMainCamera());
 			} else {
 				BaseObject.destroy(fpsStats);
 			}
@@ -336,8 +336,8 @@ public abstract class BaseBootManager : MonoBehaviour {
 			GameContext.levelGoalManager.initialize();
 			GameContext.windowManager._sys_setup();
 
-			GameContext.eventDispatcher.registerListener<GameplayModeEvent>(onSetGameplayModeHandler);
-			GameContext.eventDispatcher.registerListener<ChangePlayerEvent>(onChangePlayerHandler);
+			GameContext.eventBus.registerListener<GameplayModeEvent>(onSetGameplayModeHandler);
+			GameContext.eventBus.registerListener<ChangePlayerEvent>(onChangePlayerHandler);
 		}), "loading", false, 0);
 
 		GameContext.jobScheduler.schedule(0, new JobCallback(delegate {
@@ -351,8 +351,8 @@ public abstract class BaseBootManager : MonoBehaviour {
 		GameContext.jobScheduler.schedule(0, new JobCallback(delegate {
 			GameContext.sceneManager.setLevelObjectType(getLevelType());
 
-			GameContext.eventDispatcher.registerListener<LevelLoadedEvent>(onLevelLoadedHandler);
-			GameContext.eventDispatcher.registerListener<LevelUnLoadedEvent>(onLevelUnLoadedHandler);
+			GameContext.eventBus.registerListener<LevelLoadedEvent>(onLevelLoadedHandler);
+			GameContext.eventBus.registerListener<LevelUnLoadedEvent>(onLevelUnLoadedHandler);
 		}), "loading", false, 0);
 
 		GameContext.jobScheduler.schedule(0, new JobCallback(delegate {
@@ -400,7 +400,7 @@ public abstract class BaseBootManager : MonoBehaviour {
 	// Methods
 	public void showDebugStats(bool isVisible) {
 		if (isVisible) {
-			myDebugStats = TransformUtils.addComponent<DebugStats>(gameObject);
+			myDebugStats = TransformUtils.getOrAddComponent<DebugStats>(gameObject);
 		}
 		else{
 			if (myDebugStats != null) {
@@ -417,7 +417,7 @@ public abstract class BaseBootManager : MonoBehaviour {
 			BaseObject.destroy(myBuildVersionStats);
 		}
 		else{
-			myBuildVersionStats = TransformUtils.addComponent<BuildVersionStats>(gameObject);
+			myBuildVersionStats = TransformUtils.getOrAddComponent<BuildVersionStats>(gameObject);
 		}
 	}
 	protected virtual void started() {
@@ -796,7 +796,7 @@ public abstract class BaseBootManager : MonoBehaviour {
 			// with only the saturation channel set.
 			float saturation = GameContext.profileService.getFloat(GameContext.profileService.getCurrentIndex(), "HSBA.saturation", 0f);
 			if (NIMathUtils.notZero(saturation)) {
-				SaturationFilter cameraFilter = TransformUtils.addComponent<SaturationFilter>(GameContext.getMainCamera().gameObject);
+				SaturationFilter cameraFilter = TransformUtils.getOrAddComponent<SaturationFilter>(GameContext.getMainCamera().gameObject);
 				cameraFilter.hsba = new Vector4(0f, saturation, 0f, 1f);
 				cameraFilter.enabled = true;
 				cameraFilter.updateShader();

@@ -63,6 +63,12 @@ namespace ni.core
 			}
 		}
 
+		/// <summary>The screen the game starts with ("startLevel"); null when the data names none.</summary>
+		public Str getStartLevel()
+		{
+			return myData.getStr("startLevel", null);
+		}
+
 		/// <summary>The resource's place in the order resources are shown in ("resourceOrder"); -1 when it has none.</summary>
 		public int getResourceOrder(Str resourceName)
 		{

@@ -8,8 +8,8 @@ namespace ni.ui
 {
 	/// <summary>
 	/// A window: an object built from a window layout file and shown by the window manager. A child
-	/// "BackButton" of its layout closes it when pressed; a child "Logo" is its logo. Hiding it runs
-	/// the before-hide delegates, then onHide, then the hide delegates.
+	/// "BackButton" of its layout closes it when pressed; a child "Logo" is its logo. hideNow runs
+	/// the before-hide delegates, then onHide, which hides it and runs the hide delegates.
 	/// </summary>
 	public class UIWindowBaseObject : BaseObject, IWindowControl
 	{
@@ -57,18 +57,19 @@ namespace ni.ui
 		{
 			foreach (HookHandler handler in myBeforeHideDelegates.ToArray())
 				handler();
-			setActive(false);
 			onHide();
-			foreach (HookHandler handler in myHideDelegates.ToArray())
-				handler();
 		}
 
 		protected virtual void onShow()
 		{
 		}
 
+		/// <summary>Hides the window and runs the hide delegates.</summary>
 		protected virtual void onHide()
 		{
+			setActive(false);
+			foreach (HookHandler handler in myHideDelegates.ToArray())
+				handler();
 		}
 
 		public bool isActive()

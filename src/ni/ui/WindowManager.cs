@@ -23,6 +23,9 @@ namespace ni.ui
 
 		private readonly Dictionary<Str, BaseObjectFabric> myFabrics = new Dictionary<Str, BaseObjectFabric>();
 		private readonly List<UIWindowBaseObject> myWindows = new List<UIWindowBaseObject>();
+		private readonly HashSet<BaseObject> myKept = new HashSet<BaseObject>();
+		private WindowManagerUpdater myUpdater;
+		private bool myIsInitialized;
 
 		public void registerWindowFabric(Str path, BaseObjectFabric fabric)
 		{
@@ -52,6 +55,31 @@ namespace ni.ui
 				window.loadFromFile(path);
 			addWindow(window, type);
 			return (T)window;
+		}
+
+		/// <summary>
+		/// Opens the window as openWindow does; the tween the fabric makes (when there is one) shows
+		/// it, and withFog shows it over a fog.
+		/// </summary>
+		public T openWindow<T>(Str path, WindowType type, TweenFabricDelegate tweenFabric, bool withFog = false) where T : UIWindowBaseObject
+		{
+			T window = openWindow<T>(path, type);
+			Tween tween = tweenFabric == null ? null : tweenFabric(window);
+			if (withFog)
+				openWithFog(window, null, tween);
+			else if (tween != null)
+				tween.start();
+			return window;
+		}
+
+		/// <summary>Opens the window with the main menu's shading tween, over a fog when asked; hiding it destroys it.</summary>
+		public T openWindowWithShadingTween<T>(Str path, WindowType type, bool withFog) where T : UIWindowBaseObject
+		{
+			if (withFog)
+				return openWindowWithFog<T>(path, type, TweenFactory.createShadeShowingTweenForMainMenu);
+			T window = openWindow<T>(path, type, TweenFactory.createShadeShowingTweenForMainMenu);
+			window.addOnHideDelegate(window.destroy);
+			return window;
 		}
 
 		/// <summary>Opens the window as openWindow does and shows it over a fog; hiding it destroys it.</summary>
@@ -115,18 +143,85 @@ namespace ni.ui
 			window.addDestroyHandler(() => myWindows.Remove(window));
 		}
 
+		/// <summary>Whether the mouse's left button went down this frame.</summary>
+		public bool isAnyClicked()
+		{
+			return Input.GetMouseButtonDown(0);
+		}
+
+		/// <summary>The nearest collider under the mouse; a hit without a collider when there is none.</summary>
+		public RaycastHit getTopCollision()
+		{
+			Camera camera = Camera.main;
+			RaycastHit[] hits = camera == null ? new RaycastHit[0] : Physics.RaycastAll(camera.ScreenPointToRay(Input.mousePosition));
+			return hits.Length > 0 ? hits[0] : new RaycastHit();
+		}
+
+		/// <summary>The object the collider belongs to, or null.</summary>
+		public BaseObject getRegisteredCollider(Collider collider)
+		{
+			return collider == null ? null : collider.GetComponent<BaseObject>();
+		}
+
+		/// <summary>Whether clicks can reach the window: no fog of a window in front of it is up.</summary>
+		public bool isWindowAccessibleForEvents(UIWindowBaseObject window)
+		{
+			foreach (UIWindowBaseObject other in myWindows)
+				if (other != window && other.name.StartsWith("fog") && other.isAlive() && other.isActive() && other.transform.position.z < window.transform.position.z)
+					return false;
+			return true;
+		}
+
+		/// <summary>Has the window manager follow the frames: each one with a click sends MouseClickEvent.</summary>
+		public void _sys_setup()
+		{
+			if (myUpdater == null)
+			{
+				myUpdater = new GameObject("WindowManager").AddComponent<WindowManagerUpdater>();
+				UnityEngine.Object.DontDestroyOnLoad(myUpdater.gameObject);
+			}
+		}
+
+		/// <summary>Lets the frames' input through to the game, once the game has started.</summary>
+		public void initialize()
+		{
+			myIsInitialized = true;
+		}
+
+		internal void update()
+		{
+			if (myIsInitialized && isAnyClicked())
+				App.Settings.GameContext.eventBus.fireEvent(new ni.utils.messages.MouseClickEvent());
+		}
+
 		/// <summary>The open windows, oldest first.</summary>
 		public List<UIWindowBaseObject> getWindows()
 		{
 			return new List<UIWindowBaseObject>(myWindows);
 		}
 
-		/// <summary>Closes the windows of the screen; the top system windows stay over every screen.</summary>
+		/// <summary>Closes the windows of the screen; the top system windows and the kept ones stay over every screen.</summary>
 		public void removeAllWindows()
 		{
 			foreach (UIWindowBaseObject window in myWindows.ToArray())
-				if (window.windowType != WindowType.SystemTop)
+				if (window.windowType != WindowType.SystemTop && !myKept.Contains(window))
 					window.destroy();
+		}
+
+		/// <summary>Keeps the object over every screen change.</summary>
+		public void keep(BaseObject obj)
+		{
+			myKept.Add(obj);
+			obj.addDestroyHandler(() => myKept.Remove(obj));
+		}
+	}
+
+	/// <summary>Runs the window manager's frame.</summary>
+	public class WindowManagerUpdater : MonoBehaviour
+	{
+		private void Update()
+		{
+			App.Settings.GameContext.windowManager.update();
 		}
 	}
 }

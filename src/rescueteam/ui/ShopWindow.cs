@@ -7,7 +7,7 @@ using ni.manuscript;
 using ni.events;
 using ni.utils.messages;
 using ni.game.based.text;
-using ni.game.based.ui;
+using ni.game.based.ui; using NIButtonMesh = ni.game.based.ui.NIButton; using NIButtonBaseMesh = ni.game.based.ui.NIButtonBase; using NumberTween = c.NumberTween; using ni.utils;
 using UnityEngine;
 using ni.camera;
 using ni.animation.mesh;
@@ -24,7 +24,7 @@ namespace rescueteam.ui
     /// Tabbed shop. Each tab is a page of ShopItemsOnPage items, and the global item number is page
     /// * itemsOnPage + slot.
     /// </summary>
-    public class ShopWindow : UIWindowBase
+    public class ShopWindow : UIWindowBaseObject
     {
         NIButtonMesh[] myTabButtons = new NIButtonMesh[GameConfig.ShopNumberOfTabs()];
         MeshAnimatorObject[] myShopIcons = new MeshAnimatorObject[GameConfig.ShopItemsOnPage()];
@@ -98,13 +98,13 @@ namespace rescueteam.ui
                         // Example: with 4 items per page, slot 2 on page 1 gives item 6.
                         int itemNumber = myPageNumber * GameConfig.ShopItemsOnPage() + itemId;
 
-                        string userId = GameContext.getCurrentUserId().String;
+                        string userId = GameContext.getCurrentPlayerName().String;
 
-                        int shopPoints = GameContext.variables.asInt(userId + "_SHOP_POINTS");
+                        int shopPoints = GameContext.Preferences.getInt(userId + "_SHOP_POINTS");
 
                         if (shopPoints >= getItemCost(itemNumber))
                         {
-                            GameContext.audioManager.playSound("achiev_recieved", false, 8, false);
+                            GameContext.soundManager.playSound("achiev_recieved", false, 8, false);
 
                             if (myShopPointsText != null)
                             {
@@ -128,18 +128,18 @@ namespace rescueteam.ui
                                         myShopPointsText.setTextAsIs(StringUtils.formatInt(TypeConvert.asInt(value)));
                                     }, false);
 
-                                TweenManager.run(myCoinsTween);
+                                TweenManager.play(myCoinsTween);
                             }
 
                             // Points are deducted, the item is flagged and variables are saved
                             // before the page refreshes, so setPage reads the new state.
                             shopPoints -= getItemCost(itemNumber);
-                            GameContext.variables.set(userId + "_SHOP_POINTS", shopPoints);
-                            GameContext.variables.set(userId + "_SHOP_ITEM_PURCHASED_" + itemNumber, true);
+                            GameContext.Preferences.setInt(userId + "_SHOP_POINTS", shopPoints);
+                            GameContext.Preferences.setBool(userId + "_SHOP_ITEM_PURCHASED_" + itemNumber, true);
 
                             RescueTeamBootManager.setShopItemPurchased(itemNumber);
-                            GameContext.variables.saveUsersVariables(false);
-                            GameContext.globalVariables.getVariable(
+                            GameContext.Preferences.save(false);
+                            GameContext.GlobalVariables.getVariable(
                                 Str.create("global.shop" + itemNumber + ".purchase.counter"))
                                 .inc(1);
 
@@ -154,7 +154,7 @@ namespace rescueteam.ui
                                 }
 
                                 myCompassTween.restart();
-                                TweenManager.run(myCompassTween);
+                                TweenManager.play(myCompassTween);
                             }
                         }
                         // Runs even when points were insufficient, so the buttons re-sync with the
@@ -206,9 +206,9 @@ namespace rescueteam.ui
 
             }
 
-            string userId = GameContext.getCurrentUserId().String;
+            string userId = GameContext.getCurrentPlayerName().String;
 
-            int shopPoints = GameContext.variables.asInt(userId + "_SHOP_POINTS");
+            int shopPoints = GameContext.Preferences.getInt(userId + "_SHOP_POINTS");
 
             for (int i = 0; i < GameConfig.ShopItemsOnPage(); i++)
             {

@@ -49,6 +49,9 @@ namespace UnityEngine.SceneManagement
 		private static int myNextHandle = 1;
 		private static Scene myActive;
 
+		/// <summary>The scene of the objects kept over scene loads; it is never unloaded.</summary>
+		internal static readonly Scene persistentScene = new Scene { handle = -1 };
+
 		internal static string nameOf(int handle)
 		{
 			foreach (KeyValuePair<int, string> scene in myScenes)

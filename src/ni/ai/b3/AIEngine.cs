@@ -10,6 +10,11 @@ namespace ni.ai.b3
 	{
 		private static readonly Dictionary<Str, Node> myTrees = new Dictionary<Str, Node>();
 
+		public static void registerBTree(Str treeName, Node tree)
+		{
+			myTrees[treeName] = tree;
+		}
+
 		/// <summary>The tree with the name, or null.</summary>
 		public static Node getBTree(Str treeName)
 		{

@@ -96,6 +96,34 @@ namespace ni.animation.mesh
 				myFps = fps;
 		}
 
+		/// <summary>Has the animator play from the frame loop (on again after it was stopped).</summary>
+		public void registerForUpdates()
+		{
+			enabled = true;
+		}
+
+		/// <summary>The picture's left edge, with the entity's horizontal scale.</summary>
+		public float getBoundsMinX(e.TransformDataComponent2 transform)
+		{
+			Bounds box = calculateFrameAABB();
+			return System.Math.Min(box.min.x * transform.getScaleX(), box.max.x * transform.getScaleX());
+		}
+
+		/// <summary>The picture's right edge, with the entity's horizontal scale.</summary>
+		public float getBoundsMaxX(e.TransformDataComponent2 transform)
+		{
+			Bounds box = calculateFrameAABB();
+			return System.Math.Max(box.min.x * transform.getScaleX(), box.max.x * transform.getScaleX());
+		}
+
+		/// <summary>The animator's shadow (its part "shadow"), or null.</summary>
+		public BaseObject getShadow()
+		{
+			return getPart(str_shadow);
+		}
+
+		private static readonly Str str_shadow = Str.create("shadow");
+
 		/// <summary>Goes to the frame of the current sequence.</summary>
 		public void setFrame(int frame)
 		{
@@ -137,8 +165,9 @@ namespace ni.animation.mesh
 			myLBClickListeners.Remove(listener);
 		}
 
-		private void OnMouseUpAsButton()
+		protected override void OnMouseUpAsButton()
 		{
+			base.OnMouseUpAsButton();
 			foreach (ActionCallback listener in myLBClickListeners.ToArray())
 				listener();
 		}

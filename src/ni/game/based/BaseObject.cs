@@ -35,6 +35,8 @@ namespace ni.game.based
 		private readonly List<ActionCallback> myHoverLeaveDelegates = new List<ActionCallback>();
 		private readonly List<SequencePart> myParts = new List<SequencePart>();
 		private ActionCallback myRBClickListener;
+		private ActionCallback myLBClickListener;
+		private Vector2 myPlaneSize = Vector2.one;
 
 		public readonly RendererHolder rendererHolder = new RendererHolder();
 
@@ -105,6 +107,15 @@ namespace ni.game.based
 		}
 
 		/// <summary>A copy of the children list, so callers may destroy children while walking it.</summary>
+		/// <summary>The window the object is in: its nearest parent that is a window (a level is not one); null when there is none.</summary>
+		public ni.ui.UIWindowBaseObject getParentWindow()
+		{
+			for (BaseObject parent = myParent; parent != null; parent = parent.myParent)
+				if (parent is ni.ui.UIWindowBaseObject window && !(parent is SceneBaseObject))
+					return window;
+			return null;
+		}
+
 		public LinkedList<BaseObject> getChildren()
 		{
 			return new LinkedList<BaseObject>(myChildren);
@@ -149,10 +160,23 @@ namespace ni.game.based
 			enabled = isEnabled;
 		}
 
-		/// <summary>The size of the object's picture in its own units; a plain object is one unit square.</summary>
+		/// <summary>The size of the object's picture in its own units; a plain object is one unit square unless given a plane.</summary>
 		public virtual Vector2 getBoundsSize()
 		{
-			return Vector2.one;
+			return myPlaneSize;
+		}
+
+		/// <summary>Makes the object's picture a flat rectangle of the size.</summary>
+		public void setPlaneSize(Vector2 size)
+		{
+			myPlaneSize = size;
+		}
+
+		/// <summary>Gets the picture's drawing ready: shown, at full colour.</summary>
+		public void initializeRendererHolder()
+		{
+			rendererHolder.Enabled = true;
+			rendererHolder.setRGBT(new Vector4(1f, 1f, 1f, 1f));
 		}
 
 		/// <summary>The box the picture takes, in the object's own space: it stands on its position.</summary>
@@ -229,6 +253,18 @@ namespace ni.game.based
 		public void setRBClickListener(ActionCallback listener)
 		{
 			myRBClickListener = listener;
+		}
+
+		/// <summary>The one listener of a left click on the object (null for none).</summary>
+		public void setLBClickListener(ActionCallback listener)
+		{
+			myLBClickListener = listener;
+		}
+
+		protected virtual void OnMouseUpAsButton()
+		{
+			if (myLBClickListener != null)
+				myLBClickListener();
 		}
 
 		private void OnMouseEnter()
@@ -328,6 +364,12 @@ namespace ni.game.based
 		public void addDestroyHandler(HookHandler handler)
 		{
 			myDestroyHandlers.Add(handler);
+		}
+
+		/// <summary>As addDestroyHandler (twin); the owner, when given, is who added it.</summary>
+		public void addDestroyHandler(HookHandler handler, object owner)
+		{
+			addDestroyHandler(handler);
 		}
 
 		/// <summary>Listens to the event bus until this object is destroyed.</summary>

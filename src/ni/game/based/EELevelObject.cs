@@ -649,6 +649,20 @@ namespace ni.game.based
 			}
 		}
 
+		/// <summary>Tints every object of the level by the shade (1 their own colour, 0.5 darkened), keeping their transparency.</summary>
+		public void setObjectsShade(float shade)
+		{
+			for (int layer = 0; layer < myGameObjects.Length; layer++)
+				foreach (GameEntity entity in myGameObjects[layer])
+				{
+					MeshAnimatorComponent animator = entity.getComponent<MeshAnimatorComponent>(MeshAnimatorComponent.TypeId);
+					if (animator == null || animator.getMeshAnimator() == null)
+						continue;
+					RendererHolder holder = animator.getMeshAnimator().rendererHolder;
+					holder.setRGBT(new Vector4(shade, shade, shade, holder.rgbt.w));
+				}
+		}
+
 		public Task getTask(int index)
 		{
 			return myTasks[index];

@@ -83,6 +83,75 @@ namespace ni.game.based
 				camera.setCameraIndex(index, count);
 		}
 
+		private static readonly ni.utils.str.Str str_underConstruction = ni.utils.str.Str.create("underConstruction");
+
+		/// <summary>Keeps the value under the key in the entity's work state.</summary>
+		public static void setBlackboardValue(Entity entity, ni.utils.str.Str key, object value)
+		{
+			entity.setBlackboardValue(key, value);
+		}
+
+		public static void removeBlackboardEntry(Entity entity, ni.utils.str.Str key)
+		{
+			WorkState state = entity.getComponent<WorkState>(WorkState.TypeId);
+			if (state != null)
+				state.values.remove(key);
+		}
+
+		/// <summary>Whether workers are building (working on) the entity.</summary>
+		public static bool isUnderConstruction(Entity entity)
+		{
+			return entity.getObjectFromBlackboard(str_underConstruction) != null;
+		}
+
+		public static void setUnderConstruction(Entity entity, bool isUnderConstruction)
+		{
+			if (isUnderConstruction)
+				entity.setBlackboardValue(str_underConstruction, true);
+			else
+				removeBlackboardEntry(entity, str_underConstruction);
+		}
+
+		/// <summary>Whether the entity's click features are off.</summary>
+		public static bool isClickActionsDisabled(Entity entity)
+		{
+			return entity.getObjectFromBlackboard(SystemStrings.str_clickActionsDisabled) != null;
+		}
+
+		public static void disableClickActions(Entity entity)
+		{
+			entity.setBlackboardValue(SystemStrings.str_clickActionsDisabled, true);
+		}
+
+		public static void enableClickActions(Entity entity)
+		{
+			removeBlackboardEntry(entity, SystemStrings.str_clickActionsDisabled);
+		}
+
+		/// <summary>The name of the entity's animator (its object's name).</summary>
+		public static ni.utils.str.Str getMeshAnimatorName(Entity entity)
+		{
+			InteractionComponent interaction = entity.getComponent<InteractionComponent>(InteractionComponent.TypeId);
+			return interaction == null ? ni.utils.str.Str.Empty : interaction.getName();
+		}
+
+		/// <summary>The name the entity is shown under (a string key), or empty.</summary>
+		public static string getLocalizedName(Entity entity)
+		{
+			InteractionComponent interaction = entity.getComponent<InteractionComponent>(InteractionComponent.TypeId);
+			return interaction == null || interaction.getLocale() == null ? "" : interaction.getLocale().String;
+		}
+
+		public static App.Settings.Tween getTweenFromTweenComponent(Entity entity, ni.utils.str.Str name)
+		{
+			return entity.getTweenFromTweenComponent(name);
+		}
+
+		public static void addTweenToTweenComponent(Entity entity, ni.utils.str.Str name, App.Settings.Tween tween, bool play)
+		{
+			entity.addTweenToTweenComponent(name, tween, play);
+		}
+
 		/// <summary>The value under the key in the entity's work state, or null.</summary>
 		public static object getObjectFromBlackboard(Entity entity, ni.utils.str.Str key)
 		{

@@ -298,6 +298,9 @@ namespace ni.game.based
 			GridgroundLayer.TransformDataComponent.setPosition(new Vector3(0f, 0f, -1 * myScaleForZ));
 			ForegroundLayer.TransformDataComponent.setPosition(new Vector3(0f, 0f, -2 * myScaleForZ));
 
+			myScripts.Clear();
+			myScripts.AddRange(ni.manuscript.ManuscriptEngine.addScripts(serializer.getArray("scripts")));
+
 			if (callOnCreate)
 			{
 				onCreated();
@@ -505,6 +508,59 @@ namespace ni.game.based
 
 		}
 		
+		/// <summary>The level's scripts ("scripts" of its data), handed to the script engine as it loads.</summary>
+		protected readonly System.Collections.Generic.List<ni.manuscript.Manuscript> myScripts = new System.Collections.Generic.List<ni.manuscript.Manuscript>();
+
+		/// <summary>The comic told before the level ("comics": "foreword", its frames), or null.</summary>
+		public ni.game.briefings.Comics getForewordComics()
+		{
+			return getComics("foreword");
+		}
+
+		/// <summary>The comic told after the level ("comics": "afterword"), or null.</summary>
+		public ni.game.briefings.Comics getAfterwordComics()
+		{
+			return getComics("afterword");
+		}
+
+		private ni.game.briefings.Comics getComics(string which)
+		{
+			JsonSerializer comics = mySerializer == null ? null : mySerializer.getObject("comics");
+			JsonSerializer.Array frames = comics == null ? null : comics.getArray(which);
+			return frames == null ? null : new ni.game.briefings.Comics(frames);
+		}
+
+		/// <summary>The level's dialog of the name ("dialogs" of its data), or null.</summary>
+		public ni.game.briefings.Dialog getDialog(string dialogName)
+		{
+			JsonSerializer dialogs = mySerializer == null ? null : mySerializer.getObject("dialogs");
+			JsonSerializer dialog = dialogs == null ? null : dialogs.getObject(dialogName);
+			return dialog == null ? null : new ni.game.briefings.Dialog(dialog);
+		}
+
+		/// <summary>The level's properties ("properties" of its data: name to a whole number), in order.</summary>
+		public System.Collections.Generic.List<ni.utils.calc.Variable> getProperties()
+		{
+			System.Collections.Generic.List<ni.utils.calc.Variable> properties = new System.Collections.Generic.List<ni.utils.calc.Variable>();
+			JsonSerializer data = mySerializer == null ? null : mySerializer.getObject("properties");
+			if (data != null)
+				foreach (string key in data.getKeys())
+					properties.Add(new ni.utils.calc.Variable(Str.create(key), (long)data.getFloat(key, 0f)));
+			return properties;
+		}
+
+		/// <summary>The property's value (a whole number, as long), or null.</summary>
+		public object getPropertyValue(Str propertyName)
+		{
+			ni.utils.calc.Variable property = getProperties().Find(variable => variable.getName() == propertyName);
+			return property == null ? null : property.getValue();
+		}
+
+		/// <summary>Gets an empty level of the size ready for the level editor; a kind of level builds what it needs.</summary>
+		public virtual void prepareForEditor(int xSize, int ySize)
+		{
+		}
+
 		protected virtual void prepareStructure(JsonSerializer serializer)
 		{
 			BackgroundLayer = BaseObject.createObject<DisplayObject>();

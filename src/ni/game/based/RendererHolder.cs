@@ -13,6 +13,11 @@ namespace ni.game.based
 		public bool useAlphaWithCollider = true;
 		public Vector4 rgbt = new Vector4(1f, 1f, 1f, 1f);
 		public Vector2 tilingScale = Vector2.one;
+		/// <summary>The material (its name and shader) the picture is drawn with.</summary>
+		public string materialName;
+		public string shaderName;
+		/// <summary>The hue, saturation, brightness and alpha shift of an HSBA shader.</summary>
+		public Vector4 hsba = new Vector4(0f, 0f, 0f, 1f);
 
 		public void setColor(Color color)
 		{
@@ -28,6 +33,17 @@ namespace ni.game.based
 		public void setAlpha(float alpha)
 		{
 			rgbt.w = alpha;
+		}
+
+		public void allocMaterial(string name, string shader)
+		{
+			materialName = name;
+			shaderName = shader;
+		}
+
+		public void setHSBA(Vector4 value)
+		{
+			hsba = value;
 		}
 
 		public void tiling(float scaleX, float scaleY)

@@ -83,6 +83,10 @@ namespace ni.game.based
 			{
 				follower.currentPos = follower.myPath.Count;
 				follower.hasDestination = false;
+				Synchronization.ActionCallback completed = follower.onPathComplete;
+				follower.onPathComplete = null;
+				if (completed != null)
+					completed();
 			}
 		}
 	}

@@ -65,11 +65,13 @@ namespace ni.game.logic
 			return myIsIgnoreSpots;
 		}
 
-		/// <summary>Unbinds each feature from the entity.</summary>
+		/// <summary>Unbinds each feature from the entity, then runs the unbind hook on it.</summary>
 		public void unbind(Behaviours.GameEntity entity)
 		{
 			foreach (FeatureBase feature in myFeatures)
 				feature.unbind(entity);
+			if (GameObjectDescriptorManager.unbindHook != null)
+				GameObjectDescriptorManager.unbindHook(entity);
 		}
 
 		/// <summary>The feature with the name, or null.</summary>

@@ -24,6 +24,18 @@ namespace ni.game.logic
 			return GameContext.Preferences.getString("LAST_MAP_ENTER_ACTION", "").StartsWith("GOTO_EXTRA_MAP");
 		}
 
+		/// <summary>Whether the player (the current one when null) has completed the level.</summary>
+		public static bool isLevelWasCompleted(int levelNumber, Str playerName)
+		{
+			return GameContext.Preferences.getBool((playerName ?? GameContext.getCurrentPlayerName()) + "_COMPLETED_LEVEL_" + levelNumber, false);
+		}
+
+		/// <summary>Lets the tutorial scripts run as the player's hints option says (on when unset).</summary>
+		public static void setTutorialsPermissions()
+		{
+			ni.manuscript.ManuscriptEngine.enableScriptsForType(SystemStrings.str_tutorial, GameContext.Preferences.getBool("CURRENT_HINT_CHECKBOX_STATE", true));
+		}
+
 		/// <summary>The lowest level number the current player has not completed.</summary>
 		public static int getFirstNotPassedLevel()
 		{

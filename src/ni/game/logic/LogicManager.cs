@@ -7,8 +7,8 @@ using ni.utils.str;
 namespace ni.game.logic
 {
 	/// <summary>
-	/// The game's logic variables, declared in Config/variables: each with its name, default value
-	/// and the groups it belongs to.
+	/// The game's logic variables, declared in Config/variables: each with its name, default value,
+	/// the groups it belongs to and its type ("int" for a whole number, a number otherwise).
 	/// </summary>
 	public class LogicManager
 	{
@@ -33,7 +33,9 @@ namespace ni.game.logic
 			{
 				JsonSerializer item = variables.getItem(i);
 				float value = item.getFloat("value", 0f);
-				CalcVarBase variable = new CalcVarFloat(item.getStr("name"), value, value, item.getString("description", ""));
+				CalcVarBase variable = item.getString("type", "float") == "int"
+					? (CalcVarBase)new CalcVarInt(item.getStr("name"), (int)value, (int)value)
+					: new CalcVarFloat(item.getStr("name"), value, value, item.getString("description", ""));
 				myVariables.Add(variable);
 				myByName.Add(variable.getName(), variable);
 				JsonSerializer.Array groups = item.getArray("groups");
@@ -66,10 +68,27 @@ namespace ni.game.logic
 
 		public CalcVarBase getVariable(Str name)
 		{
-			CalcVarBase variable;
-			if (name == null || !myByName.TryGetValue(name, out variable))
+			CalcVarBase variable = tryGetVariable(name);
+			if (variable == null)
 				throw new VariableNotFoundException(name);
 			return variable;
+		}
+
+		/// <summary>The variable of the name, or null.</summary>
+		public CalcVarBase tryGetVariable(Str name)
+		{
+			CalcVarBase variable;
+			return name != null && myByName.TryGetValue(name, out variable) ? variable : null;
+		}
+
+		public void setVariableValue(Str name, object value)
+		{
+			getVariable(name).setValue(value);
+		}
+
+		public object getVariableDefaultValue(Str name)
+		{
+			return getVariable(name).getDefaultValue();
 		}
 	}
 }

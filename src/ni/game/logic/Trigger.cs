@@ -23,10 +23,12 @@ namespace ni.game.logic
 
 		private readonly LogicManager myLogicManager;
 		private readonly bool myIsRepeatable;
-		private readonly Dictionary<CalcVarBase, int> myListenerIds = new Dictionary<CalcVarBase, int>();
+		private readonly Dictionary<CalcVarBase, ulong> myListenerIds = new Dictionary<CalcVarBase, ulong>();
 		private readonly List<List<Comparison>> myAlternatives = new List<List<Comparison>>();
 		private string myCondition = "";
 		private string myAction = "";
+		/// <summary>What the action is about ("parameter" in the data), or null.</summary>
+		private string myParameter;
 		private bool myIsListening;
 
 		public Trigger(LogicManager logicManager, bool isRepeatable)
@@ -44,12 +46,15 @@ namespace ni.game.logic
 		{
 			serializer.add("condition", myCondition);
 			serializer.add("action", myAction);
+			if (myParameter != null)
+				serializer.add("parameter", myParameter);
 		}
 
 		/// <summary>Reads the action, then the condition; a variable the logic lacks throws VariableNotFoundException.</summary>
 		public void unSerialize(JsonSerializer serializer)
 		{
 			myAction = serializer.getString("action", "");
+			myParameter = serializer.getString("parameter", null);
 			myCondition = serializer.getString("condition", "");
 			myAlternatives.Clear();
 			foreach (string alternative in myCondition.Split(new[] { "||" }, System.StringSplitOptions.None))
@@ -87,7 +92,7 @@ namespace ni.game.logic
 
 		public void stopListen()
 		{
-			foreach (KeyValuePair<CalcVarBase, int> listener in myListenerIds)
+			foreach (KeyValuePair<CalcVarBase, ulong> listener in myListenerIds)
 				listener.Key.removeValueListener(listener.Value);
 			myListenerIds.Clear();
 			myIsListening = false;
@@ -111,7 +116,7 @@ namespace ni.game.logic
 					continue;
 				if (!trigger.myIsRepeatable)
 					trigger.stopListen();
-				GameContext.eventBus.fireEvent(new TriggerCompletedEvent(trigger.myAction));
+				GameContext.eventBus.fireEvent(new TriggerCompletedEvent(trigger.myAction, trigger.myParameter));
 			}
 		}
 

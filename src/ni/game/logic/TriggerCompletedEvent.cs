@@ -8,10 +8,13 @@ namespace ni.game.logic
 	public class TriggerCompletedEvent : AbstractEvent
 	{
 		public readonly string TRIGGER_ACTION;
+		/// <summary>What the trigger's action is about (its "parameter"), or null.</summary>
+		public readonly object myParameter;
 
-		public TriggerCompletedEvent(string action)
+		public TriggerCompletedEvent(string action, object parameter = null)
 		{
 			TRIGGER_ACTION = action;
+			myParameter = parameter;
 		}
 	}
 }

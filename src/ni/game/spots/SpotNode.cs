@@ -15,6 +15,9 @@ namespace ni.game.spots
 	{
 		private static readonly List<SpotNode> myNodes = new List<SpotNode>();
 
+		/// <summary>Sent when a spot is no longer blocked, so that what waited for a way can go on.</summary>
+		public static readonly ni.game.gameresources.events.ActionEvent mySpotUnblocked = new ni.game.gameresources.events.ActionEvent("SpotUnblocked");
+
 		public readonly Entity myEntity;
 		public Vector3 myPosition;
 		public readonly float myRadius;

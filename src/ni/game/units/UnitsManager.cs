@@ -8,6 +8,7 @@ using ni.algo.graph;
 using ni.game.logic.workqueue;
 using ni.game.spots;
 using ni.utils.str;
+using UnityEngine;
 
 namespace ni.game.units
 {
@@ -49,7 +50,15 @@ namespace ni.game.units
 		/// <summary>Puts the entity at the target's dot with the name.</summary>
 		public static void placeEntityAtDot(GameEntity entity, Str dotName, Entity target)
 		{
-			entity.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId).setPosition(BlockerComponent.getDot(target, dotName));
+			placeEntityAtDot(entity, dotName, target, false, 0f, 0f, 0f);
+		}
+
+		/// <summary>Puts the entity at the target's dot with the name (in the world when asked), moved by the offsets.</summary>
+		public static void placeEntityAtDot(GameEntity entity, Str dotName, Entity target, bool inWorld, float dx, float dy, float dz)
+		{
+			Dot dot = BlockerComponent.findDotByIdAndData(target, dotName);
+			Vector3 position = dot == null ? BlockerComponent.getPosition(target, null, inWorld) : BlockerComponent.calculatePositionFromEntityToSpace(target, dot, null, inWorld);
+			entity.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId).setPosition(position + new Vector3(dx, dy, dz));
 		}
 	}
 }

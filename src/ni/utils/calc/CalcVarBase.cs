@@ -11,8 +11,8 @@ namespace ni.utils.calc
 	public abstract class CalcVarBase
 	{
 		private readonly Str myName;
-		private readonly Dictionary<int, ValueListener> myListeners = new Dictionary<int, ValueListener>();
-		private int myNextListenerId;
+		private readonly Dictionary<ulong, ValueListener> myListeners = new Dictionary<ulong, ValueListener>();
+		private ulong myNextListenerId;
 
 		protected CalcVarBase(Str name)
 		{
@@ -29,6 +29,8 @@ namespace ni.utils.calc
 		protected abstract void storeValue(object value);
 
 		public abstract void setDefaultValue();
+
+		public abstract object getDefaultValue();
 
 		public void setValue(object value)
 		{
@@ -52,13 +54,13 @@ namespace ni.utils.calc
 		}
 
 		/// <summary>Registers the listener; the id it gives removes it.</summary>
-		public int addValueListener(ValueListener listener)
+		public ulong addValueListener(ValueListener listener)
 		{
 			myListeners.Add(++myNextListenerId, listener);
 			return myNextListenerId;
 		}
 
-		public void removeValueListener(int listenerId)
+		public void removeValueListener(ulong listenerId)
 		{
 			myListeners.Remove(listenerId);
 		}

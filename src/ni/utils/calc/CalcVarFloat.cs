@@ -33,5 +33,10 @@ namespace ni.utils.calc
 		{
 			setValue(myDefaultValue);
 		}
+
+		public override object getDefaultValue()
+		{
+			return myDefaultValue;
+		}
 	}
 }

@@ -45,6 +45,18 @@ namespace ni.utils.math
 			return result;
 		}
 
+		/// <summary>Whether the number is not 0 (but for float rounding).</summary>
+		public static bool notZero(float value)
+		{
+			return !equal(value, 0f);
+		}
+
+		/// <summary>A random number from -1 to 1, most often near 0: the difference of two random numbers from 0 to 1.</summary>
+		public static float randomBinomial()
+		{
+			return (float)(myRandom.NextDouble() - myRandom.NextDouble());
+		}
+
 		/// <summary>Whether the two numbers are equal but for float rounding.</summary>
 		public static bool equal(float a, float b)
 		{

@@ -1,6 +1,7 @@
 using App.Settings;
 using ni.game.based;
 using ni.serialization;
+using ni.utils.str;
 using UnityEngine;
 
 namespace ni.game.based.text
@@ -28,6 +29,32 @@ namespace ni.game.based.text
 		public void setTextAsIs(string text)
 		{
 			textMesh.text = text;
+		}
+
+		private string myAlignment = "Left";
+		private Str myFontStyle;
+
+		/// <summary>The box the text is laid out in.</summary>
+		public Transform getRectTransform()
+		{
+			return transform;
+		}
+
+		/// <summary>How the lines line up (an alignment name: Left, Center...).</summary>
+		public void setAlignment(string alignment)
+		{
+			myAlignment = alignment;
+		}
+
+		/// <summary>The font and its outline, by the style's name.</summary>
+		public void setFontStyle(Str fontStyle)
+		{
+			myFontStyle = fontStyle;
+		}
+
+		public void setAlpha(float alpha)
+		{
+			rendererHolder.setAlpha(alpha);
 		}
 
 		/// <summary>The width of the longest line.</summary>

@@ -41,8 +41,9 @@ namespace ni.game.based.ui
 				GameContext.eventBus.fireEvent(new ActionEvent(myAction, null));
 		}
 
-		private void OnMouseUpAsButton()
+		protected override void OnMouseUpAsButton()
 		{
+			base.OnMouseUpAsButton();
 			press();
 		}
 

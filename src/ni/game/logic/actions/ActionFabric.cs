@@ -15,6 +15,7 @@ namespace ni.game.logic.actions
 		{
 			registerAction(SystemStrings.str_changeVariables, new ChangeVariablesAction());
 			registerAction(Str.create("popCreateObject"), new PopCreateObjectAction());
+			registerAction(SystemStrings.str_createObject, new CreateObjectAction());
 			registerAction(Str.create("pushDestroyObject"), new PushDestroyObjectAction());
 			registerAction(SystemStrings.str_queueForWork, new QueueForWorkAction());
 			registerAction(Str.create("random"), new RandomAction());

@@ -14,44 +14,63 @@ namespace ni.game.logic.actions
 	/// <summary>
 	/// Adds amounts to logic variables: "variables" is "name=amount;name=amount" (negative amounts
 	/// take away); "customVariable" names a level string that, when the level has it, gives the
-	/// amounts instead.
+	/// amounts instead; "exceptedVariables" ("name;name") lists the variables the action names as
+	/// excepted. Each run sends ChangeVariablesActionEvent.
 	/// </summary>
 	public class ChangeVariablesAction : ActionBase
 	{
-		private Str myCustomVariable;
-		private string myChanges = "";
+		public Str myCustomVar;
+		/// <summary>The changed variables' names, in the order of the changes.</summary>
+		public List<Str> myVarNames = new List<Str>();
+		/// <summary>The changes, each as a variable of the name holding the amount.</summary>
+		public List<CalcVarBase> myVariables = new List<CalcVarBase>();
+		private List<Str> myExceptedVars = new List<Str>();
 
 		public override void loadFromJson(JsonSerializer actionJson)
 		{
 			base.loadFromJson(actionJson);
-			myChanges = actionJson.getString("variables", "");
-			myCustomVariable = actionJson.getStr("customVariable");
+			setChanges(actionJson.getString("variables", ""));
+			myCustomVar = actionJson.getStr("customVariable");
+			myExceptedVars = new List<Str>();
+			foreach (string name in actionJson.getString("exceptedVariables", "").Split(new[] { ';' }, System.StringSplitOptions.RemoveEmptyEntries))
+				myExceptedVars.Add(Str.create(name.Trim()));
+		}
+
+		private void setChanges(string changes)
+		{
+			myVarNames = new List<Str>();
+			myVariables = new List<CalcVarBase>();
+			foreach (string change in changes.Split(new[] { ';' }, System.StringSplitOptions.RemoveEmptyEntries))
+			{
+				string[] nameAndAmount = change.Split('=');
+				Str name = Str.create(nameAndAmount[0].Trim());
+				float amount = NIMathUtils.ParseToFloat(nameAndAmount[1]);
+				myVarNames.Add(name);
+				myVariables.Add(new CalcVarFloat(name, amount, amount, ""));
+			}
 		}
 
 		public bool hasCustomVariable()
 		{
-			return !Str.isNullOrEmpty(myCustomVariable);
+			return !Str.isNullOrEmpty(myCustomVar);
 		}
 
 		/// <summary>Takes the amounts from the level's string, when it has one.</summary>
 		public void setCustomVariables(LevelObject level)
 		{
-			Str custom = level.getLevelString(myCustomVariable);
+			Str custom = level.getLevelString(myCustomVar);
 			if (custom != Str.Empty)
-				myChanges = custom.String;
+				setChanges(custom.String);
 		}
 
-		/// <summary>The changes, each as a variable of the name holding the amount.</summary>
 		public List<CalcVarBase> getVariables()
 		{
-			List<CalcVarBase> variables = new List<CalcVarBase>();
-			foreach (string change in myChanges.Split(new[] { ';' }, System.StringSplitOptions.RemoveEmptyEntries))
-			{
-				string[] nameAndAmount = change.Split('=');
-				float amount = NIMathUtils.ParseToFloat(nameAndAmount[1]);
-				variables.Add(new CalcVarFloat(Str.create(nameAndAmount[0].Trim()), amount, amount, ""));
-			}
-			return variables;
+			return myVariables;
+		}
+
+		public bool isExceptedVarsContains(Str name)
+		{
+			return myExceptedVars.Contains(name);
 		}
 
 		public override void process(FeatureBase feature, GameEntity entity, ActionCallback complete)
@@ -59,11 +78,9 @@ namespace ni.game.logic.actions
 			base.process(feature, entity, complete);
 			if (checkAllConditions(entity))
 			{
-				foreach (string change in myChanges.Split(new[] { ';' }, System.StringSplitOptions.RemoveEmptyEntries))
-				{
-					string[] nameAndAmount = change.Split('=');
-					GameContext.logicManager.getVariable(Str.create(nameAndAmount[0].Trim())).inc(NIMathUtils.ParseToFloat(nameAndAmount[1]));
-				}
+				foreach (CalcVarBase change in myVariables)
+					GameContext.logicManager.getVariable(change.getName()).inc(TypeConvert.asFloat(change.getValue()));
+				GameContext.eventBus.fireEvent(new ChangeVariablesActionEvent(this, entity));
 			}
 			complete();
 		}

@@ -9,5 +9,7 @@ namespace ni.game.logic.features
 	{
 		public Str myActorRole;
 		public Str myActorRunSequence;
+		/// <summary>Gives the sequence the actor works with, when the work's own is to be replaced; null for none.</summary>
+		public StrProvider myActorSequenceDelegate;
 	}
 }

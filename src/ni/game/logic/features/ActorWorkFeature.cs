@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using ni.game.logic.actions;
 using ni.serialization;
 using ni.utils.str;
 
@@ -7,7 +8,8 @@ namespace ni.game.logic.features
 	/// <summary>
 	/// Work on an object done by actors sent from their bases: "actors" lists, per role, how many
 	/// come and the sequence they run with; "searchPathToDot" sends them to the interaction dot
-	/// rather than to the object's place; "returnedToBase" is what is done when an actor is back.
+	/// rather than to the object's place; "returnedToBase" is what is done when an actor is back;
+	/// "actionsBeforeWorkTarget" are run on the target before the work.
 	/// </summary>
 	public class ActorWorkFeature : FeatureBase
 	{
@@ -15,6 +17,10 @@ namespace ni.game.logic.features
 		private readonly List<Str> myActorRoles = new List<Str>();
 
 		private FeatureBase myReturnedToBaseFeature;
+		private readonly List<ActionBase> myActionsBeforeWorkTarget = new List<ActionBase>();
+
+		/// <summary>Gives the sound the work plays, when the work's own is to be replaced; null for none.</summary>
+		public StrProvider mySoundPathDelegate;
 
 		public bool searchPathToDot = true;
 
@@ -22,6 +28,9 @@ namespace ni.game.logic.features
 		{
 			base.loadFromJson(json);
 			searchPathToDot = json.getBool("searchPathToDot", true);
+			JsonSerializer.Array beforeWork = json.getArray("actionsBeforeWorkTarget");
+			for (int i = 0; beforeWork != null && i < beforeWork.size(); i++)
+				myActionsBeforeWorkTarget.Add(ActionFabric.loadFromJson(beforeWork.getItem(i)));
 			JsonSerializer returnedToBase = json.getObject("returnedToBase");
 			myReturnedToBaseFeature = returnedToBase == null ? null : FeatureFabric.loadFromJson(returnedToBase);
 			JsonSerializer.Array actors = json.getArray("actors");
@@ -43,6 +52,18 @@ namespace ni.game.logic.features
 		public FeatureBase getReturnedToBaseFeature()
 		{
 			return myReturnedToBaseFeature;
+		}
+
+		/// <summary>The actors per role.</summary>
+		public Dictionary<Str, List<ActorData>> getActorsData()
+		{
+			return myActorsData;
+		}
+
+		/// <summary>The first action of the kind run on the target before the work ("actionsBeforeWorkTarget"), or null.</summary>
+		public ActionBase getActionBeforeWorkTargetByType(Str actionType)
+		{
+			return myActionsBeforeWorkTarget.Find(action => action.getType() == actionType);
 		}
 
 		public List<Str> getActorRoles()

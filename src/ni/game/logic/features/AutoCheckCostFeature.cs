@@ -20,7 +20,7 @@ namespace ni.game.logic.features
 		{
 			base.bind(entity);
 			WorkState state = entity.getComponent<WorkState>(WorkState.TypeId);
-			Dictionary<CalcVarBase, int> listeners = new Dictionary<CalcVarBase, int>();
+			Dictionary<CalcVarBase, ulong> listeners = new Dictionary<CalcVarBase, ulong>();
 			ActionCallback check = null;
 			check = () =>
 			{
@@ -39,9 +39,9 @@ namespace ni.game.logic.features
 			check();
 		}
 
-		private static void stopListening(Dictionary<CalcVarBase, int> listeners)
+		private static void stopListening(Dictionary<CalcVarBase, ulong> listeners)
 		{
-			foreach (KeyValuePair<CalcVarBase, int> listener in listeners)
+			foreach (KeyValuePair<CalcVarBase, ulong> listener in listeners)
 				listener.Key.removeValueListener(listener.Value);
 			listeners.Clear();
 		}
@@ -50,7 +50,7 @@ namespace ni.game.logic.features
 		{
 			base.unbind(entity);
 			WorkState state = entity.getComponent<WorkState>(WorkState.TypeId);
-			Dictionary<CalcVarBase, int> listeners = state.values.get(str_AutoCheckCostFeatureData) as Dictionary<CalcVarBase, int>;
+			Dictionary<CalcVarBase, ulong> listeners = state.values.get(str_AutoCheckCostFeatureData) as Dictionary<CalcVarBase, ulong>;
 			if (listeners != null)
 			{
 				stopListening(listeners);

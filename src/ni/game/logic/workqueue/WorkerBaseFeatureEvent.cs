@@ -8,13 +8,13 @@ namespace ni.game.logic.workqueue
 	/// </summary>
 	public class WorkerBaseFeatureEvent : AbstractEvent
 	{
-		public readonly GameEntity entity;
-		public readonly WorkerBaseFeature feature;
+		public readonly GameEntity myWorker;
+		public readonly WorkerBaseFeature myWorkerBaseFeature;
 
 		public WorkerBaseFeatureEvent(GameEntity entity, WorkerBaseFeature feature)
 		{
-			this.entity = entity;
-			this.feature = feature;
+			myWorker = entity;
+			myWorkerBaseFeature = feature;
 		}
 	}
 }

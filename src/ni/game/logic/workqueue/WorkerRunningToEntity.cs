@@ -1,4 +1,5 @@
 using a;
+using Behaviours;
 using ni.events;
 using ni.utils.str;
 
@@ -9,15 +10,15 @@ namespace ni.game.logic.workqueue
 	/// </summary>
 	public class WorkerRunningToEntity : AbstractEvent
 	{
-		public readonly Entity worker;
-		public readonly Str role;
-		public readonly Entity target;
+		public readonly Entity myWorker;
+		public readonly Str myActorRole;
+		public readonly GameEntity myTarget;
 
-		public WorkerRunningToEntity(Entity worker, Str role, Entity target)
+		public WorkerRunningToEntity(Entity worker, Str role, GameEntity target)
 		{
-			this.worker = worker;
-			this.role = role;
-			this.target = target;
+			myWorker = worker;
+			myActorRole = role;
+			myTarget = target;
 		}
 	}
 }

@@ -1,0 +1,8 @@
+using ni.game.logic.actions;
+
+namespace rescueteam.logic.actions
+{
+	public class CreateIconsCarouselAction : ActionBase
+	{
+	}
+}

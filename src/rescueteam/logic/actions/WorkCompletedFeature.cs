@@ -1,0 +1,8 @@
+using ni.game.logic.features;
+
+namespace rescueteam.logic.actions
+{
+	public class WorkCompletedFeature : FeatureBase
+	{
+	}
+}

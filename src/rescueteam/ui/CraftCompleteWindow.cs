@@ -1,0 +1,9 @@
+namespace rescueteam.ui
+{
+	/// <summary>
+	/// The window that tells of a craft just made.
+	/// </summary>
+	public class CraftCompleteWindow : ni.ui.UIWindowBaseObject
+	{
+	}
+}

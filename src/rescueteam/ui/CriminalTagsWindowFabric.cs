@@ -1,0 +1,12 @@
+using ni.game.based;
+
+namespace rescueteam.ui
+{
+	/// <summary>Makes the window of its layout path, which then reads its layout.</summary>
+	public class CriminalTagsWindowFabric : BaseObjectFabric<CriminalTagsWindow>
+	{
+		public CriminalTagsWindowFabric() : base(false, true)
+		{
+		}
+	}
+}
