@@ -41,7 +41,8 @@ namespace UnityEngine
 
 		/// <summary>
 		/// Starts a new empty scene as the engine opens one: every object is destroyed, time and input
-		/// start over, and a "Main Camera" (orthographic, 12.8 units from the middle to the top, at z -1000) is created.
+		/// start over, and a "Main Camera" (orthographic, 12.8 units from the middle to the top, at z -1000) is created,
+		/// kept over scene loads.
 		/// </summary>
 		public static void reset()
 		{
@@ -64,6 +65,7 @@ namespace UnityEngine
 			camera.tag = "MainCamera";
 			camera.transform.position = new Vector3(0f, 0f, -1000f);
 			camera.AddComponent<Camera>().orthographicSize = 12.8f;
+			Object.DontDestroyOnLoad(camera);
 		}
 
 		public static void setMousePosition(float x, float y)

@@ -14,18 +14,20 @@ namespace Program.Tests
 	public static class Frames
 	{
 		/// <summary>
-		/// A new game: fresh services, a new scene, preferences in a new folder of their own, and the
+		/// A new game as the start makes it: a new scene, fresh services, preferences in a new folder of their own, and the
 		/// boot object with RescueTeamBootManager, stepped until the main menu is up.
 		/// </summary>
 		public static RescueTeamBootManager start()
 		{
-			GameContext.reset();
 			EngineHost.reset();
+			GameContext.reset();
 			a.AppBootstrap.setGamePaused(false);
 			Application.persistentDataPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "ProgramTests", Guid.NewGuid().ToString("N"));
 			bool menuLoaded = false;
 			GameContext.eventBus.registerListener<UIWindowLoadedEvent>(evt => menuLoaded = true);
-			RescueTeamBootManager boot = new GameObject("Boot").AddComponent<RescueTeamBootManager>();
+			GameObject bootObject = new GameObject("Boot");
+			UnityEngine.Object.DontDestroyOnLoad(bootObject);
+			RescueTeamBootManager boot = bootObject.AddComponent<RescueTeamBootManager>();
 			until(() => menuLoaded);
 			return boot;
 		}

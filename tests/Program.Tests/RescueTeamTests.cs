@@ -161,7 +161,7 @@ namespace Program.Tests
 			EngineHost.step();
 			Assert.True(view(next).getChildByName<MeshAnimator>("circle_green").isAlive());
 			EngineHost.step(160);
-			Assert.Empty(EngineHost.errors.Where(error => !error.Contains("user32")));
+			Assert.DoesNotContain(EngineHost.errors, error => !error.Contains("user32"));
 		}
 	}
 }

@@ -216,10 +216,11 @@ namespace App.Settings
 			return myLevelTime;
 		}
 
-		/// <summary>The object the game keeps its landing place in, for the hover selectors.</summary>
+		/// <summary>The object the game's hover selectors listen on; it is kept over every screen.</summary>
 		public static void setLandingPlace(BaseObject landingPlace)
 		{
 			myLandingPlace = landingPlace;
+			moveToPersistentRoot(landingPlace);
 		}
 
 		public static void debugEnableLogs(bool isEnabled)

@@ -153,12 +153,17 @@ namespace ni.core
 			return getCount() == 0 ? "" : getProfile(myCurrentIndex);
 		}
 
-		/// <summary>Makes the profile the current player and says so (ChangePlayerEvent, ProfileChangedEvent); a profile that is not there throws NullComponentException.</summary>
+		/// <summary>
+		/// Makes the profile the current player and says so: its slot is the mode of play
+		/// (GameplayModeEvent), then ChangePlayerEvent and ProfileChangedEvent; a profile that is not
+		/// there throws NullComponentException.
+		/// </summary>
 		public void setCurrentIndex(int index)
 		{
 			if (index < 0 || index >= getCount())
 				throw new NullComponentException("no profile " + index);
 			myCurrentIndex = index;
+			App.Settings.GameContext.eventBus.fireEvent(new GameplayModeEvent());
 			App.Settings.GameContext.eventBus.fireEvent(new ChangePlayerEvent());
 			App.Settings.GameContext.eventBus.fireEvent(new ProfileChangedEvent());
 		}
