@@ -50,6 +50,18 @@ namespace Program.Tests
 			Assert.Same(GameContext.getGame(), GameObject.Find("Boot").GetComponent<RescueTeamBootManager>());
 			Assert.Equal("newbie", GameContext.getCurrentPlayerName().String);
 			Assert.Contains("UserNameText (0.00, 6.50, 900.00) \"Player\"", EngineHost.printScreen());
+			Assert.Contains("money", GameContext.getEnumValues(ResourceEnumerations.EnumName));
+			Assert.Contains("Popup", GameContext.getEnumValues(WindowEnumerations.EnumName));
+
+			// The named shortcut app.fps is F11 in the data: it shows the frame rate and takes it away.
+			EngineHost.setKey(KeyCode.F11, true);
+			EngineHost.step();
+			EngineHost.setKey(KeyCode.F11, false);
+			EngineHost.step();
+			Assert.NotNull(Camera.main.GetComponent<ni.utils.debug.FpsStats>());
+			EngineHost.setKey(KeyCode.F11, true);
+			EngineHost.step(2);
+			Assert.Null(Camera.main.GetComponent<ni.utils.debug.FpsStats>());
 		}
 
 		[Fact]

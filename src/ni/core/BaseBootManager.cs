@@ -108,6 +108,7 @@ public abstract class BaseBootManager : MonoBehaviour {
 	/// </summary>
 	private void start() {
 		GameContext.initialize();
+		onSetupEnumerations();
 		UnitWorkQueue.init();
 		myRightTopPoint = CameraUtils.getRightTopPoint();
 		myLeftBottomPoint = CameraUtils.getLeftBottomPoint();
