@@ -82,6 +82,12 @@ namespace LevelEditing
 			return myEntities.FindAll(entity => entity.isAlive() && registryOf(entity).myRole == role);
 		}
 
+		/// <summary>The living entities of the object name.</summary>
+		public static List<GameEntity> getEntitiesWithName(Str name)
+		{
+			return myEntities.FindAll(entity => entity.isAlive() && entity.getComponent<InteractionComponent>(InteractionComponent.TypeId).getName() == name);
+		}
+
 		public static List<GameEntity> entitiesForLabel(Str label)
 		{
 			return myEntities.FindAll(entity => entity.isAlive() && registryOf(entity).myLabels.Contains(label));

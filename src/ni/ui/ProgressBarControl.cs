@@ -42,6 +42,11 @@ namespace ni.ui
 			myValue = value;
 		}
 
+		public float getValue()
+		{
+			return myValue;
+		}
+
 		public void setAlpha(float alpha)
 		{
 			myAlpha = alpha;

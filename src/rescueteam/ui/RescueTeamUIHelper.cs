@@ -165,6 +165,8 @@ namespace rescueteam.ui
 
         static IListenerHolder myLevelUnloadedListener;
 
+        static EventBus myLevelUnloadedBus;
+
         /// <summary>
         /// Stops only the repeating job stored on the entity's blackboard. Circles that are already
         /// running finish their own tweens.
@@ -223,6 +225,16 @@ namespace rescueteam.ui
                         removeCirclesEffect(entity);
                     }));
                 }), "addRemoveSelectorsListener", false, 0);
+            }
+
+            // A new game brings a new event bus: the last game's circles and listener stay behind.
+            if (myLevelUnloadedBus != GameContext.eventManager)
+            {
+                myLevelUnloadedBus = GameContext.eventManager;
+                myLevelUnloadedListener = null;
+                myUsedCircles.Clear();
+                myCirclesPool.A();
+                myCirclesHolder = null;
             }
 
             //зарегистрировать ивент на удаление всех циклов на выходе с уровня

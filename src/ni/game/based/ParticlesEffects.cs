@@ -43,6 +43,15 @@ namespace ni.game.based
 			return weather("snow", animator, sequence, startSizeX, startSizeY, angle, intensity, speed);
 		}
 
+		/// <summary>A spray of particles of the animator's sequence going up once it is played (a harvest, a finished work).</summary>
+		public static ParticlesObject upwardSpray(Str animator, Str sequence)
+		{
+			ParticlesObject particles = create("upwardSpray", animator, sequence);
+			// Upward is the way opposite to the weather's fall.
+			particles.angle = 180f;
+			return particles;
+		}
+
 		/// <summary>A single lightning flash, shown each time it is played.</summary>
 		public static ParticlesObject autoLightning(Str animator, Str sequence)
 		{
