@@ -60,6 +60,7 @@ namespace Program.Tests
 				Assert.Equal(name, TextAlignment.Parse(name).ToString());
 			Assert.Throws<a.NullArgumentException>(() => TextAlignment.Parse("left"));
 			Assert.Throws<a.NullArgumentException>(() => TextAlignment.Parse(null));
+			GameContext.reset();
 			TextAlignment.Register();
 			Assert.Equal(names, GameContext.getEnumValues(TextAlignment.EnumName));
 		}
