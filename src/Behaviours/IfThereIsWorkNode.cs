@@ -16,7 +16,7 @@ namespace Behaviours
 		public override NodeResult doJob(GameEntity entity, Blackboard blackboard, NodeResult status = NodeResult.Running)
 		{
 			LevelEditing.ActionCleanupComponent cleanup = entity.a<LevelEditing.ActionCleanupComponent>(LevelEditing.ActionCleanupComponent.drj);
-			if (cleanup != null && UnitWorkQueue.isThereWork(cleanup.drk.getRole()))
+			if (cleanup != null && UnitWorkQueue.isThereWork(cleanup.myGameObjectDescriptor.getRole()))
 			{
 				return NodeResult.Success;
 			}

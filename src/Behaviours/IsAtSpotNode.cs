@@ -34,11 +34,11 @@ namespace Behaviours
 				{
 					global::a.Entity spot = spots.b(i);
 					InteractionComponent interaction = spot.a<InteractionComponent>(InteractionComponent.dry);
-					if (interaction != null && interaction.c() == this.headingSpot)
+					if (interaction != null && interaction.getName() == this.headingSpot)
 					{
 						// Compares squared distance, so the reach is about 0.71 units (0.5
 						// squared), avoiding a square root.
-						if ((spot.a<global::e.TransformDataComponent2>(global::e.TransformDataComponent2.dto).g() - entity.a<global::e.TransformDataComponent2>(global::e.TransformDataComponent2.dto).g()).sqrMagnitude < 0.5F)
+						if ((spot.a<global::e.TransformDataComponent2>(global::e.TransformDataComponent2.dto).getPosition() - entity.a<global::e.TransformDataComponent2>(global::e.TransformDataComponent2.dto).getPosition()).sqrMagnitude < 0.5F)
 						{
 							return NodeResult.Success;
 						}

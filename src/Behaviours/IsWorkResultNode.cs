@@ -20,9 +20,9 @@ namespace Behaviours
 		public override NodeResult doJob(GameEntity entity, Blackboard blackboard, NodeResult status = NodeResult.Running)
 		{
 			global::e.SpeedComponent speed = entity.a<global::e.SpeedComponent>(global::e.SpeedComponent.dur);
-			Str role = entity.a<LevelEditing.ActionCleanupComponent>(LevelEditing.ActionCleanupComponent.drj).drk.getRole();
+			Str role = entity.a<LevelEditing.ActionCleanupComponent>(LevelEditing.ActionCleanupComponent.drj).myGameObjectDescriptor.getRole();
 			// Slot 0 is always read, regardless of which slot the worker actually took.
-			if (speed.dus != null && speed.dus.getActorData(role, 0).myResult == this.workResultToCheck)
+			if (speed.myAddEntityToQueueEvent != null && speed.myAddEntityToQueueEvent.getActorData(role, 0).myResult == this.workResultToCheck)
 			{
 				return NodeResult.Success;
 			}

@@ -16,9 +16,9 @@ namespace Behaviours
 		public override NodeResult doJob(GameEntity entity, Blackboard blackboard, NodeResult status = NodeResult.Running)
 		{
 			global::e.SpeedComponent speed = entity.a<global::e.SpeedComponent>(global::e.SpeedComponent.dur);
-			if (speed != null && speed.dut != null)
+			if (speed != null && speed.myWorkerBaseFeature != null)
 			{
-				UnitsManager.sendCharacterToBase(entity, speed.dut.myWorkerBaseEntity, ni.utils.str.Str.create(speed.dut.myDot));
+				UnitsManager.sendCharacterToBase(entity, speed.myWorkerBaseFeature.myWorkerBaseEntity, ni.utils.str.Str.create(speed.myWorkerBaseFeature.myDot));
 			}
 			return NodeResult.Success;
 		}

@@ -100,13 +100,14 @@ namespace Behaviours
 					{
 						particles = ParticlesEffects.upwardSpray(UnitWorkNode.winStarEffectName, UnitWorkNode.idleAnimationName);
 						particles.play();
+						particleHolder.set(SystemStrings.str_workCompleted, particles);
 					}
 					else
 					{
 						particles.stop();
 						particles.play();
 					}
-					Vector3 position = transformData.C().transform.position;
+					Vector3 position = transformData.getBaseObject().transform.position;
 					// Offset of 300 along z places the effect in front of the target sprite.
 					particles.transform.position = new Vector3(position.x, position.y, position.z - 300F);
 				}
@@ -157,14 +158,14 @@ namespace Behaviours
 		private void RotateToTargetCenter(global::a.Entity actor, global::a.Entity target)
 		{
 			global::e.TransformDataComponent2 transformData = target.a<global::e.TransformDataComponent2>(global::e.TransformDataComponent2.dto);
-			Bounds bounds = transformData.C().calculateMaxAABB();
+			Bounds bounds = transformData.getBaseObject().calculateMaxAABB();
 			float minX = bounds.min.x;
 			float maxX = bounds.max.x;
 			float minY = bounds.min.y;
 			float maxY = bounds.max.y;
 			// Midpoint of the bounds plus the transform offset; bounds x 2..6 with offset 10 gives
 			// x 14.
-			Vector2 vector = new Vector2(maxX - (maxX - minX) / 2F + transformData.dtw, maxY - (maxY - minY) / 2F + transformData.dtx);
+			Vector2 vector = new Vector2(maxX - (maxX - minX) / 2F + transformData.x, maxY - (maxY - minY) / 2F + transformData.y);
 			EntityUtils.rotateEntityToPoint(actor, vector);
 		}
 
@@ -176,7 +177,7 @@ namespace Behaviours
 		{
 			if (!Str.isNullOrEmpty(rotateActorToTargetDot))
 			{
-				EntityUtils.rotateEntityToPoint(actor, (Vector2)BlockerComponent.B((global::a.Entity)target, rotateActorToTargetDot));
+				EntityUtils.rotateEntityToPoint(actor, (Vector2)BlockerComponent.getDot((global::a.Entity)target, rotateActorToTargetDot));
 			}
 			if (orientationCamera >= 0)
 			{
@@ -192,7 +193,7 @@ namespace Behaviours
 			}
 			if (!Str.isNullOrEmpty(rotateTargetToActorDot))
 			{
-				EntityUtils.rotateEntityToPoint(target, (Vector2)BlockerComponent.B((global::a.Entity)actor, rotateTargetToActorDot));
+				EntityUtils.rotateEntityToPoint(target, (Vector2)BlockerComponent.getDot((global::a.Entity)actor, rotateTargetToActorDot));
 			}
 		}
 
@@ -206,18 +207,18 @@ namespace Behaviours
 			Blackboard.StackEntry currentNode = blackboard.getCurrentNode();
 			context.ActorState = worker.a<WorkState>(WorkState.TypeId);
 			global::e.SpeedComponent speed = worker.a<global::e.SpeedComponent>(global::e.SpeedComponent.dur);
-			AddEntityToQueueEvent queueEvent = speed.dus;
+			AddEntityToQueueEvent queueEvent = speed.myAddEntityToQueueEvent;
 			context.Actor = queueEvent.myEntity;
 			ActorWorkFeature workFeature = queueEvent.myActorWorkFeature;
 			List<Str> actorRoles = workFeature.getActorRoles();
 			context.TargetState = context.Actor.a<WorkState>(WorkState.TypeId);
 			MeshAnimatorComponent animatorComponent = worker.a<MeshAnimatorComponent>(MeshAnimatorComponent.drs);
-			context.animator = animatorComponent.C();
+			context.animator = animatorComponent.getMeshAnimator();
 			ActionCleanupComponent workerCleanup = worker.a<ActionCleanupComponent>(ActionCleanupComponent.drj);
-			context.roleName = workerCleanup.drk.getRole();
+			context.roleName = workerCleanup.myGameObjectDescriptor.getRole();
 			ActionCleanupComponent targetCleanup = context.Actor.a<ActionCleanupComponent>(ActionCleanupComponent.drj);
 			float workTime = workFeature.getWorkTime();
-			float workTimeCoeff = GameContext.E().getWorkTimeCoeff(context.Actor);
+			float workTimeCoeff = GameContext.getGame().getWorkTimeCoeff(context.Actor);
 			// Duration in seconds: 2000 work time, coefficient 1.5, speed 1 gives 3 seconds.
 			float totalWorkTime = workTime * workTimeCoeff * speed.duw() / 1000F;
 			if (currentNode.myInt == 0)
@@ -257,7 +258,7 @@ namespace Behaviours
 					}
 					if (!workFeature.isUnbindBlocked())
 					{
-						targetCleanup.drk.unbind(context.Actor);
+						targetCleanup.myGameObjectDescriptor.unbind(context.Actor);
 					}
 					workFeature.doActionsBeforeWorkTarget(context.Actor, null);
 					if (totalWorkTime > 0F && workFeature.isProgressBarVisible())
@@ -325,7 +326,7 @@ namespace Behaviours
 				FeatureBase featureBase = workFeature.getWorkCompletedFeature();
 				if (featureBase == null)
 				{
-					featureBase = targetCleanup.drk.getFeature(SystemStrings.str_workCompleted);
+					featureBase = targetCleanup.myGameObjectDescriptor.getFeature(SystemStrings.str_workCompleted);
 				}
 				for (int i = 0; i < workFeature.getActorRoles().Count; i++)
 				{
@@ -333,7 +334,7 @@ namespace Behaviours
 					// unblocked again.
 					this.dotBuffer.b();
 					BlockerComponent blocker = context.Actor.a<BlockerComponent>(BlockerComponent.dqy);
-					blocker.A(workFeature.getActorData(workFeature.getActorRoles()[i], 0).myInteractionDot, this.dotBuffer);
+					blocker.getVectors(workFeature.getActorData(workFeature.getActorRoles()[i], 0).myInteractionDot, this.dotBuffer);
 					for (int j = 0; j < this.dotBuffer.A(); j++)
 					{
 						blocker.A(this.dotBuffer.b(j).myId);
@@ -347,7 +348,7 @@ namespace Behaviours
 				FeatureBase featureBase2 = workFeature.getReturnedToBaseFeature();
 				if (featureBase2 == null)
 				{
-					featureBase2 = targetCleanup.drk.getFeature(SystemStrings.str_returnedToBase);
+					featureBase2 = targetCleanup.myGameObjectDescriptor.getFeature(SystemStrings.str_returnedToBase);
 				}
 				if (featureBase2 != null)
 				{
@@ -395,7 +396,7 @@ namespace Behaviours
 		{
 			WorkState state = worker.a<WorkState>(WorkState.TypeId);
 			global::e.SpeedComponent speed = worker.a<global::e.SpeedComponent>(global::e.SpeedComponent.dur);
-			GameEntity workerEntity = speed.dus.myEntity;
+			GameEntity workerEntity = speed.myAddEntityToQueueEvent.myEntity;
 			if ((Str)state.values.B(SystemStrings.str_workingProcess) != SystemStrings.str_arrived)
 			{
 				GameContext.biu.fireEvent<WorkerArrivedEvent>(new WorkerArrivedEvent(worker, workerEntity));
@@ -411,7 +412,7 @@ namespace Behaviours
 
 		public override NodeResult doJob(GameEntity entity, Blackboard blackboard, NodeResult status = NodeResult.Running)
 		{
-			if (entity.a<global::e.SpeedComponent>(global::e.SpeedComponent.dur).dus.myIsActorWorkFeature)
+			if (entity.a<global::e.SpeedComponent>(global::e.SpeedComponent.dur).myAddEntityToQueueEvent.myIsActorWorkFeature)
 			{
 				return this.DoActorWork(entity, blackboard, status);
 			}
@@ -455,9 +456,9 @@ namespace Behaviours
 			fromPool.setActive(true);
 			targetState.values.A(UnitWorkNode.workProgressBarKey, fromPool);
 			global::e.TransformDataComponent2 component = worker.a<global::e.TransformDataComponent2>(global::e.TransformDataComponent2.dto);
-			float num = animatorComponent.C().getFrameTopY(component) + 0.08F;
+			float num = animatorComponent.getMeshAnimator().getFrameTopY(component) + 0.08F;
 			LevelObject levelObject = LevelObject.getLevelObject();
-			fromPool.transform.position = new Vector3(NIMathUtils.roundXdigits(component.dtw, 2), NIMathUtils.roundXdigits(num, 2), levelObject.getGridLayer().transform.position.z - 90F - (float)fromPool.zIndex);
+			fromPool.transform.position = new Vector3(NIMathUtils.roundXdigits(component.x, 2), NIMathUtils.roundXdigits(num, 2), levelObject.getGridLayer().transform.position.z - 90F - (float)fromPool.zIndex);
 		}
 	}
 }

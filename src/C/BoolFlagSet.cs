@@ -24,10 +24,20 @@ namespace C
 			return myItems.Count == 0;
 		}
 
+		/// <summary>The item at the index; the default past the end (a fresh set reads as all defaults).</summary>
 		public T get(int index)
 		{
-			return myItems[index];
+			return index < myItems.Count ? myItems[index] : default(T);
 		}
+
+		/// <summary>size under a letter name (twin: size).</summary>
+		public int A() { return size(); }
+
+		/// <summary>get under a letter name (twin: get).</summary>
+		public T b(int index) { return get(index); }
+
+		/// <summary>clear under a letter name (twin: clear).</summary>
+		public void b() { clear(); }
 
 		public void add(T item)
 		{

@@ -26,6 +26,18 @@ namespace C
 			return value;
 		}
 
+		/// <summary>set under a letter name (twin: set).</summary>
+		public void A(K key, V value) { set(key, value); }
+
+		/// <summary>set under a letter name (twin: set).</summary>
+		public void a(K key, V value) { set(key, value); }
+
+		/// <summary>get under a letter name (twin: get).</summary>
+		public V B(K key) { return get(key); }
+
+		/// <summary>remove under a letter name (twin: remove).</summary>
+		public bool b(K key) { return remove(key); }
+
 		public bool a(K key)
 		{
 			return myItems.ContainsKey(key);

@@ -108,6 +108,12 @@ namespace LevelEditing
 			myBusy.Add(dotId);
 		}
 
+		/// <summary>Frees the dot (the inverse of occupyDot).</summary>
+		public void A(int dotId)
+		{
+			myBusy.Remove(dotId);
+		}
+
 		public bool isForbidden(int dotId)
 		{
 			return myForbidden.Contains(dotId);

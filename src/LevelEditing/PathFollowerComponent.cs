@@ -14,6 +14,8 @@ namespace LevelEditing
 	public class PathFollowerComponent : ComponentKey
 	{
 		public static readonly int TypeId = P.A(typeof(PathFollowerComponent)).A();
+		/// <summary>The type id (twin: TypeId).</summary>
+		public static readonly int dsl = TypeId;
 
 		public readonly List<Vector3> myPath = new List<Vector3>();
 		public int currentPos;
@@ -26,6 +28,13 @@ namespace LevelEditing
 		public SpotNode myLastSpotNode;
 		/// <summary>Called once when the walk along the path has ended.</summary>
 		public ActionCallback onPathComplete;
+
+		/// <summary>Whether the entity walks its path: the inverse of myPaused.</summary>
+		public bool dsm
+		{
+			get { return !myPaused; }
+			set { myPaused = !value; }
+		}
 
 		public void reset()
 		{

@@ -11,6 +11,14 @@ namespace a
 	{
 		private static bool myIsGamePaused;
 		private static bool myIsInBackground;
+		/// <summary>The game's time in seconds, which stands still while the game is paused (GameContext.update moves it).</summary>
+		internal static float gameSeconds;
+
+		/// <summary>The time in seconds: the game's, which stands still while it is paused (true), or the application's (false).</summary>
+		public static float E(bool isGameTime)
+		{
+			return isGameTime ? gameSeconds : Time.time;
+		}
 
 		/// <summary>Turns the log output on or off.</summary>
 		public static void enableLogging(bool isEnabled)

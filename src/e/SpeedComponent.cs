@@ -12,6 +12,8 @@ namespace e
 	public class SpeedComponent : ComponentKey
 	{
 		public static readonly int TypeId = P.A(typeof(SpeedComponent)).A();
+		/// <summary>The type id (twin: TypeId).</summary>
+		public static readonly int dur = TypeId;
 
 		public AddEntityToQueueEvent myAddEntityToQueueEvent;
 		public WorkerBaseFeature myWorkerBaseFeature;
@@ -19,6 +21,14 @@ namespace e
 		public ActionCleanupComponent myActorWorkerComponent;
 		/// <summary>How fast the entity works (a factor on its work's speed); null for 1.</summary>
 		public SpeedProvider jobSpeed;
+		/// <summary>The work the entity runs to was cancelled: it goes home.</summary>
+		public bool duv;
+
+		/// <summary>The job-speed factor (jobSpeed's value; 1 without one).</summary>
+		public float duw()
+		{
+			return jobSpeed == null ? 1f : jobSpeed();
+		}
 
 		public override void Reset()
 		{
@@ -27,6 +37,7 @@ namespace e
 			bFinishedMove = false;
 			myActorWorkerComponent = null;
 			jobSpeed = null;
+			duv = false;
 		}
 	}
 }

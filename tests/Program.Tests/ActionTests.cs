@@ -23,23 +23,23 @@ namespace Program.Tests
 	/// <summary>The game's own actions, run from the features of level 4's objects.</summary>
 	public class ActionTests
 	{
-		private static GameEntity named(EELevelObject level, string objectName)
+		internal static GameEntity named(EELevelObject level, string objectName)
 		{
 			return level.getEntities(1).First(entity => entity.getComponent<InteractionComponent>(InteractionComponent.TypeId).getName() == Str.create(objectName));
 		}
 
-		private static BaseObject view(GameEntity entity)
+		internal static BaseObject view(GameEntity entity)
 		{
 			return entity.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId).getBaseObject();
 		}
 
-		private static void click(GameEntity entity)
+		internal static void click(GameEntity entity)
 		{
 			Vector3 screen = Camera.main.WorldToScreenPoint(view(entity).transform.position + new Vector3(0f, 0.5f, 0f));
 			EngineHost.click(screen.x, screen.y);
 		}
 
-		private static float variable(string name)
+		internal static float variable(string name)
 		{
 			return (float)GameContext.logicManager.getVariable(Str.create(name)).getValue();
 		}

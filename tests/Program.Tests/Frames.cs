@@ -49,7 +49,22 @@ namespace Program.Tests
 		/// </summary>
 		public static EELevelObject loadLevel(string path, bool directFile = false)
 		{
-			LevelObject loaded = load(path, directFile);
+			return begin(load(path, directFile));
+		}
+
+		/// <summary>Plays the level of the number as its map button does (PLAY_LEVEL_n) and starts it as a player does.</summary>
+		public static EELevelObject play(int levelNumber)
+		{
+			LevelObject loaded = null;
+			ni.events.IListenerHolder holder = GameContext.eventBus.registerListener<LevelLoadedEvent>(evt => loaded = evt.levelObject);
+			GameContext.eventBus.fireEvent(new ni.game.gameresources.events.ActionEvent("PLAY_LEVEL_" + levelNumber));
+			until(() => loaded != null);
+			holder.unlisten();
+			return begin(loaded);
+		}
+
+		private static EELevelObject begin(LevelObject loaded)
+		{
 			until(() => rescueteam.RescueTeamLevel.myLevelStartWindow != null && rescueteam.RescueTeamLevel.myLevelStartWindow.isAlive() && rescueteam.RescueTeamLevel.myLevelStartWindow.isActive());
 			click(rescueteam.RescueTeamLevel.myLevelStartWindow.getChildByName<ni.game.based.ui.NIButton>("StartButton"));
 			until(() => LevelManager.InLevel);

@@ -94,6 +94,12 @@ namespace App.Settings
 		private static bool myIsLevelTimerReady;
 		private static float myLevelTime;
 
+		/// <summary>The event bus under a letter name (twin: eventBus).</summary>
+		public static EventBus biu
+		{
+			get { return eventBus; }
+		}
+
 		/// <summary>The window manager under another name (twin: windowManager).</summary>
 		public static WindowManager WindowManager
 		{
@@ -175,6 +181,7 @@ namespace App.Settings
 			{
 				gameplayJobManager.update(elapsed);
 				myLevelTime += elapsed;
+				a.AppBootstrap.gameSeconds += elapsed / 1000f;
 			}
 			shortcutManager.update();
 		}

@@ -37,9 +37,18 @@ namespace ni.ui
 			myPool.Push(bar);
 		}
 
+		/// <summary>How far in front of the layer under it the bar is drawn.</summary>
+		public int zIndex;
+
 		public void setValue(float value)
 		{
 			myValue = value;
+		}
+
+		/// <summary>Sets the value (animated when asked; the bar draws nothing, so at once).</summary>
+		public void setValue(float value, bool isAnimated)
+		{
+			setValue(value);
 		}
 
 		public float getValue()

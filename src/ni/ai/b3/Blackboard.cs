@@ -5,7 +5,8 @@ using ni.utils.str;
 namespace ni.ai.b3
 {
 	/// <summary>
-	/// The memory of an entity's behaviour tree: the tree it runs and its variables.
+	/// The memory of an entity's behaviour tree: the tree it runs, each node's place in its work and
+	/// the variables the nodes share.
 	/// </summary>
 	public class Blackboard
 	{
@@ -28,6 +29,25 @@ namespace ni.ai.b3
 			myVars[name] = value;
 		}
 
+		public void setStringVar(Str name, string value)
+		{
+			myVars[name] = value;
+		}
+
+		/// <summary>The flag of the name; false when it was never set.</summary>
+		public bool getBoolVar(Str name)
+		{
+			object value;
+			return myVars.TryGetValue(name, out value) && (bool)value;
+		}
+
+		/// <summary>The text of the name, or null.</summary>
+		public string getStringVar(Str name)
+		{
+			object value;
+			return myVars.TryGetValue(name, out value) ? (string)value : null;
+		}
+
 		/// <summary>Where a node of the tree is in its work, for this entity.</summary>
 		public class StackEntry
 		{
@@ -35,8 +55,11 @@ namespace ni.ai.b3
 		}
 
 		private readonly Dictionary<Node, StackEntry> myEntries = new Dictionary<Node, StackEntry>();
+		private HashSet<Node> myRunning = new HashSet<Node>();
+		private HashSet<Node> myRunningNow = new HashSet<Node>();
+		private Node myCurrentNode;
 
-		/// <summary>The node's place in its work for this entity; a node entered afresh starts at 0.</summary>
+		/// <summary>The node's place in its work for this entity.</summary>
 		public StackEntry getStackEntry(Node node)
 		{
 			StackEntry entry;
@@ -45,10 +68,40 @@ namespace ni.ai.b3
 			return entry;
 		}
 
+		/// <summary>The place of the node that is running now.</summary>
+		public StackEntry getCurrentNode()
+		{
+			return getStackEntry(myCurrentNode);
+		}
+
+		/// <summary>
+		/// Runs the node one step for the entity; a node entered afresh (it did not run on in the
+		/// last step) starts from 0.
+		/// </summary>
+		public NodeResult run(Node node, GameEntity entity)
+		{
+			if (!myRunning.Contains(node))
+				getStackEntry(node).myInt = 0;
+			Node parent = myCurrentNode;
+			myCurrentNode = node;
+			NodeResult result = node.doJob(entity, this);
+			myCurrentNode = parent;
+			if (result == NodeResult.Running)
+				myRunningNow.Add(node);
+			return result;
+		}
+
 		/// <summary>Runs the tree one step for the entity.</summary>
 		public NodeResult tick()
 		{
-			return myRootTask == null ? NodeResult.Failure : myRootTask.doJob(owner, this);
+			if (myRootTask == null)
+				return NodeResult.Failure;
+			NodeResult result = run(myRootTask, owner);
+			HashSet<Node> ran = myRunning;
+			myRunning = myRunningNow;
+			myRunningNow = ran;
+			myRunningNow.Clear();
+			return result;
 		}
 	}
 }

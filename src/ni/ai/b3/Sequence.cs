@@ -20,7 +20,7 @@ namespace ni.ai.b3
 			Blackboard.StackEntry entry = blackboard.getStackEntry(this);
 			while (entry.myInt < myChildren.Length)
 			{
-				NodeResult result = myChildren[entry.myInt].doJob(entity, blackboard);
+				NodeResult result = blackboard.run(myChildren[entry.myInt], entity);
 				if (result == NodeResult.Running)
 					return NodeResult.Running;
 				if (result == NodeResult.Failure)

@@ -74,6 +74,15 @@ namespace ni.animation.mesh
 			return -1;
 		}
 
+		/// <summary>The name of the animator's sequence of the index (getCurrentSequenceIndex's order), or null.</summary>
+		public Str getSequenceName(int index)
+		{
+			foreach (Str sequenceName in myInfo.sequences.Keys)
+				if (index-- == 0)
+					return sequenceName;
+			return null;
+		}
+
 		public int getCurrentSequenceFPS()
 		{
 			return myFps;
@@ -114,6 +123,13 @@ namespace ni.animation.mesh
 		{
 			Bounds box = calculateFrameAABB();
 			return System.Math.Max(box.min.x * transform.getScaleX(), box.max.x * transform.getScaleX());
+		}
+
+		/// <summary>The world y of the top of the picture's frame, with the entity's vertical scale.</summary>
+		public float getFrameTopY(e.TransformDataComponent2 transform)
+		{
+			Bounds box = calculateFrameAABB();
+			return transform.y + System.Math.Max(box.min.y * transform.getScaleY(), box.max.y * transform.getScaleY());
 		}
 
 		/// <summary>The animator's shadow (its part "shadow"), or null.</summary>

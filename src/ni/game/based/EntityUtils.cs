@@ -68,7 +68,7 @@ namespace ni.game.based
 		/// Turns the entity to face the point: of its animator's camera angles, spread evenly around
 		/// the circle from the right, the one nearest the point's direction.
 		/// </summary>
-		public static void rotateEntityToPoint(GameEntity entity, UnityEngine.Vector3 point)
+		public static void rotateEntityToPoint(Entity entity, UnityEngine.Vector3 point)
 		{
 			MeshAnimatorComponent animator = entity.getComponent<MeshAnimatorComponent>(MeshAnimatorComponent.TypeId);
 			if (animator == null)
@@ -76,11 +76,19 @@ namespace ni.game.based
 			UnityEngine.Vector2 direction = (UnityEngine.Vector2)point - entity.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId).getPosition();
 			int count = animator.getMeshAnimator().getCamerasCount();
 			float angle = UnityEngine.Mathf.Atan2(direction.y, direction.x) * UnityEngine.Mathf.Rad2Deg;
-			int index = ((int)System.Math.Round(angle / (360f / count)) % count + count) % count;
+			setCamera(entity, ((int)System.Math.Round(angle / (360f / count)) % count + count) % count);
+		}
+
+		/// <summary>Shows the entity from its animator's camera angle of the index.</summary>
+		public static void setCamera(Entity entity, int index)
+		{
+			MeshAnimatorComponent animator = entity.getComponent<MeshAnimatorComponent>(MeshAnimatorComponent.TypeId);
+			if (animator == null)
+				return;
 			animator.getMeshAnimator().setCameraIndex(index);
 			CameraComponent camera = entity.getComponent<CameraComponent>(CameraComponent.TypeId);
 			if (camera != null)
-				camera.setCameraIndex(index, count);
+				camera.setCameraIndex(index, animator.getMeshAnimator().getCamerasCount());
 		}
 
 		private static readonly ni.utils.str.Str str_underConstruction = ni.utils.str.Str.create("underConstruction");

@@ -13,7 +13,7 @@ namespace ni.game.based
 	/// A screen made of a scene rather than a window layout: its content lies on three layers,
 	/// background, gridground (the grid layer where the game's objects stand) and foreground, which
 	/// prepareStructure builds. Once registered for updates, it walks the entities that follow a
-	/// route every frame.
+	/// route, and runs the brains, every frame the game is not paused.
 	/// </summary>
 	public class SceneBaseObject : UIWindowBaseObject
 	{
@@ -45,8 +45,9 @@ namespace ni.game.based
 
 		private void Update()
 		{
-			if (!myIsUpdating)
+			if (!myIsUpdating || AppBootstrap.isGamePaused())
 				return;
+			ni.game.units.UnitsManager.update();
 			EntityCollection<Entity> walkers = GameContext.engine.getEntities(GameContext.engine.allOfComponents(typeof(PathFollowerComponent), typeof(TransformDataComponent2)).build());
 			for (int i = 0; i < walkers.size(); i++)
 				walk(walkers.get(i), Time.deltaTime);

@@ -47,6 +47,31 @@ namespace ni.game.units
 				follower.myPath[follower.myPath.Count - 1] = BlockerComponent.getDot(target, dot);
 		}
 
+		/// <summary>
+		/// Sends the character home along the spots to the base's dot, running (with the bag it
+		/// brings back when its work's result was one), and tells so (SendCharacterToBaseEvent).
+		/// </summary>
+		public static void sendCharacterToBase(GameEntity character, Entity baseEntity, Str dotName)
+		{
+			sendCharacterToFollowTarget(character, baseEntity, dotName);
+			BlackboardState brain = character.getComponent<BlackboardState>(BlackboardState.TypeId);
+			bool withBag = brain != null && brain.blackboard != null && brain.blackboard.getBoolVar(ni.game.logic.SystemStrings.str_actorBagOnFinish);
+			character.getComponent<MeshAnimatorComponent>(MeshAnimatorComponent.TypeId).getMeshAnimator().setSequence(withBag ? ni.game.logic.SystemStrings.str_run1 : ni.game.logic.SystemStrings.str_run0);
+			App.Settings.GameContext.eventBus.fireEvent(new SendCharacterToBaseEvent(character, baseEntity));
+		}
+
+		/// <summary>Runs the tree of every living entity that has a brain one step (the level's frame calls it).</summary>
+		public static void update()
+		{
+			C.EntityCollection<Entity> units = App.Settings.GameContext.engine.getEntities(App.Settings.GameContext.engine.allOfComponents(typeof(BlackboardState)).build());
+			for (int i = 0; i < units.size(); i++)
+			{
+				BlackboardState brain = units.get(i).getComponent<BlackboardState>(BlackboardState.TypeId);
+				if (units.get(i).isAlive() && brain != null && brain.blackboard != null)
+					brain.blackboard.tick();
+			}
+		}
+
 		/// <summary>Puts the entity at the target's dot with the name.</summary>
 		public static void placeEntityAtDot(GameEntity entity, Str dotName, Entity target)
 		{

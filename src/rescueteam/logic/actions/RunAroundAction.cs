@@ -1,3 +1,4 @@
+using App.Settings;
 using Behaviours;
 using e;
 using LevelEditing;
@@ -52,6 +53,12 @@ namespace rescueteam.logic.actions
 			Vector2 place = entity.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId).getPosition();
 			Vector2 aim = place + new Vector2(NIMathUtils.randomNormal(-myRadius, myRadius), NIMathUtils.randomNormal(-myRadius, myRadius));
 			Spot spot = ((EELevelObject)LevelObject.getLevelObject()).findNearestSpot(aim);
+			if (spot == null)
+			{
+				// The level is still loading (its spots are not gathered yet): it runs once the game goes on.
+				GameContext.gameplayJobManager.schedule(0, () => { if (entity.isAlive()) runOn(entity); }, "runAround", false, 0);
+				return;
+			}
 			UnitsManager.sendCharacterToFollowTarget(entity, spot.getEntity());
 			entity.getComponent<PathFollowerComponent>(PathFollowerComponent.TypeId).onPathComplete = () => runOn(entity);
 		}

@@ -46,14 +46,9 @@ namespace rescueteam.logic.actions
 		public override void process(FeatureBase feature, GameEntity entity, ActionCallback complete)
 		{
 			List<WorkerBaseFeature> bases = UnitWorkQueue.getWorkerBases(myRole);
-			if (checkAllConditions(entity) && bases != null && UnitWorkQueue.getWorkersAtBaseCount(myRole) > 0)
+			GameEntity worker = checkAllConditions(entity) && bases != null && UnitWorkQueue.getWorkersAtBaseCount(myRole) > 0 ? UnitWorkQueue.createWorkerAtBase(myRole, bases[0]) : null;
+			if (worker != null)
 			{
-				UnitWorkQueue.unRegisterWorkersAmount(myRole, 1);
-				GameContext.eventBus.fireEvent(new WorkersAmountAtBaseChangedEvent(myRole, UnitWorkQueue.getWorkersAtBaseCount(myRole)));
-				GameEntity worker = GameContext.entityManager.createEntityByRole(myRole);
-				((EELevelObject)LevelObject.getLevelObject()).addEntity(entity.getComponent<LayerState>(LayerState.TypeId).layerNumber, worker);
-				((EntityRegistry)worker.add(EntityRegistry.TypeId)).setRole(myRole);
-				UnitsManager.placeEntityAtDot(worker, Str.create(bases[0].myDot), bases[0].myWorkerBaseEntity);
 				// It stays put but for its walk: the walker takes it to the entity.
 				UnitsManager.insertBrain(worker, AIEngine.getBTree(SystemStrings.str_idle));
 				UnitsManager.sendCharacterToFollowTarget(worker, entity, myDot);

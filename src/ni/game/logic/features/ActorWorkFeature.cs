@@ -1,26 +1,48 @@
 using System.Collections.Generic;
+using Behaviours;
+using C;
+using LevelEditing;
 using ni.game.logic.actions;
 using ni.serialization;
 using ni.utils.str;
+using Synchronization;
 
 namespace ni.game.logic.features
 {
 	/// <summary>
 	/// Work on an object done by actors sent from their bases: "actors" lists, per role, how many
-	/// come and the sequence they run with; "searchPathToDot" sends them to the interaction dot
-	/// rather than to the object's place; "returnedToBase" is what is done when an actor is back;
-	/// "actionsBeforeWorkTarget" are run on the target before the work.
+	/// come, the sequences they run with ("runSequence"), work with ("sequence", work0 by default) and
+	/// finish with ("sequenceOnFinish"), their "result", the "interactionDot" they free when done,
+	/// their "orientationCamera" (they turn to the object without one), "rotateTargetToActor",
+	/// "rotateActorToTargetDot", "rotateTargetToActorDot" and the "actionsBeforeWork" run on each of
+	/// them; "workTime" is how long the work takes in milliseconds (a number, or "$name" for the
+	/// logic variable of the name); "progressBar" (on by default) shows the work's bar;
+	/// "unbindBlocked" keeps the object's features on during the work; "sound", "soundDuringAction",
+	/// "soundCount", "soundDelay" and "soundLabel" are the sound the actors make; "searchPathToDot"
+	/// sends them to the interaction dot rather than to the object's place; "workCompleted" is what
+	/// is done on the object when the work is over and "returnedToBase" what is done when an actor is
+	/// back; "actionsBeforeWorkTarget" are run on the target before the work.
 	/// </summary>
 	public class ActorWorkFeature : FeatureBase
 	{
 		private readonly Dictionary<Str, List<ActorData>> myActorsData = new Dictionary<Str, List<ActorData>>();
 		private readonly List<Str> myActorRoles = new List<Str>();
+		private readonly Dictionary<Str, BoolFlagSet<ActionBase>> myActionsBeforeWorkWorker = new Dictionary<Str, BoolFlagSet<ActionBase>>();
 
 		private FeatureBase myReturnedToBaseFeature;
-		private readonly List<ActionBase> myActionsBeforeWorkTarget = new List<ActionBase>();
+		private FeatureBase myWorkCompletedFeature;
+		private readonly BoolFlagSet<ActionBase> myActionsBeforeWorkTarget = new BoolFlagSet<ActionBase>(8);
+		private string myWorkTime;
+		private bool myIsProgressBarVisible;
+		private bool myIsUnbindBlocked;
+		private string mySoundPath;
 
 		/// <summary>Gives the sound the work plays, when the work's own is to be replaced; null for none.</summary>
 		public StrProvider mySoundPathDelegate;
+		public bool mySoundDuringAction;
+		public int mySoundCount;
+		public int mySoundDelayBetweenSounds;
+		public string mySoundLabel;
 
 		public bool searchPathToDot = true;
 
@@ -28,11 +50,19 @@ namespace ni.game.logic.features
 		{
 			base.loadFromJson(json);
 			searchPathToDot = json.getBool("searchPathToDot", true);
-			JsonSerializer.Array beforeWork = json.getArray("actionsBeforeWorkTarget");
-			for (int i = 0; beforeWork != null && i < beforeWork.size(); i++)
-				myActionsBeforeWorkTarget.Add(ActionFabric.loadFromJson(beforeWork.getItem(i)));
+			myWorkTime = json.getString("workTime", "0");
+			myIsProgressBarVisible = json.getBool("progressBar", true);
+			myIsUnbindBlocked = json.getBool("unbindBlocked", false);
+			mySoundPath = json.getString("sound", null);
+			mySoundDuringAction = json.getBool("soundDuringAction", false);
+			mySoundCount = json.getInt("soundCount", 1);
+			mySoundDelayBetweenSounds = json.getInt("soundDelay", 0);
+			mySoundLabel = json.getString("soundLabel", "work");
+			loadActions(json.getArray("actionsBeforeWorkTarget"), myActionsBeforeWorkTarget);
 			JsonSerializer returnedToBase = json.getObject("returnedToBase");
 			myReturnedToBaseFeature = returnedToBase == null ? null : FeatureFabric.loadFromJson(returnedToBase);
+			JsonSerializer workCompleted = json.getObject("workCompleted");
+			myWorkCompletedFeature = workCompleted == null ? null : FeatureFabric.loadFromJson(workCompleted);
 			JsonSerializer.Array actors = json.getArray("actors");
 			for (int i = 0; actors != null && i < actors.size(); i++)
 			{
@@ -42,16 +72,87 @@ namespace ni.game.logic.features
 				{
 					myActorsData.Add(role, new List<ActorData>());
 					myActorRoles.Add(role);
+					myActionsBeforeWorkWorker.Add(role, new BoolFlagSet<ActionBase>(8));
 				}
+				loadActions(actor.getArray("actionsBeforeWork"), myActionsBeforeWorkWorker[role]);
 				for (int j = 0; j < actor.getInt("count", 1); j++)
-					myActorsData[role].Add(new ActorData { myActorRole = role, myActorRunSequence = actor.getStr("runSequence") });
+					myActorsData[role].Add(new ActorData
+					{
+						myActorRole = role,
+						myActorRunSequence = actor.getStr("runSequence"),
+						myActorSequence = actor.getStr("sequence", SystemStrings.str_work0),
+						myActorSequenceOnFinish = actor.getStr("sequenceOnFinish"),
+						myResult = actor.getStr("result"),
+						myInteractionDot = actor.getStr("interactionDot", SystemStrings.str_interaction),
+						myOrientationCamera = actor.getInt("orientationCamera", -1),
+						myRotateTargetToActor = actor.getBool("rotateTargetToActor"),
+						myRotateActorToTargetDot = actor.getStr("rotateActorToTargetDot"),
+						myRotateTargetToActorDot = actor.getStr("rotateTargetToActorDot")
+					});
 			}
+		}
+
+		private static void loadActions(JsonSerializer.Array actionsJson, BoolFlagSet<ActionBase> actions)
+		{
+			for (int i = 0; actionsJson != null && i < actionsJson.size(); i++)
+				actions.add(ActionFabric.loadFromJson(actionsJson.getItem(i)));
+		}
+
+		/// <summary>The object keeps the effect its work ends with.</summary>
+		public override void bind(GameEntity entity)
+		{
+			base.bind(entity);
+			if (entity.getComponent<ParticleHolder>(ParticleHolder.TypeId) == null)
+				entity.add(ParticleHolder.TypeId);
 		}
 
 		/// <summary>What is done when an actor is back at its base ("returnedToBase" of the data), or null.</summary>
 		public FeatureBase getReturnedToBaseFeature()
 		{
 			return myReturnedToBaseFeature;
+		}
+
+		/// <summary>What is done on the object when the work is over ("workCompleted" of the data), or null.</summary>
+		public FeatureBase getWorkCompletedFeature()
+		{
+			return myWorkCompletedFeature;
+		}
+
+		/// <summary>How long the work takes, in milliseconds.</summary>
+		public float getWorkTime()
+		{
+			return rescueteam.logic.actions.DelayProgressbarAction.toMilliseconds(myWorkTime);
+		}
+
+		public bool isProgressBarVisible()
+		{
+			return myIsProgressBarVisible;
+		}
+
+		/// <summary>Whether the object keeps its features on while it is worked on.</summary>
+		public bool isUnbindBlocked()
+		{
+			return myIsUnbindBlocked;
+		}
+
+		/// <summary>The sound the actors make (the delegate's when it has one), or null.</summary>
+		public string soundPath
+		{
+			get { return mySoundPathDelegate != null ? mySoundPathDelegate().String : mySoundPath; }
+		}
+
+		/// <summary>Runs the role's actions before the work on the worker.</summary>
+		public void doActionsBeforeWorkWorker(GameEntity worker, Str role)
+		{
+			BoolFlagSet<ActionBase> actions;
+			if (myActionsBeforeWorkWorker.TryGetValue(role, out actions))
+				ActionBase.processAllActions(this, actions, worker, () => { });
+		}
+
+		/// <summary>Runs the actions before the work on the target, then the callback.</summary>
+		public void doActionsBeforeWorkTarget(GameEntity target, ActionCallback completed)
+		{
+			ActionBase.processAllActions(this, myActionsBeforeWorkTarget, target, completed ?? (() => { }));
 		}
 
 		/// <summary>The actors per role.</summary>
@@ -63,7 +164,10 @@ namespace ni.game.logic.features
 		/// <summary>The first action of the kind run on the target before the work ("actionsBeforeWorkTarget"), or null.</summary>
 		public ActionBase getActionBeforeWorkTargetByType(Str actionType)
 		{
-			return myActionsBeforeWorkTarget.Find(action => action.getType() == actionType);
+			for (int i = 0; i < myActionsBeforeWorkTarget.size(); i++)
+				if (myActionsBeforeWorkTarget.get(i).getType() == actionType)
+					return myActionsBeforeWorkTarget.get(i);
+			return null;
 		}
 
 		public List<Str> getActorRoles()
