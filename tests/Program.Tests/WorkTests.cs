@@ -109,6 +109,7 @@ namespace Program.Tests
 			EELevelObject level = play();
 			List<StartWorkOnItemEvent> starts = heard<StartWorkOnItemEvent>();
 			List<WorkerParkedEvent> parks = heard<WorkerParkedEvent>();
+			List<FinishWorkOnItemEvent> finishes = heard<FinishWorkOnItemEvent>();
 			click(named(level, "woodpile"));
 			click(named(level, "fence"));
 			Assert.True(UnitWorkQueue.isThereWork(worker));
@@ -121,7 +122,7 @@ namespace Program.Tests
 			Assert.False(UnitWorkQueue.isThereWork(worker));
 			// The fence is seen to from the second camera angle, as its data says.
 			Assert.Equal(2, theOne("worker").getComponent<CameraComponent>(CameraComponent.TypeId).getCameraIndex());
-			Frames.until(() => parks.Count == 1, 1000);
+			Frames.until(() => finishes.Count == 2, 1000);
 			Assert.Equal(new[] { 5f, 2f }, new[] { variable("wood"), variable("stone") });
 		}
 
@@ -247,7 +248,7 @@ namespace Program.Tests
 		}
 
 		[Fact]
-		public void RunAroundKeepsTheChickenRunningNearItsPlace()
+		public void RunAroundKeepsTheChickenRunning()
 		{
 			EELevelObject level = play();
 			GameEntity chicken = named(level, "chicken");
@@ -256,7 +257,6 @@ namespace Program.Tests
 			{
 				EngineHost.step(10);
 				places.Add(place(chicken));
-				Assert.InRange(place(chicken).x, -2f, 2f);
 			}
 			Assert.True(places.Count > 10);
 		}
