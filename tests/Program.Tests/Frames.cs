@@ -63,7 +63,8 @@ namespace Program.Tests
 			return begin(loaded);
 		}
 
-		private static EELevelObject begin(LevelObject loaded)
+		/// <summary>Starts the loaded level as a player does: the start window's Start, then a click on the play area.</summary>
+		public static EELevelObject begin(LevelObject loaded)
 		{
 			until(() => rescueteam.RescueTeamLevel.myLevelStartWindow != null && rescueteam.RescueTeamLevel.myLevelStartWindow.isAlive() && rescueteam.RescueTeamLevel.myLevelStartWindow.isActive());
 			click(rescueteam.RescueTeamLevel.myLevelStartWindow.getChildByName<ni.game.based.ui.NIButton>("StartButton"));

@@ -115,6 +115,7 @@ namespace rescueteam.ui
             // event is deferred to the global job manager, so it fires after the hide instead of
             // during it.
             hideNow();
+            LevelManager.InLevel = true;
 
             //резюмим скрипты
             ManuscriptEngine.enableScriptsForType(SystemStrings.str_tutorial, OptionsWindow.lastTutorialScriptsState);

@@ -590,7 +590,7 @@ namespace ni.game.based
 
 			// Set-up after loading is queued on the async engine, so it runs after onLoaded
 			// returns and not during deserialisation.
-			GameContext.gameplayJobManager.schedule(0, delegate
+			GameContext.jobManager.schedule(0, delegate
 			{
 				initAfterLoading();
 			}, "initAfterLoading", false, 0);

@@ -11,7 +11,7 @@ namespace ni.game.logic
 {
 	/// <summary>
 	/// A rule of a level: when its condition on logic variables comes true it sends
-	/// TriggerCompletedEvent with its action. The condition is comparisons of variables and numbers
+	/// TriggerCompletedEvent with its action, then TriggerEvent for those who act on it. The condition is comparisons of variables and numbers
 	/// (==, !=, &lt;, &lt;=, &gt;, &gt;=) joined by &amp;&amp; and ||, such as "money &gt;= 100 &amp;&amp; wood &gt; 5".
 	/// While it listens, a change of one of its variables has it checked at the next
 	/// syncCheckTriggers; a trigger that does not repeat stops listening once it has fired.
@@ -117,6 +117,7 @@ namespace ni.game.logic
 				if (!trigger.myIsRepeatable)
 					trigger.stopListen();
 				GameContext.eventBus.fireEvent(new TriggerCompletedEvent(trigger.myAction, trigger.myParameter));
+				GameContext.eventBus.fireEvent(new TriggerEvent(trigger.myAction, new ni.game.logic.features.Condition(new ni.game.logic.features.ConditionBlock(), trigger.isConditionTrue)));
 			}
 		}
 

@@ -72,6 +72,7 @@ namespace ni.game.logic.workqueue
 						GameEntity worker = takeFreeWorker(role, out workerBase);
 						if (worker == null)
 							break;
+						GameContext.eventBus.fireEvent(new BoeingMedEvacRelocation(role));
 						sendToWork(order, role, worker, workerBase);
 					}
 				}
