@@ -19,6 +19,7 @@ namespace ni.game.logic.actions
 			registerAction(Str.create("pushDestroyObject"), new PushDestroyObjectAction());
 			registerAction(SystemStrings.str_queueForWork, new QueueForWorkAction());
 			registerAction(Str.create("random"), new RandomAction());
+			registerAction(Str.create("addLabel"), new AddLabelAction());
 			registerAction(Str.create("removeLabel"), new RemoveLabelAction());
 			registerAction(Str.create("rotateBlackboardObjectToTargetDot"), new RotateBlackboardObjectToTargetDotAction());
 			registerAction(Str.create("sendAllCharacters"), new SendAllCharacters());
