@@ -1785,10 +1785,6 @@ namespace rescueteam
 			{
 				// Order matters: queued work on the item is cancelled before its completion and
 				// return-to-base actions run.
-				// Mended: the feature was looked up by its action's name (queueForWork), which no
-				// feature has (the queueForWork action runs only in an actorWork feature), so queued
-				// work was never cancelled: the worker still came, worked the gathered item and brought
-				// its resources a second time.
 				FeatureBase feature = cleanupComponent.myGameObjectDescriptor.getFeature( SystemStrings.str_actorWork );
 				if( feature != null && feature.getActionByType( SystemStrings.str_queueForWork) is QueueForWorkAction )
 				{

@@ -236,12 +236,14 @@ namespace ni.game.logic.workqueue
 			return true;
 		}
 
-		/// <summary>Adds counted workers of the role to those waiting at their base.</summary>
+		/// <summary>Adds counted workers of the role to those waiting at their base; waiting orders get them.</summary>
 		public static void registerWorkersAmount(Str role, int amount)
 		{
 			int count;
 			myWorkersAtBase.TryGetValue(role, out count);
 			myWorkersAtBase[role] = count + amount;
+			if (amount > 0)
+				dispatch();
 		}
 
 		public static void unRegisterWorkersAmount(Str role, int amount)
