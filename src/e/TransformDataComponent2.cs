@@ -175,11 +175,22 @@ namespace e
 			set { setViewPosition(2, value); }
 		}
 
+		/// <summary>
+		/// Moves the view on the axis, and the entity's place with it. (Mended: the place was left
+		/// behind at 0, so a self-based worker's base, placed this way, read back at the origin and
+		/// luggage dropped at it landed there.)
+		/// </summary>
 		private void setViewPosition(int axis, float value)
 		{
 			Vector3 position = myView.transform.localPosition;
 			position[axis] = value;
 			myView.transform.localPosition = position;
+			if (axis == 0)
+				myX = value;
+			else if (axis == 1)
+				myY = value;
+			else
+				myZ = value;
 		}
 
 		public void setWidth(float width)

@@ -48,12 +48,21 @@ namespace ni.game.units
 		}
 
 		/// <summary>
-		/// Sends the character home along the spots to the base's dot, running (with the bag it
-		/// brings back when its work's result was one), and tells so (SendCharacterToBaseEvent).
+		/// Sends the character home along the spots to the base's dot (straight there when its object
+		/// ignores spots, as it was sent to its work), running (with the bag it brings back when its
+		/// work's result was one), and tells so (SendCharacterToBaseEvent).
 		/// </summary>
 		public static void sendCharacterToBase(GameEntity character, Entity baseEntity, Str dotName)
 		{
 			sendCharacterToFollowTarget(character, baseEntity, dotName);
+			// Mended: a helicopter (its object ignores spots) flew home down along the ground's spots.
+			ni.game.logic.GameObjectDescriptor descriptor = App.Settings.GameContext.entityManager.getGameObjectDescriptor(character);
+			if (descriptor != null && descriptor.isIgnoreSpots())
+			{
+				PathFollowerComponent follower = character.getComponent<PathFollowerComponent>(PathFollowerComponent.TypeId);
+				follower.myPath.Clear();
+				follower.myPath.Add(BlockerComponent.getDot(baseEntity, dotName));
+			}
 			BlackboardState brain = character.getComponent<BlackboardState>(BlackboardState.TypeId);
 			bool withBag = brain != null && brain.blackboard != null && brain.blackboard.getBoolVar(ni.game.logic.SystemStrings.str_actorBagOnFinish);
 			character.getComponent<MeshAnimatorComponent>(MeshAnimatorComponent.TypeId).getMeshAnimator().setSequence(withBag ? ni.game.logic.SystemStrings.str_run1 : ni.game.logic.SystemStrings.str_run0);

@@ -20,7 +20,10 @@ namespace ni.game.logic.actions
 	public class ChangeVariablesAction : ActionBase
 	{
 		public Str myCustomVar;
-		/// <summary>The changed variables' names, in the order of the changes.</summary>
+		/// <summary>
+		/// The changes as words, name then amount in turn ("food=2;wood=3" gives food, 2, wood, 3):
+		/// its reader (the dog cave's items) steps over the amount after each name it takes.
+		/// </summary>
 		public List<Str> myVarNames = new List<Str>();
 		/// <summary>The changes, each as a variable of the name holding the amount.</summary>
 		public List<CalcVarBase> myVariables = new List<CalcVarBase>();
@@ -46,6 +49,7 @@ namespace ni.game.logic.actions
 				Str name = Str.create(nameAndAmount[0].Trim());
 				float amount = NIMathUtils.ParseToFloat(nameAndAmount[1]);
 				myVarNames.Add(name);
+				myVarNames.Add(Str.create(nameAndAmount[1].Trim()));
 				myVariables.Add(new CalcVarFloat(name, amount, amount, ""));
 			}
 		}
