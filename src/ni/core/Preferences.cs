@@ -168,6 +168,15 @@ namespace ni.core
 			App.Settings.GameContext.eventBus.fireEvent(new ProfileChangedEvent());
 		}
 
+		/// <summary>Adds a profile of the display name (playing in the next slot); gives its index.</summary>
+		public int addProfile(string displayName)
+		{
+			if (myProfiles == null)
+				myProfiles = new List<string>();
+			myProfiles.Add(displayName);
+			return myProfiles.Count - 1;
+		}
+
 		public void remove(int index)
 		{
 			myProfiles.RemoveAt(index);

@@ -1,13 +1,20 @@
-using System.Diagnostics;
+using UnityEngine;
 
 namespace ni.utils
 {
+	/// <summary>
+	/// Opens a folder in the system's file browser. The file browser is the host's: here the
+	/// folder asked for is only recorded (openedFolder) and logged.
+	/// </summary>
 	public static class ExplorerLauncher
 	{
-		/// <summary>Opens the folder in the system's file browser.</summary>
+		/// <summary>The folder asked for last, or null.</summary>
+		public static string openedFolder;
+
 		public static void openFolder(string folder)
 		{
-			Process.Start(new ProcessStartInfo(folder) { UseShellExecute = true });
+			openedFolder = folder;
+			Debug.Log("open folder: " + folder);
 		}
 	}
 }

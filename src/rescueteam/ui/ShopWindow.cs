@@ -189,9 +189,9 @@ namespace rescueteam.ui
 
                     if (backTab != null)
                     {
-                        // The selected back tab is nudged left by 0.21 on every call, including
-                        // repeat selections of the same page, so the offset accumulates.
-                        TransformUtils.translateX(backTab.gameObject.transform, -0.21f);
+                        // The selected back tab sits 0.21 left of its tab button (mended: it was nudged
+                        // another 0.21 on every call, repeat selections too, so it drifted away).
+                        backTab.gameObject.transform.position = TransformUtils.addX(tabButton.transform.position, -0.21f);
                         backTab.setActive(true);
                     }
                 }

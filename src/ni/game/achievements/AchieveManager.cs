@@ -46,6 +46,12 @@ namespace ni.game.achievements
 			return myAchieves.Find(achieve => achieve.getId() == id);
 		}
 
+		/// <summary>The achievements of the config read last, in its order.</summary>
+		public static List<Achieve> getAchieves()
+		{
+			return new List<Achieve>(myAchieves);
+		}
+
 		/// <summary>Takes which achievements the current player has completed from the preferences.</summary>
 		public static void reset(string configName)
 		{
