@@ -39,6 +39,14 @@ namespace C
 		/// <summary>clear under a letter name (twin: clear).</summary>
 		public void b() { clear(); }
 
+		/// <summary>Takes the item at the index out of the list and gives it.</summary>
+		public T A(int index)
+		{
+			T item = myItems[index];
+			myItems.RemoveAt(index);
+			return item;
+		}
+
 		public void add(T item)
 		{
 			myItems.Add(item);

@@ -97,6 +97,83 @@ namespace LevelEditing
 					result.Add(dot);
 		}
 
+		/// <summary>Adds the dot (one the level editor made).</summary>
+		public void A(Dot dot)
+		{
+			myDots.Add(dot);
+		}
+
+		/// <summary>Removes the dot.</summary>
+		public void a(Dot dot)
+		{
+			myDots.Remove(dot);
+		}
+
+		/// <summary>The greatest dot id taken; the level editor's new dots get ids after it.</summary>
+		private static int myLastDotId = 999;
+
+		/// <summary>Takes the dot's id as used, so that no new dot gets it.</summary>
+		public static void d(Dot dot)
+		{
+			if (dot.myId > myLastDotId)
+				myLastDotId = dot.myId;
+		}
+
+		/// <summary>An id no dot has yet.</summary>
+		public static int takeNextDotId()
+		{
+			return ++myLastDotId;
+		}
+
+		/// <summary>Whether the dot is the level's own (added in the level editor).</summary>
+		public static bool C(Dot dot)
+		{
+			return dot.myIsLocalDot;
+		}
+
+		/// <summary>Whether the level editor may not move the dot.</summary>
+		public static bool c(Dot dot)
+		{
+			return dot.myIsLockMovingInEditor;
+		}
+
+		/// <summary>Writes the level's own dots ("dots": id, data, x, y, z, angle; a locked one with "locked").</summary>
+		public override void serialize(JsonSerializer serializer)
+		{
+			List<Dot> local = myDots.FindAll(dot => dot.myIsLocalDot);
+			if (local.Count == 0)
+				return;
+			JsonSerializer.Array items = serializer.addArray("dots");
+			foreach (Dot dot in local)
+			{
+				JsonSerializer item = items.addItem();
+				item.add("id", dot.myId);
+				item.add("data", dot.myData);
+				item.add("x", dot.myPosition.x);
+				item.add("y", dot.myPosition.y);
+				item.add("z", dot.myPosition.z);
+				item.add("angle", dot.myAngle);
+				if (dot.myIsLockMovingInEditor)
+					item.add("locked", true);
+			}
+		}
+
+		/// <summary>Reads the level's own dots (as serialize writes them) besides the object's.</summary>
+		public override void unSerialize(JsonSerializer serializer)
+		{
+			JsonSerializer.Array items = serializer.getArray("dots");
+			for (int i = 0; items != null && i < items.size(); i++)
+			{
+				JsonSerializer item = items.getItem(i);
+				Dot dot = new Dot(item.getInt("id", 0), item.getStr("data"), new Vector3(item.getFloat("x", 0f), item.getFloat("y", 0f), item.getFloat("z", 0f)));
+				dot.myAngle = item.getFloat("angle", 0f);
+				dot.myIsLockMovingInEditor = item.getBool("locked", false);
+				dot.myIsLocalDot = true;
+				d(dot);
+				myDots.Add(dot);
+			}
+		}
+
 		/// <summary>Whether somebody stands on the dot.</summary>
 		public bool isDotBusy(int dotId)
 		{

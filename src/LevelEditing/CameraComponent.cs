@@ -20,6 +20,23 @@ namespace LevelEditing
 			myCameraIndex = ((cameraIndex % myCamerasCount) + myCamerasCount) % myCamerasCount;
 		}
 
+		/// <summary>Chooses the angle nearest the direction (radians, counter-clockwise from the right).</summary>
+		public void A(float direction)
+		{
+			myCameraIndex = A(direction, myCamerasCount);
+		}
+
+		/// <summary>
+		/// Of the count angles, spread evenly around the circle from the right, the index of the one
+		/// nearest the direction (radians).
+		/// </summary>
+		public static int A(float direction, int camerasCount)
+		{
+			int count = camerasCount < 1 ? 1 : camerasCount;
+			float degrees = direction * UnityEngine.Mathf.Rad2Deg;
+			return ((int)System.Math.Round(degrees / (360f / count)) % count + count) % count;
+		}
+
 		public int getCameraIndex()
 		{
 			return myCameraIndex;

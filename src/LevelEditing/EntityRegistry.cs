@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using a;
 using Behaviours;
 using ni.utils.str;
+using Synchronization;
 
 namespace LevelEditing
 {
@@ -26,6 +27,31 @@ namespace LevelEditing
 			InteractionComponent interaction = entity.getComponent<InteractionComponent>(InteractionComponent.TypeId);
 			if (interaction != null && !Str.isNullOrEmpty(interaction.getName()))
 				InteractionComponent.registerNamed(interaction.getName(), entity);
+			EntityRegistry registry = entity.getComponent<EntityRegistry>(TypeId);
+			if (registry != null && interaction != null)
+			{
+				ni.animation.mesh.AnimationTimings config = e.TransformDataComponent2.getConfigInfo(interaction.getName());
+				registry.myWidth = config.width;
+				registry.myHeight = config.height;
+			}
+		}
+
+		private float myWidth = 1f;
+		private float myHeight = 1f;
+
+		/// <summary>Runs when the entity's size changes (set by who shows something sized after it).</summary>
+		public ActionCallback drr;
+
+		/// <summary>The width of the entity's object (its animator's data).</summary>
+		public float C()
+		{
+			return myWidth;
+		}
+
+		/// <summary>The height of the entity's object (its animator's data).</summary>
+		public float c()
+		{
+			return myHeight;
 		}
 
 		public static void removeAll()
@@ -102,6 +128,8 @@ namespace LevelEditing
 		{
 			myRole = null;
 			myLabels.Clear();
+			myWidth = myHeight = 1f;
+			drr = null;
 		}
 	}
 }

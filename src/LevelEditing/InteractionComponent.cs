@@ -27,6 +27,21 @@ namespace LevelEditing
 
 		private bool myEventsEnabled = true;
 
+		/// <summary>Makes the entity a decoration, or not (twin: isDecor).</summary>
+		public void a(bool isDecor)
+		{
+			this.isDecor = isDecor;
+		}
+
+		/// <summary>
+		/// The name that tells this object's descriptor from others of its animator and sequence
+		/// ("animator#sequence$name"); empty: the object has none.
+		/// </summary>
+		public Str c()
+		{
+			return Str.Empty;
+		}
+
 		/// <summary>The role its object's descriptor gives, or null for an object without one.</summary>
 		public Str getRole()
 		{

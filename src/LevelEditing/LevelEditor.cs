@@ -25,6 +25,7 @@ using ni.ui.dragdrop;
 using ni.ui.shortcuts;
 using ni.utils;
 using ni.utils.debug.gizmos;
+using ni.utils.messages;
 using ni.utils.str;
 using Synchronization;
 using UnityEngine;
@@ -60,8 +61,8 @@ namespace LevelEditing
 			// Every layer starts visible and unfrozen.
 			for (int i = 0; i < FeatureFlags.aO(); i++)
 			{
-				layerVisibility.B(i, true);
-				layerFrozen.B(i, false);
+				layerVisibility.set(i, true);
+				layerFrozen.set(i, false);
 			}
 
 			IListenerHolder mouseClickListener = GameContext.biu.registerListener<MouseClickEvent>(OnMouseClick);
@@ -429,14 +430,14 @@ namespace LevelEditing
 			}
 			LevelObject.getLevelObject().transform.localScale = new Vector3(zoom, zoom, 1f);
 			// The graph is rebuilt in a queued job after each zoom step.
-			GameContext.biw.A(0, zoomOutJob, "BuildGraphJob", false, 0);
+			GameContext.jobScheduler.schedule(0, zoomOutJob, "BuildGraphJob", false, 0);
 		}
 
 		private void ZoomIn()
 		{
 			zoom += 0.05f;
 			LevelObject.getLevelObject().transform.localScale = new Vector3(zoom, zoom, 1f);
-			GameContext.biw.A(0, zoomInJob, "BuildGraphJob", false, 0);
+			GameContext.jobScheduler.schedule(0, zoomInJob, "BuildGraphJob", false, 0);
 		}
 
 		private void MoveSelectionToLayer(int layer)
@@ -491,7 +492,7 @@ namespace LevelEditing
 			{
 				return;
 			}
-			layerFrozen.B(layer, frozen);
+			layerFrozen.set(layer, frozen);
 			List<GameEntity> list = level.getEntities(layer);
 			for (int i = 0; i < list.Count; i++)
 			{
@@ -511,13 +512,13 @@ namespace LevelEditing
 				}
 				else
 				{
-					baseObject.addCollider(null);
+					baseObject.addCollider();
 				}
 			}
-			SpotComponent spotComponent = entity.a<SpotComponent>(SpotComponent.dtd);
+			SpotComponent spotComponent = entity.a<SpotComponent>(SpotComponent.TypeId);
 			if (spotComponent != null)
 			{
-				Spot spot = spotComponent.dte;
+				Spot spot = spotComponent.Spot;
 				if (frozen)
 				{
 					spot.removeCollider();
@@ -565,7 +566,7 @@ namespace LevelEditing
 			{
 				return;
 			}
-			layerVisibility.B(layer, visible);
+			layerVisibility.set(layer, visible);
 			List<GameEntity> list = level.getEntities(layer);
 			for (int i = 0; i < list.Count; i++)
 			{
@@ -580,11 +581,11 @@ namespace LevelEditing
 			{
 				graphics.C().setActive(visible);
 			}
-			SpotComponent spotComponent = entity.a<SpotComponent>(SpotComponent.dtd);
+			SpotComponent spotComponent = entity.a<SpotComponent>(SpotComponent.TypeId);
 			if (spotComponent != null)
 			{
 				// Spots stay hidden when the global spot checkbox is off, even on visible layers.
-				spotComponent.dte.setActive(visible && Settings2.A("GlobalShowSpotsCheckbox", true));
+				spotComponent.Spot.setActive(visible && Settings2.A("GlobalShowSpotsCheckbox", true));
 			}
 		}
 
@@ -596,7 +597,7 @@ namespace LevelEditing
 			{
 				clipboardHolder = BaseObject.createObject<BaseObject>(null, true);
 				clipboardHolder.name = "LevelEditorClipboardHolder";
-				GameContext.A(clipboardHolder);
+				GameContext.moveToPersistentRoot(clipboardHolder);
 			}
 			return clipboardHolder;
 		}
@@ -607,7 +608,7 @@ namespace LevelEditing
 			for (int num = 0; num < clipboard.A(); num++)
 			{
 				GameEntity entity = clipboard.b(num);
-				GameContext.biv.a(entity);
+				GameContext.engine.destroyEntity(entity);
 			}
 			// Duplicates the selection without refreshing or saving history, so the originals stay
 			// in the level while the selected duplicates are moved out to the clipboard.
@@ -620,14 +621,14 @@ namespace LevelEditing
 				TransformDataComponent2 graphics = entity2.a<TransformDataComponent2>(TransformDataComponent2.dto);
 				if (graphics != null)
 				{
-					clipboard.b(entity2);
+					clipboard.add(entity2);
 					// Clipboard entities are taken out of the level, hidden and moved under a
 					// persistent holder, so they outlive level reloads and never render.
 					lvl.removeEntity(entity2);
 					graphics.C().setActive(false);
 					// Only entities with transform data are copied. Others are dropped from the
 					// clipboard silently.
-					GetClipboardHolder().addChild(graphics.C(), graphics.g(), false);
+					GetClipboardHolder().addChild(graphics.C(), graphics.getPosition(), false);
 				}
 			}
 			ClearSelection(false);
@@ -658,7 +659,7 @@ namespace LevelEditing
 
 			// The graph rebuild is queued as a job rather than run inline, so it runs after this
 			// input handling has finished.
-			GameContext.biw.A(0, new JobCallback(delegate
+			GameContext.jobScheduler.schedule(0, new JobCallback(delegate
 			{
 				lvl.buildGraph();
 			}), "buildGraph", false, 0);
@@ -695,7 +696,7 @@ namespace LevelEditing
 						Dot dot = new Dot();
 						dot.myId = GameContext.I();
 						InteractionComponent gameObject = current.a<InteractionComponent>(InteractionComponent.dry);
-						dot.myOwner = gameObject.E();
+						dot.myOwner = gameObject.getName();
 						u.A(dot);
 
 						CreateSpotForDot(current, dot, this);
@@ -782,7 +783,9 @@ namespace LevelEditing
 			// one snapshot is saved, after the loop.
 			for (int i = 0; i < LayerKeys.Length; i++)
 			{
-				if (LayerKeys[i] == keyEvent.myKeyCode)
+				// Mended: a key past the level's layers did nothing but leave the current layer
+				// out of range (and the move throw), so only the level's layers are taken.
+				if (LayerKeys[i] == keyEvent.myKeyCode && i < FeatureFlags.aO())
 				{
 					flag = true;
 					this.SetCurrentLayer(i, true);
@@ -806,7 +809,7 @@ namespace LevelEditing
 			// 100.
 			if (keyEvent.myKeyCode == KeyCode.Home || keyEvent.myKeyCode == KeyCode.End || keyEvent.myKeyCode == KeyCode.Delete)
 			{
-				GameContext.biw.A(100, graphRebuildJob, "BuildGraphJob", false, 0);
+				GameContext.jobScheduler.schedule(100, graphRebuildJob, "BuildGraphJob", false, 0);
 			}
 		}
 
@@ -839,21 +842,21 @@ namespace LevelEditing
 						// released through biv.
 						entity.a<TransformDataComponent2>(TransformDataComponent2.dto).C().destroy();
 						level.updateZOrder();
-						GameContext.biv.a(entity);
+						GameContext.engine.destroyEntity(entity);
 						SaveTempLevel(true);
 						break;
 					}
 				case KeyCode.Home:
 					{
 						TransformDataComponent2 gr = entity.a<TransformDataComponent2>(TransformDataComponent2.dto);
-						gr.dtw = -gr.dtw;
+						gr.x = -gr.x;
 						SaveTempLevel(true);
 						break;
 					}
 				case KeyCode.End:
 					{
 						TransformDataComponent2 gr = entity.a<TransformDataComponent2>(TransformDataComponent2.dto);
-						gr.dtx = -gr.dtx;
+						gr.y = -gr.y;
 						SaveTempLevel(true);
 						break;
 					}
@@ -878,8 +881,8 @@ namespace LevelEditing
 				deltaY *= 10f;
 			}
 			TransformDataComponent2 gr = entity.a<TransformDataComponent2>(TransformDataComponent2.dto);
-			gr.dtw += deltaX;
-			gr.dtx += deltaY;
+			gr.x += deltaX;
+			gr.y += deltaY;
 		}
 
 		public void HandleKeyPress(KeyDownEvent keyEvent)
@@ -1000,7 +1003,7 @@ namespace LevelEditing
 					// or the loops never advance.
 					if (vector == default(Vector3))
 					{
-						vector = entity.a<TransformDataComponent2>(TransformDataComponent2.dto).C().getHoverCollider().bounds.size;
+						vector = entity.a<TransformDataComponent2>(TransformDataComponent2.dto).C().getCollider().bounds.size;
 					}
 					// The half-size offset centres each tile within its cell. The four calls
 					// mirror that position across both axes.
@@ -1033,8 +1036,8 @@ namespace LevelEditing
 			TransformDataComponent2 gr = entity.a<TransformDataComponent2>(TransformDataComponent2.dto);
 			// Converts a world point into level-local units. Example: with the level at x=2, zoom
 			// 0.5 and a world x of 3, local x is (3-2)/0.5 = 2.
-			gr.dtw = (x - position.x) / zoom;
-			gr.dtx = (y - position.y) / zoom;
+			gr.x = (x - position.x) / zoom;
+			gr.y = (y - position.y) / zoom;
 			AttachDragHandlers(entity);
 			level.updateZOrder();
 
@@ -1045,7 +1048,7 @@ namespace LevelEditing
 		{
 			GameEntity entity = CreateEntity(typeName);
 			Vector3 mousePoint = WindowManager.getMousePoint();
-			mousePoint = GameContext.c().ScreenToWorldPoint(mousePoint);
+			mousePoint = GameContext.getMainCamera().ScreenToWorldPoint(mousePoint);
 			AddEntityAt(entity, mousePoint.x, mousePoint.y);
 			SelectSingle(entity);
 			SaveTempLevel(true);
@@ -1070,14 +1073,14 @@ namespace LevelEditing
 				if (mesh != null)
 				{
 					mesh.setSequence(mesh.getDefaultSequence(), SequenceSwitchType.Normal);
-					mesh.addCollider(null);
+					mesh.addCollider();
 					mesh.setCalcVars(null);
 					mesh.drawGizmos(Color.red);
 					return result;
 				}
 				SplineAnimator splineAnimator = o as SplineAnimator;
 				// A non-mesh animator is assumed to be a spline animator.
-				splineAnimator.addCollider(null);
+				splineAnimator.addCollider();
 				splineAnimator.setCalcVars(null);
 				splineAnimator.drawGizmos(Color.red);
 			}
@@ -1094,10 +1097,10 @@ namespace LevelEditing
 				{
 					for (int i = 0; i < spots.A(); i++)
 					{
-						SpotComponent spotComponent = spots.b(i).a<SpotComponent>(SpotComponent.dtd);
+						SpotComponent spotComponent = spots.b(i).a<SpotComponent>(SpotComponent.TypeId);
 						// Resets each spot's frame to its type, which removes nearest-spot
 						// highlighting.
-						spotComponent.dte.setFrame(spotComponent.dte.getType());
+						spotComponent.Spot.setFrame(spotComponent.Spot.getType());
 					}
 					return;
 				}
@@ -1111,9 +1114,9 @@ namespace LevelEditing
 			// runs.
 			if (nearestSpotJob != null)
 			{
-				GameContext.biw.A(nearestSpotJob);
+				GameContext.jobScheduler.cancel(nearestSpotJob);
 			}
-			nearestSpotJob = GameContext.biw.A(0, new JobCallback(ShowNearestSpot), "ShowNearestSpotForSelectedEntityJob", false, 0);
+			nearestSpotJob = GameContext.jobScheduler.schedule(0, new JobCallback(ShowNearestSpot), "ShowNearestSpotForSelectedEntityJob", false, 0);
 		}
 
 		/// <summary>
@@ -1171,7 +1174,7 @@ namespace LevelEditing
 				GameContext.a(false);
 				GameContext.A(true);
 
-				GameContext.bjc.loadLevelAsync(Str.create(path), 0, false, true);
+				GameContext.levelManager.loadLevelAsync(Str.create(path), 0, false, true);
 
 				IListenerHolder listenerHolder = null;
 				// Read the level number before the reload starts, because the snapshot file does
@@ -1195,9 +1198,11 @@ namespace LevelEditing
 				// Redo takes the oldest redo entry from the front, while Undo adds entries at the
 				// back. Several undos followed by the same number of redos therefore replay
 				// snapshots in the order given by the list, not as a stack.
-				int item = redoHistory[0];
+				// Mended: redo takes the entry the last undo put at the back (taking the front
+				// skipped to the oldest undone snapshot).
+				int item = redoHistory[redoHistory.Count - 1];
 				undoHistory.Add(item);
-				redoHistory.RemoveAt(0);
+				redoHistory.RemoveAt(redoHistory.Count - 1);
 
 				string path = GameContext.b() + "/editor/tempLevel/" + item;
 				path += "/level.txt";
@@ -1207,7 +1212,7 @@ namespace LevelEditing
 				GameContext.a(false);
 				GameContext.A(true);
 
-				GameContext.bjc.loadLevelAsync(Str.create(path), 0, false, true);
+				GameContext.levelManager.loadLevelAsync(Str.create(path), 0, false, true);
 
 				IListenerHolder listenerHolder = null;
 				int lvlNum = LevelObject.getLevelObject().getLevelNum();
@@ -1319,8 +1324,9 @@ namespace LevelEditing
 					// When clone-dragging, this converts the incoming point from a running total
 					// into a per-frame step, using the previous point. lastDragPoint starts at
 					// zero when the clone is made.
+					// Mended: the drag service tells each frame's step, not a running total, so
+					// the step is no longer made smaller by the last one (the clones lagged).
 					Vector3 vector = point;
-					point -= this.lastDragPoint;
 					this.lastDragPoint = vector;
 				}
 				for (int i = 0; i < this.selectedEntities.Count; i++)
@@ -1329,8 +1335,8 @@ namespace LevelEditing
 					TransformDataComponent2 graphics = renderable.a<TransformDataComponent2>(TransformDataComponent2.dto);
 					// Screen-space movement is divided by zoom so that the object tracks the
 					// cursor. At zoom 2, a drag of 1 unit moves the object 0.5 in level space.
-					graphics.dtw += point.x / this.zoom;
-					graphics.dtx += point.y / this.zoom;
+					graphics.x += point.x / this.zoom;
+					graphics.y += point.y / this.zoom;
 					this.HudWindow.updateTransformProperty();
 				}
 				this.ScheduleShowNearestSpot();
@@ -1375,8 +1381,8 @@ namespace LevelEditing
 			EntityDragService.A(result, true);
 			TransformDataComponent2 graphics = source.a<TransformDataComponent2>(TransformDataComponent2.dto);
 			TransformDataComponent2 graphics2 = result.a<TransformDataComponent2>(TransformDataComponent2.dto);
-			graphics2.dtw = graphics.dtw + offset.x;
-			graphics2.dtx = graphics.dtx + offset.y;
+			graphics2.x = graphics.x + offset.x;
+			graphics2.y = graphics.y + offset.y;
 			AttachDragHandlers(result);
 			return result;
 		}
@@ -1393,7 +1399,9 @@ namespace LevelEditing
 				for (int i = 0; i < list.Count; i++)
 				{
 					LayerState s = list[i].a<LayerState>(LayerState.TypeId);
-					GameEntity entity = CloneEntity(list[i], default(Vector2));
+					// Mended: the offset is given to the clone (it was dropped, so Alt+arrows
+					// cloned in place).
+					GameEntity entity = CloneEntity(list[i], offset);
 					// Each clone goes into its source entity's layer.
 					eELevelObject.addEntity(s.layerNumber, entity);
 					AddToSelection(entity, false, false);
@@ -1498,9 +1506,9 @@ namespace LevelEditing
 			if (!visible || Settings2.A("ShowHotzoneCheckbox", false))
 			{
 				MeshAnimatorComponent s = entity.a<MeshAnimatorComponent>(MeshAnimatorComponent.drs);
-				if (s != null && s.C() != null)
+				if (s != null && s.getMeshAnimator() != null)
 				{
-					List<SequencePart> parts = s.C().getParts();
+					List<SequencePart> parts = s.getMeshAnimator().getParts();
 					for (int i = 0; i < parts.Count; i++)
 					{
 						if (parts[i].mySequencePart.PartType == PartTypeEnum.hotzone)
@@ -1568,15 +1576,15 @@ namespace LevelEditing
 			selectedEntities.Clear();
 			ClearSelectedDot();
 			canSave = true;
-			GameContext.E().showUI(!GameContext.D());
+			GameContext.getGame().showUI(!GameContext.D());
 			if (GameContext.D())
 			{
 				// Scripts are stopped while editing and allowed again on exit.
 				ManuscriptEngine.allowExecution(false);
 				HudWindow = GameContext.bjg.createWindow<EditorWindow>(WindowType.HUD);
 				HudWindow.explicitOnCreated();
-				selectionBand = HudWindow.addComponent<RubberBand>();
-				HudWindow.addComponent<WorkScreen4x3>();
+				selectionBand = HudWindow.AddComponent<RubberBand>();
+				HudWindow.AddComponent<WorkScreen4x3>();
 				EELevelObject level = LevelObject.getLevelObject() as EELevelObject;
 				if (level != null)
 				{
@@ -1589,18 +1597,18 @@ namespace LevelEditing
 							AttachDragHandlers(entity);
 						}
 					}
-					GameContext.biw.A(0, new JobCallback(delegate
+					GameContext.jobScheduler.schedule(0, new JobCallback(delegate
 					{
 						level.buildGraph();
 					}), "buildGraph", false, 0);
 				}
-				GameContext.bjl.resetCursor();
+				GameContext.cursorManager.resetCursor();
 				AppBootstrap.C(false);
 				return;
 			}
 			EditorSession.a();
 			HudWindow.destroy();
-			GameContext.bjl.setCursor(0);
+			GameContext.cursorManager.setCursor(0);
 			ManuscriptEngine.allowExecution(true);
 			destroy();
 		}
@@ -1615,7 +1623,7 @@ namespace LevelEditing
 			ClearSelection(false);
 			GameContext.a(false);
 			GameContext.A(true);
-			GameContext.E().replayLevel();
+			GameContext.getGame().replayLevel();
 
 			replayHandler = GameContext.biu.registerListener<LevelLoadedEvent>(delegate(LevelLoadedEvent t)
 			{
@@ -1631,7 +1639,7 @@ namespace LevelEditing
 			if (LevelObject.getLevelObject() != null)
 			{
 				GameContext.A(true);
-				GameContext.bjc.loadLevelAsync(Str.create("Data/Levels/tempLevel"), 0, true, false);
+				GameContext.levelManager.loadLevelAsync(Str.create("Data/Levels/tempLevel"), 0, true, false);
 				IListenerHolder listenerHolder2 = null;
 				listenerHolder2 = GameContext.biu.registerListener<LevelLoadedEvent>(delegate(LevelLoadedEvent t)
 				{
@@ -1664,7 +1672,7 @@ namespace LevelEditing
 			}
 			catch (Exception exception)
 			{
-				GameContext.bji.registerException(exception, "");
+				GameContext.exceptionManager.registerException(exception, "");
 				InfoWindow infoWindow = GameContext.bjg.openWindowWithFog<InfoWindow>(FeatureFlags.G(), WindowType.System, null);
 				infoWindow.setHeadText("Ошибка при сохранении уровня!");
 				infoWindow.setInfoText(exception.Message);
@@ -1788,7 +1796,7 @@ namespace LevelEditing
 			}
 			Spot baseObject = BaseObject.createObject<Spot>(null, true);
 			SetupSpot(entity, dot, listener, baseObject);
-			dotSpots.b(baseObject);
+			dotSpots.add(baseObject);
 			Str myData = dot.myData;
 			if (myData == SystemStrings.str_smallSelector || myData == SystemStrings.str_bigSelector)
 			{
@@ -1818,9 +1826,9 @@ namespace LevelEditing
 			spot.addChild(selectorAnimator, default(Vector3), false);
 			TransformDataComponent2 placement = entity.a<TransformDataComponent2>(TransformDataComponent2.dto);
 			// The selector is placed just in front of the owning entity's depth.
-			TransformUtils.A(selectorAnimator.transform, placement.C().transform.position.z + 0.001f);
+			TransformUtils.setPositionZ(selectorAnimator.transform, placement.C().transform.position.z + 0.001f);
 			selectorAnimator.removeCollider();
-			EntityRegistry sizeComponent = entity.a<EntityRegistry>(EntityRegistry.drn);
+			EntityRegistry sizeComponent = entity.a<EntityRegistry>(EntityRegistry.TypeId);
 			bool isSmall = dot.myData == SystemStrings.str_smallSelector;
 			float scaledWidth = Mathf.Abs(sizeComponent.C() * placement.E());
 			float scaledHeight = Mathf.Abs(sizeComponent.c() * placement.e());
@@ -1874,7 +1882,7 @@ namespace LevelEditing
 			spot.name = cur.myId.ToString();
 			EntityDragService.A(entity, spot);
 			spot.transform.localPosition = new Vector3(x, y, cur.myPosition.z);
-			TransformUtils.A(spot.transform, 0f);
+			TransformUtils.setPositionZ(spot.transform, 0f);
 			spot.addCollider();
 			spot.enableDD(true);
 			spot.setDDListeners(null, new DragDropHelper.DragDelegate(delegate(Vector3 point)
@@ -1906,12 +1914,12 @@ namespace LevelEditing
 		{
 			MeshAnimatorComponent animatorComponent = entity.a<MeshAnimatorComponent>(MeshAnimatorComponent.drs);
 			InteractionComponent interaction = entity.a<InteractionComponent>(InteractionComponent.dry);
-			string arg = animatorComponent.C().getName().String + "#" + animatorComponent.C().getCurrentSequenceName(false);
+			string arg = animatorComponent.getMeshAnimator().getName().String + "#" + animatorComponent.getMeshAnimator().getCurrentSequenceName(false);
 			if (!Str.isNullOrEmpty(interaction.c()))
 			{
 				arg = arg + "$" + interaction.c();
 			}
-			GameObjectDescriptor gameObjectDescriptor = GameContext.bjn.getGameObjectDescriptor(Str.create(arg));
+			GameObjectDescriptor gameObjectDescriptor = GameContext.entityManager.getGameObjectDescriptor(Str.create(arg));
 			if (gameObjectDescriptor != null)
 			{
 				FeatureBase feature = gameObjectDescriptor.getFeature(featureName);
@@ -1922,18 +1930,18 @@ namespace LevelEditing
 					{
 						Entity createdEntity = action.createNewEntity(false);
 						TransformDataComponent2 transformData = createdEntity.a<TransformDataComponent2>(TransformDataComponent2.dto);
-						CameraComponent cameraComponent = createdEntity.a<CameraComponent>(CameraComponent.dsf);
+						CameraComponent cameraComponent = createdEntity.a<CameraComponent>(CameraComponent.TypeId);
 
 						if (action.getCopyFlip())
 						{
 							TransformDataComponent2 renderable = entity.a<TransformDataComponent2>(TransformDataComponent2.dto);
 							if (renderable.E() < 0f)
 							{
-								transformData.B(-transformData.E());
+								transformData.setWidthScale(-transformData.E());
 							}
 							if (renderable.e() < 0f)
 							{
-								transformData.b(-transformData.e());
+								transformData.setHeightScale(-transformData.e());
 							}
 						}
 
@@ -1952,12 +1960,12 @@ namespace LevelEditing
 						}
 
 						Vector3 vector3 = Vector3.zero;
-						transformData.A(-TransformUtils.B(vector3, -0.01f));
+						transformData.setPosition(-TransformUtils.B(vector3, -0.01f));
 						mesh.removeCollider();
 						// The spawned preview entity is released when its spot is destroyed.
 						spot.addDestroyHandler(new HookHandler(delegate
 						{
-							GameContext.biv.a(createdEntity);
+							GameContext.engine.destroyEntity(createdEntity);
 						}), null);
 					}
 				}
@@ -1969,12 +1977,12 @@ namespace LevelEditing
 			MeshAnimatorComponent animatorComponent = entity.a<MeshAnimatorComponent>(MeshAnimatorComponent.drs);
 			InteractionComponent interaction = entity.a<InteractionComponent>(InteractionComponent.dry);
 			TransformDataComponent2 render = entity.a<TransformDataComponent2>(TransformDataComponent2.dto);
-			string arg = animatorComponent.C().getName().String + "#" + animatorComponent.C().getCurrentSequenceName(false);
+			string arg = animatorComponent.getMeshAnimator().getName().String + "#" + animatorComponent.getMeshAnimator().getCurrentSequenceName(false);
 			if (!Str.isNullOrEmpty(interaction.c()))
 			{
 				arg = arg + "$" + interaction.c();
 			}
-			GameObjectDescriptor gameObjectDescriptor = GameContext.bjn.getGameObjectDescriptor(Str.create(arg));
+			GameObjectDescriptor gameObjectDescriptor = GameContext.entityManager.getGameObjectDescriptor(Str.create(arg));
 			if (gameObjectDescriptor != null)
 			{
 				FeatureBase feature = gameObjectDescriptor.getFeature(featureName);
@@ -1993,11 +2001,11 @@ namespace LevelEditing
 							{
 								if (render.E() < 0f)
 								{
-									transformData.B(-transformData.E());
+									transformData.setWidthScale(-transformData.E());
 								}
 								if (render.e() < 0f)
 								{
-									transformData.b(-transformData.e());
+									transformData.setHeightScale(-transformData.e());
 								}
 							}
 
@@ -2007,12 +2015,12 @@ namespace LevelEditing
 
 							// The preview depth is the sum of the grid layer z, the entity's dty,
 							// the action's offset and the dot's z.
-							float num = LevelObject.getLevelObject().getGridLayer().transform.position.z + render.dty + action.getZOffset() + dot.myPosition.z;
-							transformData.A(0f, 0f, num);
+							float num = LevelObject.getLevelObject().getGridLayer().transform.position.z + render.z + action.getZOffset() + dot.myPosition.z;
+							transformData.setPosition(0f, 0f, num);
 							mesh.removeCollider();
 							spot.addDestroyHandler(new HookHandler(delegate
 							{
-								GameContext.biv.a(createdEntity);
+								GameContext.engine.destroyEntity(createdEntity);
 							}), null);
 						}
 					}
@@ -2083,7 +2091,7 @@ namespace LevelEditing
 				int num = level.findNearestSpotIndex(position);
 				if (num != -1)
 				{
-					level.getSpots().b(num).a<SpotComponent>(SpotComponent.dtd).dte.setFrame(3);
+					level.getSpots().b(num).a<SpotComponent>(SpotComponent.TypeId).Spot.setFrame(3);
 					return;
 				}
 			}
@@ -2172,7 +2180,7 @@ namespace LevelEditing
 					TransformDataComponent2 transformData = entity.a<TransformDataComponent2>(TransformDataComponent2.dto);
 					// Compares each entity's position in viewport coordinates, so the band bounds
 					// are expected to be in viewport space.
-					if (ev.bounds.Contains(GameContext.c().WorldToViewportPoint(transformData.C().transform.position)))
+					if (ev.bounds.Contains(GameContext.getMainCamera().WorldToViewportPoint(transformData.C().transform.position)))
 					{
 						// In additive mode the band toggles entities: ones already selected are
 						// removed and new ones are added.
@@ -2224,16 +2232,16 @@ namespace LevelEditing
 			// itself a spot.
 			if (selectedEntities.Count == 1)
 			{
-				if (selectedEntities[0].a<SpotComponent>(SpotComponent.dtd) != null)
+				if (selectedEntities[0].a<SpotComponent>(SpotComponent.TypeId) != null)
 				{
 					return;
 				}
-				if (BlockerComponent.A(selectedEntities[0], SystemStrings.str_blocker) != null)
+				if (BlockerComponent.findDotByIdAndData(selectedEntities[0], SystemStrings.str_blocker) != null)
 				{
-					SelectSpotNearPosition(BlockerComponent.B(selectedEntities[0], SystemStrings.str_blocker));
+					SelectSpotNearPosition(BlockerComponent.getDot(selectedEntities[0], SystemStrings.str_blocker));
 					return;
 				}
-				SelectSpotNearPosition(BlockerComponent.B(selectedEntities[0], (Str) null));
+				SelectSpotNearPosition(BlockerComponent.getDot(selectedEntities[0], (Str) null));
 			}
 		}
 	}

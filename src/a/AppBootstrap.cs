@@ -50,6 +50,14 @@ namespace a
 				setGamePaused(true);
 		}
 
+		private static bool myCValue = true;
+
+		/// <summary>A switch the level editor turns off when it comes on; nothing in the code reads it.</summary>
+		public static void C(bool value)
+		{
+			myCValue = value;
+		}
+
 		/// <summary>Whether the application is behind other windows (it has lost the focus).</summary>
 		public static void setInBackground(bool isInBackground)
 		{

@@ -57,6 +57,9 @@ namespace e
 			return myView;
 		}
 
+		/// <summary>The showing object under a letter name (twin: getBaseObject).</summary>
+		public BaseObject C() { return getBaseObject(); }
+
 		public float x
 		{
 			get { return myX; }
@@ -141,6 +144,11 @@ namespace e
 			myX = newX;
 			myY = newY;
 			recalcTransform();
+		}
+
+		public void setPosition(float newX, float newY, float newZ)
+		{
+			setPosition(new Vector3(newX, newY, newZ));
 		}
 
 		public void setPosition(Vector3 position)

@@ -62,6 +62,13 @@ namespace UnityEngine
 			return new Vector3((world.x - eye.x) / unitsPerPixel + Screen.width * 0.5f, (world.y - eye.y) / unitsPerPixel + Screen.height * 0.5f, world.z - eye.z);
 		}
 
+		/// <summary>A world point on the screen as a share of its width and height (0..1); z: distance from the camera.</summary>
+		public Vector3 WorldToViewportPoint(Vector3 world)
+		{
+			Vector3 screen = WorldToScreenPoint(world);
+			return new Vector3(screen.x / Screen.width, screen.y / Screen.height, screen.z);
+		}
+
 		public Vector3 ViewportToWorldPoint(Vector3 viewport)
 		{
 			return ScreenToWorldPoint(new Vector3(viewport.x * Screen.width, viewport.y * Screen.height, viewport.z));

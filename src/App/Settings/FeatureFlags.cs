@@ -32,6 +32,57 @@ namespace App.Settings
 			return mySettings.getInt("layersCount", 4);
 		}
 
+		/// <summary>How many entity layers a level has, under a letter name (twin: getLayersCount).</summary>
+		public static int aO() { return getLayersCount(); }
+
+		/// <summary>The animator the level editor lays over the level as its guide (editorGuideAnimator).</summary>
+		public static Str y()
+		{
+			return mySettings.getStr("editorGuideAnimator", Str.create("editorguide"));
+		}
+
+		/// <summary>The picture of the level editor's border (editorBorderTexture).</summary>
+		public static Str W()
+		{
+			return mySettings.getStr("editorBorderTexture", Str.create("editorborder"));
+		}
+
+		/// <summary>The size of one tile of the level editor's border (editorBorderTileSize).</summary>
+		public static float J()
+		{
+			return mySettings.getFloat("editorBorderTileSize", 1f);
+		}
+
+		/// <summary>How wide the level editor's border is (editorBorderWidth).</summary>
+		public static float D()
+		{
+			return mySettings.getFloat("editorBorderWidth", 0.2f);
+		}
+
+		/// <summary>The layout of the window the level editor tells a failed save in (editorInfoWindowPath).</summary>
+		public static Str G()
+		{
+			return mySettings.getStr("editorInfoWindowPath", Str.create("Data/Windows/infoWindow"));
+		}
+
+		/// <summary>How much narrower a small selector is than its object (smallSelectorScaleX).</summary>
+		public static float aE()
+		{
+			return mySettings.getFloat("smallSelectorScaleX", 0.5f);
+		}
+
+		/// <summary>How much lower a small selector is than its object (smallSelectorScaleY).</summary>
+		public static float aF()
+		{
+			return mySettings.getFloat("smallSelectorScaleY", 0.5f);
+		}
+
+		/// <summary>How many bonus levels come between the main and the extra levels (bonusLevelsCount).</summary>
+		public static int R()
+		{
+			return mySettings.getInt("bonusLevelsCount", 0);
+		}
+
 		/// <summary>The two-star time is the three-star time times (1 + this factor).</summary>
 		public static float getTwoStarsTimeFactor()
 		{

@@ -85,6 +85,9 @@ namespace App.Settings
 			localizedCaption = null;
 			localizedTitle = null;
 			myLandingPlace = null;
+			bin = false;
+			ni.manuscript.ManuscriptEngine.allowExecution(true);
+			myIsEditorReloadFlag = false;
 		}
 
 		public static string localizedCaption;
@@ -98,6 +101,52 @@ namespace App.Settings
 		public static EventBus biu
 		{
 			get { return eventBus; }
+		}
+
+		/// <summary>The window manager under a letter name (twin: windowManager).</summary>
+		public static WindowManager bjg
+		{
+			get { return windowManager; }
+		}
+
+		/// <summary>The shortcut manager under a letter name (twin: shortcutManager).</summary>
+		public static ShortcutManager bjm
+		{
+			get { return shortcutManager; }
+		}
+
+		/// <summary>Whether the level editor is on, under a letter name (twin: isEditorMode).</summary>
+		public static bool D() { return isEditorMode(); }
+
+		/// <summary>Turns the level editor on or off (read back by isEditorMode).</summary>
+		public static void A(bool isEditorMode)
+		{
+			myIsEditorMode = isEditorMode;
+		}
+
+		/// <summary>
+		/// A flag the level editor clears before each level it reloads; nothing in the code reads it.
+		/// </summary>
+		public static void a(bool value)
+		{
+			myIsEditorReloadFlag = value;
+		}
+
+		private static bool myIsEditorReloadFlag;
+
+		/// <summary>Keys go to the level editor only while this is false; nothing in the code sets it.</summary>
+		public static bool bin;
+
+		/// <summary>The folder the game may write to: Application.persistentDataPath.</summary>
+		public static string b()
+		{
+			return Application.persistentDataPath;
+		}
+
+		/// <summary>A dot id no dot has yet (the ids of dots read from levels are taken as well).</summary>
+		public static int I()
+		{
+			return LevelEditing.BlockerComponent.takeNextDotId();
 		}
 
 		/// <summary>The window manager under another name (twin: windowManager).</summary>
@@ -177,11 +226,11 @@ namespace App.Settings
 			int elapsed = Mathf.RoundToInt(Time.deltaTime * 1000f);
 			jobScheduler.update(elapsed);
 			jobManager.update(elapsed);
-			if (!a.AppBootstrap.isGamePaused())
+			if (!global::a.AppBootstrap.isGamePaused())
 			{
 				gameplayJobManager.update(elapsed);
 				myLevelTime += elapsed;
-				a.AppBootstrap.gameSeconds += elapsed / 1000f;
+				global::a.AppBootstrap.gameSeconds += elapsed / 1000f;
 			}
 			shortcutManager.update();
 		}
@@ -232,7 +281,7 @@ namespace App.Settings
 
 		public static void debugEnableLogs(bool isEnabled)
 		{
-			a.AppBootstrap.enableLogging(isEnabled);
+			global::a.AppBootstrap.enableLogging(isEnabled);
 		}
 
 		/// <summary>Applies the quality the settings ask for (graphicsQuality, 0 the lowest).</summary>

@@ -24,6 +24,12 @@ namespace App.Settings
 			return new Vector3(position.x, position.y + dy, position.z);
 		}
 
+		/// <summary>The position moved along z by dz.</summary>
+		public static Vector3 B(Vector3 position, float dz)
+		{
+			return new Vector3(position.x, position.y, position.z + dz);
+		}
+
 		/// <summary>Keeps the object in front of the main camera, at the distance, wherever the camera goes.</summary>
 		public static void attachToCamera(Transform transform, float distance)
 		{

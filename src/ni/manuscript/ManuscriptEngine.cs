@@ -15,6 +15,13 @@ namespace ni.manuscript
 		private static readonly HashSet<Str> myDisabledTypes = new HashSet<Str>();
 		private static readonly List<Manuscript> myScripts = new List<Manuscript>();
 		private static readonly Dictionary<Str, List<ActionCallback>> myCompletedDelegates = new Dictionary<Str, List<ActionCallback>>();
+		private static bool myIsExecutionAllowed = true;
+
+		/// <summary>Lets scripts start, or keeps every script waiting (the level editor does so while it is on).</summary>
+		public static void allowExecution(bool isAllowed)
+		{
+			myIsExecutionAllowed = isAllowed;
+		}
 
 		public static void enableScriptsForType(Str scriptType, bool isEnabled)
 		{
@@ -92,9 +99,11 @@ namespace ni.manuscript
 				completed();
 		}
 
-		/// <summary>Starts the scripts waiting whose type is on.</summary>
+		/// <summary>Starts the scripts waiting whose type is on, when scripts may start.</summary>
 		public static void update()
 		{
+			if (!myIsExecutionAllowed)
+				return;
 			foreach (Manuscript script in myScripts.ToArray())
 				if (!script.isStarted() && isEnabledScriptsForType(script.getType()))
 					script.start();

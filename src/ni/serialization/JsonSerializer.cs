@@ -59,6 +59,12 @@ namespace ni.serialization
 			myRoot.setField(key, JSONNode.newValue(value ? "true" : "false", false));
 		}
 
+		/// <summary>Sets the key to the node (a value, an object or an array).</summary>
+		public void add(string key, JSONNode node)
+		{
+			myRoot.setField(key, node);
+		}
+
 		public Array addArray(string key)
 		{
 			JSONNode array = JSONNode.newArray();

@@ -3,7 +3,7 @@ using Synchronization;
 namespace ni.ui
 {
 	/// <summary>
-	/// A window that tells something ("InfoText") and is closed by its "OK_btn"; closing it calls
+	/// A window that tells something ("HeadText" over "InfoText") and is closed by its "OK_btn"; closing it calls
 	/// the closed delegate.
 	/// </summary>
 	public class InfoWindow : UIWindowBaseObject
@@ -16,6 +16,11 @@ namespace ni.ui
 			ni.game.based.ui.NIButton ok = getChildByName<ni.game.based.ui.NIButton>("OK_btn");
 			if (ok != null)
 				ok.addListener(button => hideNow());
+		}
+
+		public void setHeadText(string text)
+		{
+			setText("HeadText", text);
 		}
 
 		public void setInfoText(string text)

@@ -188,10 +188,66 @@ namespace ni.ui
 			myIsInitialized = true;
 		}
 
+		/// <summary>
+		/// Each frame, once the game has started: KeyDownEvent for every key that went down, and
+		/// MouseClickEvent when a mouse button did (the left one, or another).
+		/// </summary>
 		internal void update()
 		{
-			if (myIsInitialized && isAnyClicked())
-				App.Settings.GameContext.eventBus.fireEvent(new ni.utils.messages.MouseClickEvent());
+			if (!myIsInitialized)
+				return;
+			foreach (KeyCode key in myKeys)
+				if (Input.GetKeyDown(key))
+					App.Settings.GameContext.eventBus.fireEvent(new ni.utils.messages.KeyDownEvent(key));
+			if (isAnyClicked() || Input.GetMouseButtonDown(1) || Input.GetMouseButtonDown(2))
+				App.Settings.GameContext.eventBus.fireEvent(new ni.utils.messages.MouseClickEvent(isAnyClicked()));
+		}
+
+		/// <summary>The keyboard's keys (the mouse buttons left out).</summary>
+		private static readonly KeyCode[] myKeys = Array.FindAll((KeyCode[])Enum.GetValues(typeof(KeyCode)), key => key != KeyCode.None && key < KeyCode.Mouse0);
+
+		public bool isAnyControlPressed()
+		{
+			return Input.GetKey(KeyCode.LeftControl) || Input.GetKey(KeyCode.RightControl);
+		}
+
+		public bool isAnyShiftPressed()
+		{
+			return Input.GetKey(KeyCode.LeftShift) || Input.GetKey(KeyCode.RightShift);
+		}
+
+		public bool isAnyAltPressed()
+		{
+			return Input.GetKey(KeyCode.LeftAlt) || Input.GetKey(KeyCode.RightAlt);
+		}
+
+		public bool isKeyPressed(KeyCode key)
+		{
+			return Input.GetKey(key);
+		}
+
+		/// <summary>Whether no collider is under the mouse.</summary>
+		public bool isRaycastHitsEmpty()
+		{
+			return getTopCollision().collider == null;
+		}
+
+		/// <summary>The mouse's point on the screen, in pixels from the bottom left.</summary>
+		public static Vector3 getMousePoint()
+		{
+			return Input.mousePosition;
+		}
+
+		/// <summary>
+		/// Creates a window of the type with no layout and keeps it, without running its onCreated:
+		/// the caller builds it and then calls explicitOnCreated.
+		/// </summary>
+		public T createWindow<T>(WindowType type) where T : UIWindowBaseObject
+		{
+			T window = BaseObject.createObject<T>(null, false);
+			window.name = typeof(T).Name;
+			addWindow(window, type);
+			return window;
 		}
 
 		/// <summary>The open windows, oldest first.</summary>

@@ -63,9 +63,10 @@ namespace rescueteam.ui
 			}
 		}
 
+		/// <summary>Shows or hides the interface; it stays hidden while the level editor is on (the level's own showing comes after the editor's hiding).</summary>
 		public void showUI(bool isShown)
 		{
-			setActive(isShown);
+			setActive(isShown && !GameContext.isEditorMode());
 		}
 
 		public void toggleShowUI()

@@ -57,6 +57,12 @@ namespace ni.animation.mesh
 			myFrame = 0f;
 		}
 
+		/// <summary>Starts the sequence of the index (getSequenceName's order).</summary>
+		public void setSequence(int index, SequenceSwitchType switchType)
+		{
+			setSequence(getSequenceName(index), switchType);
+		}
+
 		public Str getCurrentSequenceName(bool withCamera = false)
 		{
 			return myCurrentSequence;

@@ -66,6 +66,20 @@ namespace ni.game.based
 		{
 		}
 
+		private ni.utils.calc.VariablesList myCalcVars;
+
+		/// <summary>The variables the object's picture is worked out from (null for none); kept.</summary>
+		public void setCalcVars(ni.utils.calc.VariablesList calcVars)
+		{
+			myCalcVars = calcVars;
+		}
+
+		/// <summary>Runs onCreated for an object created without it (built by its caller first).</summary>
+		public void explicitOnCreated()
+		{
+			onCreated();
+		}
+
 		public BaseObject Parent
 		{
 			get { return myParent; }
@@ -201,7 +215,7 @@ namespace ni.game.based
 		}
 
 		/// <summary>Makes the picture clickable: a box collider the size of the picture.</summary>
-		public void addCollider()
+		public virtual void addCollider()
 		{
 			Bounds box = calculateFrameAABB();
 			BoxCollider collider = GetComponent<BoxCollider>() ?? AddComponent<BoxCollider>();

@@ -52,6 +52,14 @@ namespace ni.game.based
 				component.unSerialize(json);
 		}
 
+		/// <summary>A new entity made from the entity's data as a level object (not yet in a layer).</summary>
+		public static GameEntity cloneEntity(GameEntity source)
+		{
+			JsonSerializer json = new JsonSerializer();
+			serialize(source, json);
+			return (GameEntity)EELevelObject.createEntity(json);
+		}
+
 		public static bool isEntityValid(Entity entity)
 		{
 			return entity != null && entity.isAlive();

@@ -87,6 +87,14 @@ namespace ni.game.based
 			base.serialize(serializer);
 		}
 
+		/// <summary>Writes the level (as serialize gives it) to the file at the path, its folders made as needed.</summary>
+		public void save(string path)
+		{
+			JsonSerializer serializer = new JsonSerializer();
+			serialize(serializer);
+			new ni.utils.TextFileWriter(path).a(serializer.serialize());
+		}
+
 		public ni.utils.calc.VariablesList getStartValues()
 		{
 			return myStartValues;

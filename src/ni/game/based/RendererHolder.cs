@@ -24,6 +24,11 @@ namespace ni.game.based
 			rgbt = new Vector4(color.r, color.g, color.b, color.a);
 		}
 
+		public Color getColor()
+		{
+			return new Color(rgbt.x, rgbt.y, rgbt.z, rgbt.w);
+		}
+
 		public void setRGBT(Vector4 value)
 		{
 			rgbt = value;

@@ -28,8 +28,26 @@ namespace ni.game.based
 			return GridgroundLayer;
 		}
 
+		/// <summary>The data the scene was read from.</summary>
+		private JsonSerializer myReadData;
+
+		protected override void _unSerializeImpl(JsonSerializer serializer, bool callOnCreate)
+		{
+			myReadData = serializer;
+			base._unSerializeImpl(serializer, callOnCreate);
+		}
+
+		/// <summary>
+		/// Writes the parts of the data the scene was read from that the scene's own serialize leaves
+		/// out (a level's scripts, properties, dialogs...), so that a scene written is read back whole.
+		/// </summary>
 		public virtual void serialize(JsonSerializer serializer)
 		{
+			if (myReadData == null)
+				return;
+			foreach (string key in myReadData.getKeys())
+				if (serializer.getJSONNode(key) == null)
+					serializer.add(key, myReadData.getJSONNode(key));
 		}
 
 		protected void registerForUpdates()

@@ -1,44 +1,57 @@
 using System;
 using System.Collections.Generic;
+using App.Settings;
 using ni.serialization;
 using ni.utils.str;
+using Synchronization;
 using UnityEngine;
 
 namespace ni.ui.shortcuts
 {
 	/// <summary>
-	/// Named shortcut actions: the code registers what a name does and when it may; the keys that
-	/// run them are data (Config/shortcuts: name to key). Each frame a pressed key runs its action
-	/// when the condition holds; a repeated action runs on every frame the key is held.
+	/// Runs the shortcuts every frame. The code adds shortcuts with their keys, or registers what a
+	/// name does and when it may: the key of a named action is data (Config/shortcuts: name to key
+	/// with its modifiers, such as "Ctrl+PageUp"). A shortcut added under a name already used replaces
+	/// the one there.
 	/// </summary>
 	public class ShortcutManager
 	{
-		private class NamedAction
+		private readonly List<Shortcut> myShortcuts = new List<Shortcut>();
+		private Dictionary<Str, string> myKeys;
+
+		public void addShortcut(Shortcut shortcut)
 		{
-			public Action action;
-			public Func<bool> condition;
-			public bool isRepeated;
+			int index = myShortcuts.FindIndex(existing => existing.myName == shortcut.myName);
+			if (index >= 0)
+				myShortcuts[index] = shortcut;
+			else
+				myShortcuts.Add(shortcut);
 		}
 
-		private readonly Dictionary<Str, NamedAction> myActions = new Dictionary<Str, NamedAction>();
-		private Dictionary<Str, KeyCode> myKeys;
-
-		public void registerShortcutAction(Str name, Action action, Func<bool> condition, bool isRepeated)
+		/// <summary>Binds the action (and its condition, null for none) to the name's key from the data; a name the data lacks has no key.</summary>
+		public void registerShortcutAction(Str name, ActionCallback action, ArrivalCondition condition, bool isRepeated)
 		{
-			myActions[name] = new NamedAction { action = action, condition = condition, isRepeated = isRepeated };
+			string binding;
+			if (!keys.TryGetValue(name, out binding))
+				return;
+			string[] parts = binding.Split('+');
+			List<string> modifiers = new List<string>(parts);
+			modifiers.RemoveAt(parts.Length - 1);
+			KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), parts[parts.Length - 1].Trim());
+			addShortcut(new Shortcut(key, name, modifiers.Exists(m => m.Trim() == "Ctrl"), modifiers.Exists(m => m.Trim() == "Alt"), modifiers.Exists(m => m.Trim() == "Shift"), action, condition, isRepeated));
 		}
 
-		private Dictionary<Str, KeyCode> keys
+		private Dictionary<Str, string> keys
 		{
 			get
 			{
 				if (myKeys == null)
 				{
-					myKeys = new Dictionary<Str, KeyCode>();
+					myKeys = new Dictionary<Str, string>();
 					JsonSerializer bindings = JsonSerializer.createFromTextFile(Str.create("Config/shortcuts"), false);
 					if (bindings != null)
 						foreach (string name in bindings.getKeys())
-							myKeys[Str.create(name)] = (KeyCode)Enum.Parse(typeof(KeyCode), bindings.getString(name, "None"));
+							myKeys[Str.create(name)] = bindings.getString(name, "None");
 				}
 				return myKeys;
 			}
@@ -46,15 +59,8 @@ namespace ni.ui.shortcuts
 
 		public void update()
 		{
-			foreach (KeyValuePair<Str, KeyCode> binding in keys)
-			{
-				NamedAction named;
-				if (!myActions.TryGetValue(binding.Key, out named))
-					continue;
-				bool pressed = named.isRepeated ? Input.GetKey(binding.Value) : Input.GetKeyDown(binding.Value);
-				if (pressed && named.condition())
-					named.action();
-			}
+			foreach (Shortcut shortcut in myShortcuts.ToArray())
+				shortcut.update(GameContext.windowManager);
 		}
 	}
 }

@@ -16,5 +16,11 @@ namespace ni.utils.str
 			int seconds = milliseconds / 1000;
 			return (seconds / 60).ToString(CultureInfo.InvariantCulture) + ":" + (seconds % 60).ToString("00", CultureInfo.InvariantCulture);
 		}
+
+		/// <summary>The number with leading zeros up to the digits: 7 with 3 gives "007".</summary>
+		public static string intToStrWithLeadingZeros(int value, int digits)
+		{
+			return value.ToString(CultureInfo.InvariantCulture).PadLeft(digits, '0');
+		}
 	}
 }

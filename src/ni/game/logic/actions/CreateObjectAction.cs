@@ -19,6 +19,8 @@ namespace ni.game.logic.actions
 	{
 		private Str myRole;
 		private Str myDot = SystemStrings.str_spawn_item;
+		private bool myCopyFlip;
+		private float myZOffset;
 
 		public CreateObjectAction()
 		{
@@ -40,6 +42,33 @@ namespace ni.game.logic.actions
 			base.loadFromJson(actionJson);
 			myRole = actionJson.getStr("role", null);
 			myDot = actionJson.getStr("dot", SystemStrings.str_spawn_item);
+			myCopyFlip = actionJson.getBool("copyFlip", false);
+			myZOffset = actionJson.getFloat("zOffset", 0f);
+		}
+
+		/// <summary>Whether the made object is flipped as the entity it is made at ("copyFlip").</summary>
+		public bool getCopyFlip()
+		{
+			return myCopyFlip;
+		}
+
+		/// <summary>How far in front of the entity the made object is drawn ("zOffset").</summary>
+		public float getZOffset()
+		{
+			return myZOffset;
+		}
+
+		/// <summary>A new entity of the object the action makes, bound to its object's features (with the action's role) when asked.</summary>
+		public GameEntity createNewEntity(bool isBound)
+		{
+			GameEntity created = EELevelObject.createEntityForAnimator(myObjName);
+			if (isBound)
+			{
+				GameContext.entityManager.bindEntity(created);
+				if (!Str.isNullOrEmpty(myRole))
+					((EntityRegistry)created.add(EntityRegistry.TypeId)).setRole(myRole);
+			}
+			return created;
 		}
 
 		public Str getDot()

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace f
+{
+	/// <summary>
+	/// Hears where the spot of a dot is being dragged (its world position).
+	/// </summary>
+	public interface IDotSpotListener
+	{
+		void A(Vector3 position);
+	}
+}
