@@ -479,12 +479,12 @@ namespace Program.Tests
 		[Fact]
 		public void NextAndPreviousLevelOpenInTheEditor()
 		{
-			enter(5);
+			enter(8);
 			reload(LevelEditor.OpenNextLevel);
 			Assert.Equal(1, level.getLevelNum());
 			Assert.True(GameContext.isEditorMode());
 			reload(LevelEditor.OpenPreviousLevel);
-			Assert.Equal(5, level.getLevelNum());
+			Assert.Equal(8, level.getLevelNum());
 			Assert.True(editor.HudWindow.isActive());
 		}
 	}
