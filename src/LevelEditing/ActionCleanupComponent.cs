@@ -18,6 +18,9 @@ namespace LevelEditing
 		public static readonly int drj = TypeId;
 
 		public GameObjectDescriptor myGameObjectDescriptor;
+
+		/// <summary>The descriptor the entity is bound to (twin: myGameObjectDescriptor).</summary>
+		public GameObjectDescriptor myDescriptor { get { return myGameObjectDescriptor; } }
 		private readonly Dictionary<FeatureBase, List<ActionCallback>> myCleanups = new Dictionary<FeatureBase, List<ActionCallback>>();
 
 		public void addForCleanup(FeatureBase feature, ActionCallback cleanup)

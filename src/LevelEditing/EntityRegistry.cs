@@ -88,6 +88,13 @@ namespace LevelEditing
 			return myEntities.FindAll(entity => entity.isAlive() && entity.getComponent<InteractionComponent>(InteractionComponent.TypeId).getName() == name);
 		}
 
+		/// <summary>The first living entity of the object name, or null.</summary>
+		public static GameEntity findByName(Str name)
+		{
+			List<GameEntity> entities = getEntitiesWithName(name);
+			return entities.Count > 0 ? entities[0] : null;
+		}
+
 		public static List<GameEntity> entitiesForLabel(Str label)
 		{
 			return myEntities.FindAll(entity => entity.isAlive() && registryOf(entity).myLabels.Contains(label));

@@ -127,9 +127,13 @@ namespace a
 			return this;
 		}
 
-		public GameEntity E()
+		/// <summary>The entity as the game's entity.</summary>
+		public GameEntity getEntity()
 		{
 			return (GameEntity)this;
 		}
+
+		/// <summary>The entity as the game's entity (twin: getEntity).</summary>
+		public GameEntity E() { return getEntity(); }
 	}
 }

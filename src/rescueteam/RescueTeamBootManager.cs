@@ -349,6 +349,11 @@ namespace rescueteam
 			// Quality level 0 is forced, and the second argument also applies the expensive
 			// changes.
 			QualitySettings.SetQualityLevel(0, true);
+			// The level info popup is made once, before any level loads (a loaded level turns it
+			// on), and kept hidden over every screen until hovering shows it.
+			ui.RescueTeamLevelInfoPopup levelInfoPopup = BaseObject.createObject<ui.RescueTeamLevelInfoPopup>();
+			levelInfoPopup.hideNow();
+			GameContext.addObjectAfterPause(levelInfoPopup);
 		}
 		
 		

@@ -450,6 +450,15 @@ namespace rescueteam
 			var workerVar = GameContext.variableManager.getVariable( SystemStrings.str_worker );
 			// The worker pool starts with the worker variable's value, truncated to int.
 			UnitWorkQueue.registerWorkersAmount( SystemStrings.str_worker, (int) workerVar.getValue() );
+			// Over each base of the workers, their heads show how many wait in it, as they leave and come back.
+			foreach ( var workerBase in UnitWorkQueue.getWorkerBases( SystemStrings.str_worker ) ?? new List<WorkerBaseFeature>() )
+			{
+				var baseView = workerBase.myWorkerBaseEntity.getC< TransformDataComponent2 >( TransformDataComponent2.TypeId ).getBaseObject();
+				var workerIcons = WorkerIconsTooltip.create();
+				workerIcons.transform.position = baseView.transform.position + new Vector3( 0, baseView.calculateFrameAABB().max.y, -1 );
+				workerIcons.setIconsCount( UnitWorkQueue.getWorkersAtBaseCount( SystemStrings.str_worker ) );
+				listenEvents<WorkersAmountAtBaseChangedEvent>( evt => { if ( evt.myRole == SystemStrings.str_worker ) workerIcons.setIconsCount( evt.myAmount ); } );
+			}
 			
 			listenEvents<BoosterEvent>((evt) => 
 			{

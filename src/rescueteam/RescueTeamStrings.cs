@@ -8,6 +8,8 @@ namespace rescueteam
 	public static class RescueTeamStrings
 	{
 		public static readonly Str str_arrivedActorsCount = Str.create("arrivedActorsCount");
+		/// <summary>The animator of a worker's head over its base.</summary>
+		public static readonly Str str_baseheadicon = Str.create("baseheadicon");
 		public static readonly Str str_boat = Str.create("boat");
 		public static readonly Str str_bone = Str.create("bone");
 		public static readonly Str str_boneProduction = Str.create("boneProduction");

@@ -247,6 +247,12 @@ namespace App.Settings
 			return FeatureFlags.settings.getBool("tacticalMapMode", false);
 		}
 
+		/// <summary>Whether the game runs in locked-workers mode (the setting lockedWorkersMode): the workers a work can have are all the role's workers less the busy ones, not the free ones.</summary>
+		public static bool IsLockedWorkersMode()
+		{
+			return FeatureFlags.settings.getBool("lockedWorkersMode", false);
+		}
+
 		/// <summary>Whether a recorded game is being replayed (replaySession); a replay saves nothing.</summary>
 		public static bool isReplaySession()
 		{

@@ -31,6 +31,19 @@ namespace ni.camera
 			return Camera.main.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height));
 		}
 
+		/// <summary>The world point at the screen's top left corner.</summary>
+		public static Vector3 getLeftTopPoint()
+		{
+			return Camera.main.ScreenToWorldPoint(new Vector3(0f, Screen.height));
+		}
+
+		/// <summary>The y of the main camera's top edge in the world.</summary>
+		public static float getMaxY()
+		{
+			Camera camera = Camera.main;
+			return camera.transform.position.y + camera.orthographicSize;
+		}
+
 		/// <summary>The world point at the screen's bottom left corner.</summary>
 		public static Vector3 getLeftBottomPoint()
 		{

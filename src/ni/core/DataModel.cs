@@ -79,6 +79,16 @@ namespace ni.core
 			return -1;
 		}
 
+		/// <summary>The resources in the order they are shown in ("resourceOrder").</summary>
+		public Str[] getResourcesOrder()
+		{
+			JsonSerializer.Array order = myData.getArray("resourceOrder");
+			Str[] names = new Str[order == null ? 0 : order.size()];
+			for (int i = 0; i < names.Length; i++)
+				names[i] = Str.create(order.getValue(i));
+			return names;
+		}
+
 		/// <summary>The level's strings, or null for a level the model lacks.</summary>
 		public KeyedMap<Str, Str> getLevelStrings(int levelNumber)
 		{

@@ -72,11 +72,6 @@ namespace ni.ui
 				handler();
 		}
 
-		public bool isActive()
-		{
-			return gameObject.activeSelf;
-		}
-
 		public void addOnBeforeHideDelegate(HookHandler handler)
 		{
 			myBeforeHideDelegates.Add(handler);

@@ -46,6 +46,14 @@ namespace ni.ui
 			return window;
 		}
 
+		/// <summary>Creates a control of the type under the name, not yet set up: loading its layout sets it up.</summary>
+		public T createAsControl<T>(string name) where T : BaseObject
+		{
+			T control = BaseObject.createObject<T>(null, false);
+			control.name = name;
+			return control;
+		}
+
 		/// <summary>Creates the window for the path, loads its layout (unless its fabric says not to) and shows it.</summary>
 		public T openWindow<T>(Str path, WindowType type) where T : UIWindowBaseObject
 		{

@@ -14,8 +14,8 @@ using ni.ui.alignment;
 using ni.ui.controls;
 using ni.ui.tooltips.InfoPopups;
 using ni.utils.calc;
-using ni.utils.EntityComponents.data;
-using ni.utils.EntityFramework;
+using ni.game.based.messages;
+using rescueteam.logic.actions;
 using ni.utils.math;
 using ni.utils.str;
 using UnityEngine;
@@ -131,9 +131,9 @@ namespace rescueteam.ui {
 			listenEvents<LevelLoadedEvent>(
 					delegate(LevelLoadedEvent evt) {
 						// The popup is disabled and events are ignored in editor mode.
-						enablePopup(!GameContext.IsEditorMode());
+						enablePopup(!GameContext.isEditorMode());
 						cleanUp();
-						myListenEvents = !GameContext.IsEditorMode();
+						myListenEvents = !GameContext.isEditorMode();
 					}
 			);
 
@@ -147,10 +147,10 @@ namespace rescueteam.ui {
 			listenEvents<EntityHoverEnterEvent>(
 					delegate(EntityHoverEnterEvent evt) {
 						if (myListenEvents && evt.entity != null) {
-							InteractionComponent interactionComponent = evt.entity.get<InteractionComponent>(InteractionComponent.TypeId);
+							InteractionComponent interactionComponent = evt.entity.getComponent<InteractionComponent>(InteractionComponent.TypeId);
 							// Spots, entities already marked in the work queue, and those under
 							// construction get no popup.
-							if (interactionComponent != null && interactionComponent.getFlag() != SystemStrings.str_spot &&
+							if (interactionComponent != null && interactionComponent.getName() != SystemStrings.str_spot &&
 							    !UnitWorkQueue.isEntityMarked(evt.entity) &&
 							    !EntityUtils.isUnderConstruction(evt.entity)) {
 								// попап показывается только если уже все сделано, с какими ресурсами обьет будет взаимодействовать
@@ -189,7 +189,7 @@ namespace rescueteam.ui {
 
 			listenEvents<EntityHoverEvent>(
 					delegate(EntityHoverEvent evt) {
-						if (myListenEvents && myLastEntity == evt.entity) {
+						if (myListenEvents && myLastEntity == evt.target) {
 							hidePopup(true);
 						}
 					}
@@ -205,8 +205,8 @@ namespace rescueteam.ui {
 
 			listenEvents<PopupToggleEvent>(
 					delegate(PopupToggleEvent evt) {
-						enablePopup(!AppBootstrap.IsPopupBlocked());
-						if (AppBootstrap.IsPopupBlocked()) {
+						enablePopup(!AppBootstrap.isGamePaused());
+						if (AppBootstrap.isGamePaused()) {
 							hidePopup(true);
 						}
 					}
@@ -227,9 +227,9 @@ namespace rescueteam.ui {
 					}
 			);
 
-			CalcVarBase tutorialVar = GameContext.Variables.getVariable(SystemStrings.str_IsTutorialActive);
+			CalcVarBase tutorialVar = GameContext.logicManager.getVariable(SystemStrings.str_IsTutorialActive);
 			ulong tutorialVarListenerId = tutorialVar.addValueListener(
-					delegate (CalcVarBase calcVar, float oldValue, float newValue) {
+					delegate (CalcVarBase calcVar, object oldValue, object newValue) {
 						// Showing is allowed only while the tutorial variable is zero or below.
 						myIsShowEnabled = TypeConvert.asFloat(newValue) <= 0;
 					}
@@ -430,12 +430,12 @@ namespace rescueteam.ui {
 
 		public void requeueUpdate() {
 			if (myFunctionJobTryUpdate != null) {
-				GameContext.JobScheduler.Cancel(myFunctionJobTryUpdate);
+				GameContext.jobScheduler.cancel(myFunctionJobTryUpdate);
 				myFunctionJobTryUpdate = null;
 			}
 			// Waits 100 before updating, and any earlier pending request is cancelled first, so a
 			// burst of clicks gives a single refresh.
-			myFunctionJobTryUpdate = GameContext.JobScheduler.Schedule(100, delegate {
+			myFunctionJobTryUpdate = GameContext.jobScheduler.schedule(100, delegate {
 				if (isActive()) {
 					// While the popup timing has updates locked, the job returns without
 					// cancelling itself, so it stays scheduled and tries again.
@@ -444,7 +444,7 @@ namespace rescueteam.ui {
 
 					updatePopupInfo();
 				}
-				GameContext.JobScheduler.Cancel(myFunctionJobTryUpdate);
+				GameContext.jobScheduler.cancel(myFunctionJobTryUpdate);
 				myFunctionJobTryUpdate = null;
 			}, "123", true, 0);
 		}
@@ -478,9 +478,9 @@ namespace rescueteam.ui {
 
 			Vector3 lastEntityPosition = getLastEntityPosition();
 
-			TransformDataComponent2 entityViewComponent = myLastEntity.get<TransformDataComponent2>(TransformDataComponent2.TypeId);
+			TransformDataComponent2 entityViewComponent = myLastEntity.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId);
 			if (entityViewComponent != null) {
-				float objectHalfHeight = entityViewComponent.getView().calculateFrameAABB().extents.y;
+				float objectHalfHeight = entityViewComponent.getBaseObject().calculateFrameAABB().extents.y;
 				float y;
 				// If the top of the object is within 0.4 world units of the camera's top edge, the
 				// popup goes below the object instead of above it, so it stays on screen.
@@ -494,8 +494,10 @@ namespace rescueteam.ui {
 
 				// X is shifted left by half the popup width so the popup is centred on the entity,
 				// then clamped to the visible area.
+				// Mended: the centre is clamped, as clampX bounds a centre; clamping the left edge let
+				// the popup overrun the screen's right edge by half its width.
 				transform.position = new Vector3(
-						clampX(lastEntityPosition.x - getAlignmentHolder().getWidthCalcVar().asFloat() / 2), 
+						clampX(lastEntityPosition.x) - getAlignmentHolder().getWidthCalcVar().asFloat() / 2, 
 						clampY(y),
 						transform.position.z
 				);
@@ -509,7 +511,7 @@ namespace rescueteam.ui {
 			bool isNoEnoughResources = false;
 			bool isNoEnoughMen = false;
 
-			ActionCleanupComponent UnitWorkComponent = myLastEntity.get<ActionCleanupComponent>(ActionCleanupComponent.TypeId);
+			ActionCleanupComponent UnitWorkComponent = myLastEntity.getComponent<ActionCleanupComponent>(ActionCleanupComponent.TypeId);
 			if (UnitWorkComponent != null) {
 				ActorWorkFeature actorWorkFeature = (ActorWorkFeature)UnitWorkComponent.myDescriptor.getFeature(SystemStrings.str_actorWork);
 				if (actorWorkFeature != null) {
@@ -517,7 +519,7 @@ namespace rescueteam.ui {
 					for (int i = 0; i < costList.Count; i++) {
 						// A resource counts as short when the player's variable of the same name
 						// is below the cost; one short resource is enough to stop the check.
-						if (TypeConvert.asFloat(GameContext.Variables.getVariable(costList[i].getName()).getValue()) < TypeConvert.asFloat(costList[i].getValue())) {
+						if (TypeConvert.asFloat(GameContext.logicManager.getVariable(costList[i].getName()).getValue()) < TypeConvert.asFloat(costList[i].getValue())) {
 							isNoEnoughResources = true;
 							break;
 						}
@@ -577,7 +579,7 @@ namespace rescueteam.ui {
 		private void updateInformation() {
 			int lineNumber = 0;
 
-			ActionCleanupComponent state = myLastEntity.get<ActionCleanupComponent>(ActionCleanupComponent.TypeId);
+			ActionCleanupComponent state = myLastEntity.getComponent<ActionCleanupComponent>(ActionCleanupComponent.TypeId);
 			if (state != null) {
 				ActorWorkFeature actorWorkFeature = state.myDescriptor.getFeature(SystemStrings.str_actorWork) as ActorWorkFeature;
 
@@ -684,7 +686,7 @@ namespace rescueteam.ui {
 								// its role is not already highlighted.
 								if (UnitWorkQueue.getTotalWorkersCount(actorRole) < 1) {
 									GameEntity entity = (GameEntity)EntityRegistry.findByName(actorRole);
-									if (entity != null && entity.get<MeshAnimatorComponent>(MeshAnimatorComponent.TypeId).getView().isActive() &&
+									if (entity != null && entity.getComponent<MeshAnimatorComponent>(MeshAnimatorComponent.TypeId).getMeshAnimator().isActive() &&
 										_selectedObjectsRolesList.Contains(EntityUtils.getRole(entity)) == false) {
 										ObjectSelector.addObjectSelector(SetSelectorByObjName.str_SetSelectorByObjName,
 											entity, SetSelectorByObjName.str_BlueSelector);
@@ -707,10 +709,10 @@ namespace rescueteam.ui {
 				// A description text stored on the entity's work state takes priority over the
 				// feature's default description.
 				if (actorWorkFeature != null) {
-					WorkState workState = myLastEntity.get<WorkState>(WorkState.TypeId);
+					WorkState workState = myLastEntity.getComponent<WorkState>(WorkState.TypeId);
 					if (workState != null &&
-					    workState.values.getValue(SystemStrings.str_descriptionText) != null) {
-						myDescription = ((Str)workState.values.getValue(SystemStrings.str_descriptionText)).String;
+					    workState.values.get(SystemStrings.str_descriptionText) != null) {
+						myDescription = ((Str)workState.values.get(SystemStrings.str_descriptionText)).String;
 					}
 					else {
 						myDescription = actorWorkFeature.getDescription();
@@ -766,7 +768,7 @@ namespace rescueteam.ui {
 							if (!string.IsNullOrEmpty(state.myDescriptor.getObjName())) {
 								descriptorName += "$" + state.myDescriptor.getObjName();
 							}
-							GameObjectDescriptor afterProductionGameObjectDescriptor = GameContext.Descriptors.getGameObjectDescriptor(Str.create(descriptorName));
+							GameObjectDescriptor afterProductionGameObjectDescriptor = GameContext.entityManager.getGameObjectDescriptor(Str.create(descriptorName));
 							if (afterProductionGameObjectDescriptor != null && fillLineProductionInfo(lineNumber, afterProductionGameObjectDescriptor, "%WILL_PROVIDE%")) {
 								lineNumber++;
 							}
@@ -826,7 +828,7 @@ namespace rescueteam.ui {
 				CalcVarBase varBase = costList[i];
 				Str varName = varBase.getName();
 				float needAmount = TypeConvert.asFloat(varBase.getValue());
-				float haveAmount = TypeConvert.asFloat(GameContext.Variables.getVariable(varName).getValue());
+				float haveAmount = TypeConvert.asFloat(GameContext.logicManager.getVariable(varName).getValue());
 				if (haveAmount < needAmount) {
 					notEnoughResources.Add(new CalcVarFloat(varName, needAmount - haveAmount));
 				}
@@ -840,7 +842,7 @@ namespace rescueteam.ui {
 		/// fixed.
 		/// </summary>
 		private static void sortLineItem(List<LineItem> lineItemList) {
-			Str[] resourcesOrder = GameContext.GetLoader().getGameDataModel().getResourcesOrder();
+			Str[] resourcesOrder = GameContext.getGame().getGameDataModel().getResourcesOrder();
 			for (int i = 0; i < lineItemList.Count; i++) {
 				Str iconName = lineItemList[i].getIcon();
 				int order = System.Array.IndexOf(resourcesOrder, iconName);
@@ -882,7 +884,7 @@ namespace rescueteam.ui {
 			for (int i = 0; i < costList.Count; i++) {
 				CalcVarBase resource = costList[i];
 				float amount = TypeConvert.asFloat(resource.getValue());
-				float playerVariableValue = TypeConvert.asFloat(GameContext.Variables.getVariable(resource.getName()).getValue());
+				float playerVariableValue = TypeConvert.asFloat(GameContext.logicManager.getVariable(resource.getName()).getValue());
 				if (playerVariableValue < amount) {
 					lineItemList.Add(new LineItem(resource.getName(), amount.ToString(), str_Red));
 				} else {
@@ -952,7 +954,7 @@ namespace rescueteam.ui {
 
 			line.addIcon(firstResource);
 
-			string text = GameContext.Localization.Translate(str_timeWordLocale);
+			string text = GameContext.localization.getStr(str_timeWordLocale);
 
 			string amountStr;
 			// Example with both: "5 (10 seconds) + 2 (30 seconds)", where times are the feature
@@ -1000,14 +1002,14 @@ namespace rescueteam.ui {
 					// Only create actions that spawn items or food count; the first such action
 					// decides the result, and any missing step in its chain ends the search.
 					if (createAction.getDot() == SystemStrings.str_spawn_item || createAction.getDot() == SystemStrings.str_spawn_food) {
-						Str actorName = GameContext.Descriptors.getDescriptor(createAction.getRole()).getName();
+						Str actorName = GameContext.entityManager.getDescriptor(createAction.getRole()).getName();
 						Str sequence = createAction.getSequence();
 						if (Str.isNullOrEmpty(sequence)) {
 							// Falls back to the work0 sequence when the create action names none.
 							sequence = SystemStrings.str_work0;
 						}
 
-						GameObjectDescriptor actorDescriptor = GameContext.Descriptors.getGameObjectDescriptor(actorName, sequence, createAction.getObjName());
+						GameObjectDescriptor actorDescriptor = GameContext.entityManager.getGameObjectDescriptor(actorName, sequence, createAction.getObjName());
 						if (actorDescriptor == null) {
 							break;
 						}
@@ -1043,7 +1045,7 @@ namespace rescueteam.ui {
 		/// visibility off.
 		/// </summary>
 		public bool popupMustBeHidden(GameEntity entity) {
-			ActionCleanupComponent workStateViewComponent = entity.get<ActionCleanupComponent>(ActionCleanupComponent.TypeId);
+			ActionCleanupComponent workStateViewComponent = entity.getComponent<ActionCleanupComponent>(ActionCleanupComponent.TypeId);
 			if (workStateViewComponent != null) {
 				ActorWorkFeature actorWorkFeature = workStateViewComponent.myDescriptor.getFeature(SystemStrings.str_actorWork) as ActorWorkFeature;
 				if (actorWorkFeature != null && actorWorkFeature.isPopupVisible() == false) {
@@ -1109,7 +1111,7 @@ namespace rescueteam.ui {
 			// a quick hover-leave never builds content.
 			myPopupTiming.queueShowPopup(
 					delegate {
-						myUpdateInfoPopupJob = GameContext.TimedJobScheduler.Schedule(
+						myUpdateInfoPopupJob = GameContext.jobScheduler.schedule(
 							levelInfoPopupUpdateTime,
 							infoPopupUpdater,
 							"UpdateInfoPopupJob",
@@ -1131,7 +1133,7 @@ namespace rescueteam.ui {
 
 		private void cancelUpdateDataJobs() {
 			if (myUpdateInfoPopupJob != null) {
-				GameContext.TimedJobScheduler.Cancel(myUpdateInfoPopupJob);
+				GameContext.jobScheduler.cancel(myUpdateInfoPopupJob);
 				myUpdateInfoPopupJob = null;
 			}
 		}
@@ -1166,9 +1168,9 @@ namespace rescueteam.ui {
 			if (myLastEntityPosition != new Vector3()) {
 				return myLastEntityPosition;
 			}
-			TransformDataComponent2 viewComponent = myLastEntity.get<TransformDataComponent2>(TransformDataComponent2.TypeId);
+			TransformDataComponent2 viewComponent = myLastEntity.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId);
 			if (viewComponent != null) {
-				return viewComponent.getView().transform.position;
+				return viewComponent.getBaseObject().transform.position;
 			}
 			return Vector3.zero;
 		}

@@ -23,7 +23,7 @@ namespace rescueteam.ui
     /// Tooltip showing one head icon per worker. The icons are pooled and laid out 0.24 apart in x,
     /// with each one 0.001 further forward in z.
     /// </summary>
-    public class WorkerIconsTooltip : UIWindowBase
+    public class WorkerIconsTooltip : UIWindowBaseObject
     {
         List<MeshAnimatorObject> myIcons = new List<MeshAnimatorObject>();
 
@@ -144,7 +144,7 @@ namespace rescueteam.ui
         /// </summary>
         public static WorkerIconsTooltip create()
         {
-            WorkerIconsTooltip workerIconsTooltip = GameContext.windowsManager.createAsControl<WorkerIconsTooltip>("WorkerIconsTooltip");
+            WorkerIconsTooltip workerIconsTooltip = GameContext.windowManager.createAsControl<WorkerIconsTooltip>("WorkerIconsTooltip");
             workerIconsTooltip.loadFromFile(strWorkerIconsTooltipPath);
             GameContext.addToCurrentLevel(workerIconsTooltip);
             return workerIconsTooltip;

@@ -25,7 +25,6 @@ namespace ni.animation.mesh
 		private readonly List<ActionCallback> myLBClickListeners = new List<ActionCallback>();
 		private readonly Dictionary<Str, int> myOutLengths = new Dictionary<Str, int>();
 		private readonly Dictionary<Str, int> mySequenceFps = new Dictionary<Str, int>();
-		private Color myGizmoColor;
 
 		/// <summary>Takes the animator's data and starts its default sequence.</summary>
 		public void setInfo(AnimationTimings info)
@@ -198,12 +197,6 @@ namespace ni.animation.mesh
 		public void setOutSequenceLength(Str sequenceName, int frames)
 		{
 			myOutLengths[sequenceName] = frames;
-		}
-
-		/// <summary>The colour the animator's outline is drawn in when gizmos are shown; nothing is drawn here.</summary>
-		public void drawGizmos(Color color)
-		{
-			myGizmoColor = color;
 		}
 
 		public bool isActive()

@@ -37,6 +37,7 @@ namespace ni.game.based
 		private ActionCallback myRBClickListener;
 		private ActionCallback myLBClickListener;
 		private Vector2 myPlaneSize = Vector2.one;
+		private Color myGizmoColor;
 
 		public readonly RendererHolder rendererHolder = new RendererHolder();
 
@@ -349,6 +350,18 @@ namespace ni.game.based
 
 		protected virtual void onSetActive(bool isActive)
 		{
+		}
+
+		/// <summary>Whether the object itself is switched on (its parents may still be off).</summary>
+		public bool isActive()
+		{
+			return gameObject.activeSelf;
+		}
+
+		/// <summary>The colour the object's outline is drawn in when gizmos are shown; nothing is drawn here.</summary>
+		public void drawGizmos(Color color)
+		{
+			myGizmoColor = color;
 		}
 
 		public bool isAlive()

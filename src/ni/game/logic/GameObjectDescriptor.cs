@@ -8,13 +8,15 @@ namespace ni.game.logic
 	/// <summary>
 	/// What an object of a name is in the game: its role (and kind of role), the roles of the bases
 	/// it works from, whether it blocks the spots under its blocker dots or walks without spots, and
-	/// its features, made by FeatureFabric from the object's data.
+	/// its features, made by FeatureFabric from the object's data. A variant of an object for a
+	/// sequence (and an object name) is the object "name#sequence" (or "name#sequence$objName").
 	/// </summary>
 	public class GameObjectDescriptor
 	{
 		private readonly Str myName;
 		private readonly Str myRole;
 		private readonly Str myRoleType;
+		private readonly string myObjName;
 		private readonly bool myIsSpotBlocker;
 		private readonly bool myIsIgnoreSpots;
 		private readonly List<Str> myBaseRoles = new List<Str>();
@@ -25,6 +27,7 @@ namespace ni.game.logic
 			myName = name;
 			myRole = data.getStr("role", name);
 			myRoleType = data.getStr("roleType", myRole);
+			myObjName = data.getString("objName", null);
 			myIsSpotBlocker = data.getBool("spotBlocker", false);
 			myIsIgnoreSpots = data.getBool("ignoreSpots", false);
 			JsonSerializer.Array baseRoles = data.getArray("baseRole");
@@ -43,6 +46,12 @@ namespace ni.game.logic
 		public Str getRole()
 		{
 			return myRole;
+		}
+
+		/// <summary>The object the descriptor is a variant for ("objName"), or null.</summary>
+		public string getObjName()
+		{
+			return myObjName;
 		}
 
 		public Str getRoleType()

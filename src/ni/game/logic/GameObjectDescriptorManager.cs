@@ -56,6 +56,13 @@ namespace ni.game.logic
 			return objectName != null && myDescriptors.TryGetValue(objectName, out descriptor) ? descriptor : null;
 		}
 
+		/// <summary>The descriptor of the object's variant for the sequence and the object name (when given): "name#sequence$objName"; or null.</summary>
+		public GameObjectDescriptor getGameObjectDescriptor(Str objectName, Str sequence, Str objName)
+		{
+			string variant = objectName + "#" + sequence + (Str.isNullOrEmpty(objName) ? "" : "$" + objName);
+			return getGameObjectDescriptor(Str.create(variant));
+		}
+
 		/// <summary>The descriptor the entity is bound to, or null.</summary>
 		public GameObjectDescriptor getGameObjectDescriptor(Behaviours.GameEntity entity)
 		{

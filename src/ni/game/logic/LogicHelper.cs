@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using App.Settings;
 using ni.animation.mesh;
 using ni.game.based;
@@ -49,6 +50,12 @@ namespace ni.game.logic
 		public static Str getIconName(Str name)
 		{
 			return Str.create("sourcesico" + name);
+		}
+
+		/// <summary>The main resources: those the game shows in its resource order (the data model's "resourceOrder").</summary>
+		public static List<Str> getMainResourcesNames()
+		{
+			return new List<Str>(GameContext.getGame().getGameDataModel().getResourcesOrder());
 		}
 
 		/// <summary>Gives the pictures of the window (over darkened objects) back their colour.</summary>

@@ -43,6 +43,12 @@ namespace ni.utils.calc
 				listener(this, oldValue, newValue);
 		}
 
+		/// <summary>The value as a number.</summary>
+		public float asFloat()
+		{
+			return ni.utils.math.TypeConvert.asFloat(getValue());
+		}
+
 		public void inc(float amount)
 		{
 			setValue(ni.utils.math.TypeConvert.asFloat(getValue()) + amount);

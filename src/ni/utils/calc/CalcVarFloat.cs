@@ -19,6 +19,11 @@ namespace ni.utils.calc
 			myDescription = description;
 		}
 
+		/// <summary>A number variable whose default is 0.</summary>
+		public CalcVarFloat(Str name, float value) : this(name, value, 0f, string.Empty)
+		{
+		}
+
 		public override object getValue()
 		{
 			return myValue;

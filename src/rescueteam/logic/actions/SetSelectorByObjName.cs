@@ -24,6 +24,9 @@ namespace rescueteam.logic.actions
 		/// <summary>The kind of selector the action shows.</summary>
 		public static readonly Str str_SetSelectorByObjName = Str.create("SetSelectorByObjName");
 
+		/// <summary>The selector's sequence that points to where a missing resource comes from.</summary>
+		public static readonly Str str_BlueSelector = Str.create("BlueSelector");
+
 		private Str mySequence;
 		private Str myDescription;
 
@@ -48,6 +51,32 @@ namespace rescueteam.logic.actions
 					select(target);
 			}
 			complete();
+		}
+
+		/// <summary>Shows the selector, playing the sequence, under each entity of the role.</summary>
+		public static void addSelectorsToEntitiesWithRole(Str role, Str sequence)
+		{
+			foreach (GameEntity target in EntityRegistry.getEntitiesWithRole(role))
+				ObjectSelector.addObjectSelector(str_SetSelectorByObjName, target, sequence);
+		}
+
+		/// <summary>Shows the selector, playing the sequence, under each entity of the object name.</summary>
+		public static void addSelectorsToEntitiesWithName(Str name, Str sequence)
+		{
+			foreach (GameEntity target in EntityRegistry.getEntitiesWithName(name))
+				ObjectSelector.addObjectSelector(str_SetSelectorByObjName, target, sequence);
+		}
+
+		public static void removeSelectorsFromEntitiesWithRole(Str role)
+		{
+			foreach (GameEntity target in EntityRegistry.getEntitiesWithRole(role))
+				ObjectSelector.removeObjectSelector(str_SetSelectorByObjName, target);
+		}
+
+		public static void removeSelectorsFromEntitiesWithName(Str name)
+		{
+			foreach (GameEntity target in EntityRegistry.getEntitiesWithName(name))
+				ObjectSelector.removeObjectSelector(str_SetSelectorByObjName, target);
 		}
 
 		private void select(GameEntity target)

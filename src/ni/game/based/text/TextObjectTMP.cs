@@ -46,6 +46,22 @@ namespace ni.game.based.text
 			myAlignment = alignment;
 		}
 
+		public void setAlignment(NITextAlignmentOptions alignment)
+		{
+			setAlignment(alignment.ToString());
+		}
+
+		public string getAlignment()
+		{
+			return myAlignment;
+		}
+
+		/// <summary>Darkens the text (half its colour, the same transparency), as a darkened picture is.</summary>
+		public void darkenText()
+		{
+			rendererHolder.setRGBT(new Vector4(0.5f, 0.5f, 0.5f, rendererHolder.rgbt.w));
+		}
+
 		/// <summary>The font and its outline, by the style's name.</summary>
 		public void setFontStyle(Str fontStyle)
 		{

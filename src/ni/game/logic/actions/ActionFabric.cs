@@ -14,6 +14,7 @@ namespace ni.game.logic.actions
 		static ActionFabric()
 		{
 			registerAction(SystemStrings.str_changeVariables, new ChangeVariablesAction());
+			registerAction(SystemStrings.str_changeMeshAnimator, new ChangeMeshAnimator());
 			registerAction(Str.create("popCreateObject"), new PopCreateObjectAction());
 			registerAction(SystemStrings.str_createObject, new CreateObjectAction());
 			registerAction(Str.create("pushDestroyObject"), new PushDestroyObjectAction());

@@ -19,6 +19,7 @@ namespace ni.game.logic.actions
 	{
 		private Str myRole;
 		private Str myDot = SystemStrings.str_spawn_item;
+		private Str mySequence;
 
 		public CreateObjectAction()
 		{
@@ -40,11 +41,29 @@ namespace ni.game.logic.actions
 			base.loadFromJson(actionJson);
 			myRole = actionJson.getStr("role", null);
 			myDot = actionJson.getStr("dot", SystemStrings.str_spawn_item);
+			mySequence = actionJson.getStr("sequence", null);
 		}
 
 		public Str getDot()
 		{
 			return myDot;
+		}
+
+		/// <summary>The role the created object takes, or null.</summary>
+		public Str getRole()
+		{
+			return myRole;
+		}
+
+		/// <summary>The sequence the created object is named for ("sequence"), or null.</summary>
+		public Str getSequence()
+		{
+			return mySequence;
+		}
+
+		public Str getObjName()
+		{
+			return myObjName;
 		}
 
 		public override void process(FeatureBase feature, GameEntity entity, ActionCallback complete)

@@ -17,6 +17,7 @@ namespace ni.game.logic.features
 	/// "rotateActorToTargetDot", "rotateTargetToActorDot" and the "actionsBeforeWork" run on each of
 	/// them; "workTime" is how long the work takes in milliseconds (a number, or "$name" for the
 	/// logic variable of the name); "progressBar" (on by default) shows the work's bar;
+	/// "popupVisible" (on by default) lets hovering the object show its info popup;
 	/// "unbindBlocked" keeps the object's features on during the work; "sound", "soundDuringAction",
 	/// "soundCount", "soundDelay" and "soundLabel" are the sound the actors make; "searchPathToDot"
 	/// sends them to the interaction dot rather than to the object's place; "workCompleted" is what
@@ -45,11 +46,13 @@ namespace ni.game.logic.features
 		public string mySoundLabel;
 
 		public bool searchPathToDot = true;
+		private bool myIsPopupVisible;
 
 		public override void loadFromJson(JsonSerializer json)
 		{
 			base.loadFromJson(json);
 			searchPathToDot = json.getBool("searchPathToDot", true);
+			myIsPopupVisible = json.getBool("popupVisible", true);
 			myWorkTime = json.getString("workTime", "0");
 			myIsProgressBarVisible = json.getBool("progressBar", true);
 			myIsUnbindBlocked = json.getBool("unbindBlocked", false);
@@ -173,6 +176,19 @@ namespace ni.game.logic.features
 		public List<Str> getActorRoles()
 		{
 			return myActorRoles;
+		}
+
+		/// <summary>How many actors of the role the work needs.</summary>
+		public int getWorkersAmount(Str role)
+		{
+			List<ActorData> actors;
+			return myActorsData.TryGetValue(role, out actors) ? actors.Count : 0;
+		}
+
+		/// <summary>Whether hovering the object shows its info popup ("popupVisible", on by default).</summary>
+		public bool isPopupVisible()
+		{
+			return myIsPopupVisible;
 		}
 
 		public int getTotalActorsCount()

@@ -612,6 +612,7 @@ namespace ni.game.logic.features
                             {
                                 doActions(entity);
                             }
+                            GameContext.eventBus.fireEvent(new EntityClickEvent(entity));
                         };
 
                         meshAnimator.addLBClickListener(leftButtonClickListenerHolder);
