@@ -21,6 +21,7 @@ namespace ni.game.logic.actions
 		private Str myDot = SystemStrings.str_spawn_item;
 		private bool myCopyFlip;
 		private float myZOffset;
+		private Str mySequence;
 
 		public CreateObjectAction()
 		{
@@ -44,6 +45,7 @@ namespace ni.game.logic.actions
 			myDot = actionJson.getStr("dot", SystemStrings.str_spawn_item);
 			myCopyFlip = actionJson.getBool("copyFlip", false);
 			myZOffset = actionJson.getFloat("zOffset", 0f);
+			mySequence = actionJson.getStr("sequence", null);
 		}
 
 		/// <summary>Whether the made object is flipped as the entity it is made at ("copyFlip").</summary>
@@ -74,6 +76,23 @@ namespace ni.game.logic.actions
 		public Str getDot()
 		{
 			return myDot;
+		}
+
+		/// <summary>The role the created object takes, or null.</summary>
+		public Str getRole()
+		{
+			return myRole;
+		}
+
+		/// <summary>The sequence the created object is named for ("sequence"), or null.</summary>
+		public Str getSequence()
+		{
+			return mySequence;
+		}
+
+		public Str getObjName()
+		{
+			return myObjName;
 		}
 
 		public override void process(FeatureBase feature, GameEntity entity, ActionCallback complete)
