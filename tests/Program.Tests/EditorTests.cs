@@ -477,6 +477,18 @@ namespace Program.Tests
 		}
 
 		[Fact]
+		public void InTheEditorHoveringAnObjectShowsNoInfoPopup()
+		{
+			enter(5);
+			GameEntity woodpile = all("woodpile").Single();
+			BaseObject view = place(woodpile).getBaseObject();
+			Vector3 screen = Camera.main.WorldToScreenPoint(view.transform.position + view.calculateFrameAABB().center);
+			EngineHost.setMousePosition(screen.x, screen.y);
+			EngineHost.step(200);
+			Assert.Null(GameObject.Find("RescueTeamLevelInfoPopup"));
+		}
+
+		[Fact]
 		public void NextAndPreviousLevelOpenInTheEditor()
 		{
 			enter(8);
