@@ -39,6 +39,20 @@ namespace Program.Tests
 			EngineHost.click(screen.x, screen.y);
 		}
 
+		/// <summary>The events of the type sent from now on.</summary>
+		internal static List<T> heard<T>() where T : ni.events.AbstractEvent
+		{
+			List<T> events = new List<T>();
+			GameContext.eventBus.registerListener<T>(evt => events.Add(evt));
+			return events;
+		}
+
+		/// <summary>Whether the sound was played (its source is on the "Sounds" object).</summary>
+		internal static bool played(string sound)
+		{
+			return GameObject.Find("Sounds").GetComponents<AudioSource>().Any(source => source.clip.name == sound);
+		}
+
 		internal static float variable(string name)
 		{
 			return (float)GameContext.logicManager.getVariable(Str.create(name)).getValue();

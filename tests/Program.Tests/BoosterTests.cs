@@ -30,13 +30,6 @@ namespace Program.Tests
 			return Frames.play(6);
 		}
 
-		private static List<T> heard<T>() where T : AbstractEvent
-		{
-			List<T> events = new List<T>();
-			GameContext.eventBus.registerListener<T>(evt => events.Add(evt));
-			return events;
-		}
-
 		private static NIButton button(int index)
 		{
 			return RescueTeamBootManager.myLevelMainUIWindow.getChildByName<NIButton>("BoosterButton" + index);

@@ -29,11 +29,6 @@ namespace Program.Tests
 			return heard;
 		}
 
-		private static bool played(string sound)
-		{
-			return GameObject.Find("Sounds").GetComponents<AudioSource>().Any(source => source.clip.name == sound);
-		}
-
 		private static bool isUp(UIWindowBaseObject window)
 		{
 			return window != null && window.isAlive() && window.isActive();

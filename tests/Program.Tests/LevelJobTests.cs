@@ -28,13 +28,6 @@ namespace Program.Tests
 			return Frames.play(7);
 		}
 
-		private static List<T> heard<T>() where T : AbstractEvent
-		{
-			List<T> events = new List<T>();
-			GameContext.eventBus.registerListener<T>(evt => events.Add(evt));
-			return events;
-		}
-
 		private static List<GameEntity> all(EELevelObject level, string objectName)
 		{
 			return level.getEntities(1).Where(entity => entity.getComponent<InteractionComponent>(InteractionComponent.TypeId).getName() == Str.create(objectName)).ToList();
@@ -54,11 +47,6 @@ namespace Program.Tests
 		private static MeshAnimator animator(GameEntity entity)
 		{
 			return entity.getComponent<MeshAnimatorComponent>(MeshAnimatorComponent.TypeId).getMeshAnimator();
-		}
-
-		private static bool played(string sound)
-		{
-			return GameObject.Find("Sounds").GetComponents<AudioSource>().Any(source => source.clip.name == sound);
 		}
 
 		private static ActorData stumpWorker()

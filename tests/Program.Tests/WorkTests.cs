@@ -28,13 +28,6 @@ namespace Program.Tests
 			return Frames.play(5);
 		}
 
-		private static List<T> heard<T>() where T : AbstractEvent
-		{
-			List<T> events = new List<T>();
-			GameContext.eventBus.registerListener<T>(evt => events.Add(evt));
-			return events;
-		}
-
 		private static GameEntity theOne(string objectName)
 		{
 			return EntityRegistry.getEntitiesWithName(Str.create(objectName)).Single();
@@ -43,11 +36,6 @@ namespace Program.Tests
 		private static Vector2 place(GameEntity entity)
 		{
 			return entity.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId).getPosition();
-		}
-
-		private static bool played(string sound)
-		{
-			return GameObject.Find("Sounds").GetComponents<AudioSource>().Any(source => source.clip.name == sound);
 		}
 
 		private static ProgressBarControl bar(GameEntity target)
