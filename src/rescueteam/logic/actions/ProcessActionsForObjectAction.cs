@@ -28,9 +28,7 @@ namespace rescueteam.logic.actions
 		{
 			base.loadFromJson(actionJson);
 			myRole = actionJson.getStr("role");
-			JsonSerializer.Array actionsJson = actionJson.getArray("actions");
-			for (int i = 0; actionsJson != null && i < actionsJson.size(); i++)
-				myActions.add(ActionFabric.loadFromJson(actionsJson.getItem(i)));
+			ActionFabric.loadActions(actionJson.getArray("actions"), myActions);
 		}
 
 		public override void process(FeatureBase feature, GameEntity entity, ActionCallback complete)

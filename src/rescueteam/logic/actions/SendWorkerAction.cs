@@ -38,9 +38,7 @@ namespace rescueteam.logic.actions
 			base.loadFromJson(actionJson);
 			myRole = actionJson.getStr("role", SystemStrings.str_worker);
 			myDot = actionJson.getStr("dot");
-			JsonSerializer.Array actionsJson = actionJson.getArray(SystemStrings.str_actionsAtPlace.String);
-			for (int i = 0; actionsJson != null && i < actionsJson.size(); i++)
-				myActions.add(ActionFabric.loadFromJson(actionsJson.getItem(i)));
+			ActionFabric.loadActions(actionJson.getArray(SystemStrings.str_actionsAtPlace.String), myActions);
 		}
 
 		public override void process(FeatureBase feature, GameEntity entity, ActionCallback complete)

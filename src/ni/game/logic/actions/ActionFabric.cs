@@ -53,5 +53,12 @@ namespace ni.game.logic.actions
 			action.loadFromJson(actionJson);
 			return action;
 		}
+
+		/// <summary>Adds the actions of the data's array (none when there is no array) to the list.</summary>
+		public static void loadActions(JsonSerializer.Array actionsJson, C.BoolFlagSet<ActionBase> actions)
+		{
+			for (int i = 0; actionsJson != null && i < actionsJson.size(); i++)
+				actions.add(loadFromJson(actionsJson.getItem(i)));
+		}
 	}
 }

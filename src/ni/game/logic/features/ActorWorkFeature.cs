@@ -61,7 +61,7 @@ namespace ni.game.logic.features
 			mySoundCount = json.getInt("soundCount", 1);
 			mySoundDelayBetweenSounds = json.getInt("soundDelay", 0);
 			mySoundLabel = json.getString("soundLabel", "work");
-			loadActions(json.getArray("actionsBeforeWorkTarget"), myActionsBeforeWorkTarget);
+			ActionFabric.loadActions(json.getArray("actionsBeforeWorkTarget"), myActionsBeforeWorkTarget);
 			JsonSerializer returnedToBase = json.getObject("returnedToBase");
 			myReturnedToBaseFeature = returnedToBase == null ? null : FeatureFabric.loadFromJson(returnedToBase);
 			JsonSerializer workCompleted = json.getObject("workCompleted");
@@ -77,7 +77,7 @@ namespace ni.game.logic.features
 					myActorRoles.Add(role);
 					myActionsBeforeWorkWorker.Add(role, new BoolFlagSet<ActionBase>(8));
 				}
-				loadActions(actor.getArray("actionsBeforeWork"), myActionsBeforeWorkWorker[role]);
+				ActionFabric.loadActions(actor.getArray("actionsBeforeWork"), myActionsBeforeWorkWorker[role]);
 				for (int j = 0; j < actor.getInt("count", 1); j++)
 					myActorsData[role].Add(new ActorData
 					{
@@ -93,12 +93,6 @@ namespace ni.game.logic.features
 						myRotateTargetToActorDot = actor.getStr("rotateTargetToActorDot")
 					});
 			}
-		}
-
-		private static void loadActions(JsonSerializer.Array actionsJson, BoolFlagSet<ActionBase> actions)
-		{
-			for (int i = 0; actionsJson != null && i < actionsJson.size(); i++)
-				actions.add(ActionFabric.loadFromJson(actionsJson.getItem(i)));
 		}
 
 		/// <summary>The object keeps the effect its work ends with.</summary>

@@ -82,10 +82,7 @@ namespace ni.game.logic.workqueue
 		/// <summary>Whether the order still needs workers.</summary>
 		private static bool isWaiting(AddEntityToQueueEvent order)
 		{
-			foreach (Str role in order.myActorWorkFeature.getActorRoles())
-				if (order.getMissingWorkers(role) > 0)
-					return true;
-			return false;
+			return order.myActorWorkFeature.getActorRoles().Exists(role => needs(order, role));
 		}
 
 		private static void sendToWork(AddEntityToQueueEvent order, Str role, GameEntity worker, WorkerBaseFeature workerBase)
@@ -113,15 +110,22 @@ namespace ni.game.logic.workqueue
 			if (workerBase != null && getWorkersAtBaseCount(role) > 0)
 				return createWorkerAtBase(role, workerBase);
 			workerBase = bases.Find(candidate => candidate.mySelfBased);
-			GameEntity parked = workerBase == null ? null : listOf(myWorkers, role).Find(worker => worker.isAlive() && isParked(worker) && !listOf(myBusyWorkers, role).Contains(worker));
+			GameEntity parked = workerBase == null ? null : listOf(myWorkers, role).Find(worker => isFree(worker, role));
 			if (parked != null)
 				EntityUtils.removeBlackboardEntry(parked, SystemStrings.str_worker_parked);
 			return parked;
 		}
 
-		private static bool isParked(GameEntity worker)
+		/// <summary>Whether the worker waits parked at its place for work: alive, parked and not busy.</summary>
+		private static bool isFree(GameEntity worker, Str role)
 		{
-			return EntityUtils.getObjectFromBlackboard(worker, SystemStrings.str_worker_parked) != null;
+			return worker.isAlive() && EntityUtils.getObjectFromBlackboard(worker, SystemStrings.str_worker_parked) != null && !listOf(myBusyWorkers, role).Contains(worker);
+		}
+
+		/// <summary>Whether the order waits for a worker of the role.</summary>
+		private static bool needs(AddEntityToQueueEvent order, Str role)
+		{
+			return order.myActorWorkFeature.getActorsData().ContainsKey(role) && order.getMissingWorkers(role) > 0;
 		}
 
 		/// <summary>
@@ -151,14 +155,14 @@ namespace ni.game.logic.workqueue
 		/// <summary>Whether an order waits for a worker of the role.</summary>
 		public static bool isThereWork(Str role)
 		{
-			return myQueue.Exists(order => order.myActorWorkFeature.getActorsData().ContainsKey(role) && order.getMissingWorkers(role) > 0);
+			return myQueue.Exists(order => needs(order, role));
 		}
 
 		/// <summary>Sends the worker, done with its work, on to the first order that waits for its role; false when none does.</summary>
 		public static bool takeNextWork(GameEntity worker)
 		{
 			Str role = EntityUtils.getRole(worker);
-			AddEntityToQueueEvent order = myQueue.Find(waiting => waiting.myActorWorkFeature.getActorsData().ContainsKey(role) && waiting.getMissingWorkers(role) > 0);
+			AddEntityToQueueEvent order = myQueue.Find(waiting => needs(waiting, role));
 			if (order == null)
 				return false;
 			sendToWork(order, role, worker, worker.getComponent<SpeedComponent>(SpeedComponent.TypeId).myWorkerBaseFeature);
@@ -262,7 +266,7 @@ namespace ni.game.logic.workqueue
 		/// <summary>How many workers of the role could take work now: at their base or parked, and not busy.</summary>
 		public static int getFreeWorkersCount(Str role)
 		{
-			return getWorkersAtBaseCount(role) + listOf(myWorkers, role).FindAll(worker => worker.isAlive() && isParked(worker) && !listOf(myBusyWorkers, role).Contains(worker)).Count;
+			return getWorkersAtBaseCount(role) + listOf(myWorkers, role).FindAll(worker => isFree(worker, role)).Count;
 		}
 
 		/// <summary>How many workers of the role are busy: they take no work.</summary>
