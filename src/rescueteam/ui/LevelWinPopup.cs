@@ -1,5 +1,4 @@
 using App.Settings;
-using ni.events;
 using ni.game.based;
 
 namespace rescueteam.ui
@@ -9,15 +8,15 @@ namespace rescueteam.ui
 	/// </summary>
 	public class LevelWinPopup : ni.ui.UIWindowBaseObject
 	{
+		protected override void onCreated()
+		{
+			base.onCreated();
+			GameContext.eventBus.registerListener<LevelUnLoadedEvent>(evt => hideNow());
+		}
+
 		public void show()
 		{
 			showNow();
-			IListenerHolder unloaded = null;
-			unloaded = GameContext.eventBus.registerListener<LevelUnLoadedEvent>(evt =>
-			{
-				unloaded.unlisten();
-				hideNow();
-			});
 		}
 	}
 }
