@@ -68,9 +68,14 @@ namespace Program.Tests
 		public void PlayGoesByTheMapToALevelThatWaitsForTheFirstClick()
 		{
 			Frames.start();
+			// A player who has passed level 1: the map opens levels 1 and 2 only.
+			GameContext.Preferences.setBool("newbie_COMPLETED_LEVEL_1", true);
 			UIWindowBaseObject map = press("play_btn");
 			Assert.Equal("Map", text(map, "title"));
 			Assert.True(GameContext.Preferences.getBool("MAP_COMICS_PLAYED", false));
+			Frames.click(map.getChildByName<NIButton>("level3_btn"));
+			EngineHost.step(30);
+			Assert.Same(map, screen());
 			RescueTeamLevel level = Assert.IsType<RescueTeamLevel>(press("level2_btn"));
 			Assert.Equal(2, level.getLevelNum());
 			Assert.Equal(2, GameContext.Preferences.getInt("newbie_LAST_PLAYED_LEVEL"));
@@ -96,7 +101,9 @@ namespace Program.Tests
 		{
 			FieldInfo settings = typeof(FeatureFlags).GetField("mySettings", BindingFlags.NonPublic | BindingFlags.Static);
 			object standard = settings.GetValue(null);
-			settings.SetValue(null, new JsonSerializer(JSONNode.Parse("{\"debugMode\": true, \"startLevel\": 2}")));
+			// The shipped settings file, with debug mode on and a start level.
+			string shipped = System.IO.File.ReadAllText(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Resources/Config/featureFlags.txt"));
+			settings.SetValue(null, new JsonSerializer(JSONNode.Parse(shipped.Replace("\"debugMode\": false", "\"debugMode\": true").Replace("\"startLevel\": -1", "\"startLevel\": 2"))));
 			try
 			{
 				List<string> actions = new List<string>();

@@ -1,21 +1,16 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using App.Settings;
 using ni.events;
 using ni.game.based;
 using ni.game.based.ui;
 using ni.game.gameresources.events;
 using ni.manuscript;
-using ni.serialization;
 using ni.ui;
-using ni.utils.json;
 using ni.utils.str;
 using Popups;
 using rescueteam.manuscript;
 using rescueteam.ui;
-using rescueteam.ui.extra;
 using Synchronization;
 using UnityEngine;
 using Xunit;
@@ -89,40 +84,26 @@ namespace Program.Tests
 		}
 
 		[Fact]
-		public void BuildVersionIsDrawnTopLeft()
+		public void F9ShowsTheBuildVersionTopLeftAndInALevelF7AndF8HideTheInterfaceAndItsBorder()
 		{
 			Frames.start();
-			new GameObject("Stats").AddComponent<ni.core.BuildVersionStats>();
-			EngineHost.step();
+			EditorTests.press(KeyCode.F9);
 			Assert.Contains("[GUI (0, 0)] Build: 1.0.0", EngineHost.printScreen());
-		}
-
-		[Fact]
-		public void CollectorsSpriteLoadsFromExtraOnlyInExtraMode()
-		{
-			Frames.start();
-			string layout = Path.GetTempFileName();
-			File.WriteAllText(layout, "{\"children\":[{\"type\":\"CollectorsSpriteObject\",\"name\":\"picture\",\"sprite\":\"Pictures/map\"}]}");
-			FieldInfo settings = typeof(FeatureFlags).GetField("mySettings", BindingFlags.NonPublic | BindingFlags.Static);
-			object standard = settings.GetValue(null);
-			try
-			{
-				Assert.Equal("Pictures/map", spriteOf(layout));
-				settings.SetValue(null, new JsonSerializer(JSONNode.Parse("{\"extra\": true}")));
-				Assert.Equal("Extra/Pictures/map", spriteOf(layout));
-			}
-			finally
-			{
-				settings.SetValue(null, standard);
-				File.Delete(layout);
-			}
-		}
-
-		private static string spriteOf(string layout)
-		{
-			UIWindowBaseObject window = BaseObject.createObject<UIWindowBaseObject>(null, false);
-			window.loadFromDirectFile(Str.create(layout));
-			return window.getChildByName<CollectorsSpriteObject>("picture").GetComponent<SpriteRenderer>().sprite.name;
+			Frames.play(1);
+			BaseObject border = rescueteam.RescueTeamBootManager.myLevelMainUIWindow.getChildByName<BaseObject>("Border");
+			EditorTests.press(KeyCode.F8);
+			Assert.False(border.gameObject.activeSelf);
+			EditorTests.press(KeyCode.F7);
+			Assert.DoesNotContain("pause_btn", EngineHost.printScreen());
+			EditorTests.press(KeyCode.F7);
+			Assert.Contains("pause_btn", EngineHost.printScreen());
+			// Over the menus the level's interface stays away.
+			GameContext.eventBus.fireEvent(new ActionEvent("GOTO_MENU"));
+			Frames.until(() => GameObject.Find("UserNameText") != null);
+			EditorTests.press(KeyCode.F7);
+			Assert.DoesNotContain("pause_btn", EngineHost.printScreen());
+			EditorTests.press(KeyCode.F9);
+			Assert.DoesNotContain("Build:", EngineHost.printScreen());
 		}
 
 		[Fact]

@@ -90,7 +90,7 @@ namespace Program.Tests
 		}
 
 		/// <summary>Presses the key with the modifiers held, and lets them go.</summary>
-		private static void press(KeyCode key, params KeyCode[] modifiers)
+		internal static void press(KeyCode key, params KeyCode[] modifiers)
 		{
 			foreach (KeyCode modifier in modifiers)
 				EngineHost.setKey(modifier, true);

@@ -289,6 +289,9 @@ namespace Program.Tests
 			Frames.click(first.getChildByName<NIButton>("PlayerButton"));
 			Assert.False(players.isAlive());
 			Assert.Equal("Player", text(screen(), "UserNameText"));
+			// The player chosen last is the one a new start shows.
+			boot(Application.persistentDataPath);
+			Assert.Equal("Player", text(screen(), "UserNameText"));
 			Assert.Equal(1f, global("global.shop0.purchase.counter"));
 			shop = open<ShopWindow>("shop_btn");
 			Assert.Equal("300", text(shop, "ShopPointsText"));
@@ -319,6 +322,42 @@ namespace Program.Tests
 			Assert.Equal("Anna", text(screen(), "UserNameText"));
 			Assert.Equal("newbie", GameContext.getCurrentPlayerName().String);
 			Assert.Contains("Anna", File.ReadAllText(Path.Combine(folder, "profiles.txt")));
+		}
+
+		[Fact]
+		public void TheExtraBoxPictureIsTheExtraEditionsOneInTheExtraEdition()
+		{
+			foreach (string flags in new[] { "{}", "{\"extra\": true}" })
+			{
+				object standard = bootWithFlags(flags);
+				try
+				{
+					ExtraBoxWindow extra = open<ExtraBoxWindow>("extra_btn");
+					Assert.Equal(flags == "{}" ? "Windows/extraBoxPicture" : "Extra/Windows/extraBoxPicture", extra.getChildByName<CollectorsSpriteObject>("picture").GetComponent<SpriteRenderer>().sprite.name);
+				}
+				finally
+				{
+					giveFlagsBack(standard);
+				}
+			}
+		}
+
+		[Fact]
+		public void WithOpenAllLevelsTheMapAndInDebugModeTheDebugMapOpenEveryLevel()
+		{
+			foreach (string[] way in new[] { new[] { "{\"levelsCount\": 8, \"openAllLevels\": true}", "play_btn" }, new[] { "{\"levelsCount\": 8, \"debugMode\": true}", "debug_map_btn" } })
+			{
+				object standard = bootWithFlags(way[0]);
+				try
+				{
+					press(way[1]);
+					Assert.Equal(8, Assert.IsType<RescueTeamLevel>(press("level8_btn")).getLevelNum());
+				}
+				finally
+				{
+					giveFlagsBack(standard);
+				}
+			}
 		}
 
 		[Fact]

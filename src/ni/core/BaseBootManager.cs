@@ -84,6 +84,9 @@ public abstract class BaseBootManager : MonoBehaviour {
 	private static readonly Str str_AppFPS = Str.create("app.fps");
 	private static readonly Str strShortcutAppCameraFilter = Str.create("app.camera.filter");
 	private static readonly Str str_logsShowInExplorer = Str.create("logs.show.in.explorer");
+	private static readonly Str str_AppUI = Str.create("app.ui");
+	private static readonly Str str_AppLevelBorder = Str.create("app.level.border");
+	private static readonly Str str_AppBuildVersion = Str.create("app.build.version");
 
 	private static bool myCameraFilterOn = true;
 
@@ -227,6 +230,13 @@ public abstract class BaseBootManager : MonoBehaviour {
 		}, delegate {
 			return true;
 		}, false);
+
+		// The level's interface and its border (in a level only, not over the menus) and the build's
+		// version label, each turned on and off by its key.
+		ArrivalCondition inLevel = delegate { return LevelManager.InLevel; };
+		GameContext.shortcutManager.registerShortcutAction(str_AppUI, toggleShowUI, inLevel, false);
+		GameContext.shortcutManager.registerShortcutAction(str_AppLevelBorder, toggleShowLevelBorder, inLevel, false);
+		GameContext.shortcutManager.registerShortcutAction(str_AppBuildVersion, toggleShowBuildVersionStats, null, false);
 
 		GameContext.localization.setLanguage(FeatureFlags.getDefaultLanguage());
 		

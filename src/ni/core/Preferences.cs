@@ -156,7 +156,8 @@ namespace ni.core
 		/// <summary>
 		/// Makes the profile the current player and says so: its slot is the mode of play
 		/// (GameplayModeEvent), then ChangePlayerEvent and ProfileChangedEvent; a profile that is not
-		/// there throws NullComponentException.
+		/// there throws NullComponentException. The choice is saved, so that the next start shows
+		/// this player.
 		/// </summary>
 		public void setCurrentIndex(int index)
 		{
@@ -166,6 +167,7 @@ namespace ni.core
 			App.Settings.GameContext.eventBus.fireEvent(new GameplayModeEvent());
 			App.Settings.GameContext.eventBus.fireEvent(new ChangePlayerEvent());
 			App.Settings.GameContext.eventBus.fireEvent(new ProfileChangedEvent());
+			save(false);
 		}
 
 		/// <summary>Adds a profile of the display name (playing in the next slot); gives its index.</summary>

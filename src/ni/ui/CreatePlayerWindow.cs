@@ -51,7 +51,6 @@ namespace ni.ui
 				return;
 			int index = GameContext.Preferences.addProfile(name);
 			BaseBootManager.tryToChangePlayer(index);
-			GameContext.Preferences.save(false);
 			hideNow();
 		}
 	}

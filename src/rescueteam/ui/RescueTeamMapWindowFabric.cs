@@ -2,8 +2,8 @@ using ni.game.based;
 
 namespace rescueteam.ui
 {
-	/// <summary>Makes the window of its layout path, which then reads its layout.</summary>
-	public class RescueTeamMapWindowFabric : BaseObjectFabric<ni.ui.UIWindowBaseObject>
+	/// <summary>Makes the map window of its layout path, which then reads its layout.</summary>
+	public class RescueTeamMapWindowFabric : BaseObjectFabric<RescueTeamMapWindow>
 	{
 		public RescueTeamMapWindowFabric() : base(false, true)
 		{
