@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using App.Settings;
+using LevelEditing;
 using ni.game.based;
 using ni.game.based.ui;
 using ni.game.gameresources.events;
@@ -81,6 +82,35 @@ namespace Program.Tests
 			Frames.until(() => !first.isAlive() && LevelObject.getLevelObject() is RescueTeamLevel);
 			Assert.Equal(5, LevelObject.getLevelObject().getLevelNum());
 			Assert.False(pauseBox().isActive());
+		}
+
+		[Fact]
+		public void ThePauseButtonHoldsTheLevelWhereItStandsUntilContinue()
+		{
+			Frames.start();
+			EELevelObject level = Frames.play(7);
+			click(named(level, "helipad"));
+			click(named(level, "hiker"));
+			EngineHost.step(10);
+			Frames.click(GameObject.Find("pause_btn").transform);
+			Transform heli = view(EntityRegistry.getEntitiesWithName(Str.create("heli")).Single()).transform;
+			Vector3 climbing = heli.position;
+			EngineHost.step(100);
+			Assert.Equal(climbing, heli.position);
+			Frames.click(pauseBox().getChildByName<NIButton>("ContinueButton"));
+			EngineHost.step(5);
+			Assert.True(heli.position.y > climbing.y);
+
+			// Level 4's cabin freezes 100 frames after its click: 20 before the pause, the other 80 after it.
+			level = Frames.play(4);
+			System.Func<UIWindowBaseObject> failed = () => GameContext.windowManager.getWindows().Find(window => window.name == "LevelFailedPopup");
+			click(named(level, "cabin"));
+			EngineHost.step(20);
+			Frames.click(GameObject.Find("pause_btn").transform);
+			EngineHost.step(200);
+			Assert.Null(failed());
+			Frames.click(pauseBox().getChildByName<NIButton>("ContinueButton"));
+			Assert.InRange(Frames.until(() => failed() != null), 75, 80);
 		}
 
 		[Fact]

@@ -115,6 +115,38 @@ namespace Program.Tests
 		}
 
 		[Fact]
+		public void AnOrderThePlayerCanPayIsQueuedAndPaidOnceAndARefusedOneTakesNothing()
+		{
+			EELevelObject level = play();
+			GameEntity sawhorse = named(level, "sawhorse");
+			List<WorkerParkedEvent> parks = heard<WorkerParkedEvent>();
+			click(named(level, "woodpile"));
+			// The sawhorse asks wood=4;money=5: with no wood it is refused and nothing is taken.
+			click(sawhorse);
+			Assert.False(UnitWorkQueue.isEntityMarked(sawhorse));
+			Assert.Equal(new[] { 20f, 0f }, new[] { variable("money"), variable("wood") });
+
+			Frames.until(() => parks.Count == 1);
+			Assert.Equal(new[] { 23f, 5f }, new[] { variable("money"), variable("wood") });
+			click(sawhorse);
+			Assert.True(UnitWorkQueue.isEntityMarked(sawhorse));
+			Assert.Equal(new[] { 18f, 1f }, new[] { variable("money"), variable("wood") });
+		}
+
+		[Fact]
+		public void ClicksOnAnObjectAlreadyOrderedTakeNothing()
+		{
+			EELevelObject level = play();
+			click(named(level, "woodpile"));
+			click(named(level, "woodpile"));
+			click(named(level, "woodpile"));
+			Assert.Equal(20f, variable("money"));
+			click(named(level, "fence"));
+			Assert.True(UnitWorkQueue.isEntityMarked(named(level, "fence")));
+			Assert.Equal(10f, variable("money"));
+		}
+
+		[Fact]
 		public void ARightClickCancelsTheOrderAndTheWorkerTurnsBack()
 		{
 			EELevelObject level = play();
@@ -123,6 +155,7 @@ namespace Program.Tests
 			List<StartWorkOnItemEvent> starts = heard<StartWorkOnItemEvent>();
 			List<WorkerParkedEvent> parks = heard<WorkerParkedEvent>();
 			click(woodpile);
+			Assert.Equal(20f, variable("money"));
 			GameEntity sent = theOne("worker");
 			EngineHost.step(40);
 			float farthest = place(sent).x;
@@ -137,6 +170,8 @@ namespace Program.Tests
 			Assert.True(played("queue_remove"));
 			Assert.False(UnitWorkQueue.isEntityMarked(woodpile));
 			Assert.Null(woodpile.getObjectFromBlackboard(SystemStrings.str_acceptedForWork));
+			// The cancel before the work gives the cost back.
+			Assert.Equal(30f, variable("money"));
 
 			EngineHost.step(15);
 			Assert.True(place(sent).x < farthest);

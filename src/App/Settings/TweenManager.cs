@@ -4,7 +4,8 @@ using UnityEngine;
 namespace App.Settings
 {
 	/// <summary>
-	/// Advances the playing tweens every frame, from the boot manager's update.
+	/// Advances the playing tweens every frame, from the boot manager's update; the level's
+	/// (gameplay) tweens stand still while the game is paused, the windows' own go on.
 	/// </summary>
 	public static class TweenManager
 	{
@@ -55,7 +56,7 @@ namespace App.Settings
 		{
 			foreach (Tween tween in myTweens.ToArray())
 			{
-				if (!myTweens.Contains(tween) || !tween.advance(Time.deltaTime))
+				if (!myTweens.Contains(tween) || tween.isGameplay() && a.AppBootstrap.isGamePaused() || !tween.advance(Time.deltaTime))
 					continue;
 				if (tween.isLooping())
 				{

@@ -103,6 +103,16 @@ namespace ni.game.logic.features
 				entity.add(ParticleHolder.TypeId);
 		}
 
+		/// <summary>
+		/// An object ordered for work (acceptedForWork, from its order until its work is over or
+		/// cancelled) takes no new order: a click on it does nothing and takes nothing.
+		/// </summary>
+		public override void doActions(GameEntity entity, ActionCallback completed = null)
+		{
+			if (entity.getObjectFromBlackboard(SystemStrings.str_acceptedForWork) == null)
+				base.doActions(entity, completed);
+		}
+
 		/// <summary>What is done when an actor is back at its base ("returnedToBase" of the data), or null.</summary>
 		public FeatureBase getReturnedToBaseFeature()
 		{

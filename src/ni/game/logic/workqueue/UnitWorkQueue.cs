@@ -18,7 +18,8 @@ namespace ni.game.logic.workqueue
 {
 	/// <summary>
 	/// The work queue: the orders for work on entities (AddEntityToQueueEvent), each marked with a
-	/// check mark (CheckMarkEvent) until its work starts or it is cancelled (CancelWorkOnItemEvent);
+	/// check mark (CheckMarkEvent) until its work starts or it is cancelled (CancelWorkOnItemEvent,
+	/// which gives its cost back);
 	/// an order waits in the queue until a free worker of each role it needs is sent to it (from a
 	/// base's counted workers, or a self-based worker parked at its place); and the registry of
 	/// workers: the bases each role's workers start from, the workers of each role, the counted
@@ -45,7 +46,12 @@ namespace ni.game.logic.workqueue
 				return;
 			myBus = GameContext.eventBus;
 			myBus.registerListener<AddEntityToQueueEvent>(addToQueue);
-			myBus.registerListener<CancelWorkOnItemEvent>(evt => tryCancelWorkOnItem(evt.entity));
+			myBus.registerListener<CancelWorkOnItemEvent>(evt =>
+			{
+				// The player's cancel before the work starts gives the order's cost back.
+				if (tryCancelWorkOnItem(evt.entity))
+					evt.workRequest.myActorWorkFeature.refundCost();
+			});
 		}
 
 		private static void addToQueue(AddEntityToQueueEvent order)
