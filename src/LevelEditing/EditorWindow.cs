@@ -1,9 +1,12 @@
+using System.Collections.Generic;
 using a;
 using Behaviours;
 using e;
+using ni.animation;
 using ni.camera;
 using ni.game.based;
 using ni.game.based.text;
+using ni.game.based.ui;
 using ni.ui;
 using ni.utils.str;
 using UnityEngine;
@@ -13,7 +16,9 @@ namespace LevelEditing
 	/// <summary>
 	/// The level editor's HUD, built in code: a status line (the current layer, the panel's mode and
 	/// the selection, with the one selected object's name and place) and a hover line (the object
-	/// under the mouse). Its palette type is the object type the editor fills the screen with. When
+	/// under the mouse). Its palette (Data/Windows/EditorPalette) lists the object types the editor
+	/// can make (the spots' and the animators'), a page of buttons at a time: a press chooses the
+	/// palette type, the object type the editor makes at the mouse and fills the screen with. When
 	/// it comes up, the editor's layer state (shown, frozen) applies to the level's objects.
 	/// </summary>
 	public class EditorWindow : UIWindowBaseObject
@@ -22,6 +27,12 @@ namespace LevelEditing
 		private Str myPaletteType = Str.Empty;
 		private TextObjectTMP myStatus;
 		private TextObjectTMP myHoverInfo;
+		private static readonly Str str_DataWindows_EditorPalette = Str.create("Data/Windows/EditorPalette");
+		/// <summary>The palette's buttons on a page ("PaletteItem1".."PaletteItem12").</summary>
+		private const int PaletteItems = 12;
+		private BaseObject myPalette;
+		private List<Str> myPaletteTypes;
+		private int myPalettePage;
 
 		protected override void onCreated()
 		{
@@ -30,6 +41,7 @@ namespace LevelEditing
 			myStatus = createText("EditorStatus", new Vector3(left, 12f, 0f));
 			myHoverInfo = createText("EditorHoverInfo", new Vector3(left, 11.4f, 0f));
 			myHoverInfo.setActive(false);
+			createPalette();
 			LevelEditor editor = EditorSession.c().getEditor();
 			// The panel's layers as the editor holds them (each shown or hidden, frozen or not)
 			// apply to the level's objects: only the objects of unfrozen layers can be clicked.
@@ -47,6 +59,39 @@ namespace LevelEditing
 			text.name = textName;
 			addChild(text, position);
 			return text;
+		}
+
+		private void createPalette()
+		{
+			myPalette = createObject<BaseObject>();
+			myPalette.name = "EditorPalette";
+			addChild(myPalette, Vector3.zero);
+			myPalette.loadFromFile(str_DataWindows_EditorPalette);
+			myPaletteTypes = new List<Str>(EELevelObject.getSpotTypeNames());
+			myPaletteTypes.AddRange(AnimatorRegistry.getNames());
+			for (int i = 0; i < PaletteItems; i++)
+			{
+				int item = i;
+				myPalette.getChildByName<NIButton>("PaletteItem" + (i + 1)).addListener(button => setPaletteType(myPaletteTypes[myPalettePage * PaletteItems + item]));
+			}
+			myPalette.getChildByName<NIButton>("PalettePrevious").addListener(button => showPalettePage(myPalettePage - 1));
+			myPalette.getChildByName<NIButton>("PaletteNext").addListener(button => showPalettePage(myPalettePage + 1));
+			showPalettePage(0);
+		}
+
+		/// <summary>Shows the page's object types on the palette's buttons; the pages go round.</summary>
+		private void showPalettePage(int page)
+		{
+			int pages = (myPaletteTypes.Count + PaletteItems - 1) / PaletteItems;
+			myPalettePage = (page + pages) % pages;
+			for (int i = 0; i < PaletteItems; i++)
+			{
+				int index = myPalettePage * PaletteItems + i;
+				NIButton item = myPalette.getChildByName<NIButton>("PaletteItem" + (i + 1));
+				item.setActive(index < myPaletteTypes.Count);
+				if (index < myPaletteTypes.Count)
+					item.setTextAsIs("Text", myPaletteTypes[index].String);
+			}
 		}
 
 		/// <summary>The panel's mode.</summary>
@@ -71,6 +116,7 @@ namespace LevelEditing
 		public void setPaletteType(Str type)
 		{
 			myPaletteType = type;
+			myPalette.setTextAsIs("PaletteType", type.String);
 		}
 
 		/// <summary>Shows the editor's state: the layer, the mode and the selection.</summary>

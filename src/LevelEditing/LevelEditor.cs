@@ -58,6 +58,16 @@ namespace LevelEditing
 			GameContext.bjm.registerShortcutAction(ZoomOutShortcut, new ActionCallback(ZoomOut), zoomOutCondition, true);
 			GameContext.bjm.registerShortcutAction(ZoomInShortcut, new ActionCallback(ZoomIn), zoomInCondition, true);
 
+			// The editor's other named actions (keys in Config/shortcuts), while it is on.
+			GameContext.bjm.registerShortcutAction(Str.create("editor.entity.place"), new ActionCallback(PlacePaletteEntity), originalPositionCondition, false);
+			GameContext.bjm.registerShortcutAction(Str.create("editor.level.next"), new ActionCallback(OpenNextLevel), originalPositionCondition, false);
+			GameContext.bjm.registerShortcutAction(Str.create("editor.level.previous"), new ActionCallback(OpenPreviousLevel), originalPositionCondition, false);
+			GameContext.bjm.registerShortcutAction(Str.create("editor.border"), new ActionCallback(() => SetBorderVisible(editorBorder == null || !editorBorder.isActive())), originalPositionCondition, false);
+			GameContext.bjm.registerShortcutAction(Str.create("editor.layers.level"), new ActionCallback(() => { ApplyFreezeLayers(); ApplyHideLayers(); }), originalPositionCondition, false);
+			GameContext.bjm.registerShortcutAction(Str.create("editor.templevel.save"), new ActionCallback(SaveTempLevelFile), originalPositionCondition, false);
+			GameContext.bjm.registerShortcutAction(Str.create("editor.templevel.load"), new ActionCallback(LoadTempLevel), () => originalPositionCondition() && File.Exists("Assets/Resources/Common/Data/Levels/tempLevel.txt"), false);
+			GameContext.bjm.registerShortcutAction(Str.create("editor.templevel.delete"), new ActionCallback(DeleteTempLevelFile), originalPositionCondition, false);
+
 			// Every layer starts visible and unfrozen.
 			for (int i = 0; i < FeatureFlags.aO(); i++)
 			{
@@ -779,12 +789,11 @@ namespace LevelEditing
 				}
 			}
 			bool flag = false;
-			// Number keys 0 to 9 pick layers 0 to 9 and also move the whole selection there. Only
+			// Number keys pick the level's layers (0 up to the layer count less one; a key past
+			// them does nothing) and also move the whole selection there. Only
 			// one snapshot is saved, after the loop.
 			for (int i = 0; i < LayerKeys.Length; i++)
 			{
-				// Mended: a key past the level's layers did nothing but leave the current layer
-				// out of range (and the move throw), so only the level's layers are taken.
 				if (LayerKeys[i] == keyEvent.myKeyCode && i < FeatureFlags.aO())
 				{
 					flag = true;
@@ -1044,6 +1053,15 @@ namespace LevelEditing
 			LevelObject.getLevelObject().transform.localScale = new Vector3(zoom, zoom, 1f);
 		}
 
+		/// <summary>Makes an object of the HUD's palette type at the mouse, when a type is chosen.</summary>
+		private void PlacePaletteEntity()
+		{
+			if (!Str.isNullOrEmpty(HudWindow.e()))
+			{
+				PlaceEntityAtMouse(HudWindow.e());
+			}
+		}
+
 		public Entity PlaceEntityAtMouse(Str typeName)
 		{
 			GameEntity entity = CreateEntity(typeName);
@@ -1195,11 +1213,9 @@ namespace LevelEditing
 		{
 			if (redoHistory.Count > 0)
 			{
-				// Redo takes the oldest redo entry from the front, while Undo adds entries at the
-				// back. Several undos followed by the same number of redos therefore replay
-				// snapshots in the order given by the list, not as a stack.
-				// Mended: redo takes the entry the last undo put at the back (taking the front
-				// skipped to the oldest undone snapshot).
+				// Redo takes the entry the last undo put at the back. Several undos followed by the
+				// same number of redos therefore replay the snapshots in the order they were
+				// undone, the last undone first, as a stack.
 				int item = redoHistory[redoHistory.Count - 1];
 				undoHistory.Add(item);
 				redoHistory.RemoveAt(redoHistory.Count - 1);
@@ -1321,11 +1337,9 @@ namespace LevelEditing
 				this.HudWindow.F();
 				if (this.isCloneDragging)
 				{
-					// When clone-dragging, this converts the incoming point from a running total
-					// into a per-frame step, using the previous point. lastDragPoint starts at
-					// zero when the clone is made.
-					// Mended: the drag service tells each frame's step, not a running total, so
-					// the step is no longer made smaller by the last one (the clones lagged).
+					// When clone-dragging, the incoming point is already a per-frame step, as for
+					// any drag; lastDragPoint keeps the last step and starts at zero when the
+					// clone is made.
 					Vector3 vector = point;
 					this.lastDragPoint = vector;
 				}
@@ -1492,6 +1506,12 @@ namespace LevelEditing
 				selectedEntities.Add(entity);
 				EntityDragService.a(entity, true, this);
 				SetHotzoneVisible(entity, true);
+				// An object selected takes the panel back to the layers, and lets the selected dot go.
+				if (HudWindow != null && HudWindow.f() == EditorMode.a)
+				{
+					ClearSelectedDot();
+					HudWindow.A(EditorMode.B);
+				}
 			}
 			if (refresh)
 			{
@@ -1607,6 +1627,8 @@ namespace LevelEditing
 				return;
 			}
 			EditorSession.a();
+			// The guide is the editor's: it goes with it.
+			SetGuideVisible(false);
 			HudWindow.destroy();
 			GameContext.cursorManager.setCursor(0);
 			ManuscriptEngine.allowExecution(true);

@@ -173,12 +173,14 @@ namespace Program.Tests
 			Assert.True(editor.HudWindow.isActive());
 			Assert.False(RescueTeamBootManager.myLevelMainUIWindow.isActive());
 			EditorWindow hud = editor.HudWindow;
+			Assert.NotNull(GameObject.Find("editorguide"));
 			Frames.until(() => LevelManager.InLevel);
 
 			press(KeyCode.F2);
 			Assert.False(GameContext.isEditorMode());
 			Assert.Null(editor);
 			Assert.False(hud.isAlive());
+			Assert.Null(GameObject.Find("editorguide"));
 			Assert.True(RescueTeamBootManager.myLevelMainUIWindow.isActive());
 
 			// Entered again, the new editor's shortcuts take the old ones' places: an arrow moves once.
@@ -333,11 +335,12 @@ namespace Program.Tests
 			press(KeyCode.O, KeyCode.LeftAlt);
 			Assert.Equal(level.getEntities(1).OrderByDescending(entity => place(entity).y).ToList(), level.getEntities(1));
 
-			// A hidden layer shows nothing and takes no click; a frozen one takes no click and Ctrl+A leaves it.
+			// A hidden layer shows nothing. Ctrl+L applies the level's layer settings (shipped: each
+			// shown and frozen): a frozen layer takes no click and Ctrl+A leaves it.
 			editor.SetLayerVisible(1, false);
 			Assert.False(view(tree).gameObject.activeSelf);
-			editor.SetLayerVisible(1, true);
-			editor.SetLayerFrozen(1, true);
+			press(KeyCode.L, KeyCode.LeftControl);
+			Assert.True(view(tree).gameObject.activeSelf);
 			clickAt(screenOf(-8f, 5f));
 			clickAt(Camera.main.WorldToScreenPoint(view(tree).transform.position + new Vector3(0f, 1f, 0f)));
 			Assert.Empty(selectedNames());
@@ -455,20 +458,115 @@ namespace Program.Tests
 			Assert.Single(all("tree"));
 		}
 
+		/// <summary>Pages the HUD's palette on until the type's button shows, and presses it.</summary>
+		private static void choose(string type)
+		{
+			BaseObject palette = editor.HudWindow.getChildByName<BaseObject>("EditorPalette");
+			Func<NIButton> item = () => Enumerable.Range(1, 12).Select(i => palette.getChildByName<NIButton>("PaletteItem" + i))
+				.FirstOrDefault(button => button.isActive() && button.getChildByName<ni.game.based.text.TextObjectTMP>("Text").GetComponent<TextMesh>().text == type);
+			Frames.until(() =>
+			{
+				if (item() != null)
+					return true;
+				Frames.click(palette.getChildByName<NIButton>("PaletteNext"));
+				return false;
+			}, 20);
+			Frames.click(item());
+		}
+
+		private static string status()
+		{
+			return editor.HudWindow.getChildByName<ni.game.based.text.TextObjectTMP>("EditorStatus").GetComponent<TextMesh>().text;
+		}
+
 		[Fact]
-		public void ObjectsAreMadeAtTheMouseAndFillTheScreen()
+		public void SelectingAnObjectAfterADotTakesThePanelBackToTheLayers()
 		{
 			enter(2);
+			GameEntity house = named(level, "house");
+			clickAt(screenOf(view(named(level, "tree"))));
+			press(KeyCode.Insert);
+			Assert.Contains("dots", status());
+			clickAt(screenOf(view(house)));
+			Assert.Contains("layers", status());
+			press(KeyCode.PageDown, KeyCode.LeftControl);
+			Assert.Equal(0, layerOf(house));
+		}
+
+		[Fact]
+		public void CtrlBShowsAndHidesTheBorder()
+		{
+			enter(2);
+			press(KeyCode.B, KeyCode.LeftControl);
+			Assert.NotNull(GameObject.Find("EditorBorder"));
+			press(KeyCode.B, KeyCode.LeftControl);
+			Assert.Null(GameObject.Find("EditorBorder"));
+		}
+
+		[Fact]
+		public void CtrlTKeepsTheLevelAsTempLevelThatCtrlShiftTLoadsAndCtrlAltTDeletes()
+		{
+			string temp = Path.Combine(Directory.GetCurrentDirectory(), "Assets/Resources/Common/Data/Levels/tempLevel.txt");
+			try
+			{
+				enter(2);
+				press(KeyCode.T, KeyCode.LeftControl);
+				Assert.True(File.Exists(temp));
+				clickAt(screenOf(view(named(level, "house"))));
+				press(KeyCode.RightArrow);
+				reload(() => press(KeyCode.T, KeyCode.LeftControl, KeyCode.LeftShift));
+				Assert.Equal(0f, houseX(), 3);
+				Assert.Equal(2, level.getLevelNum());
+				press(KeyCode.T, KeyCode.LeftControl, KeyCode.LeftAlt);
+				Assert.False(File.Exists(temp));
+				// With no temp level, Ctrl+Shift+T does nothing.
+				press(KeyCode.T, KeyCode.LeftControl, KeyCode.LeftShift);
+				EngineHost.step(50);
+				Assert.True(editor.HudWindow.isAlive());
+			}
+			finally
+			{
+				File.Delete(temp);
+			}
+		}
+
+		[Fact]
+		public void ClonesAndTheSavedLevelKeepTheNamesShown()
+		{
+			string saved = Path.Combine(Directory.GetCurrentDirectory(), "Assets/Resources/Common/Data/Levels/level005.txt");
+			try
+			{
+				enter(5);
+				drag(screenOf(view(all("woodpile").Single())), 0f, 4f, 4, KeyCode.LeftAlt);
+				press(KeyCode.S, KeyCode.LeftControl);
+				press(KeyCode.F2);
+				Frames.loadLevel("Data/Levels/level005");
+				PopupTests.hover(all("woodpile").Single(entity => place(entity).y > 2f));
+				PopupTests.untilShown();
+				Assert.Equal("Woodpile", PopupTests.text("myTitleHolder"));
+			}
+			finally
+			{
+				File.Delete(saved);
+			}
+		}
+
+		[Fact]
+		public void ThePaletteChoosesWhatCtrlNMakesAtTheMouseAndCtrlFFillsTheScreenWith()
+		{
+			enter(2);
+			choose("well");
 			Vector3 mouse = screenOf(-6f, 4f);
 			EngineHost.setMousePosition(mouse.x, mouse.y);
 			EngineHost.step();
-			GameEntity well = (GameEntity)editor.PlaceEntityAtMouse(Str.create("well"));
+			press(KeyCode.N, KeyCode.LeftControl);
+			GameEntity well = EditorSession.c().E();
+			Assert.Equal("well", EntityUtils.getMeshAnimatorName(well).String);
 			Assert.Equal(-6f, place(well).x, 2);
 			Assert.Equal(4f, place(well).y, 2);
-			Assert.Same(well, EditorSession.c().E());
 			Assert.Equal(2, all("well").Count);
 
-			editor.HudWindow.setPaletteType(Str.create("sun"));
+			choose("sun");
 			press(KeyCode.F, KeyCode.LeftControl);
 			List<GameEntity> suns = all("sun");
 			// Tiles of the sun's size (2 by 2) over the screen's four quarters, and the level's own sun.
@@ -492,10 +590,10 @@ namespace Program.Tests
 		public void NextAndPreviousLevelOpenInTheEditor()
 		{
 			enter(8);
-			reload(LevelEditor.OpenNextLevel);
+			reload(() => press(KeyCode.PageDown, KeyCode.LeftAlt));
 			Assert.Equal(1, level.getLevelNum());
 			Assert.True(GameContext.isEditorMode());
-			reload(LevelEditor.OpenPreviousLevel);
+			reload(() => press(KeyCode.PageUp, KeyCode.LeftAlt));
 			Assert.Equal(8, level.getLevelNum());
 			Assert.True(editor.HudWindow.isActive());
 		}

@@ -52,7 +52,7 @@ namespace Program.Tests
 			EngineHost.step();
 		}
 
-		private static void hover(GameEntity entity)
+		internal static void hover(GameEntity entity)
 		{
 			moveTo(view(entity).transform.position + view(entity).calculateFrameAABB().center);
 		}
@@ -63,12 +63,12 @@ namespace Program.Tests
 		}
 
 		/// <summary>Steps until the popup shows; gives the frames stepped.</summary>
-		private static int untilShown()
+		internal static int untilShown()
 		{
 			return Frames.until(() => popup() != null, 2 * Timeout);
 		}
 
-		private static string text(string holderName)
+		internal static string text(string holderName)
 		{
 			return popup().getChildByName<NITextContainer>(holderName).Text.GetComponent<TextMesh>().text;
 		}

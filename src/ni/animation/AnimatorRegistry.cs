@@ -66,6 +66,12 @@ namespace ni.animation
 			return animatorName != null && myInfos.TryGetValue(animatorName, out info) ? info : null;
 		}
 
+		/// <summary>The animators' names, in the data's order.</summary>
+		public static List<Str> getNames()
+		{
+			return new List<Str>(myInfos.Keys);
+		}
+
 		/// <summary>As createFromResource, given as the animator's type, and put into the parent when there is one.</summary>
 		public static T createFromResource<T>(Str animatorName, bool withEntity, bool isPooled, BaseObject parent) where T : BaseObject
 		{

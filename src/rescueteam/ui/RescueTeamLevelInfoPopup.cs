@@ -492,10 +492,8 @@ namespace rescueteam.ui {
 					y = lastEntityPosition.y + getControlHeight() + objectHalfHeight + levelInfoPopupOffsetY;
 				}
 
-				// X is shifted left by half the popup width so the popup is centred on the entity,
-				// then clamped to the visible area.
-				// Mended: the centre is clamped, as clampX bounds a centre; clamping the left edge let
-				// the popup overrun the screen's right edge by half its width.
+				// The centre is clamped to the visible area, as clampX bounds a centre, then X is
+				// shifted left by half the popup width so the popup is centred on the entity.
 				transform.position = new Vector3(
 						clampX(lastEntityPosition.x) - getAlignmentHolder().getWidthCalcVar().asFloat() / 2, 
 						clampY(y),

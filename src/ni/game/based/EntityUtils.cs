@@ -14,7 +14,8 @@ namespace ni.game.based
 	{
 		/// <summary>
 		/// Writes the entity as a level object: a spot with its type, or an animated object with its
-		/// name and sequence; its place, whether it is a decoration, and its components' data.
+		/// name, the name it is shown under ("name.locale") and sequence; its place, whether it is a
+		/// decoration, and its components' data.
 		/// </summary>
 		public static void serialize(GameEntity entity, JsonSerializer json)
 		{
@@ -29,6 +30,8 @@ namespace ni.game.based
 			{
 				json.add("type", "meshAnimator");
 				json.add("name", interaction.getName());
+				if (!ni.utils.str.Str.isNullOrEmpty(interaction.getLocale()))
+					json.add("name.locale", interaction.getLocale());
 				MeshAnimatorComponent animator = entity.getComponent<MeshAnimatorComponent>(MeshAnimatorComponent.TypeId);
 				if (animator != null)
 					json.add("sequenceName", animator.getMeshAnimator().getCurrentSequenceName());
