@@ -354,6 +354,10 @@ namespace rescueteam
 			ui.RescueTeamLevelInfoPopup levelInfoPopup = BaseObject.createObject<ui.RescueTeamLevelInfoPopup>();
 			levelInfoPopup.hideNow();
 			GameContext.addObjectAfterPause(levelInfoPopup);
+			// So is the features menu, which FeaturesMenuEvent shows beside its object.
+			ui.FeaturesMenuWindow featuresMenu = BaseObject.createObject<ui.FeaturesMenuWindow>();
+			featuresMenu.hideNow();
+			GameContext.addObjectAfterPause(featuresMenu);
 		}
 		
 		
@@ -1312,6 +1316,7 @@ namespace rescueteam
 		private void registerManuscriptFabrics()
 		{
 			Manuscript.addFactoryClass(new OpenFaceTutorialBox());
+			Manuscript.addFactoryClass(new OpenGodBox());
 		}
 		
 

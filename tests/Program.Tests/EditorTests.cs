@@ -405,7 +405,7 @@ namespace Program.Tests
 				press(KeyCode.F2);
 				EELevelObject loaded = (EELevelObject)Frames.load("Data/Levels/level008");
 				Assert.Equal(0.1f, place(named(loaded, "foodbasket")).x, 3);
-				Assert.Equal(3, loaded.getEntities(1).Count);
+				Assert.Equal(4, loaded.getEntities(1).Count);
 				// The level's scripts, which the level's own writing leaves out, are saved with it.
 				Assert.Equal(JsonSerializer.createFromDirectFile(Path.Combine(AppContext.BaseDirectory, "Resources/Data/Levels/level008.txt")).getArray("scripts").size(), loaded.getSerializer().getArray("scripts").size());
 			}

@@ -74,6 +74,12 @@ namespace Program.Tests
 			return (EELevelObject)loaded;
 		}
 
+		/// <summary>Whether the screen shows the text (an active object's text is just that).</summary>
+		public static bool shows(string text)
+		{
+			return EngineHost.printScreen().Contains("\"" + text + "\"");
+		}
+
 		public static void click(Component target)
 		{
 			Vector3 screen = Camera.main.WorldToScreenPoint(target.transform.position);

@@ -84,7 +84,7 @@ namespace Program.Tests
 		}
 
 		[Fact]
-		public void FastAndSlowWinsGiveTheirStarsAndTheWinPopupGoesOn()
+		public void FastAndSlowWinsGiveTheirStarsThatTheWinPopupShowsAndItGoesOn()
 		{
 			Frames.start();
 			GameContext.Preferences.setInt(player + "_SHOP_POINTS", 10);
@@ -104,6 +104,7 @@ namespace Program.Tests
 			Assert.Equal(1, GameContext.Preferences.getInt(player + "_PLAY_TIMES_LEVEL_1"));
 			int fastTime = GameContext.Preferences.getInt(player + "_BEST_TIME_LEVEL_1");
 			Assert.InRange(fastTime, 1, 1000);
+			Assert.True(Frames.shows("Stars: 3") && Frames.shows("Time: 0:00") && Frames.shows("Best time: 0:00") && Frames.shows("Shop points: +3"));
 
 			Frames.click(popup.getChildByName<NIButton>("replay_btn"));
 			Frames.until(() => !level.isAlive() && LevelObject.getLevelObject() is RescueTeamLevel);
@@ -118,6 +119,7 @@ namespace Program.Tests
 			Assert.Equal(13, GameContext.Preferences.getInt(player + "_SHOP_POINTS"));
 			Assert.Equal(2, GameContext.Preferences.getInt(player + "_PLAY_TIMES_LEVEL_1"));
 			Assert.Equal(fastTime, GameContext.Preferences.getInt(player + "_BEST_TIME_LEVEL_1"));
+			Assert.True(Frames.shows("Stars: 2") && Frames.shows("Time: 1:04") && Frames.shows("Best time: 0:00") && Frames.shows("Shop points: +0"));
 
 			Frames.click(popup.getChildByName<NIButton>("next_btn"));
 			Frames.until(() => !level.isAlive() && LevelObject.getLevelObject() is RescueTeamLevel);

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using ni.manuscript.expressions;
+using ni.serialization;
 using ni.utils.str;
 using Synchronization;
 
@@ -31,15 +32,21 @@ namespace ni.manuscript
 			myFactories[factory.getName()] = factory;
 		}
 
-		/// <summary>Takes the commands by name; a name with no registered expression is an error.</summary>
-		public Manuscript(IEnumerable<Str> commandNames, Str type = null)
+		/// <summary>
+		/// Takes the commands by name, each with its data when it has some (commandData, null for
+		/// none); a name with no registered expression is an error.
+		/// </summary>
+		public Manuscript(IEnumerable<Str> commandNames, Str type = null, IList<JsonSerializer> commandData = null)
 		{
 			foreach (Str commandName in commandNames)
 			{
 				IManuscriptExpression factory;
 				if (!myFactories.TryGetValue(commandName, out factory))
 					throw new KeyNotFoundException("unknown script command: " + commandName);
-				myCommands.Add(factory.create());
+				IManuscriptExpression command = factory.create();
+				if (commandData != null && commandData[myCommands.Count] != null)
+					command.loadFromJson(commandData[myCommands.Count]);
+				myCommands.Add(command);
 				myCommandNames.Add(commandName);
 			}
 			if (type != null)

@@ -36,7 +36,10 @@ namespace ni.manuscript
 			return !myDisabledTypes.Contains(scriptType);
 		}
 
-		/// <summary>Adds the scripts of the data ("scripts": each with its "type" and "commands") and gives them.</summary>
+		/// <summary>
+		/// Adds the scripts of the data ("scripts": each with its "type" and "commands") and gives them.
+		/// A command is its name, or an object with its name under "command" and its data.
+		/// </summary>
 		public static List<Manuscript> addScripts(JsonSerializer.Array scripts)
 		{
 			List<Manuscript> added = new List<Manuscript>();
@@ -44,10 +47,15 @@ namespace ni.manuscript
 			{
 				JsonSerializer script = scripts.getItem(i);
 				List<Str> commands = new List<Str>();
+				List<JsonSerializer> commandData = new List<JsonSerializer>();
 				JsonSerializer.Array names = script.getArray("commands");
 				for (int j = 0; names != null && j < names.size(); j++)
-					commands.Add(Str.create(names.getValue(j)));
-				Manuscript manuscript = new Manuscript(commands, script.getStr("type"));
+				{
+					string name = names.getValue(j);
+					commandData.Add(name == null ? names.getItem(j) : null);
+					commands.Add(Str.create(name ?? names.getItem(j).getString("command")));
+				}
+				Manuscript manuscript = new Manuscript(commands, script.getStr("type"), commandData);
 				add(manuscript);
 				added.Add(manuscript);
 			}

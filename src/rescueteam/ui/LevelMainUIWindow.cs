@@ -1,22 +1,31 @@
+using System.Collections.Generic;
+using System.Globalization;
 using App.Settings;
 using ni.game.based;
+using ni.game.based.text;
 using ni.game.based.ui;
+using ni.game.gameresources.events;
 using ni.game.logic;
+using ni.utils.calc;
 using ni.utils.str;
+using UnityEngine;
 
 namespace rescueteam.ui
 {
 	/// <summary>
 	/// The level's own interface (Data/Windows/LevelMainUI, read once): shown over a level while
 	/// it plays, with a border ("Border") that can be turned off, and the booster panel: a button
-	/// ("BoosterButton1".."BoosterButton&lt;boostersCount&gt;") for each booster of the level.
+	/// ("BoosterButton1".."BoosterButton&lt;boostersCount&gt;") for each booster of the level; the
+	/// level's resources ("Resources") and the gains and costs that the level tells of.
 	/// </summary>
 	public class LevelMainUIWindow : ni.ui.UIWindowBaseObject
 	{
 		private static readonly Str str_DataWindows_LevelMainUI = Str.create("Data/Windows/LevelMainUI");
+		/// <summary>How long a gain or a cost stays shown.</summary>
+		private const int ResourceChangeMilliseconds = 1500;
 		private bool myIsLoaded;
 
-		/// <summary>Runs on every level load: the booster panel is set up for the level.</summary>
+		/// <summary>Runs on every level load: the booster panel and the resources are set up for the level.</summary>
 		public override void initialize()
 		{
 			base.initialize();
@@ -24,8 +33,71 @@ namespace rescueteam.ui
 			{
 				myIsLoaded = true;
 				loadFromFile(str_DataWindows_LevelMainUI);
+				listenEvents<ResourcesAddedEvent>(evt => showResourceChanges(evt.resources, evt.position, 1f));
+				listenEvents<ResourcesRemovedEvent>(evt => showResourceChanges(evt.resources, evt.position, -1f));
 			}
 			setupBoosterButtons();
+			setupResources();
+		}
+
+		/// <summary>
+		/// The level's resources in "Resources", left to right in their order: each main resource
+		/// that the level's start values name, and any other once its amount is not 0, as a text
+		/// "name: amount" that follows its variable while the level lasts.
+		/// </summary>
+		private void setupResources()
+		{
+			LevelObject level = LevelObject.getLevelObject();
+			if (level == null || level.getStartValues() == null)
+				return;
+			BaseObject resources = getChildByName<BaseObject>("Resources");
+			foreach (Str resourceName in LogicHelper.getMainResourcesNames())
+			{
+				bool isLevels = level.getStartValues().getVariableValue(resourceName) != null;
+				TextObjectTMP text = createObject<TextObjectTMP>();
+				text.name = resourceName.String;
+				resources.addChild(text);
+				CalcVarBase variable = GameContext.logicManager.getVariable(resourceName);
+				ValueListener follow = (changed, oldValue, newValue) =>
+				{
+					text.setTextAsIs(resourceName + ": " + amount(changed.asFloat()));
+					text.setActive(isLevels || changed.asFloat() != 0f);
+					float x = 0f;
+					foreach (BaseObject shown in resources.getChildren())
+						if (shown.isActive())
+						{
+							shown.transform.localPosition = new Vector3(x, 0f, 0f);
+							x += 4f;
+						}
+				};
+				follow(variable, null, null);
+				ulong listenerId = variable.addValueListener(follow);
+				text.addDestroyHandler(() => variable.removeValueListener(listenerId));
+				level.addDestroyHandler(text.destroy);
+			}
+		}
+
+		/// <summary>
+		/// Each resource of a gain (sign 1) or a cost (sign -1) shows as "+5 money" or "-10 money" at
+		/// the place the level gives, gains upwards of it and costs downwards, one line each, for
+		/// ResourceChangeMilliseconds.
+		/// </summary>
+		private void showResourceChanges(List<CalcVarBase> changes, Vector3 place, float sign)
+		{
+			for (int i = 0; i < changes.Count; i++)
+			{
+				float change = sign * changes[i].asFloat();
+				TextObjectTMP text = createObject<TextObjectTMP>();
+				text.name = "ResourceChange";
+				text.setTextAsIs((change >= 0f ? "+" : "") + amount(change) + " " + changes[i].getName());
+				addChild(text, new Vector3(place.x, place.y + sign * (i + 0.5f) * TextObjectTMP.LineHeight * 2f, transform.position.z), true);
+				GameContext.jobScheduler.schedule(ResourceChangeMilliseconds, () => text.destroy(), "ResourceChangeShown");
+			}
+		}
+
+		private static string amount(float value)
+		{
+			return value.ToString(CultureInfo.InvariantCulture);
 		}
 
 		/// <summary>
