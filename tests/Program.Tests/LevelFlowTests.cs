@@ -1,11 +1,13 @@
 using System.Collections.Generic;
 using System.Linq;
 using App.Settings;
+using Behaviours;
 using LevelEditing;
 using ni.game.based;
 using ni.game.based.ui;
 using ni.game.gameresources.events;
 using ni.game.logic;
+using ni.game.logic.workqueue;
 using ni.game.tutorial;
 using ni.manuscript;
 using ni.ui;
@@ -152,6 +154,25 @@ namespace Program.Tests
 			Frames.click(popup.getChildByName<NIButton>("next_btn"));
 			Frames.until(() => !level.isAlive() && LevelObject.getLevelObject() is RescueTeamLevel);
 			Assert.Equal(2, LevelObject.getLevelObject().getLevelNum());
+		}
+
+		[Fact]
+		public void TheVillageIsWonByClearingTheTreeAndSendingAWorkerToTheWell()
+		{
+			Frames.start();
+			EELevelObject level = Frames.play(2);
+			GameEntity tree = named(level, "tree");
+			GameEntity well = named(level, "well");
+			// The tree stands on the way: the well's order is refused until it is cut down.
+			click(well);
+			Assert.False(UnitWorkQueue.isEntityMarked(well));
+			click(tree);
+			Frames.until(() => !view(tree).gameObject.activeSelf, 1000);
+			click(well);
+			Assert.True(UnitWorkQueue.isEntityMarked(well));
+			LevelWinPopup popup = ((RescueTeamBootManager)GameContext.getGame()).myLevelWinPopup;
+			Frames.until(() => popup.isActive(), 1000);
+			Assert.Equal("Level complete!", popup.getChildByName<ni.game.based.text.TextObjectTMP>("title").GetComponent<TextMesh>().text);
 		}
 
 		[Fact]
