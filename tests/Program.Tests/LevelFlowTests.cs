@@ -231,7 +231,7 @@ namespace Program.Tests
 		}
 
 		[Fact]
-		public void ACompletedTaskCountsForTheAchievementsAndSounds()
+		public void ACompletedTaskCountsForTheAchievementsAndSoundsAndTheLastOneWinsTheLevel()
 		{
 			Frames.start();
 			EELevelObject level = Frames.play(8);
@@ -239,6 +239,8 @@ namespace Program.Tests
 			EngineHost.step();
 			Assert.Equal(1f, variable("global.taskHealPersonCompleted.incremented.counter"));
 			Assert.True(played("task_completed"));
+			// Level 8 has no levelCompleted trigger: its one task, done, wins it.
+			Frames.until(() => ((RescueTeamBootManager)GameContext.getGame()).myLevelWinPopup.isActive());
 		}
 
 		[Fact]

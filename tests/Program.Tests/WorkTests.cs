@@ -92,6 +92,19 @@ namespace Program.Tests
 		}
 
 		[Fact]
+		public void ALevelPlayedAgainStartsWithItsOwnWorkers()
+		{
+			EELevelObject first = play();
+			Frames.click(GameObject.Find("pause_btn").transform);
+			Frames.click(GameContext.windowManager.getWindows().OfType<rescueteam.ui.UIWindowPauseObject>().Single().getChildByName<ni.game.based.ui.NIButton>("ReplayButton"));
+			Frames.click(GameContext.windowManager.getWindows().OfType<ConfirmationWindowMesh>().Single().getChildByName<ni.game.based.ui.NIButton>("ActionButton"));
+			Frames.until(() => !first.isAlive() && LevelObject.getLevelObject() is rescueteam.RescueTeamLevel);
+			Frames.begin(LevelObject.getLevelObject());
+			Assert.Equal(1, UnitWorkQueue.getWorkersAtBaseCount(worker));
+			Assert.Single(EngineHost.printScreen().Split('\n'), line => line.Trim().StartsWith("WorkerHead "));
+		}
+
+		[Fact]
 		public void ASecondOrderWaitsAndTheWorkerTakesItWithoutGoingHome()
 		{
 			EELevelObject level = play();

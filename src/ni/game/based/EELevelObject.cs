@@ -713,6 +713,7 @@ namespace ni.game.based
 							return;
 						}
 					}
+					GameContext.eventBus.fireEvent(new TriggerCompletedEvent("levelCompleted"));
 				}
 			});
 		}

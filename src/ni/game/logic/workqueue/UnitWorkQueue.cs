@@ -33,7 +33,7 @@ namespace ni.game.logic.workqueue
 		private static readonly Dictionary<Str, List<GameEntity>> myBusyWorkers = new Dictionary<Str, List<GameEntity>>();
 		private static ni.events.EventBus myBus;
 
-		/// <summary>Starts an empty queue that takes the game's orders and cancels.</summary>
+		/// <summary>Starts an empty queue that takes the game's orders and cancels, and empties it as each level loads.</summary>
 		public static void init()
 		{
 			myQueue.Clear();
@@ -45,6 +45,7 @@ namespace ni.game.logic.workqueue
 			if (myBus == GameContext.eventBus)
 				return;
 			myBus = GameContext.eventBus;
+			myBus.registerListener<LevelPreLoadEvent>(evt => init());
 			myBus.registerListener<AddEntityToQueueEvent>(addToQueue);
 			myBus.registerListener<CancelWorkOnItemEvent>(evt =>
 			{
