@@ -1813,7 +1813,7 @@ namespace rescueteam
 					if( action != null )
 					{
 						var variables = ( ( ChangeVariablesAction ) action ).myVariables;
-						if( variables.Count > 0 )
+						if( variables.Count > 0 && feature.getActionByType( Str.create( "fireResourceAddedEvent" ) ) == null )
 						{
 							var workerBasesList = UnitWorkQueue.getWorkerBases( SystemStrings.str_worker );
 							if( workerBasesList != null && workerBasesList.Count > 0 )

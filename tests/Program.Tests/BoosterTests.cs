@@ -96,8 +96,8 @@ namespace Program.Tests
 			Assert.False(UnitWorkQueue.isEntityMarked(logs[0]));
 			Assert.Equal(10f, variable("wood"));
 			Assert.All(logs, log => Assert.False(view(log).gameObject.activeSelf));
-			Vector3 basePlace = view(named(level, "rescuebase")).transform.position;
-			Assert.Equal(new[] { basePlace, basePlace }, added.Select(evt => evt.position));
+			// Each log's gain shows once, at the log (its own fireResourceAddedEvent).
+			Assert.Equal(logs.Select(log => view(log).transform.position).Reverse(), added.Select(evt => evt.position));
 			List<GameEntity> flashes = EntityRegistry.getEntitiesWithName(Str.create("effectrespickup"));
 			Assert.Equal(2, flashes.Count);
 			Assert.All(flashes, flash => Assert.Equal(0.5f, flash.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId).getScaleX()));

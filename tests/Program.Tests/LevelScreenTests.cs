@@ -45,6 +45,18 @@ namespace Program.Tests
 		}
 
 		[Fact]
+		public void TheLogsAWorkerBringsShowTheirGainOnceAtTheBase()
+		{
+			Frames.start();
+			EELevelObject level = Frames.play(6);
+			click(named(level, "logs"));
+			Frames.until(() => Frames.shows("wood: 5"), 1000);
+			string screen = EngineHost.printScreen();
+			Assert.Contains("ResourceChange (-5.50, -1.70, 0.00) \"+5 wood\"", screen);
+			Assert.Equal(2, screen.Split("\"+5 wood\"").Length);
+		}
+
+		[Fact]
 		public void TheLessonsShowTheirTutorialBoxesOneAfterTheOtherAndTheGodBoxLast()
 		{
 			Frames.start();

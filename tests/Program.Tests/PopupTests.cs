@@ -104,6 +104,16 @@ namespace Program.Tests
 		}
 
 		[Fact]
+		public void ALiftManOfLevel7ShowsItsNameAndPrice()
+		{
+			Frames.start();
+			hover(named(Frames.play(7), "liftman"));
+			untilShown();
+			Assert.Equal("Lift man", text("myTitleHolder"));
+			Assert.Equal(new[] { "sourcesicomoney", Green + ":5" }, line(0));
+		}
+
+		[Fact]
 		public void TheNeedsGoInResourceOrderRedWhereThePlayerHasTooFew()
 		{
 			EELevelObject level = play();

@@ -10,8 +10,9 @@ using Synchronization;
 namespace rescueteam.logic.actions
 {
 	/// <summary>
-	/// Tells that resources were gained: sends ResourcesAddedEvent with the amounts of its feature's
-	/// changeVariables action, at the entity's place in the world. It reads no keys of its own.
+	/// Tells that resources were gained: sends ResourcesAddedEvent with the amounts of the
+	/// changeVariables action run just before it (in its feature's list or a nested one), at the
+	/// entity's place in the world. It reads no keys of its own.
 	/// </summary>
 	public class FireResourceAddedEvent : ActionBase
 	{
@@ -24,7 +25,7 @@ namespace rescueteam.logic.actions
 		{
 			if (checkAllConditions(entity))
 			{
-				ChangeVariablesAction changes = (ChangeVariablesAction)feature.getActionByType(SystemStrings.str_changeVariables);
+				ChangeVariablesAction changes = ChangeVariablesAction.lastProcessed;
 				TransformDataComponent2 transform = entity.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId);
 				GameContext.eventBus.fireEvent(new ResourcesAddedEvent(changes.getVariables(), transform.getBaseObject().transform.position));
 			}

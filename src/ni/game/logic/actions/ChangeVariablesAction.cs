@@ -28,6 +28,8 @@ namespace ni.game.logic.actions
 		/// <summary>The changes, each as a variable of the name holding the amount.</summary>
 		public List<CalcVarBase> myVariables = new List<CalcVarBase>();
 		private List<Str> myExceptedVars = new List<Str>();
+		/// <summary>The action that ran last (fireResourceAddedEvent tells its amounts).</summary>
+		public static ChangeVariablesAction lastProcessed;
 
 		public override void loadFromJson(JsonSerializer actionJson)
 		{
@@ -80,6 +82,7 @@ namespace ni.game.logic.actions
 		public override void process(FeatureBase feature, GameEntity entity, ActionCallback complete)
 		{
 			base.process(feature, entity, complete);
+			lastProcessed = this;
 			if (checkAllConditions(entity))
 			{
 				foreach (CalcVarBase change in myVariables)

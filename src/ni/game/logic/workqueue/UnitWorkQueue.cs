@@ -189,6 +189,8 @@ namespace ni.game.logic.workqueue
 			SpeedComponent speed = worker.getComponent<SpeedComponent>(SpeedComponent.TypeId);
 			speed.duv = false;
 			listOf(myBusyWorkers, role).Remove(worker);
+			if (returnedToBase != null)
+				returnedToBase.doActions(worker);
 			if (speed.myWorkerBaseFeature != null && speed.myWorkerBaseFeature.mySelfBased)
 			{
 				MeshAnimator animator = worker.getComponent<MeshAnimatorComponent>(MeshAnimatorComponent.TypeId).getMeshAnimator();
@@ -205,8 +207,6 @@ namespace ni.game.logic.workqueue
 				registerWorkersAmount(role, 1);
 				GameContext.eventBus.fireEvent(new WorkersAmountAtBaseChangedEvent(role, getWorkersAtBaseCount(role)));
 			}
-			if (returnedToBase != null)
-				returnedToBase.doActions(worker);
 			GameContext.eventBus.fireEvent(new WorkerParkedEvent(role));
 			GameContext.eventBus.fireEvent(new WorkerFreeEvent(role, worker));
 			dispatch();
