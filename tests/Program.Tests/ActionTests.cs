@@ -33,6 +33,11 @@ namespace Program.Tests
 			return entity.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId).getBaseObject();
 		}
 
+		internal static Vector2 place(GameEntity entity)
+		{
+			return entity.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId).getPosition();
+		}
+
 		internal static void click(GameEntity entity)
 		{
 			Vector3 screen = Camera.main.WorldToScreenPoint(view(entity).transform.position + new Vector3(0f, 0.5f, 0f));

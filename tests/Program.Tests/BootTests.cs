@@ -14,32 +14,12 @@ using rescueteam;
 using rescueteam.ui;
 using UnityEngine;
 using Xunit;
+using static Program.Tests.Frames;
 
 namespace Program.Tests
 {
 	public class BootTests
 	{
-		private static string text(BaseObject window, string child)
-		{
-			return window.getChildByName<TextObjectTMP>(child).GetComponent<TextMesh>().text;
-		}
-
-		/// <summary>The screen showing (a screen's root is "LevelObjects"), or null between screens.</summary>
-		private static UIWindowBaseObject screen()
-		{
-			GameObject root = GameObject.Find("LevelObjects");
-			return root == null ? null : root.GetComponent<UIWindowBaseObject>();
-		}
-
-		/// <summary>Presses the button of the screen and steps until the next screen is up.</summary>
-		private static UIWindowBaseObject press(string button)
-		{
-			UIWindowBaseObject before = screen();
-			Frames.click(before.getChildByName<NIButton>(button));
-			Frames.until(() => !before.isAlive() && screen() != null);
-			return screen();
-		}
-
 		[Fact]
 		public void BootShowsTheMainMenuWithTheCurrentPlayer()
 		{

@@ -1,8 +1,12 @@
 using System;
+using System.Linq;
 using App.Settings;
 using ni.game.based;
+using ni.game.based.text;
+using ni.game.based.ui;
 using ni.ui;
 using rescueteam;
+using rescueteam.ui;
 using UnityEngine;
 
 namespace Program.Tests
@@ -78,6 +82,34 @@ namespace Program.Tests
 		public static bool shows(string text)
 		{
 			return EngineHost.printScreen().Contains("\"" + text + "\"");
+		}
+
+		/// <summary>The text of the window's child.</summary>
+		public static string text(BaseObject window, string child)
+		{
+			return window.getChildByName<TextObjectTMP>(child).GetComponent<TextMesh>().text;
+		}
+
+		/// <summary>The screen showing (a screen's root is "LevelObjects"), or null between screens.</summary>
+		public static UIWindowBaseObject screen()
+		{
+			GameObject root = GameObject.Find("LevelObjects");
+			return root == null ? null : root.GetComponent<UIWindowBaseObject>();
+		}
+
+		/// <summary>Presses the button of the screen and steps until the next screen is up.</summary>
+		public static UIWindowBaseObject press(string button)
+		{
+			UIWindowBaseObject before = screen();
+			click(before.getChildByName<NIButton>(button));
+			until(() => !before.isAlive() && screen() != null);
+			return screen();
+		}
+
+		/// <summary>The pause box the boot made, kept over the screens.</summary>
+		public static UIWindowPauseObject pauseBox()
+		{
+			return GameContext.windowManager.getWindows().OfType<UIWindowPauseObject>().Single();
 		}
 
 		public static void click(Component target)

@@ -16,6 +16,7 @@ using rescueteam;
 using rescueteam.ui;
 using UnityEngine;
 using Xunit;
+using static Program.Tests.Frames;
 using static Program.Tests.ActionTests;
 
 namespace Program.Tests
@@ -35,11 +36,6 @@ namespace Program.Tests
 		private static bool isUp(UIWindowBaseObject window)
 		{
 			return window != null && window.isAlive() && window.isActive();
-		}
-
-		private static UIWindowPauseObject pauseBox()
-		{
-			return GameContext.windowManager.getWindows().OfType<UIWindowPauseObject>().Single();
 		}
 
 		[Fact]

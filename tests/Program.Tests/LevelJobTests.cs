@@ -33,11 +33,6 @@ namespace Program.Tests
 			return level.getEntities(1).Where(entity => entity.getComponent<InteractionComponent>(InteractionComponent.TypeId).getName() == Str.create(objectName)).ToList();
 		}
 
-		private static Vector2 place(GameEntity entity)
-		{
-			return entity.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId).getPosition();
-		}
-
 		/// <summary>Asserts the two places are the same to a hundredth.</summary>
 		private static void at(Vector2 expected, Vector2 actual)
 		{

@@ -16,6 +16,7 @@ using ni.serialization;
 using ni.utils.str;
 using UnityEngine;
 using Xunit;
+using static Program.Tests.ActionTests;
 
 namespace Program.Tests
 {
@@ -28,11 +29,6 @@ namespace Program.Tests
 					if (entity.getComponent<InteractionComponent>(InteractionComponent.TypeId).getName() == Str.create(objectName))
 						return entity;
 			return null;
-		}
-
-		private static float variable(string name)
-		{
-			return (float)GameContext.logicManager.getVariable(Str.create(name)).getValue();
 		}
 
 		private static void setVariable(string name, float value)

@@ -19,36 +19,16 @@ using rescueteam.ui;
 using rescueteam.ui.extra;
 using UnityEngine;
 using Xunit;
+using static Program.Tests.Frames;
 
 namespace Program.Tests
 {
 	/// <summary>The main menu's screens and boxes: the shop, the maps, the players, the options and the named shortcuts.</summary>
 	public class MenuTests
 	{
-		private static string text(BaseObject window, string child)
-		{
-			return window.getChildByName<TextObjectTMP>(child).GetComponent<TextMesh>().text;
-		}
-
-		/// <summary>The screen showing (a screen's root is "LevelObjects"), or null between screens.</summary>
-		private static UIWindowBaseObject screen()
-		{
-			GameObject root = GameObject.Find("LevelObjects");
-			return root == null ? null : root.GetComponent<UIWindowBaseObject>();
-		}
-
 		private static T window<T>() where T : UIWindowBaseObject
 		{
 			return GameContext.windowManager.getWindows().OfType<T>().Single(open => open.isAlive());
-		}
-
-		/// <summary>Presses the button of the screen and steps until the next screen is up.</summary>
-		private static UIWindowBaseObject press(string button)
-		{
-			UIWindowBaseObject before = screen();
-			Frames.click(before.getChildByName<NIButton>(button));
-			Frames.until(() => !before.isAlive() && screen() != null);
-			return screen();
 		}
 
 		/// <summary>Presses the button of the main menu (or the window) and gives the box of the type it opened.</summary>

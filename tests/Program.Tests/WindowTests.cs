@@ -18,6 +18,7 @@ using rescueteam.ui;
 using rescueteam.ui.extra;
 using UnityEngine;
 using Xunit;
+using static Program.Tests.Frames;
 
 namespace Program.Tests
 {
@@ -38,17 +39,6 @@ namespace Program.Tests
 			myHolders.ForEach(holder => holder.unlisten());
 		}
 
-		/// <summary>The pause box the boot made, kept over the screens.</summary>
-		private static UIWindowPauseObject pauseWindow()
-		{
-			return GameContext.windowManager.getWindows().OfType<UIWindowPauseObject>().Single();
-		}
-
-		private static string text(BaseObject window, string child)
-		{
-			return window.getChildByName<TextObjectTMP>(child).GetComponent<TextMesh>().text;
-		}
-
 		private static BaseObject fog()
 		{
 			return GameContext.windowManager.getWindows().SingleOrDefault(window => window.name == "fog" && window.isAlive());
@@ -59,7 +49,7 @@ namespace Program.Tests
 		{
 			Frames.start();
 			Frames.loadLevel("Data/Levels/level003");
-			UIWindowPauseObject pause = pauseWindow();
+			UIWindowPauseObject pause = pauseBox();
 			Assert.Equal("PauseGameBoxStandard", pause.name);
 			Assert.False(pause.isActive());
 			bool levelJobRan = false;
@@ -108,7 +98,7 @@ namespace Program.Tests
 				settings.SetValue(null, standard);
 			}
 			Frames.loadLevel("Data/Levels/level002");
-			UIWindowPauseObject pause = pauseWindow();
+			UIWindowPauseObject pause = pauseBox();
 			Assert.Equal("PauseGameBoxCollector", pause.name);
 			GameContext.eventBus.fireEvent(new ActionEvent("PAUSE_GAME"));
 			EngineHost.step();

@@ -33,11 +33,6 @@ namespace Program.Tests
 			return EntityRegistry.getEntitiesWithName(Str.create(objectName)).Single();
 		}
 
-		private static Vector2 place(GameEntity entity)
-		{
-			return entity.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId).getPosition();
-		}
-
 		private static ProgressBarControl bar(GameEntity target)
 		{
 			return UnitWorkNode.GetProgressBar(target.getComponent<WorkState>(WorkState.TypeId));
@@ -96,7 +91,7 @@ namespace Program.Tests
 		{
 			EELevelObject first = play();
 			Frames.click(GameObject.Find("pause_btn").transform);
-			Frames.click(GameContext.windowManager.getWindows().OfType<rescueteam.ui.UIWindowPauseObject>().Single().getChildByName<ni.game.based.ui.NIButton>("ReplayButton"));
+			Frames.click(Frames.pauseBox().getChildByName<ni.game.based.ui.NIButton>("ReplayButton"));
 			Frames.click(GameContext.windowManager.getWindows().OfType<ConfirmationWindowMesh>().Single().getChildByName<ni.game.based.ui.NIButton>("ActionButton"));
 			Frames.until(() => !first.isAlive() && LevelObject.getLevelObject() is rescueteam.RescueTeamLevel);
 			Frames.begin(LevelObject.getLevelObject());
