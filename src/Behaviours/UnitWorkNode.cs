@@ -354,7 +354,7 @@ namespace Behaviours
 				{
 					context.ActorState.values.a(SystemStrings.str_returnedToBase, featureBase2);
 				}
-				context.ActorState.values.b(SystemStrings.str_workPercentage);
+				context.TargetState.values.b(SystemStrings.str_workPercentage);
 				GameContext.biu.fireEvent<FinishWorkOnItemEvent>(new FinishWorkOnItemEvent(worker, context.Actor));
 				return NodeResult.Success;
 			}

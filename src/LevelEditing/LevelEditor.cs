@@ -965,9 +965,8 @@ namespace LevelEditing
 						{
 							EELevelObject level = (EELevelObject) LevelObject.getLevelObject();
 							int layer = GetCurrentLayer();
-							// Sorting the current layer by Y is skipped when the current layer is
-							// the last index. The Ctrl branch below sorts every layer.
-							if (layer < FeatureFlags.aO() - 1)
+							// Sorts the current layer by Y. The Ctrl branch below sorts every layer.
+							if (layer < FeatureFlags.aO())
 							{
 								level.getEntities(layer).Sort(new YOrderComparer<GameEntity>());
 								level.updateZOrder(layer);
@@ -1673,8 +1672,6 @@ namespace LevelEditing
 
 		public void SaveLevel(ActionCallback callback = null)
 		{
-			// The unsaved flag is cleared even if saving then fails or is skipped.
-			hasUnsavedChanges = false;
 			EELevelObject level = LevelObject.getLevelObject() as EELevelObject;
 			if (level == null || !canSave)
 			{
@@ -1687,6 +1684,8 @@ namespace LevelEditing
 				// Level files are named with the level number padded to three digits, so level 7
 				// is saved as level007.txt.
 				level.save("Assets/Resources/Common/Data/Levels/level" + StringUtils.intToStrWithLeadingZeros(level.getLevelNum(), 3) + ".txt");
+				// The unsaved flag is cleared only once the level is saved.
+				hasUnsavedChanges = false;
 				if (callback != null)
 				{
 					callback();

@@ -433,10 +433,11 @@ namespace rescueteam
 					TweenManager.add(tweenGroup);
 				}
 				// When the indicator is destroyed, its tween is dropped from the entity's
-				// TweenComponent so it does not keep moving a dead transform.
+				// TweenComponent, where it has one, so it does not keep moving a dead transform.
 				indicator.addDestroyHandler(new HookHandler(delegate
 				{
-					entity.getPart<TweenComponent>(TweenComponent.TypeId).destroyTween(SystemStrings.str_indicator);
+					if(entity.getPart<TweenComponent>(TweenComponent.TypeId) != null)
+						entity.getPart<TweenComponent>(TweenComponent.TypeId).destroyTween(SystemStrings.str_indicator);
 				}), null);
 				// The tween is stored under the indicator key only when the entity has a
 				// TweenComponent.

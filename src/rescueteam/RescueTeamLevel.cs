@@ -420,6 +420,11 @@ namespace rescueteam
 				}
 				GameContext.jobManager.stop ( myStartDialogJob );
 				myStartDialogJob = null;
+				if ( myPauseWindowListener != null )
+				{
+					myPauseWindowListener.unlisten();
+					myPauseWindowListener = null;
+				}
 				if ( myStartDialog != null )
 				{
 					myStartDialog.destroy();

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Threading;
 using Synchronization;
 using Xunit;
@@ -34,6 +35,30 @@ namespace Program.Tests
 				}
 				Assert.False(heldByAnotherThread(first));
 				Assert.False(heldByAnotherThread(second));
+			}
+
+			// Two locks with equal hash codes, taken by two threads in opposite orders, never deadlock.
+			object one = new SameHash();
+			object other = new SameHash();
+			Barrier together = new Barrier(2);
+			Thread[] threads = new[] { new[] { one, other }, new[] { other, one } }.Select(pair => new Thread(() =>
+			{
+				together.SignalAndWait();
+				for (int i = 0; i < 1000000; i++)
+				{
+					using (new DualLock(pair[0], pair[1])) { }
+				}
+			}) { IsBackground = true }).ToArray();
+			foreach (Thread thread in threads)
+				thread.Start();
+			Assert.All(threads, thread => Assert.True(thread.Join(10000)));
+		}
+
+		private class SameHash
+		{
+			public override int GetHashCode()
+			{
+				return 1;
 			}
 		}
 

@@ -194,9 +194,9 @@ namespace rescueteam.ui.extra
                                 icon.setMesh(LogicHelper.getIconName(resName));
                                 icon.myMeshAnimator.gameObject.layer = LayerMask.NameToLayer("SlideArea");
 
-                                // A resource with no value in the level data shows 0.
+                                // A resource with no value in the level data, or a level with no data, shows 0.
                                 int amount = 0;
-                                object o = leveldata.getVariableValue(resName);
+                                object o = leveldata == null ? null : leveldata.getVariableValue(resName);
                                 if (o != null)
                                 {
                                     amount = TypeConvert.asInt(o);
