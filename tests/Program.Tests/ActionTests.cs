@@ -9,9 +9,12 @@ using ni.game.based;
 using ni.game.based.ui;
 using ni.game.gameresources.events;
 using ni.game.logic;
+using ni.game.logic.actions;
 using ni.game.logic.craft;
 using ni.game.logic.workqueue;
+using ni.serialization;
 using ni.ui;
+using ni.utils.json;
 using ni.utils.str;
 using rescueteam.logic.actions;
 using rescueteam.ui;
@@ -66,6 +69,12 @@ namespace Program.Tests
 		private static void unbind(GameEntity entity)
 		{
 			EntityUtils.getGameObjectDescriptor(entity).unbind(entity);
+		}
+
+		/// <summary>An action loaded from its data as a feature's list loads it.</summary>
+		private static ActionBase action(string json)
+		{
+			return ActionFabric.loadFromJson(new JsonSerializer(JSONNode.Parse(json)));
 		}
 
 		private static EELevelObject start()
@@ -258,6 +267,65 @@ namespace Program.Tests
 			click(anvil);
 			Assert.Single(opened);
 			Assert.False(window.isActive());
+		}
+
+		[Fact]
+		public void ActionsCompleteWhenTheirConditionsFailAndTeleportBackToAWrittenPosition()
+		{
+			EELevelObject level = start();
+			GameEntity lamp = named(level, "lamp");
+			Vector2 home = place(lamp);
+			int completed = 0;
+			string unmet = ", \"conditions\": [ { \"var\": \"lit\", \"value\": \"1\" } ]";
+			action("{\"action\": \"popCreateObject\", \"meshName\": \"lamp\"" + unmet + "}").process(null, lamp, () => completed++);
+			action("{\"action\": \"teleport\", \"target\": \"crane\"" + unmet + "}").process(null, lamp, () => completed++);
+			Assert.Equal(home, place(lamp));
+
+			action("{\"action\": \"writeBlackboard\", \"varName\": \"home\", \"varValue\": \"position\"}").process(null, lamp, () => completed++);
+			action("{\"action\": \"teleport\", \"target\": \"crane\", \"targetDot\": \"hook\"}").process(null, lamp, () => completed++);
+			Assert.Equal(new Vector2(0.5f, 6.5f), place(lamp));
+			action("{\"action\": \"teleport\", \"searchBy\": \"position\", \"blackboardKey\": \"home\"}").process(null, lamp, () => completed++);
+			Assert.Equal(home, place(lamp));
+
+			ActionBase random = action("{\"action\": \"random\", \"actions\": [ { \"action\": \"changeVariables\", \"variables\": \"food=1\" } ]}");
+			for (int i = 0; i < 20; i++)
+				random.process(null, lamp, () => completed++);
+			Assert.Equal(20f, variable("food"));
+			action("{\"action\": \"pushDestroyObject\"}").process(null, lamp, () => completed++);
+			Assert.Equal(26, completed);
+		}
+
+		[Fact]
+		public void SendAllCharactersGivesTheDogsTheSpeed()
+		{
+			Frames.start();
+			EELevelObject level = Frames.play(5);
+			action("{\"action\": \"sendAllCharacters\", \"characterRole\": \"dog\", \"targetRole\": \"kennel\", \"speed\": 7}").process(null, named(level, "whistle"), () => { });
+			Assert.Equal(7f, named(level, "dog").getComponent<MoveSpeedComponent>(MoveSpeedComponent.TypeId).speedProvider());
+		}
+
+		[Fact]
+		public void SendCharacterGoesToTheDotOfTheTargetItChose()
+		{
+			Frames.start();
+			EELevelObject level = Frames.play(2);
+			GameEntity clock = named(level, "clock");
+			action("{\"action\": \"insertBrain\", \"brain\": \"idle\"}").process(null, clock, () => { });
+			ActionBase send = action("{\"action\": \"sendCharacter\", \"searchBy\": \"label\", \"target\": \"goal\", \"alternative\": \"spare\", \"alternativeDot\": \"interaction\", \"ignoreSpots\": true, \"characterSequence\": \"idle0\"}");
+			System.Func<float> sentToY = () =>
+			{
+				send.process(null, clock, () => { });
+				return clock.getComponent<PathFollowerComponent>(PathFollowerComponent.TypeId).myPath.Last().y;
+			};
+			action("{\"action\": \"addLabel\", \"label\": \"spare\"}").process(null, named(level, "house"), () => { });
+			action("{\"action\": \"addLabel\", \"label\": \"goal\"}").process(null, named(level, "well"), () => { });
+			// The tree stands in the way to the well: the house, at its interaction dot (0.5 below it).
+			Assert.Equal(-2f, sentToY(), 3);
+			action("{\"action\": \"removeLabel\", \"label\": \"goal\"}").process(null, named(level, "well"), () => { });
+			Assert.Equal(-2f, sentToY(), 3);
+			// The house a goal itself: its own place, the run before with no goal notwithstanding.
+			action("{\"action\": \"addLabel\", \"label\": \"goal\"}").process(null, named(level, "house"), () => { });
+			Assert.Equal(-1.5f, sentToY(), 3);
 		}
 	}
 }

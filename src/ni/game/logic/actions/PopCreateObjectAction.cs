@@ -70,8 +70,8 @@ namespace ni.game.logic.actions {
                     complete();
                     return;
                 }
-                complete();
             }
+            complete();
         }
     }
 
@@ -105,6 +105,7 @@ namespace ni.game.logic.actions {
                 // popped with.
                 MeshAnimatorPool.pushMeshAnimator(vMesh.getMeshAnimator().getName(), vMesh.getMeshAnimator());
             }
+            complete();
         }
     }
 
@@ -225,7 +226,7 @@ namespace ni.game.logic.actions {
         public override void process(FeatureBase feature, GameEntity entity, ActionCallback complete) {
             base.process(feature, entity, complete);
             if (checkAllConditions(entity)) {
-                int roll = ni.utils.math.NIMathUtils.randomNormal(0, myActions.size());
+                int roll = ni.utils.math.NIMathUtils.randomNormal(0, myActions.size() - 1);
 
                 myActions.get(roll).process(feature, entity, complete);
                 return;
@@ -396,9 +397,9 @@ namespace ni.game.logic.actions {
                             // The delegate reads the WorkState on each call. Speed is 0 while
                             // either the disableMoving or the acceptedForWork variable is set, and
                             // the configured speed otherwise.
-                            entity.getComponent<MoveSpeedComponent>(MoveSpeedComponent.TypeId).speedProvider = delegate()
+                            character.getComponent<MoveSpeedComponent>(MoveSpeedComponent.TypeId).speedProvider = delegate()
                             {
-                                WorkState blackboard = entity.getComponent<WorkState>(WorkState.TypeId);
+                                WorkState blackboard = character.getComponent<WorkState>(WorkState.TypeId);
                                 if (blackboard != null
                                     && (
                                         blackboard.values.get(SystemStrings.str_disableMoving) != null
@@ -471,6 +472,7 @@ namespace ni.game.logic.actions {
             if (checkAllConditions(entity)) {
                 List<GameEntity> targets;
                 List<GameEntity> alternatives;
+                Str targetDot = myTargetDot;
                 if (mySearchBy==SystemStrings.str_role) {
                     targets = GameContext.entityManager.getEntitiesWithRole(myTarget);
                     alternatives = GameContext.entityManager.getEntitiesWithRole(myAlternative);
@@ -488,9 +490,8 @@ namespace ni.game.logic.actions {
                         return;
                     }
                     // When no primary target is found, the alternative dot replaces the target dot
-                    // in this field. Every later use on this instance then sees the alternative
-                    // dot.
-                    myTargetDot = myAlternativeDot;
+                    // for this run only.
+                    targetDot = myAlternativeDot;
                     targets = alternatives;
                 }
 
@@ -503,6 +504,7 @@ namespace ni.game.logic.actions {
                     if (target == null && alternatives != null && alternatives.Count > 0)
                     {
                         target = getEntityWithShortestPath(entity, alternatives);
+                        if (target != null) targetDot = myAlternativeDot;
                     }
                 }
                 else
@@ -511,15 +513,14 @@ namespace ni.game.logic.actions {
                     if (filteredTargets.Count == 0 && alternatives != null && alternatives.Count > 0)
                     {
                         filteredTargets = getTargetsWithUnblockedPath(entity, alternatives);
-                        // The alternative dot is switched in only when falling back to
-                        // alternatives in random mode.
-                        myTargetDot = myAlternativeDot;
+                        // The alternative dot is switched in only when an alternative is chosen.
+                        if (filteredTargets.Count > 0) targetDot = myAlternativeDot;
                     }
 
                     if (filteredTargets.Count > 0)
                     {
                         // The roll picks one of the passable targets at random.
-                        var roll = ni.utils.math.NIMathUtils.randomNormal(0, filteredTargets.Count);
+                        var roll = ni.utils.math.NIMathUtils.randomNormal(0, filteredTargets.Count - 1);
 
                         target = filteredTargets[roll];
                     }
@@ -541,13 +542,13 @@ namespace ni.game.logic.actions {
 
                 if (myIgnoreSpots)
                 {
-                    sendIgnoringSpots(entity, target, myTargetDot);
+                    sendIgnoringSpots(entity, target, targetDot);
                 }
                 else if (sendToFreeDot)
                 {
                     List<Dot> dots = new List<Dot>();
                     var actorFeature = target.getComponent<BlockerComponent>(BlockerComponent.TypeId);
-                    actorFeature.getDotsByPos(myTargetDot, dots);
+                    actorFeature.getDotsByPos(targetDot, dots);
 
                     // The character is sent to the first dot that is not busy, and that dot is
                     // occupied right away. If every dot is busy, no send happens, but the AI reset
@@ -556,14 +557,14 @@ namespace ni.game.logic.actions {
                     {
                         if (!actorFeature.isDotBusy(dots[i].myId))
                         {
-                            UnitsManager.sendCharacterToFollowTarget(entity, target, myTargetDot, dots[i]);
+                            UnitsManager.sendCharacterToFollowTarget(entity, target, targetDot, dots[i]);
                             actorFeature.occupyDot(dots[i].myId);
                             break;
                         }
                     }                    
                 }
                 else {
-                    UnitsManager.sendCharacterToFollowTarget(entity, target, myTargetDot);
+                    UnitsManager.sendCharacterToFollowTarget(entity, target, targetDot);
                 }
 
                 // The AI is given a fresh blackboard rooted at path following. This replaces
@@ -884,6 +885,7 @@ namespace ni.game.logic.actions {
         }
 
         public override void loadFromJson(JsonSerializer actionJson) {
+            base.loadFromJson(actionJson);
             myTarget = actionJson.getStr("target");
             myTargetDot = actionJson.getStr("targetDot");
             mySearchBy = actionJson.getStr("searchBy", SystemStrings.str_role);
@@ -930,8 +932,8 @@ namespace ni.game.logic.actions {
                 // The entity is placed at the dot on the first match only.
                 GameEntity target = targets[0];
                 UnitsManager.placeEntityAtDot(entity, myTargetDot, target);
-                complete();
             }
+            complete();
         }
     }
 
@@ -1085,7 +1087,7 @@ namespace ni.game.logic.actions {
             // other string is stored as is.
             switch (myVarValue) {
                 case "position": {
-                        return entity.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId).getPosition();
+                        return BlockerComponent.getPosition(entity, null);
                     }
                 default: {
                     return myVarValue;
