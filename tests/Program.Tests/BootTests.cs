@@ -102,6 +102,29 @@ namespace Program.Tests
 		}
 
 		[Fact]
+		public void InTacticalMapModeTheForewordAndTheAfterwordGoOnOnce()
+		{
+			FieldInfo settings = typeof(FeatureFlags).GetField("mySettings", BindingFlags.NonPublic | BindingFlags.Static);
+			object standard = settings.GetValue(null);
+			string shipped = System.IO.File.ReadAllText(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Resources/Config/featureFlags.txt"));
+			settings.SetValue(null, new JsonSerializer(JSONNode.Parse(shipped.Replace("\"debugMode\"", "\"tacticalMapMode\": true, \"debugMode\""))));
+			try
+			{
+				Frames.start();
+				List<ni.game.logic.TriggerCompletedEvent> won = ActionTests.heard<ni.game.logic.TriggerCompletedEvent>();
+				ActionTests.click(ActionTests.named(Frames.play(8), "foodbasket"));
+				Frames.until(() => ((RescueTeamBootManager)GameContext.getGame()).myLevelWinPopup.isActive());
+				EngineHost.step(10);
+				Assert.Single(won, evt => evt.TRIGGER_ACTION == "levelCompleted");
+				Assert.Single(GameObject.Find("Sounds").GetComponents<AudioSource>(), source => source.clip.name == "win_window");
+			}
+			finally
+			{
+				settings.SetValue(null, standard);
+			}
+		}
+
+		[Fact]
 		public void ReplayNextLevelAndMenuLoadTheirScreens()
 		{
 			Frames.start();

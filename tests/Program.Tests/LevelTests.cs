@@ -122,6 +122,20 @@ namespace Program.Tests
 		}
 
 		[Fact]
+		public void ALevelChosenWhileTheMapUnshadesIsUnshadedToo()
+		{
+			Frames.start();
+			UIWindowBaseObject map = Frames.press("play_btn");
+			UIWindowBaseObject shade = GameContext.levelManager.getShadeWindow();
+			Assert.True(shade.gameObject.activeSelf);
+			Frames.click(map.getChildByName<ni.game.based.ui.NIButton>("level1_btn"));
+			Frames.until(() => Frames.screen() is rescueteam.RescueTeamLevel);
+			Assert.True(shade.gameObject.activeSelf);
+			Frames.until(() => !shade.gameObject.activeSelf);
+			Assert.Equal(0f, shade.GetComponentInChildren<TweenColor>().alpha);
+		}
+
+		[Fact]
 		public void LevelTriggerFiresItsActionWhenItsConditionComesTrue()
 		{
 			Frames.start();

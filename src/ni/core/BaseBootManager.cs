@@ -748,10 +748,11 @@ public abstract class BaseBootManager : MonoBehaviour {
 	}
 
 	protected void processForeword(LevelObject levelObject, JobCallback completed) {
-		// In tactical-map mode the completion callback runs here, and then runs again after the
-		// comics and dialog chain below.
+		// In tactical-map mode the completion callback runs here, and the comics and dialog chain
+		// below is skipped, as the briefing is.
 		if (GameContext.isTacticalMapMode()) {
 			completed();
+			return;
 		}
 
 		processComics(levelObject, false, delegate {
@@ -764,6 +765,7 @@ public abstract class BaseBootManager : MonoBehaviour {
 	protected void processAfterword(LevelObject levelObject, JobCallback completed) {
 		if (GameContext.isTacticalMapMode()) {
 			completed();
+			return;
 		}
 
 		// The afterword order is the reverse of the foreword: dialog first, then comics.

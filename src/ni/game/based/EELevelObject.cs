@@ -1044,17 +1044,12 @@ namespace ni.game.based
 							if ((object) evt.label == label)
 							{
 								addBounceScaleEffect(evt.entity, coeff, label);
-								// When the list already holds features, the new entity gets only
-								// the bounce effect here and no production speed change. Only the
-								// first labelled entity after an empty list is boosted, and its
-								// features are then set to this coeff.
-								if (featuresUnderBoost.Count == 0)
+								// The new entity's production features are boosted as the others
+								// are (one already in the list is boosted already).
+								applyProductionSpeedEffect(evt.entity, coeff, label, featuresUnderBoost);
+								for (int i = 0; i < featuresUnderBoost.Count; ++i)
 								{
-									applyProductionSpeedEffect(evt.entity, coeff, label, featuresUnderBoost);
-									for (int i = 0; i < featuresUnderBoost.Count; ++i)
-									{
-										featuresUnderBoost[i].timerCoeff = coeff;
-									}
+									featuresUnderBoost[i].timerCoeff = coeff;
 								}
 							}
 						});

@@ -306,8 +306,9 @@ namespace ni.game.based
 				return;
 			}
 
-			// Starts from transparent unless a fade-out is running; in that case the update lambda
-			// also leaves the tint alone, so the fade-out keeps the alpha.
+			// Starts from transparent unless a fade-out was running; in that case the update lambda
+			// also leaves the tint where the fade-out, destroyed above, left it, and the flag its
+			// completion would have reset is reset when this tween completes.
 			if (!myShadingOut)
 			{
 				myTint.alpha = 0;
@@ -327,6 +328,8 @@ namespace ni.game.based
 
 			myShadingTween.addCompletedHandler(() =>
 			{
+				myShadingOut = false;
+
 				if (tweenCompleted != null)
 				{
 					tweenCompleted();
@@ -342,8 +345,8 @@ namespace ni.game.based
 
 		/// <summary>
 		/// Fades from black to transparent over shadingTime seconds. A second call is ignored while
-		/// a fade-out is running. myShadingOut is reset when the tween completes, or at once if
-		/// fading is off.
+		/// a fade-out is running. myShadingOut is reset when the tween completes (or, when a shading
+		/// tween destroys it, when that one completes), or at once if fading is off.
 		/// </summary>
 		public void createUnshadingTween(float shadingTime = 0.5f)
 		{

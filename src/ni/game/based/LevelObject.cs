@@ -320,8 +320,8 @@ namespace ni.game.based
 		private AudioSource rainSound;
 		
 		/// <summary>
-		/// Editor sessions get no weather. Any previous weather object is destroyed first, so
-		/// calling this again never stacks two effects.
+		/// Editor sessions get no weather. Any previous weather object is destroyed and its rain
+		/// sound stopped first, so calling this again never stacks two effects.
 		/// </summary>
 		public void createWeatherEffects()
 		{
@@ -335,6 +335,11 @@ namespace ni.game.based
 				if(myWeatherObject != null)
 				{
 					myWeatherObject.destroy();
+				}
+
+				if (rainSound != null)
+				{
+					rainSound.Stop();
 				}
 
 				if(!String.IsNullOrEmpty(myStartValues.WeatherAnimator) && !String.IsNullOrEmpty(myStartValues.WeatherSequence))

@@ -16,7 +16,7 @@ namespace ni.game.logic.features
         /// The blackboard key holds this feature's listener, so rebinding finds and drops the
         /// previous one.
         /// </summary>
-        private static readonly utils.str.Str str_OnTriggerEventFeatureData = ni.utils.str.Str.create("AutoCheckCostFeatureData");
+        private static readonly utils.str.Str str_OnTriggerEventFeatureData = ni.utils.str.Str.create("OnTriggerEventFeatureData");
 
         private utils.str.Str myTriggerEvent;
 

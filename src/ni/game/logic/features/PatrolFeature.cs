@@ -57,8 +57,8 @@ namespace ni.game.logic.features
             isRandomIdle = json.getBool("randomIdle", true);
             mySequenceRun = json.getStr("sequenceRun");
             // The format is "seq;seq/camera"; a missing camera part or an unparsable one keeps -1,
-            // meaning no camera change.
-            myIdleSequences = json.getString("sequenceIdle", "").Split(new char[]{';'});
+            // meaning no camera change. No value gives no entries, so the plain idle sequence is used.
+            myIdleSequences = json.getString("sequenceIdle", "").Split(new char[]{';'}, System.StringSplitOptions.RemoveEmptyEntries);
             myIdleCamera = new int[myIdleSequences.Length];
             for (int i = 0; i < myIdleSequences.Length; i++)
             {

@@ -935,6 +935,7 @@ namespace ni.game.logic.workqueue
         private static bool areBoundsIntersects(BaseObject target, BaseObject actor, out bool bCheckedByBounds, out Vector2 offsetPoint)
         {
             offsetPoint = Vector2.zero;
+            bCheckedByBounds = false;
 
             List<SequencePart> partsTarget = target.getParts();
             for (Int32 j = 0; j < partsTarget.Count; j++)
@@ -978,7 +979,6 @@ namespace ni.game.logic.workqueue
                 }
             }
 
-            bCheckedByBounds = false;
             return false;
         }
         
