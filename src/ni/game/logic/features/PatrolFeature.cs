@@ -279,7 +279,7 @@ namespace ni.game.logic.features
             {
                 // With random idle, the passed index is ignored.
                 if (isRandomIdle)
-                    idleSequenceIndex = NIMathUtils.randomNormal(0, myIdleSequences.Length);
+                    idleSequenceIndex = NIMathUtils.randomNormal(0, myIdleSequences.Length - 1);
                 // Guards an index outside the range of the idle sequences.
                 if (idleSequenceIndex < myIdleSequences.Length)
                 {
