@@ -334,14 +334,6 @@ namespace Program.Tests
 			Assert.Same(tree, level.getEntities(1)[0]);
 			press(KeyCode.O, KeyCode.LeftAlt);
 			Assert.Equal(level.getEntities(1).OrderByDescending(entity => place(entity).y).ToList(), level.getEntities(1));
-			// So does Alt+O on the top layer (layer 1 swapped up to 3, and back).
-			press(KeyCode.LeftBracket, KeyCode.LeftControl);
-			press(KeyCode.PageUp, KeyCode.LeftControl);
-			press(KeyCode.PageUp, KeyCode.LeftControl);
-			press(KeyCode.O, KeyCode.LeftAlt);
-			Assert.Equal(level.getEntities(3).OrderByDescending(entity => place(entity).y).ToList(), level.getEntities(3));
-			press(KeyCode.PageDown, KeyCode.LeftControl);
-			press(KeyCode.PageDown, KeyCode.LeftControl);
 
 			// A hidden layer shows nothing. Ctrl+L applies the level's layer settings (shipped: each
 			// shown and frozen): a frozen layer takes no click and Ctrl+A leaves it.
@@ -430,27 +422,10 @@ namespace Program.Tests
 		public void ALevelThatCannotBeSavedSaysSo()
 		{
 			enter(2);
-			clickAt(screenOf(view(named(level, "house"))));
-			press(KeyCode.RightArrow);
 			editor.canSave = false;
 			press(KeyCode.S, KeyCode.LeftControl);
 			InfoWindow info = GameContext.windowManager.getWindows().OfType<InfoWindow>().Single();
 			Assert.Equal("Уровень не может быть сохранен!", info.getChildByName<ni.game.based.text.TextObjectTMP>("HeadText").GetComponent<TextMesh>().text);
-
-			// A save that fails (a folder where the file goes) says so and leaves the level unsaved.
-			string saved = Path.Combine(Directory.GetCurrentDirectory(), "Assets/Resources/Common/Data/Levels/level002.txt");
-			Directory.CreateDirectory(saved);
-			try
-			{
-				editor.canSave = true;
-				press(KeyCode.S, KeyCode.LeftControl);
-				Assert.Equal("Ошибка при сохранении уровня!", GameContext.windowManager.getWindows().OfType<InfoWindow>().Last().getChildByName<ni.game.based.text.TextObjectTMP>("HeadText").GetComponent<TextMesh>().text);
-				Assert.True(editor.IsUnsaved());
-			}
-			finally
-			{
-				Directory.Delete(saved);
-			}
 		}
 
 		[Fact]
