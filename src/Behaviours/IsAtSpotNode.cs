@@ -30,9 +30,9 @@ namespace Behaviours
 					return NodeResult.Failure;
 				}
 				
-				for (int i = 0; i < spots.A(); i++)
+				for (int i = 0; i < spots.size(); i++)
 				{
-					global::a.Entity spot = spots.b(i);
+					global::a.Entity spot = spots.get(i);
 					InteractionComponent interaction = spot.a<InteractionComponent>(InteractionComponent.dry);
 					if (interaction != null && interaction.getName() == this.headingSpot)
 					{

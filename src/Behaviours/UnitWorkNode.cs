@@ -119,15 +119,15 @@ namespace Behaviours
 			/// </summary>
 			public void RestoreSequence()
 			{
-				if (this.ActorState.values.a(UnitWorkNode.originalWorkFpsKey))
+				if (this.ActorState.values.containsKey(UnitWorkNode.originalWorkFpsKey))
 				{
 					// Clearing the role counter lets the next visit start again at actor slot 0.
-					this.TargetState.values.A(this.roleName, null);
-					this.animator.setCurrentSequenceFPS(TypeConvert.asInt(this.ActorState.values.B(UnitWorkNode.originalWorkFpsKey)));
-					this.ActorState.values.b(UnitWorkNode.originalWorkFpsKey);
+					this.TargetState.values.set(this.roleName, null);
+					this.animator.setCurrentSequenceFPS(TypeConvert.asInt(this.ActorState.values.get(UnitWorkNode.originalWorkFpsKey)));
+					this.ActorState.values.remove(UnitWorkNode.originalWorkFpsKey);
 				}
 				this.finishState.Complete();
-				this.ActorState.values.A(SystemStrings.str_workingProcess, SystemStrings.str_stopped);
+				this.ActorState.values.set(SystemStrings.str_workingProcess, SystemStrings.str_stopped);
 			}
 		}
 
@@ -223,13 +223,13 @@ namespace Behaviours
 			float totalWorkTime = workTime * workTimeCoeff * speed.duw() / 1000F;
 			if (currentNode.myInt == 0)
 			{
-				if (context.TargetState.values.B(context.roleName) == null)
+				if (context.TargetState.values.get(context.roleName) == null)
 				{
 					// The role counter picks which actor slot the next worker of this role takes.
-					context.TargetState.values.A(context.roleName, 0);
+					context.TargetState.values.set(context.roleName, 0);
 				}
-				ActorData actorData = workFeature.getActorData(context.roleName, (int)context.TargetState.values.B(context.roleName));
-				context.TargetState.values.A(context.roleName, (int)context.TargetState.values.B(context.roleName) + 1);
+				ActorData actorData = workFeature.getActorData(context.roleName, (int)context.TargetState.values.get(context.roleName));
+				context.TargetState.values.set(context.roleName, (int)context.TargetState.values.get(context.roleName) + 1);
 				// Arrival order starts at 1; the first arrival marks the target as under
 				// construction.
 				currentNode.myInt = ++queueEvent.myWorkersAtWorkPlace;
@@ -242,8 +242,8 @@ namespace Behaviours
 				// creates the bar.
 				if (currentNode.myInt == queueEvent.getTotalActorsAmount())
 				{
-					context.TargetState.values.A(UnitWorkNode.lastTimeSnapshotKey, global::a.AppBootstrap.E(true));
-					context.TargetState.values.A(SystemStrings.str_workPercentage, 0F);
+					context.TargetState.values.set(UnitWorkNode.lastTimeSnapshotKey, global::a.AppBootstrap.E(true));
+					context.TargetState.values.set(SystemStrings.str_workPercentage, 0F);
 					GameContext.biu.fireEvent<BeforeWorkOnItemEvent>(new BeforeWorkOnItemEvent(context.Actor));
 					for (int i = 0; i < actorRoles.Count; i++)
 					{
@@ -268,15 +268,15 @@ namespace Behaviours
 					GameContext.biu.fireEvent<StartWorkOnItemEvent>(new StartWorkOnItemEvent(context.Actor));
 				}
 				context.animator.setSequence(actorData.myActorSequence, SequenceSwitchType.Normal);
-				context.ActorState.values.A(SystemStrings.str_actorSequenceOnWork, actorData.myActorSequence);
-				context.ActorState.values.A(SystemStrings.str_actorSequenceOnFinish, actorData.myActorSequenceOnFinish);
+				context.ActorState.values.set(SystemStrings.str_actorSequenceOnWork, actorData.myActorSequence);
+				context.ActorState.values.set(SystemStrings.str_actorSequenceOnFinish, actorData.myActorSequenceOnFinish);
 				float currentSequenceFPS = context.animator.getCurrentSequenceFPS();
 				// Animation is slowed by the speed factor so it matches the longer work time; e.g.
 				// 24 fps at speed 2 becomes 12.
 				context.animator.setCurrentSequenceFPS((int)(currentSequenceFPS / speed.duw()));
-				context.ActorState.values.b(SystemStrings.str_workingProcess);
+				context.ActorState.values.remove(SystemStrings.str_workingProcess);
 				// Stored so the original rate can be put back when the work ends.
-				context.ActorState.values.A(originalWorkFpsKey, currentSequenceFPS);
+				context.ActorState.values.set(originalWorkFpsKey, currentSequenceFPS);
 				this.OrientActors(worker, context.Actor, actorData.myOrientationCamera, actorData.myRotateTargetToActor, actorData.myRotateActorToTargetDot, actorData.myRotateTargetToActorDot);
 				blackboard.setStringVar(SystemStrings.str_actorSequenceOnFinish, actorData.myActorSequenceOnFinish.String);
 				blackboard.setBoolVar(SystemStrings.str_actorBagOnFinish, actorData.myResult == SystemStrings.str_bagResult);
@@ -297,20 +297,20 @@ namespace Behaviours
 			{
 				return NodeResult.Running;
 			}
-			Str workingProcess = (Str)context.ActorState.values.B(SystemStrings.str_workingProcess);
+			Str workingProcess = (Str)context.ActorState.values.get(SystemStrings.str_workingProcess);
 			// Waiting for the finish animation; once the sequence has changed, the frame rate is
 			// restored here as a fallback.
 			if (workingProcess == SystemStrings.str_stopping)
 			{
-				if (context.animator.getCurrentSequenceName(true) != context.ActorState.values.B(SystemStrings.str_actorSequenceOnWork))
+				if (context.animator.getCurrentSequenceName(true) != context.ActorState.values.get(SystemStrings.str_actorSequenceOnWork))
 				{
-					if (context.ActorState.values.a(UnitWorkNode.originalWorkFpsKey))
+					if (context.ActorState.values.containsKey(UnitWorkNode.originalWorkFpsKey))
 					{
-						context.TargetState.values.A(context.roleName, null);
-						context.animator.setCurrentSequenceFPS(TypeConvert.asInt(context.ActorState.values.B(UnitWorkNode.originalWorkFpsKey)));
-						context.ActorState.values.b(UnitWorkNode.originalWorkFpsKey);
+						context.TargetState.values.set(context.roleName, null);
+						context.animator.setCurrentSequenceFPS(TypeConvert.asInt(context.ActorState.values.get(UnitWorkNode.originalWorkFpsKey)));
+						context.ActorState.values.remove(UnitWorkNode.originalWorkFpsKey);
 					}
-					context.ActorState.values.A(SystemStrings.str_workingProcess, SystemStrings.str_stopped);
+					context.ActorState.values.set(SystemStrings.str_workingProcess, SystemStrings.str_stopped);
 				}
 				return NodeResult.Running;
 			}
@@ -321,7 +321,7 @@ namespace Behaviours
 				{
 					return NodeResult.Success;
 				}
-				context.TargetState.values.b(SystemStrings.str_acceptedForWork);
+				context.TargetState.values.remove(SystemStrings.str_acceptedForWork);
 				UnitWorkNode.RemoveProgressBar(context.TargetState);
 				FeatureBase featureBase = workFeature.getWorkCompletedFeature();
 				if (featureBase == null)
@@ -332,12 +332,12 @@ namespace Behaviours
 				{
 					// Buffer must be cleared per role, or dots from the previous role would be
 					// unblocked again.
-					this.dotBuffer.b();
+					this.dotBuffer.clear();
 					BlockerComponent blocker = context.Actor.a<BlockerComponent>(BlockerComponent.dqy);
 					blocker.getVectors(workFeature.getActorData(workFeature.getActorRoles()[i], 0).myInteractionDot, this.dotBuffer);
-					for (int j = 0; j < this.dotBuffer.A(); j++)
+					for (int j = 0; j < this.dotBuffer.size(); j++)
 					{
-						blocker.A(this.dotBuffer.b(j).myId);
+						blocker.A(this.dotBuffer.get(j).myId);
 					}
 				}
 				EntityUtils.setUnderConstruction(context.Actor, false);
@@ -352,14 +352,14 @@ namespace Behaviours
 				}
 				if (featureBase2 != null)
 				{
-					context.ActorState.values.a(SystemStrings.str_returnedToBase, featureBase2);
+					context.ActorState.values.set(SystemStrings.str_returnedToBase, featureBase2);
 				}
-				context.TargetState.values.b(SystemStrings.str_workPercentage);
+				context.TargetState.values.remove(SystemStrings.str_workPercentage);
 				GameContext.biu.fireEvent<FinishWorkOnItemEvent>(new FinishWorkOnItemEvent(worker, context.Actor));
 				return NodeResult.Success;
 			}
-			object percentageValue = context.TargetState.values.B(SystemStrings.str_workPercentage);
-			object snapshotValue = context.TargetState.values.B(UnitWorkNode.lastTimeSnapshotKey);
+			object percentageValue = context.TargetState.values.get(SystemStrings.str_workPercentage);
+			object snapshotValue = context.TargetState.values.get(UnitWorkNode.lastTimeSnapshotKey);
 			float num2 = (percentageValue == null) ? 0F : (float)percentageValue;
 			float now = global::a.AppBootstrap.E(true);
 			// Remaining time from stored progress plus time since the last snapshot; 10 s total,
@@ -372,13 +372,13 @@ namespace Behaviours
 				if (currentNode.myInt == workFeature.getTotalActorsCount())
 				{
 					float value = 1F - remainingTime / totalWorkTime;
-					context.TargetState.values.A(SystemStrings.str_workPercentage, value);
-					context.TargetState.values.A(UnitWorkNode.lastTimeSnapshotKey, now);
+					context.TargetState.values.set(SystemStrings.str_workPercentage, value);
+					context.TargetState.values.set(UnitWorkNode.lastTimeSnapshotKey, now);
 					UnitWorkNode.SetProgress(context.TargetState, value);
 				}
 				return NodeResult.Running;
 			}
-			context.ActorState.values.A(SystemStrings.str_workingProcess, SystemStrings.str_stopping);
+			context.ActorState.values.set(SystemStrings.str_workingProcess, SystemStrings.str_stopping);
 			if (workFeature.mySoundDuringAction)
 			{
 				PlaySoundAction.stopAudioSource(worker, workFeature.mySoundLabel);
@@ -397,14 +397,14 @@ namespace Behaviours
 			WorkState state = worker.a<WorkState>(WorkState.TypeId);
 			global::e.SpeedComponent speed = worker.a<global::e.SpeedComponent>(global::e.SpeedComponent.dur);
 			GameEntity workerEntity = speed.myAddEntityToQueueEvent.myEntity;
-			if ((Str)state.values.B(SystemStrings.str_workingProcess) != SystemStrings.str_arrived)
+			if ((Str)state.values.get(SystemStrings.str_workingProcess) != SystemStrings.str_arrived)
 			{
 				GameContext.biu.fireEvent<WorkerArrivedEvent>(new WorkerArrivedEvent(worker, workerEntity));
-				state.values.A(SystemStrings.str_workingProcess, SystemStrings.str_arrived);
+				state.values.set(SystemStrings.str_workingProcess, SystemStrings.str_arrived);
 			}
 			if (speed.duv)
 			{
-				state.values.b(SystemStrings.str_workingProcess);
+				state.values.remove(SystemStrings.str_workingProcess);
 				return NodeResult.Success;
 			}
 			return NodeResult.Running;
@@ -421,19 +421,19 @@ namespace Behaviours
 
 		private static void RemoveProgressBar(WorkState state)
 		{
-			ProgressBarControl progressBarControl = state.values.B(UnitWorkNode.workProgressBarKey) as ProgressBarControl;
+			ProgressBarControl progressBarControl = state.values.get(UnitWorkNode.workProgressBarKey) as ProgressBarControl;
 			if (progressBarControl != null)
 			{
 				UnitWorkNode.activeProgressBars.Remove(progressBarControl);
 				progressBarControl.setActive(false);
 				ProgressBarControl.pushToPool(progressBarControl);
-				state.values.b(UnitWorkNode.workProgressBarKey);
+				state.values.remove(UnitWorkNode.workProgressBarKey);
 			}
 		}
 
 		public static ProgressBarControl GetProgressBar(WorkState state)
 		{
-			return state.values.B(UnitWorkNode.workProgressBarKey) as ProgressBarControl;
+			return state.values.get(UnitWorkNode.workProgressBarKey) as ProgressBarControl;
 		}
 
 		private static void SetProgress(WorkState state, float value)
@@ -454,7 +454,7 @@ namespace Behaviours
 			ProgressBarControl fromPool = ProgressBarControl.getFromPool("UnitWorkProgressBarControl");
 			UnitWorkNode.activeProgressBars.Add(fromPool);
 			fromPool.setActive(true);
-			targetState.values.A(UnitWorkNode.workProgressBarKey, fromPool);
+			targetState.values.set(UnitWorkNode.workProgressBarKey, fromPool);
 			global::e.TransformDataComponent2 component = worker.a<global::e.TransformDataComponent2>(global::e.TransformDataComponent2.dto);
 			float num = animatorComponent.getMeshAnimator().getFrameTopY(component) + 0.08F;
 			LevelObject levelObject = LevelObject.getLevelObject();

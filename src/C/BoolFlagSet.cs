@@ -30,17 +30,8 @@ namespace C
 			return index < myItems.Count ? myItems[index] : default(T);
 		}
 
-		/// <summary>size under a letter name (twin: size).</summary>
-		public int A() { return size(); }
-
-		/// <summary>get under a letter name (twin: get).</summary>
-		public T b(int index) { return get(index); }
-
-		/// <summary>clear under a letter name (twin: clear).</summary>
-		public void b() { clear(); }
-
 		/// <summary>Takes the item at the index out of the list and gives it.</summary>
-		public T A(int index)
+		public T removeAt(int index)
 		{
 			T item = myItems[index];
 			myItems.RemoveAt(index);

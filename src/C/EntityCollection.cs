@@ -23,11 +23,5 @@ namespace C
 		{
 			return myItems[index];
 		}
-
-		/// <summary>size under a letter name (twin: size).</summary>
-		public int A() { return size(); }
-
-		/// <summary>get under a letter name (twin: get).</summary>
-		public T b(int index) { return get(index); }
 	}
 }

@@ -4,7 +4,7 @@ namespace C
 {
 	/// <summary>
 	/// A dictionary whose lookups give the value type's default on a miss.
-	/// set, get and remove; a(k) tells whether the key is held, A() clears.
+	/// set, get and remove; containsKey tells whether the key is held, clear empties it.
 	/// </summary>
 	public class KeyedMap<K, V>
 	{
@@ -26,19 +26,7 @@ namespace C
 			return value;
 		}
 
-		/// <summary>set under a letter name (twin: set).</summary>
-		public void A(K key, V value) { set(key, value); }
-
-		/// <summary>set under a letter name (twin: set).</summary>
-		public void a(K key, V value) { set(key, value); }
-
-		/// <summary>get under a letter name (twin: get).</summary>
-		public V B(K key) { return get(key); }
-
-		/// <summary>remove under a letter name (twin: remove).</summary>
-		public bool b(K key) { return remove(key); }
-
-		public bool a(K key)
+		public bool containsKey(K key)
 		{
 			return myItems.ContainsKey(key);
 		}
@@ -59,7 +47,7 @@ namespace C
 			get { return myItems.Count; }
 		}
 
-		public void A()
+		public void clear()
 		{
 			myItems.Clear();
 		}

@@ -466,7 +466,7 @@ namespace LevelEditing
 
 		public bool IsLayerFrozen(int layer)
 		{
-			return layerFrozen.b(layer);
+			return layerFrozen.get(layer);
 		}
 
 		public bool IsCurrentLayerFrozen()
@@ -561,7 +561,7 @@ namespace LevelEditing
 
 		public bool IsLayerVisible(int layer)
 		{
-			return layerVisibility.b(layer);
+			return layerVisibility.get(layer);
 		}
 
 		public bool IsCurrentLayerVisible()
@@ -615,16 +615,16 @@ namespace LevelEditing
 		private void CopySelection()
 		{
 			// Entities from the previous copy are released before the clipboard is refilled.
-			for (int num = 0; num < clipboard.A(); num++)
+			for (int num = 0; num < clipboard.size(); num++)
 			{
-				GameEntity entity = clipboard.b(num);
+				GameEntity entity = clipboard.get(num);
 				GameContext.engine.destroyEntity(entity);
 			}
 			// Duplicates the selection without refreshing or saving history, so the originals stay
 			// in the level while the selected duplicates are moved out to the clipboard.
 			CloneSelection(Vector2.zero, false, false);
 			EELevelObject lvl = (EELevelObject) LevelObject.getLevelObject();
-			clipboard.b();
+			clipboard.clear();
 			for (int i = 0; i < selectedEntities.Count; i++)
 			{
 				GameEntity entity2 = selectedEntities[i];
@@ -648,12 +648,12 @@ namespace LevelEditing
 		{
 			ClearSelection(false);
 			EELevelObject lvl = (EELevelObject) LevelObject.getLevelObject();
-			for (int i = 0; i < clipboard.A(); i++)
+			for (int i = 0; i < clipboard.size(); i++)
 			{
 				// Pasting clones the clipboard entries and leaves the clipboard itself intact, so
 				// the same content can be pasted many times. The clones go onto the current layer,
 				// whatever layer the sources came from.
-				GameEntity entity = CloneEntity(clipboard.b(i), default(Vector2));
+				GameEntity entity = CloneEntity(clipboard.get(i), default(Vector2));
 				lvl.addEntity(currentLayer, entity);
 				AddToSelection(entity, false, false);
 				TransformDataComponent2 graphics = entity.a<TransformDataComponent2>(TransformDataComponent2.dto);
@@ -1112,9 +1112,9 @@ namespace LevelEditing
 				EntityCollection<Entity> spots = lvl.getSpots();
 				if (spots != null)
 				{
-					for (int i = 0; i < spots.A(); i++)
+					for (int i = 0; i < spots.size(); i++)
 					{
-						SpotComponent spotComponent = spots.b(i).a<SpotComponent>(SpotComponent.TypeId);
+						SpotComponent spotComponent = spots.get(i).a<SpotComponent>(SpotComponent.TypeId);
 						// Resets each spot's frame to its type, which removes nearest-spot
 						// highlighting.
 						spotComponent.Spot.setFrame(spotComponent.Spot.getType());
@@ -1739,12 +1739,12 @@ namespace LevelEditing
 		public void RemoveSpotForDot(Dot dot)
 		{
 			string id = dot.myId.ToString();
-			for (int i = 0; i < dotSpots.A(); i++)
+			for (int i = 0; i < dotSpots.size(); i++)
 			{
-				if (dotSpots.b(i).name == id)
+				if (dotSpots.get(i).name == id)
 				{
 					// Only the first spot with a matching id is destroyed.
-					dotSpots.A(i).destroy();
+					dotSpots.removeAt(i).destroy();
 					return;
 				}
 			}
@@ -1753,11 +1753,11 @@ namespace LevelEditing
 		public Spot FindSpotForDot(Dot dot)
 		{
 			string id = dot.myId.ToString();
-			for (int i = 0; i < dotSpots.A(); i++)
+			for (int i = 0; i < dotSpots.size(); i++)
 			{
-				if (dotSpots.b(i).name == id)
+				if (dotSpots.get(i).name == id)
 				{
-					return dotSpots.b(i);
+					return dotSpots.get(i);
 				}
 			}
 			return null;
@@ -2060,15 +2060,15 @@ namespace LevelEditing
 			string id = dot.myId.ToString();
 			// Spots are matched by name, which holds the dot id as set in SetupSpot. Only the
 			// matching spot stays active.
-			for (int i = 0; i < dotSpots.A(); i++)
+			for (int i = 0; i < dotSpots.size(); i++)
 			{
-				if (dotSpots.b(i).name == id)
+				if (dotSpots.get(i).name == id)
 				{
-					dotSpots.b(i).setActive(true);
+					dotSpots.get(i).setActive(true);
 				}
 				else
 				{
-					dotSpots.b(i).setActive(false);
+					dotSpots.get(i).setActive(false);
 				}
 			}
 			GameContext.biu.fireEvent<DotSelectedEvent>(new DotSelectedEvent(dot));
@@ -2112,7 +2112,7 @@ namespace LevelEditing
 				int num = level.findNearestSpotIndex(position);
 				if (num != -1)
 				{
-					level.getSpots().b(num).a<SpotComponent>(SpotComponent.TypeId).Spot.setFrame(3);
+					level.getSpots().get(num).a<SpotComponent>(SpotComponent.TypeId).Spot.setFrame(3);
 					return;
 				}
 			}

@@ -14,7 +14,7 @@ namespace LevelEditing
 
 		public override void Reset()
 		{
-			this.values.A();
+			this.values.clear();
 		}
 	}
 }

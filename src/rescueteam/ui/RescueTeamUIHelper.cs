@@ -233,7 +233,7 @@ namespace rescueteam.ui
                 myLevelUnloadedBus = GameContext.eventManager;
                 myLevelUnloadedListener = null;
                 myUsedCircles.Clear();
-                myCirclesPool.A();
+                myCirclesPool.clear();
                 myCirclesHolder = null;
             }
 
@@ -247,7 +247,7 @@ namespace rescueteam.ui
                         freeCircle(myUsedCircles[i], false);
                     myUsedCircles.Clear();
                     // The pooled circles wait in a holder of the level and go with it.
-                    myCirclesPool.A();
+                    myCirclesPool.clear();
                 }));
 
             }
