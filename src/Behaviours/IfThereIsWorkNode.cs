@@ -15,7 +15,7 @@ namespace Behaviours
 
 		public override NodeResult doJob(GameEntity entity, Blackboard blackboard, NodeResult status = NodeResult.Running)
 		{
-			LevelEditing.ActionCleanupComponent cleanup = entity.a<LevelEditing.ActionCleanupComponent>(LevelEditing.ActionCleanupComponent.drj);
+			LevelEditing.ActionCleanupComponent cleanup = entity.getComponent<LevelEditing.ActionCleanupComponent>(LevelEditing.ActionCleanupComponent.TypeId);
 			if (cleanup != null && UnitWorkQueue.isThereWork(cleanup.myGameObjectDescriptor.getRole()))
 			{
 				return NodeResult.Success;

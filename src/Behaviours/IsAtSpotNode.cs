@@ -33,12 +33,12 @@ namespace Behaviours
 				for (int i = 0; i < spots.size(); i++)
 				{
 					global::a.Entity spot = spots.get(i);
-					InteractionComponent interaction = spot.a<InteractionComponent>(InteractionComponent.dry);
+					InteractionComponent interaction = spot.getComponent<InteractionComponent>(InteractionComponent.TypeId);
 					if (interaction != null && interaction.getName() == this.headingSpot)
 					{
 						// Compares squared distance, so the reach is about 0.71 units (0.5
 						// squared), avoiding a square root.
-						if ((spot.a<global::e.TransformDataComponent2>(global::e.TransformDataComponent2.dto).getPosition() - entity.a<global::e.TransformDataComponent2>(global::e.TransformDataComponent2.dto).getPosition()).sqrMagnitude < 0.5F)
+						if ((spot.getComponent<global::e.TransformDataComponent2>(global::e.TransformDataComponent2.TypeId).getPosition() - entity.getComponent<global::e.TransformDataComponent2>(global::e.TransformDataComponent2.TypeId).getPosition()).sqrMagnitude < 0.5F)
 						{
 							return NodeResult.Success;
 						}

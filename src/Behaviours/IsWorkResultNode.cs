@@ -19,8 +19,8 @@ namespace Behaviours
 
 		public override NodeResult doJob(GameEntity entity, Blackboard blackboard, NodeResult status = NodeResult.Running)
 		{
-			global::e.SpeedComponent speed = entity.a<global::e.SpeedComponent>(global::e.SpeedComponent.dur);
-			Str role = entity.a<LevelEditing.ActionCleanupComponent>(LevelEditing.ActionCleanupComponent.drj).myGameObjectDescriptor.getRole();
+			global::e.SpeedComponent speed = entity.getComponent<global::e.SpeedComponent>(global::e.SpeedComponent.TypeId);
+			Str role = entity.getComponent<LevelEditing.ActionCleanupComponent>(LevelEditing.ActionCleanupComponent.TypeId).myGameObjectDescriptor.getRole();
 			// Slot 0 is always read, regardless of which slot the worker actually took.
 			if (speed.myAddEntityToQueueEvent != null && speed.myAddEntityToQueueEvent.getActorData(role, 0).myResult == this.workResultToCheck)
 			{

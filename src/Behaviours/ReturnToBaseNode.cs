@@ -15,7 +15,7 @@ namespace Behaviours
 
 		public override NodeResult doJob(GameEntity entity, Blackboard blackboard, NodeResult status = NodeResult.Running)
 		{
-			global::e.SpeedComponent speed = entity.a<global::e.SpeedComponent>(global::e.SpeedComponent.dur);
+			global::e.SpeedComponent speed = entity.getComponent<global::e.SpeedComponent>(global::e.SpeedComponent.TypeId);
 			if (speed != null && speed.myWorkerBaseFeature != null)
 			{
 				UnitsManager.sendCharacterToBase(entity, speed.myWorkerBaseFeature.myWorkerBaseEntity, ni.utils.str.Str.create(speed.myWorkerBaseFeature.myDot));

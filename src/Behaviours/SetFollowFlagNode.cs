@@ -17,7 +17,7 @@ namespace Behaviours
 
 		public override NodeResult doJob(GameEntity entity, Blackboard blackboard, NodeResult status = NodeResult.Running)
 		{
-			entity.a<LevelEditing.PathFollowerComponent>(LevelEditing.PathFollowerComponent.dsl).dsm = this.isFollow;
+			entity.getComponent<LevelEditing.PathFollowerComponent>(LevelEditing.PathFollowerComponent.TypeId).dsm = this.isFollow;
 			return NodeResult.Success;
 		}
 	}

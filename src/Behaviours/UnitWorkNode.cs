@@ -91,8 +91,8 @@ namespace Behaviours
 
 			public void ShowCompletionEffect()
 			{
-				global::e.TransformDataComponent2 transformData = this.Actor.a<global::e.TransformDataComponent2>(global::e.TransformDataComponent2.dto);
-				ParticleHolder particleHolder = this.Actor.a<ParticleHolder>(ParticleHolder.dsj);
+				global::e.TransformDataComponent2 transformData = this.Actor.getComponent<global::e.TransformDataComponent2>(global::e.TransformDataComponent2.TypeId);
+				ParticleHolder particleHolder = this.Actor.getComponent<ParticleHolder>(ParticleHolder.TypeId);
 				if (particleHolder != null)
 				{
 					ParticlesObject particles = particleHolder.A(SystemStrings.str_workCompleted);
@@ -157,7 +157,7 @@ namespace Behaviours
 
 		private void RotateToTargetCenter(global::a.Entity actor, global::a.Entity target)
 		{
-			global::e.TransformDataComponent2 transformData = target.a<global::e.TransformDataComponent2>(global::e.TransformDataComponent2.dto);
+			global::e.TransformDataComponent2 transformData = target.getComponent<global::e.TransformDataComponent2>(global::e.TransformDataComponent2.TypeId);
 			Bounds bounds = transformData.getBaseObject().calculateMaxAABB();
 			float minX = bounds.min.x;
 			float maxX = bounds.max.x;
@@ -205,18 +205,18 @@ namespace Behaviours
 		{
 			UnitWorkNode.WorkContext context = new UnitWorkNode.WorkContext();
 			Blackboard.StackEntry currentNode = blackboard.getCurrentNode();
-			context.ActorState = worker.a<WorkState>(WorkState.TypeId);
-			global::e.SpeedComponent speed = worker.a<global::e.SpeedComponent>(global::e.SpeedComponent.dur);
+			context.ActorState = worker.getComponent<WorkState>(WorkState.TypeId);
+			global::e.SpeedComponent speed = worker.getComponent<global::e.SpeedComponent>(global::e.SpeedComponent.TypeId);
 			AddEntityToQueueEvent queueEvent = speed.myAddEntityToQueueEvent;
 			context.Actor = queueEvent.myEntity;
 			ActorWorkFeature workFeature = queueEvent.myActorWorkFeature;
 			List<Str> actorRoles = workFeature.getActorRoles();
-			context.TargetState = context.Actor.a<WorkState>(WorkState.TypeId);
-			MeshAnimatorComponent animatorComponent = worker.a<MeshAnimatorComponent>(MeshAnimatorComponent.drs);
+			context.TargetState = context.Actor.getComponent<WorkState>(WorkState.TypeId);
+			MeshAnimatorComponent animatorComponent = worker.getComponent<MeshAnimatorComponent>(MeshAnimatorComponent.TypeId);
 			context.animator = animatorComponent.getMeshAnimator();
-			ActionCleanupComponent workerCleanup = worker.a<ActionCleanupComponent>(ActionCleanupComponent.drj);
+			ActionCleanupComponent workerCleanup = worker.getComponent<ActionCleanupComponent>(ActionCleanupComponent.TypeId);
 			context.roleName = workerCleanup.myGameObjectDescriptor.getRole();
-			ActionCleanupComponent targetCleanup = context.Actor.a<ActionCleanupComponent>(ActionCleanupComponent.drj);
+			ActionCleanupComponent targetCleanup = context.Actor.getComponent<ActionCleanupComponent>(ActionCleanupComponent.TypeId);
 			float workTime = workFeature.getWorkTime();
 			float workTimeCoeff = GameContext.getGame().getWorkTimeCoeff(context.Actor);
 			// Duration in seconds: 2000 work time, coefficient 1.5, speed 1 gives 3 seconds.
@@ -333,7 +333,7 @@ namespace Behaviours
 					// Buffer must be cleared per role, or dots from the previous role would be
 					// unblocked again.
 					this.dotBuffer.clear();
-					BlockerComponent blocker = context.Actor.a<BlockerComponent>(BlockerComponent.dqy);
+					BlockerComponent blocker = context.Actor.getComponent<BlockerComponent>(BlockerComponent.TypeId);
 					blocker.getVectors(workFeature.getActorData(workFeature.getActorRoles()[i], 0).myInteractionDot, this.dotBuffer);
 					for (int j = 0; j < this.dotBuffer.size(); j++)
 					{
@@ -383,7 +383,7 @@ namespace Behaviours
 			{
 				PlaySoundAction.stopAudioSource(worker, workFeature.mySoundLabel);
 			}
-			context.finishState = worker.a<AnimationFinalizer>(AnimationFinalizer.TypeId);
+			context.finishState = worker.getComponent<AnimationFinalizer>(AnimationFinalizer.TypeId);
 			// The finish callback restores the sequence; until then the state stays stopping.
 			context.finishState.Finish(new ActionCallback(context.RestoreSequence), SequenceSwitchType.Normal);
 			return NodeResult.Running;
@@ -394,8 +394,8 @@ namespace Behaviours
 		/// </summary>
 		private NodeResult DoSimpleWork(GameEntity worker, Blackboard blackboard, NodeResult status = NodeResult.Running)
 		{
-			WorkState state = worker.a<WorkState>(WorkState.TypeId);
-			global::e.SpeedComponent speed = worker.a<global::e.SpeedComponent>(global::e.SpeedComponent.dur);
+			WorkState state = worker.getComponent<WorkState>(WorkState.TypeId);
+			global::e.SpeedComponent speed = worker.getComponent<global::e.SpeedComponent>(global::e.SpeedComponent.TypeId);
 			GameEntity workerEntity = speed.myAddEntityToQueueEvent.myEntity;
 			if ((Str)state.values.get(SystemStrings.str_workingProcess) != SystemStrings.str_arrived)
 			{
@@ -412,7 +412,7 @@ namespace Behaviours
 
 		public override NodeResult doJob(GameEntity entity, Blackboard blackboard, NodeResult status = NodeResult.Running)
 		{
-			if (entity.a<global::e.SpeedComponent>(global::e.SpeedComponent.dur).myAddEntityToQueueEvent.myIsActorWorkFeature)
+			if (entity.getComponent<global::e.SpeedComponent>(global::e.SpeedComponent.TypeId).myAddEntityToQueueEvent.myIsActorWorkFeature)
 			{
 				return this.DoActorWork(entity, blackboard, status);
 			}
@@ -455,7 +455,7 @@ namespace Behaviours
 			UnitWorkNode.activeProgressBars.Add(fromPool);
 			fromPool.setActive(true);
 			targetState.values.set(UnitWorkNode.workProgressBarKey, fromPool);
-			global::e.TransformDataComponent2 component = worker.a<global::e.TransformDataComponent2>(global::e.TransformDataComponent2.dto);
+			global::e.TransformDataComponent2 component = worker.getComponent<global::e.TransformDataComponent2>(global::e.TransformDataComponent2.TypeId);
 			float num = animatorComponent.getMeshAnimator().getFrameTopY(component) + 0.08F;
 			LevelObject levelObject = LevelObject.getLevelObject();
 			fromPool.transform.position = new Vector3(NIMathUtils.roundXdigits(component.x, 2), NIMathUtils.roundXdigits(num, 2), levelObject.getGridLayer().transform.position.z - 90F - (float)fromPool.zIndex);

@@ -14,9 +14,6 @@ namespace LevelEditing
 	public class ActionCleanupComponent : ComponentKey
 	{
 		public static readonly int TypeId = P.A(typeof(ActionCleanupComponent)).A();
-		/// <summary>The type id (twin: TypeId).</summary>
-		public static readonly int drj = TypeId;
-
 		public GameObjectDescriptor myGameObjectDescriptor;
 
 		/// <summary>The descriptor the entity is bound to (twin: myGameObjectDescriptor).</summary>

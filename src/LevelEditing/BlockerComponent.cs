@@ -18,9 +18,6 @@ namespace LevelEditing
 	public class BlockerComponent : ComponentKey
 	{
 		public static readonly int TypeId = P.A(typeof(BlockerComponent)).A();
-		/// <summary>The type id (twin: TypeId).</summary>
-		public static readonly int dqy = TypeId;
-
 		private static readonly Dictionary<Str, List<Dot>> mySceneDots = new Dictionary<Str, List<Dot>>();
 
 		private readonly List<Dot> myDots = new List<Dot>();

@@ -13,9 +13,6 @@ namespace LevelEditing
 	public class InteractionComponent : ComponentKey
 	{
 		public static readonly int TypeId = P.A(typeof(InteractionComponent)).A();
-		/// <summary>The type id (twin: TypeId).</summary>
-		public static readonly int dry = TypeId;
-
 		private static readonly Dictionary<Str, List<GameEntity>> myNamed = new Dictionary<Str, List<GameEntity>>();
 
 		private Str myName;

@@ -512,10 +512,10 @@ namespace LevelEditing
 
 		public void SetEntityFrozen(Entity entity, bool frozen)
 		{
-			TransformDataComponent2 transformData = entity.a<TransformDataComponent2>(TransformDataComponent2.dto);
+			TransformDataComponent2 transformData = entity.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId);
 			if (transformData != null)
 			{
-				BaseObject baseObject = transformData.C();
+				BaseObject baseObject = transformData.getBaseObject();
 				if (frozen)
 				{
 					baseObject.removeCollider();
@@ -525,7 +525,7 @@ namespace LevelEditing
 					baseObject.addCollider();
 				}
 			}
-			SpotComponent spotComponent = entity.a<SpotComponent>(SpotComponent.TypeId);
+			SpotComponent spotComponent = entity.getComponent<SpotComponent>(SpotComponent.TypeId);
 			if (spotComponent != null)
 			{
 				Spot spot = spotComponent.Spot;
@@ -586,12 +586,12 @@ namespace LevelEditing
 
 		public void SetEntityVisible(Entity entity, bool visible)
 		{
-			TransformDataComponent2 graphics = entity.a<TransformDataComponent2>(TransformDataComponent2.dto);
+			TransformDataComponent2 graphics = entity.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId);
 			if (graphics != null)
 			{
-				graphics.C().setActive(visible);
+				graphics.getBaseObject().setActive(visible);
 			}
-			SpotComponent spotComponent = entity.a<SpotComponent>(SpotComponent.TypeId);
+			SpotComponent spotComponent = entity.getComponent<SpotComponent>(SpotComponent.TypeId);
 			if (spotComponent != null)
 			{
 				// Spots stay hidden when the global spot checkbox is off, even on visible layers.
@@ -628,17 +628,17 @@ namespace LevelEditing
 			for (int i = 0; i < selectedEntities.Count; i++)
 			{
 				GameEntity entity2 = selectedEntities[i];
-				TransformDataComponent2 graphics = entity2.a<TransformDataComponent2>(TransformDataComponent2.dto);
+				TransformDataComponent2 graphics = entity2.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId);
 				if (graphics != null)
 				{
 					clipboard.add(entity2);
 					// Clipboard entities are taken out of the level, hidden and moved under a
 					// persistent holder, so they outlive level reloads and never render.
 					lvl.removeEntity(entity2);
-					graphics.C().setActive(false);
+					graphics.getBaseObject().setActive(false);
 					// Only entities with transform data are copied. Others are dropped from the
 					// clipboard silently.
-					GetClipboardHolder().addChild(graphics.C(), graphics.getPosition(), false);
+					GetClipboardHolder().addChild(graphics.getBaseObject(), graphics.getPosition(), false);
 				}
 			}
 			ClearSelection(false);
@@ -656,10 +656,10 @@ namespace LevelEditing
 				GameEntity entity = CloneEntity(clipboard.get(i), default(Vector2));
 				lvl.addEntity(currentLayer, entity);
 				AddToSelection(entity, false, false);
-				TransformDataComponent2 graphics = entity.a<TransformDataComponent2>(TransformDataComponent2.dto);
+				TransformDataComponent2 graphics = entity.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId);
 				if (graphics != null)
 				{
-					graphics.C().setActive(true);
+					graphics.getBaseObject().setActive(true);
 				}
 			}
 			lvl.updateZOrder();
@@ -689,7 +689,7 @@ namespace LevelEditing
 			if (keyEvent.myKeyCode == KeyCode.Delete && current != null && selectedDot != null)
 			{
 				RemoveSpotForDot(selectedDot);
-				current.a<BlockerComponent>(BlockerComponent.dqy).a(selectedDot);
+				current.getComponent<BlockerComponent>(BlockerComponent.TypeId).a(selectedDot);
 				ClearSelectedDot();
 				HudWindow.G();
 
@@ -700,12 +700,12 @@ namespace LevelEditing
 			{
 				if (current != null)
 				{
-					BlockerComponent u = current.a<BlockerComponent>(BlockerComponent.dqy);
+					BlockerComponent u = current.getComponent<BlockerComponent>(BlockerComponent.TypeId);
 					if (u != null)
 					{
 						Dot dot = new Dot();
 						dot.myId = GameContext.I();
-						InteractionComponent gameObject = current.a<InteractionComponent>(InteractionComponent.dry);
+						InteractionComponent gameObject = current.getComponent<InteractionComponent>(InteractionComponent.TypeId);
 						dot.myOwner = gameObject.getName();
 						u.A(dot);
 
@@ -755,7 +755,7 @@ namespace LevelEditing
 				{
 					for (int i = 0; i < selectedEntities.Count; i++)
 					{
-						int layer = selectedEntities[i].a<LayerState>(LayerState.TypeId).layerNumber;
+						int layer = selectedEntities[i].getComponent<LayerState>(LayerState.TypeId).layerNumber;
 						// Each entity is moved and saved on its own, so moving N entities produces
 						// N undo snapshots.
 						if (layer > 0)
@@ -773,7 +773,7 @@ namespace LevelEditing
 				{
 					for (int i = 0; i < selectedEntities.Count; i++)
 					{
-						int layer = selectedEntities[i].a<LayerState>(LayerState.TypeId).layerNumber;
+						int layer = selectedEntities[i].getComponent<LayerState>(LayerState.TypeId).layerNumber;
 						// The upper bound comes from the layer count, so the highest layer cannot
 						// be exceeded. The same limit is used in SwapLayerUp.
 						if (layer < FeatureFlags.aO() - 1)
@@ -849,7 +849,7 @@ namespace LevelEditing
 						level.removeEntity(entity);
 						// Destroying the visual object does not detach the entity, so it is also
 						// released through biv.
-						entity.a<TransformDataComponent2>(TransformDataComponent2.dto).C().destroy();
+						entity.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId).getBaseObject().destroy();
 						level.updateZOrder();
 						GameContext.engine.destroyEntity(entity);
 						SaveTempLevel(true);
@@ -857,23 +857,23 @@ namespace LevelEditing
 					}
 				case KeyCode.Home:
 					{
-						TransformDataComponent2 gr = entity.a<TransformDataComponent2>(TransformDataComponent2.dto);
+						TransformDataComponent2 gr = entity.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId);
 						gr.x = -gr.x;
 						SaveTempLevel(true);
 						break;
 					}
 				case KeyCode.End:
 					{
-						TransformDataComponent2 gr = entity.a<TransformDataComponent2>(TransformDataComponent2.dto);
+						TransformDataComponent2 gr = entity.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId);
 						gr.y = -gr.y;
 						SaveTempLevel(true);
 						break;
 					}
 				case KeyCode.H:
 					{
-						TransformDataComponent2 gr2 = entity.a<TransformDataComponent2>(TransformDataComponent2.dto);
-						gr2.C().rendererHolder.tiling(150f, 180f);
-						gr2.C().rendererHolder.updateShader();
+						TransformDataComponent2 gr2 = entity.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId);
+						gr2.getBaseObject().rendererHolder.tiling(150f, 180f);
+						gr2.getBaseObject().rendererHolder.updateShader();
 						SaveTempLevel(true);
 						break;
 					}
@@ -889,7 +889,7 @@ namespace LevelEditing
 				deltaX *= 10f;
 				deltaY *= 10f;
 			}
-			TransformDataComponent2 gr = entity.a<TransformDataComponent2>(TransformDataComponent2.dto);
+			TransformDataComponent2 gr = entity.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId);
 			gr.x += deltaX;
 			gr.y += deltaY;
 		}
@@ -1011,7 +1011,7 @@ namespace LevelEditing
 					// or the loops never advance.
 					if (vector == default(Vector3))
 					{
-						vector = entity.a<TransformDataComponent2>(TransformDataComponent2.dto).C().getCollider().bounds.size;
+						vector = entity.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId).getBaseObject().getCollider().bounds.size;
 					}
 					// The half-size offset centres each tile within its cell. The four calls
 					// mirror that position across both axes.
@@ -1041,7 +1041,7 @@ namespace LevelEditing
 			// that placement is worked out in unscaled level space.
 			LevelObject.getLevelObject().transform.localScale = Vector3.one;
 			level.addEntity(currentLayer, entity);
-			TransformDataComponent2 gr = entity.a<TransformDataComponent2>(TransformDataComponent2.dto);
+			TransformDataComponent2 gr = entity.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId);
 			// Converts a world point into level-local units. Example: with the level at x=2, zoom
 			// 0.5 and a world x of 3, local x is (3-2)/0.5 = 2.
 			gr.x = (x - position.x) / zoom;
@@ -1084,8 +1084,8 @@ namespace LevelEditing
 			{
 				result = EELevelObject.createEntityForAnimator(typeName, null, null);
 				// New decor entities take the DefaultDecor setting.
-				result.a<InteractionComponent>(InteractionComponent.dry).a(Settings2.A("DefaultDecor", true));
-				BaseObject o = result.a<TransformDataComponent2>(TransformDataComponent2.dto).C();
+				result.getComponent<InteractionComponent>(InteractionComponent.TypeId).a(Settings2.A("DefaultDecor", true));
+				BaseObject o = result.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId).getBaseObject();
 				MeshAnimator mesh = o as MeshAnimator;
 				if (mesh != null)
 				{
@@ -1114,7 +1114,7 @@ namespace LevelEditing
 				{
 					for (int i = 0; i < spots.size(); i++)
 					{
-						SpotComponent spotComponent = spots.get(i).a<SpotComponent>(SpotComponent.TypeId);
+						SpotComponent spotComponent = spots.get(i).getComponent<SpotComponent>(SpotComponent.TypeId);
 						// Resets each spot's frame to its type, which removes nearest-spot
 						// highlighting.
 						spotComponent.Spot.setFrame(spotComponent.Spot.getType());
@@ -1286,7 +1286,7 @@ namespace LevelEditing
 						// with what was last picked.
 						if (Settings2.A("AutoSelectLayer", true))
 						{
-							this.SetCurrentLayer(entity.a<LayerState>(LayerState.TypeId).layerNumber, true);
+							this.SetCurrentLayer(entity.getComponent<LayerState>(LayerState.TypeId).layerNumber, true);
 						}
 					}
 				}
@@ -1345,7 +1345,7 @@ namespace LevelEditing
 				for (int i = 0; i < this.selectedEntities.Count; i++)
 				{
 					GameEntity renderable = this.selectedEntities[i];
-					TransformDataComponent2 graphics = renderable.a<TransformDataComponent2>(TransformDataComponent2.dto);
+					TransformDataComponent2 graphics = renderable.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId);
 					// Screen-space movement is divided by zoom so that the object tracks the
 					// cursor. At zoom 2, a drag of 1 unit moves the object 0.5 in level space.
 					graphics.x += point.x / this.zoom;
@@ -1392,8 +1392,8 @@ namespace LevelEditing
 			GameEntity result = EntityUtils.cloneEntity(source);
 			// Drag handling is switched on for the clone whatever state its source was in.
 			EntityDragService.A(result, true);
-			TransformDataComponent2 graphics = source.a<TransformDataComponent2>(TransformDataComponent2.dto);
-			TransformDataComponent2 graphics2 = result.a<TransformDataComponent2>(TransformDataComponent2.dto);
+			TransformDataComponent2 graphics = source.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId);
+			TransformDataComponent2 graphics2 = result.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId);
 			graphics2.x = graphics.x + offset.x;
 			graphics2.y = graphics.y + offset.y;
 			AttachDragHandlers(result);
@@ -1411,7 +1411,7 @@ namespace LevelEditing
 			{
 				for (int i = 0; i < list.Count; i++)
 				{
-					LayerState s = list[i].a<LayerState>(LayerState.TypeId);
+					LayerState s = list[i].getComponent<LayerState>(LayerState.TypeId);
 					// Mended: the offset is given to the clone (it was dropped, so Alt+arrows
 					// cloned in place).
 					GameEntity entity = CloneEntity(list[i], offset);
@@ -1461,7 +1461,7 @@ namespace LevelEditing
 			for (int i = selectedEntities.Count - 1; i >= 0; i--)
 			{
 				GameEntity current = selectedEntities[i];
-				if (current.a<LayerState>(LayerState.TypeId).layerNumber == layer)
+				if (current.getComponent<LayerState>(LayerState.TypeId).layerNumber == layer)
 				{
 					Deselect(current, false);
 				}
@@ -1524,7 +1524,7 @@ namespace LevelEditing
 			// deselecting clears it even after the setting has been switched off.
 			if (!visible || Settings2.A("ShowHotzoneCheckbox", false))
 			{
-				MeshAnimatorComponent s = entity.a<MeshAnimatorComponent>(MeshAnimatorComponent.drs);
+				MeshAnimatorComponent s = entity.getComponent<MeshAnimatorComponent>(MeshAnimatorComponent.TypeId);
 				if (s != null && s.getMeshAnimator() != null)
 				{
 					List<SequencePart> parts = s.getMeshAnimator().getParts();
@@ -1578,7 +1578,7 @@ namespace LevelEditing
 
 		private bool IsSelectable(Entity entity)
 		{
-			LayerState layerState = entity.a<LayerState>(LayerState.TypeId);
+			LayerState layerState = entity.getComponent<LayerState>(LayerState.TypeId);
 			// An entity can be selected only when its layer is visible and not frozen.
 			return !IsLayerFrozen(layerState.layerNumber) && IsLayerVisible(layerState.layerNumber);
 		}
@@ -1845,14 +1845,14 @@ namespace LevelEditing
 			MeshAnimator selectorAnimator = (MeshAnimator) AnimatorRegistry.createFromResource((dot.myData == SystemStrings.str_smallSelector) ? SystemStrings.str_selectorSmallMAName : SystemStrings.str_selectorMAName, false, false);
 			selectorAnimator.setSequence(selectorAnimator.getDefaultSequence(), SequenceSwitchType.Normal);
 			spot.addChild(selectorAnimator, default(Vector3), false);
-			TransformDataComponent2 placement = entity.a<TransformDataComponent2>(TransformDataComponent2.dto);
+			TransformDataComponent2 placement = entity.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId);
 			// The selector is placed just in front of the owning entity's depth.
-			TransformUtils.setPositionZ(selectorAnimator.transform, placement.C().transform.position.z + 0.001f);
+			TransformUtils.setPositionZ(selectorAnimator.transform, placement.getBaseObject().transform.position.z + 0.001f);
 			selectorAnimator.removeCollider();
-			EntityRegistry sizeComponent = entity.a<EntityRegistry>(EntityRegistry.TypeId);
+			EntityRegistry sizeComponent = entity.getComponent<EntityRegistry>(EntityRegistry.TypeId);
 			bool isSmall = dot.myData == SystemStrings.str_smallSelector;
-			float scaledWidth = Mathf.Abs(sizeComponent.C() * placement.E());
-			float scaledHeight = Mathf.Abs(sizeComponent.c() * placement.e());
+			float scaledWidth = Mathf.Abs(sizeComponent.C() * placement.getScaleX());
+			float scaledHeight = Mathf.Abs(sizeComponent.c() * placement.getScaleY());
 			if (isSmall)
 			{
 				selectorAnimator.transform.localScale = new Vector3(scaledWidth * FeatureFlags.aE(), scaledHeight * FeatureFlags.aF(), 1f);
@@ -1865,8 +1865,8 @@ namespace LevelEditing
 			// Small selectors are scaled further by two config factors.
 			sizeComponent.drr = new ActionCallback(delegate()
 			{
-				scaledWidth = Mathf.Abs(sizeComponent.C() * placement.E());
-				scaledHeight = Mathf.Abs(sizeComponent.c() * placement.e());
+				scaledWidth = Mathf.Abs(sizeComponent.C() * placement.getScaleX());
+				scaledHeight = Mathf.Abs(sizeComponent.c() * placement.getScaleY());
 				if (selectorAnimator != null)
 				{
 					if (isSmall)
@@ -1933,8 +1933,8 @@ namespace LevelEditing
 
 		public void SpawnLinkedObjects(Entity entity, Spot spot, Str featureName, Dot dot)
 		{
-			MeshAnimatorComponent animatorComponent = entity.a<MeshAnimatorComponent>(MeshAnimatorComponent.drs);
-			InteractionComponent interaction = entity.a<InteractionComponent>(InteractionComponent.dry);
+			MeshAnimatorComponent animatorComponent = entity.getComponent<MeshAnimatorComponent>(MeshAnimatorComponent.TypeId);
+			InteractionComponent interaction = entity.getComponent<InteractionComponent>(InteractionComponent.TypeId);
 			string arg = animatorComponent.getMeshAnimator().getName().String + "#" + animatorComponent.getMeshAnimator().getCurrentSequenceName(false);
 			if (!Str.isNullOrEmpty(interaction.c()))
 			{
@@ -1950,23 +1950,23 @@ namespace LevelEditing
 					if (action != null && action.getDot() == dot.myData)
 					{
 						Entity createdEntity = action.createNewEntity(false);
-						TransformDataComponent2 transformData = createdEntity.a<TransformDataComponent2>(TransformDataComponent2.dto);
-						CameraComponent cameraComponent = createdEntity.a<CameraComponent>(CameraComponent.TypeId);
+						TransformDataComponent2 transformData = createdEntity.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId);
+						CameraComponent cameraComponent = createdEntity.getComponent<CameraComponent>(CameraComponent.TypeId);
 
 						if (action.getCopyFlip())
 						{
-							TransformDataComponent2 renderable = entity.a<TransformDataComponent2>(TransformDataComponent2.dto);
-							if (renderable.E() < 0f)
+							TransformDataComponent2 renderable = entity.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId);
+							if (renderable.getScaleX() < 0f)
 							{
-								transformData.setWidthScale(-transformData.E());
+								transformData.setWidthScale(-transformData.getScaleX());
 							}
-							if (renderable.e() < 0f)
+							if (renderable.getScaleY() < 0f)
 							{
-								transformData.setHeightScale(-transformData.e());
+								transformData.setHeightScale(-transformData.getScaleY());
 							}
 						}
 
-						MeshAnimator mesh = (MeshAnimator) transformData.C();
+						MeshAnimator mesh = (MeshAnimator) transformData.getBaseObject();
 						spot.addChild(mesh, default(Vector3), false);
 
 						if (cameraComponent != null)
@@ -1995,9 +1995,9 @@ namespace LevelEditing
 
 		public void SpawnChildObjects(Entity entity, Spot spot, Str featureName, Dot dot)
 		{
-			MeshAnimatorComponent animatorComponent = entity.a<MeshAnimatorComponent>(MeshAnimatorComponent.drs);
-			InteractionComponent interaction = entity.a<InteractionComponent>(InteractionComponent.dry);
-			TransformDataComponent2 render = entity.a<TransformDataComponent2>(TransformDataComponent2.dto);
+			MeshAnimatorComponent animatorComponent = entity.getComponent<MeshAnimatorComponent>(MeshAnimatorComponent.TypeId);
+			InteractionComponent interaction = entity.getComponent<InteractionComponent>(InteractionComponent.TypeId);
+			TransformDataComponent2 render = entity.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId);
 			string arg = animatorComponent.getMeshAnimator().getName().String + "#" + animatorComponent.getMeshAnimator().getCurrentSequenceName(false);
 			if (!Str.isNullOrEmpty(interaction.c()))
 			{
@@ -2016,21 +2016,21 @@ namespace LevelEditing
 						if (action.getDot() == dot.myData)
 						{
 							Entity createdEntity = action.createNewEntity(false);
-							TransformDataComponent2 transformData = createdEntity.a<TransformDataComponent2>(TransformDataComponent2.dto);
+							TransformDataComponent2 transformData = createdEntity.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId);
 
 							if (action.getCopyFlip())
 							{
-								if (render.E() < 0f)
+								if (render.getScaleX() < 0f)
 								{
-									transformData.setWidthScale(-transformData.E());
+									transformData.setWidthScale(-transformData.getScaleX());
 								}
-								if (render.e() < 0f)
+								if (render.getScaleY() < 0f)
 								{
-									transformData.setHeightScale(-transformData.e());
+									transformData.setHeightScale(-transformData.getScaleY());
 								}
 							}
 
-							MeshAnimator mesh = (MeshAnimator) transformData.C();
+							MeshAnimator mesh = (MeshAnimator) transformData.getBaseObject();
 							spot.addChild(mesh, default(Vector3), false);
 							mesh.setCameraIndex(CameraComponent.A(dot.myAngle * 0.017453292f, mesh.getCamerasCount()));
 
@@ -2112,7 +2112,7 @@ namespace LevelEditing
 				int num = level.findNearestSpotIndex(position);
 				if (num != -1)
 				{
-					level.getSpots().get(num).a<SpotComponent>(SpotComponent.TypeId).Spot.setFrame(3);
+					level.getSpots().get(num).getComponent<SpotComponent>(SpotComponent.TypeId).Spot.setFrame(3);
 					return;
 				}
 			}
@@ -2198,10 +2198,10 @@ namespace LevelEditing
 				for (int j = 0; j < entities.Count; j++)
 				{
 					GameEntity entity = entities[j];
-					TransformDataComponent2 transformData = entity.a<TransformDataComponent2>(TransformDataComponent2.dto);
+					TransformDataComponent2 transformData = entity.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId);
 					// Compares each entity's position in viewport coordinates, so the band bounds
 					// are expected to be in viewport space.
-					if (ev.bounds.Contains(GameContext.getMainCamera().WorldToViewportPoint(transformData.C().transform.position)))
+					if (ev.bounds.Contains(GameContext.getMainCamera().WorldToViewportPoint(transformData.getBaseObject().transform.position)))
 					{
 						// In additive mode the band toggles entities: ones already selected are
 						// removed and new ones are added.
@@ -2253,7 +2253,7 @@ namespace LevelEditing
 			// itself a spot.
 			if (selectedEntities.Count == 1)
 			{
-				if (selectedEntities[0].a<SpotComponent>(SpotComponent.TypeId) != null)
+				if (selectedEntities[0].getComponent<SpotComponent>(SpotComponent.TypeId) != null)
 				{
 					return;
 				}

@@ -10,9 +10,6 @@ namespace LevelEditing
 	public class MeshAnimatorComponent : ComponentKey
 	{
 		public static readonly int TypeId = P.A(typeof(MeshAnimatorComponent)).A();
-		/// <summary>The type id (twin: TypeId).</summary>
-		public static readonly int drs = TypeId;
-
 		private MeshAnimator myMeshAnimator;
 
 		public SequenceSwitchType FRAME_ANIMATOR_SWITCH_TYPE = SequenceSwitchType.Normal;

@@ -12,9 +12,6 @@ namespace LevelEditing
 	public class ParticleHolder : ComponentKey
 	{
 		public static readonly int TypeId = P.A(typeof(ParticleHolder)).A();
-		/// <summary>The type id (twin: TypeId).</summary>
-		public static readonly int dsj = TypeId;
-
 		private readonly Dictionary<Str, ParticlesObject> myParticles = new Dictionary<Str, ParticlesObject>();
 
 		/// <summary>The kept effect of the name, or null.</summary>

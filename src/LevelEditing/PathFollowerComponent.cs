@@ -14,9 +14,6 @@ namespace LevelEditing
 	public class PathFollowerComponent : ComponentKey
 	{
 		public static readonly int TypeId = P.A(typeof(PathFollowerComponent)).A();
-		/// <summary>The type id (twin: TypeId).</summary>
-		public static readonly int dsl = TypeId;
-
 		public readonly List<Vector3> myPath = new List<Vector3>();
 		public int currentPos;
 		public bool myPaused;

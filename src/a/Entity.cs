@@ -20,28 +20,10 @@ namespace a
 			return component as T;
 		}
 
-		/// <summary>The component with the type id, or null (twin: getComponent).</summary>
-		public T a<T>(int typeId) where T : ComponentKey
-		{
-			return getComponent<T>(typeId);
-		}
-
-		/// <summary>The component with the type id, or null (twin: getComponent).</summary>
-		public T getPart<T>(int typeId) where T : ComponentKey
-		{
-			return getComponent<T>(typeId);
-		}
-
 		/// <summary>Adds the component and gives it (twin: add).</summary>
 		public T getPart<T>(ComponentKey component) where T : ComponentKey
 		{
 			return (T)add(component);
-		}
-
-		/// <summary>The component with the type id, or null (twin: getComponent).</summary>
-		public T getC<T>(int typeId) where T : ComponentKey
-		{
-			return getComponent<T>(typeId);
 		}
 
 		/// <summary>The value under the key in the entity's work state, or null.</summary>
@@ -132,8 +114,5 @@ namespace a
 		{
 			return (GameEntity)this;
 		}
-
-		/// <summary>The entity as the game's entity (twin: getEntity).</summary>
-		public GameEntity E() { return getEntity(); }
 	}
 }

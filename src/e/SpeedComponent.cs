@@ -12,9 +12,6 @@ namespace e
 	public class SpeedComponent : ComponentKey
 	{
 		public static readonly int TypeId = P.A(typeof(SpeedComponent)).A();
-		/// <summary>The type id (twin: TypeId).</summary>
-		public static readonly int dur = TypeId;
-
 		public AddEntityToQueueEvent myAddEntityToQueueEvent;
 		public WorkerBaseFeature myWorkerBaseFeature;
 		public bool bFinishedMove;

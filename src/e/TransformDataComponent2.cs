@@ -15,9 +15,6 @@ namespace e
 	public class TransformDataComponent2 : ComponentKey
 	{
 		public static readonly int TypeId = P.A(typeof(TransformDataComponent2)).A();
-		/// <summary>The type id (twin: TypeId).</summary>
-		public static readonly int dto = TypeId;
-
 		private BaseObject myView;
 		private float myX;
 		private float myY;
@@ -57,9 +54,6 @@ namespace e
 			return myView;
 		}
 
-		/// <summary>The showing object under a letter name (twin: getBaseObject).</summary>
-		public BaseObject C() { return getBaseObject(); }
-
 		public float x
 		{
 			get { return myX; }
@@ -87,18 +81,6 @@ namespace e
 		public float getScaleY()
 		{
 			return myHeightScale;
-		}
-
-		/// <summary>The horizontal scale (twin: getScaleX).</summary>
-		public float E()
-		{
-			return getScaleX();
-		}
-
-		/// <summary>The vertical scale (twin: getScaleY).</summary>
-		public float e()
-		{
-			return getScaleY();
 		}
 
 		/// <summary>Sets both scales and shows them.</summary>

@@ -373,8 +373,8 @@ namespace rescueteam
 			// Undoes what binding and the selector action attached: the selector, the click
 			// listener, the description text value and the indicator part.
 			ObjectSelector.removeObjectSelector(SetSelectorByObjName.str_SetSelectorByObjName, entity);
-			entity.getPart<TransformDataComponent2>(TransformDataComponent2.TypeId).getBaseObject().setLBClickListener(null);
-			WorkState workState=entity.getPart<WorkState>(WorkState.TypeId);
+			entity.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId).getBaseObject().setLBClickListener(null);
+			WorkState workState=entity.getComponent<WorkState>(WorkState.TypeId);
 			if(workState!=null)
 			{
 				workState.values.remove(SystemStrings.str_descriptionText);
@@ -387,7 +387,7 @@ namespace rescueteam
 		{
 			// The indicator is removed and destroyed only while it is still alive, so a repeated
 			// unbind does not destroy it twice.
-			BaseObject bO=entity.getPart<MeshAnimatorComponent>(MeshAnimatorComponent.TypeId).getMeshAnimator();
+			BaseObject bO=entity.getComponent<MeshAnimatorComponent>(MeshAnimatorComponent.TypeId).getMeshAnimator();
 			BaseObject part=bO.getPart(SystemStrings.str_indicator);
 			if(part!=null && part.isAlive())
 			{
@@ -403,7 +403,7 @@ namespace rescueteam
 			// Places the indicator above the entity in world space. x and y are the entity
 			// position plus the offsets. z is set 100 below the grid layer's z so it draws over
 			// the level.
-			TransformDataComponent2 transformData=entity.getPart<TransformDataComponent2>(TransformDataComponent2.TypeId);
+			TransformDataComponent2 transformData=entity.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId);
 			LevelObject levelObject=LevelObject.getLevelObject();
 			// Offsets are rounded to two decimals. For example, 0.4567 becomes 0.46.
 			float offsetX=NIMathUtils.roundXdigits(indicatorsPosition.x+xCorrector, 2);
@@ -436,13 +436,13 @@ namespace rescueteam
 				// TweenComponent, where it has one, so it does not keep moving a dead transform.
 				indicator.addDestroyHandler(new HookHandler(delegate
 				{
-					if(entity.getPart<TweenComponent>(TweenComponent.TypeId) != null)
-						entity.getPart<TweenComponent>(TweenComponent.TypeId).destroyTween(SystemStrings.str_indicator);
+					if(entity.getComponent<TweenComponent>(TweenComponent.TypeId) != null)
+						entity.getComponent<TweenComponent>(TweenComponent.TypeId).destroyTween(SystemStrings.str_indicator);
 				}), null);
 				// The tween is stored under the indicator key only when the entity has a
 				// TweenComponent.
-				if(entity.getPart<TweenComponent>(TweenComponent.TypeId) != null)
-					entity.getPart<TweenComponent>(TweenComponent.TypeId).addTween(SystemStrings.str_indicator, tweenGroup);
+				if(entity.getComponent<TweenComponent>(TweenComponent.TypeId) != null)
+					entity.getComponent<TweenComponent>(TweenComponent.TypeId).addTween(SystemStrings.str_indicator, tweenGroup);
 			}
 		}
 		
@@ -450,7 +450,7 @@ namespace rescueteam
 		
 		private static void arrangeIndicators(GameEntity entity)
 		{
-			TransformDataComponent2 transformData=entity.getPart<TransformDataComponent2>(TransformDataComponent2.TypeId);
+			TransformDataComponent2 transformData=entity.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId);
 			BaseObject baseObject=transformData.getBaseObject();
 			Bounds bounds=baseObject.calculateFrameAABB();
 			// With a negative scaleX, the mirrored bounds swap ends. Taking max as the new min
@@ -625,14 +625,14 @@ namespace rescueteam
 			// characters are then matched by role.
 			GameContext.entityManager.registerRoleTypeHandler(SystemStrings.str_character, (GameObjectDescriptorManager.EntityFunction)delegate(GameEntity character, Str role)
 			{
-				SpeedComponent speed = character.getPart<SpeedComponent>(SpeedComponent.TypeId);
+				SpeedComponent speed = character.getComponent<SpeedComponent>(SpeedComponent.TypeId);
 				// Speed components are created only when missing, so a repeated call keeps the
 				// existing parts and just replaces the delegates.
 				if (speed == null)
 				{
 					speed = character.getPart<SpeedComponent>((ComponentKey)GameContext.engine.createComponent<SpeedComponent>());
 				}
-				MoveSpeedComponent moveSpeed = character.getPart<MoveSpeedComponent>(MoveSpeedComponent.TypeId);
+				MoveSpeedComponent moveSpeed = character.getComponent<MoveSpeedComponent>(MoveSpeedComponent.TypeId);
 				if (moveSpeed == null)
 				{
 					moveSpeed = character.getPart<MoveSpeedComponent>((ComponentKey)GameContext.engine.createComponent<MoveSpeedComponent>());
@@ -882,12 +882,12 @@ namespace rescueteam
 			// The "people" role uses one flat character speed and ignores the role.
 			GameContext.entityManager.registerRoleTypeHandler(Str.create("people"), (GameObjectDescriptorManager.EntityFunction)delegate(GameEntity character, Str role)
 			{
-				SpeedComponent speed = character.getPart<SpeedComponent>(SpeedComponent.TypeId);
+				SpeedComponent speed = character.getComponent<SpeedComponent>(SpeedComponent.TypeId);
 				if (speed == null)
 				{
 					speed = character.getPart<SpeedComponent>((ComponentKey)GameContext.engine.createComponent<SpeedComponent>());
 				}
-				MoveSpeedComponent moveSpeed = character.getPart<MoveSpeedComponent>(MoveSpeedComponent.TypeId);
+				MoveSpeedComponent moveSpeed = character.getComponent<MoveSpeedComponent>(MoveSpeedComponent.TypeId);
 				if (moveSpeed == null)
 				{
 					moveSpeed = character.getPart<MoveSpeedComponent>((ComponentKey)GameContext.engine.createComponent<MoveSpeedComponent>());
@@ -1209,7 +1209,7 @@ namespace rescueteam
 			myScreenBorderObjectLeft.setFrame(0);
 			myScreenBorderObjectLeft.registerForUpdates();
 			myScreenBorderObjectLeft.name="screenBorderObjectLeft";
-			TransformDataComponent2 component=myScreenBorderObjectLeft.getEntity().getPart<TransformDataComponent2>(TransformDataComponent2.TypeId);
+			TransformDataComponent2 component=myScreenBorderObjectLeft.getEntity().getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId);
 			// The width is measured once, at scale 1, before any scaling. It is the base for the
 			// stretch ratio used later.
 			myScreenBorderObjectOriginalWidth=myScreenBorderObjectLeft.getBoundsMaxX(component)-myScreenBorderObjectLeft.getBoundsMinX(component);
@@ -1221,7 +1221,7 @@ namespace rescueteam
 			myScreenBorderObjectRight.setFrame(0);
 			myScreenBorderObjectRight.registerForUpdates();
 			myScreenBorderObjectRight.name="screenBorderObjectRight";
-			component=myScreenBorderObjectRight.getEntity().getPart<TransformDataComponent2>(TransformDataComponent2.TypeId);
+			component=myScreenBorderObjectRight.getEntity().getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId);
 			component.setScaleX(-1f);
 			component.updateAABB();
 			myScreenBordersHolder.addChild(myScreenBorderObjectRight, new Vector3(CameraUtils.getMaxX16x9()+myScreenBorderObjectRight.getBoundsMaxX(component), 0, 0), false);
@@ -1238,7 +1238,7 @@ namespace rescueteam
 			float leftInWorldPoint=CameraUtils.getRightTopPoint().x-CameraUtils.getMaxX16x9();
 			if(myScreenBorderObjectLeft!=null)
 			{
-				TransformDataComponent2 component=myScreenBorderObjectLeft.getEntity().getPart<TransformDataComponent2>(TransformDataComponent2.TypeId);
+				TransformDataComponent2 component=myScreenBorderObjectLeft.getEntity().getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId);
 				if(leftInWorldPoint>myScreenBorderObjectOriginalWidth)
 				{
 					component.setScaleX(leftInWorldPoint/myScreenBorderObjectOriginalWidth);
@@ -1254,7 +1254,7 @@ namespace rescueteam
 			}
 			if(myScreenBorderObjectRight!=null)
 			{
-				TransformDataComponent2 component2=myScreenBorderObjectRight.getEntity().getPart<TransformDataComponent2>(TransformDataComponent2.TypeId);
+				TransformDataComponent2 component2=myScreenBorderObjectRight.getEntity().getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId);
 				if(leftInWorldPoint>myScreenBorderObjectOriginalWidth)
 				{
 					component2.setScaleX(-leftInWorldPoint/myScreenBorderObjectOriginalWidth);
@@ -1593,7 +1593,7 @@ namespace rescueteam
 		
 		public override float getWorkTimeCoeff(GameEntity targetEntity)
 		{
-			ActionCleanupComponent component=targetEntity.getPart<ActionCleanupComponent>(ActionCleanupComponent.TypeId);
+			ActionCleanupComponent component=targetEntity.getComponent<ActionCleanupComponent>(ActionCleanupComponent.TypeId);
 			if(component!=null)
 			{
 				GameObjectDescriptor gameObjectDescriptor=component.myGameObjectDescriptor;

@@ -203,7 +203,7 @@ namespace rescueteam
 		override protected void onEntityLoaded(int layer, Entity entity)
 		{
 			base.onEntityLoaded(layer, entity);
-			var roleComponent = entity.getC<InteractionComponent> ( InteractionComponent.TypeId );
+			var roleComponent = entity.getComponent<InteractionComponent> ( InteractionComponent.TypeId );
 			// Test runs skip role handling, so no worker base is recorded.
 			if ( GameContext.isTest() )
 			{
@@ -215,7 +215,7 @@ namespace rescueteam
 			}
 			else if ( (object)roleComponent.getRole() == str_liftcable )
 			{
-				var mc = entity.getC<MeshAnimatorComponent>( MeshAnimatorComponent.TypeId );
+				var mc = entity.getComponent<MeshAnimatorComponent>( MeshAnimatorComponent.TypeId );
 				// Lift cables start fully transparent.
 				mc.getMeshAnimator().rendererHolder.setAlpha( 0f );
 				mc.getMeshAnimator().rendererHolder.updateShader();
@@ -441,14 +441,14 @@ namespace rescueteam
 			{
 				var worker = createEntityForAnimator( GameConfig.WorkerMaName(), SystemStrings.str_run0, null );
 				UnitsManager.insertBrain( worker, AIEngine.getBTree( SystemStrings.str_runToWork ) );
-				worker.getC< MeshAnimatorComponent >( MeshAnimatorComponent.TypeId ).getMeshAnimator().setSequence( SystemStrings.str_run0, SequenceSwitchType.Normal );
+				worker.getComponent< MeshAnimatorComponent >( MeshAnimatorComponent.TypeId ).getMeshAnimator().setSequence( SystemStrings.str_run0, SequenceSwitchType.Normal );
 				return worker;
 			});
 			GameContext.entityManager.registerRoleFabric( RescueTeamStrings.str_helicopter, () =>
 			{
 				var helicopter = createEntityForAnimator( RescueTeamStrings.str_heli, SystemStrings.str_work0, null );
 				UnitsManager.insertBrain( helicopter, AIEngine.getBTree( SystemStrings.str_runToWork ) );
-				helicopter.getC< MeshAnimatorComponent >( MeshAnimatorComponent.TypeId ).getMeshAnimator().setSequence( SystemStrings.str_work0, SequenceSwitchType.Normal );
+				helicopter.getComponent< MeshAnimatorComponent >( MeshAnimatorComponent.TypeId ).getMeshAnimator().setSequence( SystemStrings.str_work0, SequenceSwitchType.Normal );
 				return helicopter;
 			});
 
@@ -458,7 +458,7 @@ namespace rescueteam
 			// Over each base of the workers, their heads show how many wait in it, as they leave and come back.
 			foreach ( var workerBase in UnitWorkQueue.getWorkerBases( SystemStrings.str_worker ) ?? new List<WorkerBaseFeature>() )
 			{
-				var baseView = workerBase.myWorkerBaseEntity.getC< TransformDataComponent2 >( TransformDataComponent2.TypeId ).getBaseObject();
+				var baseView = workerBase.myWorkerBaseEntity.getComponent< TransformDataComponent2 >( TransformDataComponent2.TypeId ).getBaseObject();
 				var workerIcons = WorkerIconsTooltip.create();
 				workerIcons.transform.position = baseView.transform.position + new Vector3( 0, baseView.calculateFrameAABB().max.y, -1 );
 				workerIcons.setIconsCount( UnitWorkQueue.getWorkersAtBaseCount( SystemStrings.str_worker ) );
@@ -1164,8 +1164,8 @@ namespace rescueteam
 			
 			listenEvents<FinishWorkOnItemEvent>((evt) => 
 			{
-				if ( evt.myWorker.getC< EntityRegistry >( EntityRegistry.TypeId ).roles.Contains( RescueTeamStrings.str_transport ) &&
-					evt.myEntity.getC< EntityRegistry >( EntityRegistry.TypeId ).roles.Contains( RescueTeamStrings.str_luggage ) )
+				if ( evt.myWorker.getComponent< EntityRegistry >( EntityRegistry.TypeId ).roles.Contains( RescueTeamStrings.str_transport ) &&
+					evt.myEntity.getComponent< EntityRegistry >( EntityRegistry.TypeId ).roles.Contains( RescueTeamStrings.str_luggage ) )
 				{
 					EntityUtils.showEntity( false, evt.myEntity );
 					EntityUtils.setBlackboardValue(evt.myWorker, RescueTeamStrings.str_luggage, evt.myEntity);
@@ -1174,7 +1174,7 @@ namespace rescueteam
 				// Matches any role containing "helicopter", not only the exact helicopter role.
 				if( EntityUtils.getRole( ( GameEntity ) evt.myWorker ).String.Contains( "helicopter" ) )
 				{
-					SpeedProvider speedDel = evt.myWorker.getC< MoveSpeedComponent >( MoveSpeedComponent.TypeId ).speedProvider;
+					SpeedProvider speedDel = evt.myWorker.getComponent< MoveSpeedComponent >( MoveSpeedComponent.TypeId ).speedProvider;
 					helicopterTakeOff( evt.myWorker, speedDel );
 				}
 			});
@@ -1189,7 +1189,7 @@ namespace rescueteam
 					{
 						GameContext.jobManager.doInMainThread( 0, () =>
 						{
-							BaseObject shadow = entity.getC< MeshAnimatorComponent >( MeshAnimatorComponent.TypeId ).getMeshAnimator().getShadow();
+							BaseObject shadow = entity.getComponent< MeshAnimatorComponent >( MeshAnimatorComponent.TypeId ).getMeshAnimator().getShadow();
 							if ( shadow != null )
 							{
 								Vector3 shadowPos = shadow.transform.localPosition;
@@ -1202,11 +1202,11 @@ namespace rescueteam
 					
 					if( role.String.Contains( "helicopter" ) )
 					{
-						PathFollowerComponent paths = entity.getC< PathFollowerComponent >( PathFollowerComponent.TypeId );
+						PathFollowerComponent paths = entity.getComponent< PathFollowerComponent >( PathFollowerComponent.TypeId );
 						helicopterSetTargetPositionAltitudeAndDistance( paths );
 						paths.onPathComplete = () =>
 						{
-							SpeedProvider speedDel = entity.getC< MoveSpeedComponent >( MoveSpeedComponent.TypeId ).speedProvider;
+							SpeedProvider speedDel = entity.getComponent< MoveSpeedComponent >( MoveSpeedComponent.TypeId ).speedProvider;
 							helicopterLanding( entity, speedDel, evt.myTarget, SystemStrings.str_owner );
 						};
 					}
@@ -1217,7 +1217,7 @@ namespace rescueteam
 			{
 				if( EntityUtils.getRole( ( GameEntity ) evt.myEntity ).String.Contains( "helicopter" ) )
 				{
-					PathFollowerComponent paths = evt.myEntity.getC< PathFollowerComponent >( PathFollowerComponent.TypeId );
+					PathFollowerComponent paths = evt.myEntity.getComponent< PathFollowerComponent >( PathFollowerComponent.TypeId );
 					
 					// The last path point is replaced with the owner dot of the target before
 					// altitude is added, so the helicopter returns over its actual pad.
@@ -1228,7 +1228,7 @@ namespace rescueteam
 					helicopterSetTargetPositionAltitudeAndDistance( paths );
 					paths.onPathComplete = () =>
 					{
-						MeshAnimatorComponent mec = evt.myEntity.getC< MeshAnimatorComponent >( MeshAnimatorComponent.TypeId );
+						MeshAnimatorComponent mec = evt.myEntity.getComponent< MeshAnimatorComponent >( MeshAnimatorComponent.TypeId );
 						MeshAnimator ma = mec.getMeshAnimator();
 						GameContext.jobManager.doInMainThread( 0, () =>
 						{
@@ -1239,7 +1239,7 @@ namespace rescueteam
 								int valueInt = TypeConvert.asInt( value );ma.setCurrentSequenceFPS( valueInt );
 							}, true ) );
 						}, "SetHelicopterAnimationJob", false, 0 );
-						SpeedProvider speedDel = evt.myEntity.getC< MoveSpeedComponent >( MoveSpeedComponent.TypeId ).speedProvider;
+						SpeedProvider speedDel = evt.myEntity.getComponent< MoveSpeedComponent >( MoveSpeedComponent.TypeId ).speedProvider;
 						helicopterLanding( evt.myEntity, speedDel, evt.myTarget, SystemStrings.str_owner, 0, () =>
 						{
 							ma.setSequence( SystemStrings.str_work0, SequenceSwitchType.Normal );
@@ -1247,9 +1247,9 @@ namespace rescueteam
 						});
 					};
 				}
-				else if( evt.myEntity.getC< EntityRegistry >( EntityRegistry.TypeId ).roles.Contains( RescueTeamStrings.str_transport ) )
+				else if( evt.myEntity.getComponent< EntityRegistry >( EntityRegistry.TypeId ).roles.Contains( RescueTeamStrings.str_transport ) )
 				{
-					evt.myEntity.getC< PathFollowerComponent >( PathFollowerComponent.TypeId ).onPathComplete = () => 
+					evt.myEntity.getComponent< PathFollowerComponent >( PathFollowerComponent.TypeId ).onPathComplete = () => 
 					{
 						dropLuggage( evt );
 					};
@@ -1273,13 +1273,13 @@ namespace rescueteam
 			{
 				if( evt.myActorRole.String.StartsWith( "helicopter" ) )
 				{
-					var speedOriginalDelegate = evt.myWorker.getC< MoveSpeedComponent >( MoveSpeedComponent.TypeId ).speedProvider;
-					var meshAnimatorComponent = evt.myWorker.getC< MeshAnimatorComponent >( MeshAnimatorComponent.TypeId );
+					var speedOriginalDelegate = evt.myWorker.getComponent< MoveSpeedComponent >( MoveSpeedComponent.TypeId ).speedProvider;
+					var meshAnimatorComponent = evt.myWorker.getComponent< MeshAnimatorComponent >( MeshAnimatorComponent.TypeId );
 					// The rotor spins up from 0 to 30 FPS while the take-off tween lifts the body.
 					TweenManager.add( new NumberTween( GameConfig.HelicopterRunEngineTime(), 0f, 30f, EasingFunctions.linear, ( value ) => {
 						int valueInt = TypeConvert.asInt( value ); meshAnimatorComponent.getMeshAnimator().setCurrentSequenceFPS( valueInt );
 					}, true ));
-					var paths = evt.myWorker.getC< PathFollowerComponent >( PathFollowerComponent.TypeId );
+					var paths = evt.myWorker.getComponent< PathFollowerComponent >( PathFollowerComponent.TypeId );
 					helicopterSetTargetPositionAltitudeAndDistance( paths, GameConfig.HelicopterLandingDistance() );
 					helicopterTakeOff( evt.myWorker, speedOriginalDelegate );
 					paths.onPathComplete = () =>
@@ -1355,15 +1355,15 @@ namespace rescueteam
 		
 		private void helicopterTakeOff( Entity helicopter, SpeedProvider speedDelegateOnFinish )
 		{
-			MeshAnimatorComponent logicComponent = helicopter.getC< MeshAnimatorComponent >( MeshAnimatorComponent.TypeId );
+			MeshAnimatorComponent logicComponent = helicopter.getComponent< MeshAnimatorComponent >( MeshAnimatorComponent.TypeId );
 			BaseObject shadow = logicComponent.getMeshAnimator().getShadow();
 			Vector3 shadowOriginalPosition = shadow != null ? shadow.transform.localPosition : new Vector3();
 			
-			MoveSpeedComponent speedComponent = helicopter.getC< MoveSpeedComponent >( MoveSpeedComponent.TypeId );
+			MoveSpeedComponent speedComponent = helicopter.getComponent< MoveSpeedComponent >( MoveSpeedComponent.TypeId );
 			// Movement is frozen while the vertical tween runs; the speed provider captured by the
 			// caller is put back only when the tween completes.
 			speedComponent.speedProvider = () => 0f;
-			TransformDataComponent2 transformDataComponent = helicopter.getC< TransformDataComponent2 >( TransformDataComponent2.TypeId );
+			TransformDataComponent2 transformDataComponent = helicopter.getComponent< TransformDataComponent2 >( TransformDataComponent2.TypeId );
 			
 			float y0 = transformDataComponent.y;
 			
@@ -1392,11 +1392,11 @@ namespace rescueteam
 		
 		private void helicopterLanding( Entity helicopter, SpeedProvider speedDelegateOnFinish, Entity target, Str dotName = null, float landingDistance = 0, ActionCallback complete = null )
 		{
-			MeshAnimatorComponent logicComponent = helicopter.getC< MeshAnimatorComponent >( MeshAnimatorComponent.TypeId );
+			MeshAnimatorComponent logicComponent = helicopter.getComponent< MeshAnimatorComponent >( MeshAnimatorComponent.TypeId );
 			BaseObject shadow = logicComponent.getMeshAnimator().getShadow();
 			Vector3 shadowOriginalPosition = shadow != null ? shadow.transform.localPosition : new Vector3();
-			TransformDataComponent2 transformDataComponent = helicopter.getC< TransformDataComponent2 >( TransformDataComponent2.TypeId );
-			MoveSpeedComponent speedComponent = helicopter.getC< MoveSpeedComponent >( MoveSpeedComponent.TypeId );
+			TransformDataComponent2 transformDataComponent = helicopter.getComponent< TransformDataComponent2 >( TransformDataComponent2.TypeId );
+			MoveSpeedComponent speedComponent = helicopter.getComponent< MoveSpeedComponent >( MoveSpeedComponent.TypeId );
 			speedComponent.speedProvider = () => 0f;
 			
 			float x0 = transformDataComponent.x;
@@ -1572,17 +1572,17 @@ namespace rescueteam
 				});
 			}
 			
-			AnimationFinalizer finalizerComponent = mySpecialSelector.getEntity().getC< AnimationFinalizer >( AnimationFinalizer.TypeId );
+			AnimationFinalizer finalizerComponent = mySpecialSelector.getEntity().getComponent< AnimationFinalizer >( AnimationFinalizer.TypeId );
 			finalizerComponent.Complete();
 			
 			getGridLayer().addChild( mySpecialSelector, new Vector3(), false );
-			TransformDataComponent2 coordComponent = targetEntity.getC< TransformDataComponent2 >( TransformDataComponent2.TypeId );
+			TransformDataComponent2 coordComponent = targetEntity.getComponent< TransformDataComponent2 >( TransformDataComponent2.TypeId );
 			// Placed 0.1 behind the target on z so it draws under the entity.
 			mySpecialSelector.transform.localPosition = new Vector3( coordComponent.x, coordComponent.y, coordComponent.z + 0.1f );
 			mySpecialSelector.rendererHolder.setAlpha( 1 );
 			mySpecialSelector.rendererHolder.updateShader();
 			mySpecialSelector.setActive( true );
-			mySpecialSelector.getEntity().getC< RendererComponent >( RendererComponent.TypeId ).forceRender = true;
+			mySpecialSelector.getEntity().getComponent< RendererComponent >( RendererComponent.TypeId ).forceRender = true;
 			finalizerComponent.isRunnable = true;
 		}
 		
@@ -1592,8 +1592,8 @@ namespace rescueteam
 			if ( mySpecialSelector != null )
 			{	
 				GameContext.moveToPersistentRoot( mySpecialSelector );
-				mySpecialSelector.getEntity().getC< RendererComponent >( RendererComponent.TypeId ).forceRender = false;
-				mySpecialSelector.getEntity().getC< AnimationFinalizer >( AnimationFinalizer.TypeId ).isRunnable = false;
+				mySpecialSelector.getEntity().getComponent< RendererComponent >( RendererComponent.TypeId ).forceRender = false;
+				mySpecialSelector.getEntity().getComponent< AnimationFinalizer >( AnimationFinalizer.TypeId ).isRunnable = false;
 				mySpecialSelector.setActive( false );
 			}
 		}
@@ -1769,13 +1769,13 @@ namespace rescueteam
 		private void createFlashOverResource( GameEntity entity )
 		{
 			var respickup = GameContext.entityManager.createAndBindEntity( str_effectResPickupName, false );				
-			MeshAnimator respickupMeshAnimator = respickup.getC< MeshAnimatorComponent >( MeshAnimatorComponent.TypeId ).getMeshAnimator();					
+			MeshAnimator respickupMeshAnimator = respickup.getComponent< MeshAnimatorComponent >( MeshAnimatorComponent.TypeId ).getMeshAnimator();					
 			respickupMeshAnimator.rendererHolder.setHSBA ( new Vector4() );
 			respickupMeshAnimator.rendererHolder.updateShader();
-			LayerState respickupLayerState = respickup.getC< LayerState >( LayerState.TypeId );
-			LayerState layerState = entity.getC< LayerState >( LayerState.TypeId );
+			LayerState respickupLayerState = respickup.getComponent< LayerState >( LayerState.TypeId );
+			LayerState layerState = entity.getComponent< LayerState >( LayerState.TypeId );
 			respickupLayerState.layerNumber = layerState.layerNumber;
-			TransformDataComponent2 coordComponent = respickup.getC< TransformDataComponent2 >( TransformDataComponent2.TypeId );
+			TransformDataComponent2 coordComponent = respickup.getComponent< TransformDataComponent2 >( TransformDataComponent2.TypeId );
 			UnitsManager.placeEntityAtDot( respickup, str_effectDotName, entity, false, 0, 0, -0.001f );
 			coordComponent.setScale( 0.5f, 0.5f );
 			GameContext.entityManager.bindEntity( respickup, null );
@@ -1794,7 +1794,7 @@ namespace rescueteam
 		}
 		private void gatherItem( GameEntity entity )
 		{
-			ActionCleanupComponent cleanupComponent = entity.getC< ActionCleanupComponent >( ActionCleanupComponent.TypeId );
+			ActionCleanupComponent cleanupComponent = entity.getComponent< ActionCleanupComponent >( ActionCleanupComponent.TypeId );
 			if( cleanupComponent != null )
 			{
 				// Order matters: queued work on the item is cancelled before its completion and
@@ -1826,7 +1826,7 @@ namespace rescueteam
 								// Resources fly toward the first registered worker base; with no
 								// bases the resources are still credited but no
 								// ResourcesAddedEvent fires.
-								var target = workerBasesList[ 0 ].myWorkerBaseEntity.getC< TransformDataComponent2 >( TransformDataComponent2.TypeId ).getBaseObject().transform.position;
+								var target = workerBasesList[ 0 ].myWorkerBaseEntity.getComponent< TransformDataComponent2 >( TransformDataComponent2.TypeId ).getBaseObject().transform.position;
 								GameContext.eventManager.fireEvent( new ResourcesAddedEvent( variables, target ) );
 							}
 						}
@@ -1879,7 +1879,7 @@ namespace rescueteam
 				for( var i = 0; i < entities.Count; ++i )
 				{
 					var entity = entities[ i ];
-					var anim = entity.getC< MeshAnimatorComponent >( MeshAnimatorComponent.TypeId ).getMeshAnimator();
+					var anim = entity.getComponent< MeshAnimatorComponent >( MeshAnimatorComponent.TypeId ).getMeshAnimator();
 					var descriptor = GameContext.entityManager.getGameObjectDescriptor( entity );
 					if( descriptor != null )
 					{
@@ -1919,7 +1919,7 @@ namespace rescueteam
 									foundSuitableBuilding = true;
 									// The door component is pointed at the new renderer because
 									// the old animator is only deactivated, not destroyed.
-									entity.getC<DoorOpenComponent> ( DoorOpenComponent.TypeId ).rendererHolder = anim.rendererHolder;
+									entity.getComponent<DoorOpenComponent> ( DoorOpenComponent.TypeId ).rendererHolder = anim.rendererHolder;
 								}
 							}
 						}

@@ -262,7 +262,7 @@ public abstract class BaseBootManager : MonoBehaviour {
 
 		myLandingPlace.listenEvents<EntityShowHideEvent>(delegate(EntityShowHideEvent evt) {
 			if (!evt.myIsShow) {
-				processLeaveHover(evt.myEntity.E());
+				processLeaveHover(evt.myEntity.getEntity());
 			}
 		});
 

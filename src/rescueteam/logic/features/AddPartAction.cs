@@ -54,10 +54,10 @@ namespace rescueteam.logic.features
 
             if (checkAllConditions(entity))
             {
-                MeshAnimator entityMesh = entity.a<MeshAnimatorComponent>(MeshAnimatorComponent.drs).getMeshAnimator();
-                ActionCleanupComponent cleanupComponent = entity.a<ActionCleanupComponent>(ActionCleanupComponent.drj);
+                MeshAnimator entityMesh = entity.getComponent<MeshAnimatorComponent>(MeshAnimatorComponent.TypeId).getMeshAnimator();
+                ActionCleanupComponent cleanupComponent = entity.getComponent<ActionCleanupComponent>(ActionCleanupComponent.TypeId);
 
-                BlockerComponent spots = entity.a<BlockerComponent>(BlockerComponent.dqy);
+                BlockerComponent spots = entity.getComponent<BlockerComponent>(BlockerComponent.TypeId);
 
                 // A non-empty level string takes priority, and in that case the meshName settings
                 // are ignored.
@@ -138,18 +138,18 @@ namespace rescueteam.logic.features
         /// </summary>
         private Vector3 getPartPosition(GameEntity entity)
         {
-            TransformDataComponent2 transformData = entity.a<TransformDataComponent2>(TransformDataComponent2.dto);
+            TransformDataComponent2 transformData = entity.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId);
             Dot dot = BlockerComponent.findDotByIdAndData(entity, myDot);
             Vector3 dotPosition = dot.myPosition;
 
             if (ignoreFlipForDotPosition)
             {
-                if (transformData.E() < 0)
+                if (transformData.getScaleX() < 0)
                 {
                     dotPosition.x = -dot.myPosition.x;
                 }
 
-                if (transformData.e() < 0)
+                if (transformData.getScaleY() < 0)
                 {
                     dotPosition.y = -dot.myPosition.y;
                 }
@@ -192,7 +192,7 @@ namespace rescueteam.logic.features
 
             if (checkAllConditions(entity))
             {
-                List<SequencePart> parts = entity.a<MeshAnimatorComponent>(MeshAnimatorComponent.drs).getMeshAnimator().getParts();
+                List<SequencePart> parts = entity.getComponent<MeshAnimatorComponent>(MeshAnimatorComponent.TypeId).getMeshAnimator().getParts();
 
                 if (searchFoolName)
                 {
