@@ -40,8 +40,8 @@ namespace Behaviours
 			/// </summary>
 			public ProgressBarCleaner()
 			{
-				GameContext.biu.registerListener<TriggerCompletedEvent>(this.OnTriggerCompleted);
-				GameContext.biu.registerListener<LevelUnLoadedEvent>(this.OnLevelUnloaded);
+				GameContext.eventBus.registerListener<TriggerCompletedEvent>(this.OnTriggerCompleted);
+				GameContext.eventBus.registerListener<LevelUnLoadedEvent>(this.OnLevelUnloaded);
 			}
 
 			private void ReleaseAll()
@@ -244,7 +244,7 @@ namespace Behaviours
 				{
 					context.TargetState.values.set(UnitWorkNode.lastTimeSnapshotKey, global::a.AppBootstrap.E(true));
 					context.TargetState.values.set(SystemStrings.str_workPercentage, 0F);
-					GameContext.biu.fireEvent<BeforeWorkOnItemEvent>(new BeforeWorkOnItemEvent(context.Actor));
+					GameContext.eventBus.fireEvent<BeforeWorkOnItemEvent>(new BeforeWorkOnItemEvent(context.Actor));
 					for (int i = 0; i < actorRoles.Count; i++)
 					{
 						List<GameEntity> list = queueEvent.getWorkers(actorRoles[i]);
@@ -265,7 +265,7 @@ namespace Behaviours
 					{
 						UnitWorkNode.CreateProgressBar(worker, context.TargetState, animatorComponent);
 					}
-					GameContext.biu.fireEvent<StartWorkOnItemEvent>(new StartWorkOnItemEvent(context.Actor));
+					GameContext.eventBus.fireEvent<StartWorkOnItemEvent>(new StartWorkOnItemEvent(context.Actor));
 				}
 				context.animator.setSequence(actorData.myActorSequence, SequenceSwitchType.Normal);
 				context.ActorState.values.set(SystemStrings.str_actorSequenceOnWork, actorData.myActorSequence);
@@ -355,7 +355,7 @@ namespace Behaviours
 					context.ActorState.values.set(SystemStrings.str_returnedToBase, featureBase2);
 				}
 				context.TargetState.values.remove(SystemStrings.str_workPercentage);
-				GameContext.biu.fireEvent<FinishWorkOnItemEvent>(new FinishWorkOnItemEvent(worker, context.Actor));
+				GameContext.eventBus.fireEvent<FinishWorkOnItemEvent>(new FinishWorkOnItemEvent(worker, context.Actor));
 				return NodeResult.Success;
 			}
 			object percentageValue = context.TargetState.values.get(SystemStrings.str_workPercentage);
@@ -399,7 +399,7 @@ namespace Behaviours
 			GameEntity workerEntity = speed.myAddEntityToQueueEvent.myEntity;
 			if ((Str)state.values.get(SystemStrings.str_workingProcess) != SystemStrings.str_arrived)
 			{
-				GameContext.biu.fireEvent<WorkerArrivedEvent>(new WorkerArrivedEvent(worker, workerEntity));
+				GameContext.eventBus.fireEvent<WorkerArrivedEvent>(new WorkerArrivedEvent(worker, workerEntity));
 				state.values.set(SystemStrings.str_workingProcess, SystemStrings.str_arrived);
 			}
 			if (speed.duv)

@@ -89,7 +89,7 @@ namespace LevelEditing
 				myEditor.ResetEditorState();
 				return;
 			}
-			GameContext.A(true);
+			GameContext.setEditorMode(true);
 			LevelEditor editor = myEditor = new LevelEditor();
 			editor.ReplayLevel();
 			// The first snapshot: the level as it loads, so that the first edit can be undone.

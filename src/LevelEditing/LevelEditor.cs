@@ -36,51 +36,51 @@ namespace LevelEditing
 	{
 		public LevelEditor() : base(null)
 		{
-			GameContext.bjm.addShortcut(new Shortcut(KeyCode.LeftArrow, Str.create("editor.clone.left"), false, true, false, new ActionCallback(CloneLeft), editorActiveCondition, false));
-			GameContext.bjm.addShortcut(new Shortcut(KeyCode.RightArrow, Str.create("editor.clone.right"), false, true, false, new ActionCallback(CloneRight), editorActiveCondition, false));
-			GameContext.bjm.addShortcut(new Shortcut(KeyCode.UpArrow, Str.create("editor.clone.up"), false, true, false, new ActionCallback(CloneUp), editorActiveCondition, false));
-			GameContext.bjm.addShortcut(new Shortcut(KeyCode.DownArrow, Str.create("editor.clone.down"), false, true, false, new ActionCallback(CloneDown), editorActiveCondition, false));
-			GameContext.bjm.addShortcut(new Shortcut(KeyCode.LeftArrow, Str.create("editor.move.shift.left"), false, false, true, new ActionCallback(MoveShiftLeft), editorActiveCondition, true, new ActionCallback(FinishMoveShiftLeft)));
-			GameContext.bjm.addShortcut(new Shortcut(KeyCode.RightArrow, Str.create("editor.move.shift.right"), false, false, true, new ActionCallback(MoveShiftRight), editorActiveCondition, true, new ActionCallback(FinishMoveShiftRight)));
-			GameContext.bjm.addShortcut(new Shortcut(KeyCode.UpArrow, Str.create("editor.move.shift.up"), false, false, true, new ActionCallback(MoveShiftUp), editorActiveCondition, true, new ActionCallback(FinishMoveShiftUp)));
-			GameContext.bjm.addShortcut(new Shortcut(KeyCode.DownArrow, Str.create("editor.move.shift.down"), false, false, true, new ActionCallback(MoveShiftDown), editorActiveCondition, true, new ActionCallback(FinishMoveShiftDown)));
-			GameContext.bjm.addShortcut(new Shortcut(KeyCode.LeftArrow, Str.create("editor.move.left"), false, false, false, new ActionCallback(MoveLeft), editorActiveCondition, true, new ActionCallback(FinishMoveLeft)));
-			GameContext.bjm.addShortcut(new Shortcut(KeyCode.RightArrow, Str.create("editor.move.right"), false, false, false, new ActionCallback(MoveRight), editorActiveCondition, true, new ActionCallback(FinishMoveRight)));
-			GameContext.bjm.addShortcut(new Shortcut(KeyCode.UpArrow, Str.create("editor.move.up"), false, false, false, new ActionCallback(MoveUp), editorActiveCondition, true, new ActionCallback(FinishMoveUp)));
-			GameContext.bjm.addShortcut(new Shortcut(KeyCode.DownArrow, Str.create("editor.move.down"), false, false, false, new ActionCallback(MoveDown), editorActiveCondition, true, new ActionCallback(FinishMoveDown)));
+			GameContext.shortcutManager.addShortcut(new Shortcut(KeyCode.LeftArrow, Str.create("editor.clone.left"), false, true, false, new ActionCallback(CloneLeft), editorActiveCondition, false));
+			GameContext.shortcutManager.addShortcut(new Shortcut(KeyCode.RightArrow, Str.create("editor.clone.right"), false, true, false, new ActionCallback(CloneRight), editorActiveCondition, false));
+			GameContext.shortcutManager.addShortcut(new Shortcut(KeyCode.UpArrow, Str.create("editor.clone.up"), false, true, false, new ActionCallback(CloneUp), editorActiveCondition, false));
+			GameContext.shortcutManager.addShortcut(new Shortcut(KeyCode.DownArrow, Str.create("editor.clone.down"), false, true, false, new ActionCallback(CloneDown), editorActiveCondition, false));
+			GameContext.shortcutManager.addShortcut(new Shortcut(KeyCode.LeftArrow, Str.create("editor.move.shift.left"), false, false, true, new ActionCallback(MoveShiftLeft), editorActiveCondition, true, new ActionCallback(FinishMoveShiftLeft)));
+			GameContext.shortcutManager.addShortcut(new Shortcut(KeyCode.RightArrow, Str.create("editor.move.shift.right"), false, false, true, new ActionCallback(MoveShiftRight), editorActiveCondition, true, new ActionCallback(FinishMoveShiftRight)));
+			GameContext.shortcutManager.addShortcut(new Shortcut(KeyCode.UpArrow, Str.create("editor.move.shift.up"), false, false, true, new ActionCallback(MoveShiftUp), editorActiveCondition, true, new ActionCallback(FinishMoveShiftUp)));
+			GameContext.shortcutManager.addShortcut(new Shortcut(KeyCode.DownArrow, Str.create("editor.move.shift.down"), false, false, true, new ActionCallback(MoveShiftDown), editorActiveCondition, true, new ActionCallback(FinishMoveShiftDown)));
+			GameContext.shortcutManager.addShortcut(new Shortcut(KeyCode.LeftArrow, Str.create("editor.move.left"), false, false, false, new ActionCallback(MoveLeft), editorActiveCondition, true, new ActionCallback(FinishMoveLeft)));
+			GameContext.shortcutManager.addShortcut(new Shortcut(KeyCode.RightArrow, Str.create("editor.move.right"), false, false, false, new ActionCallback(MoveRight), editorActiveCondition, true, new ActionCallback(FinishMoveRight)));
+			GameContext.shortcutManager.addShortcut(new Shortcut(KeyCode.UpArrow, Str.create("editor.move.up"), false, false, false, new ActionCallback(MoveUp), editorActiveCondition, true, new ActionCallback(FinishMoveUp)));
+			GameContext.shortcutManager.addShortcut(new Shortcut(KeyCode.DownArrow, Str.create("editor.move.down"), false, false, false, new ActionCallback(MoveDown), editorActiveCondition, true, new ActionCallback(FinishMoveDown)));
 
-			GameContext.bjm.registerShortcutAction(Str.create("editor.swaplayer.down"), new ActionCallback(SwapLayerDown), null, false);
-			GameContext.bjm.registerShortcutAction(Str.create("editor.swaplayer.up"), new ActionCallback(SwapLayerUp), null, false);
-			GameContext.bjm.registerShortcutAction(Str.create("editor.move.upinlayer"), new ActionCallback(MoveUpInLayer), editorActiveCondition, false);
-			GameContext.bjm.registerShortcutAction(Str.create("editor.move.downinlayer"), new ActionCallback(MoveDownInLayer), editorActiveCondition, false);
+			GameContext.shortcutManager.registerShortcutAction(Str.create("editor.swaplayer.down"), new ActionCallback(SwapLayerDown), null, false);
+			GameContext.shortcutManager.registerShortcutAction(Str.create("editor.swaplayer.up"), new ActionCallback(SwapLayerUp), null, false);
+			GameContext.shortcutManager.registerShortcutAction(Str.create("editor.move.upinlayer"), new ActionCallback(MoveUpInLayer), editorActiveCondition, false);
+			GameContext.shortcutManager.registerShortcutAction(Str.create("editor.move.downinlayer"), new ActionCallback(MoveDownInLayer), editorActiveCondition, false);
 
-			GameContext.bjm.registerShortcutAction(OriginalPositionShortcut, new ActionCallback(ResetLevelPosition), originalPositionCondition, true);
-			GameContext.bjm.registerShortcutAction(ZoomOutShortcut, new ActionCallback(ZoomOut), zoomOutCondition, true);
-			GameContext.bjm.registerShortcutAction(ZoomInShortcut, new ActionCallback(ZoomIn), zoomInCondition, true);
+			GameContext.shortcutManager.registerShortcutAction(OriginalPositionShortcut, new ActionCallback(ResetLevelPosition), originalPositionCondition, true);
+			GameContext.shortcutManager.registerShortcutAction(ZoomOutShortcut, new ActionCallback(ZoomOut), zoomOutCondition, true);
+			GameContext.shortcutManager.registerShortcutAction(ZoomInShortcut, new ActionCallback(ZoomIn), zoomInCondition, true);
 
 			// The editor's other named actions (keys in Config/shortcuts), while it is on.
-			GameContext.bjm.registerShortcutAction(Str.create("editor.entity.place"), new ActionCallback(PlacePaletteEntity), originalPositionCondition, false);
-			GameContext.bjm.registerShortcutAction(Str.create("editor.level.next"), new ActionCallback(OpenNextLevel), originalPositionCondition, false);
-			GameContext.bjm.registerShortcutAction(Str.create("editor.level.previous"), new ActionCallback(OpenPreviousLevel), originalPositionCondition, false);
-			GameContext.bjm.registerShortcutAction(Str.create("editor.border"), new ActionCallback(() => SetBorderVisible(editorBorder == null || !editorBorder.isActive())), originalPositionCondition, false);
-			GameContext.bjm.registerShortcutAction(Str.create("editor.layers.level"), new ActionCallback(() => { ApplyFreezeLayers(); ApplyHideLayers(); }), originalPositionCondition, false);
-			GameContext.bjm.registerShortcutAction(Str.create("editor.templevel.save"), new ActionCallback(SaveTempLevelFile), originalPositionCondition, false);
-			GameContext.bjm.registerShortcutAction(Str.create("editor.templevel.load"), new ActionCallback(LoadTempLevel), () => originalPositionCondition() && File.Exists("Assets/Resources/Common/Data/Levels/tempLevel.txt"), false);
-			GameContext.bjm.registerShortcutAction(Str.create("editor.templevel.delete"), new ActionCallback(DeleteTempLevelFile), originalPositionCondition, false);
+			GameContext.shortcutManager.registerShortcutAction(Str.create("editor.entity.place"), new ActionCallback(PlacePaletteEntity), originalPositionCondition, false);
+			GameContext.shortcutManager.registerShortcutAction(Str.create("editor.level.next"), new ActionCallback(OpenNextLevel), originalPositionCondition, false);
+			GameContext.shortcutManager.registerShortcutAction(Str.create("editor.level.previous"), new ActionCallback(OpenPreviousLevel), originalPositionCondition, false);
+			GameContext.shortcutManager.registerShortcutAction(Str.create("editor.border"), new ActionCallback(() => SetBorderVisible(editorBorder == null || !editorBorder.isActive())), originalPositionCondition, false);
+			GameContext.shortcutManager.registerShortcutAction(Str.create("editor.layers.level"), new ActionCallback(() => { ApplyFreezeLayers(); ApplyHideLayers(); }), originalPositionCondition, false);
+			GameContext.shortcutManager.registerShortcutAction(Str.create("editor.templevel.save"), new ActionCallback(SaveTempLevelFile), originalPositionCondition, false);
+			GameContext.shortcutManager.registerShortcutAction(Str.create("editor.templevel.load"), new ActionCallback(LoadTempLevel), () => originalPositionCondition() && File.Exists("Assets/Resources/Common/Data/Levels/tempLevel.txt"), false);
+			GameContext.shortcutManager.registerShortcutAction(Str.create("editor.templevel.delete"), new ActionCallback(DeleteTempLevelFile), originalPositionCondition, false);
 
 			// Every layer starts visible and unfrozen.
-			for (int i = 0; i < FeatureFlags.aO(); i++)
+			for (int i = 0; i < FeatureFlags.getLayersCount(); i++)
 			{
 				layerVisibility.set(i, true);
 				layerFrozen.set(i, false);
 			}
 
-			IListenerHolder mouseClickListener = GameContext.biu.registerListener<MouseClickEvent>(OnMouseClick);
+			IListenerHolder mouseClickListener = GameContext.eventBus.registerListener<MouseClickEvent>(OnMouseClick);
 
 			IListenerHolder levelLoadedListener = null;
 			// Runs once, on the first level load, to apply the guide setting, and then removes
 			// itself.
-			levelLoadedListener = GameContext.biu.registerListener<LevelLoadedEvent>(delegate(LevelLoadedEvent ev)
+			levelLoadedListener = GameContext.eventBus.registerListener<LevelLoadedEvent>(delegate(LevelLoadedEvent ev)
 			{
 				levelLoadedListener.unlisten();
 				this.SetGuideVisible(Settings2.A("ShowTechnicalUI", true));
@@ -91,13 +91,13 @@ namespace LevelEditing
 				mouseClickListener.unlisten();
 			}), null);
 
-			IListenerHolder rubberBandListener = GameContext.biu.registerListener<RubberBandSelectionEvent>(OnRubberBandSelection);
+			IListenerHolder rubberBandListener = GameContext.eventBus.registerListener<RubberBandSelectionEvent>(OnRubberBandSelection);
 			addHandler(new HookHandler(delegate()
 			{
 				rubberBandListener.unlisten();
 			}), null);
 
-			IListenerHolder dotSelectedListener = GameContext.biu.registerListener<DotSelectedEvent>(OnDotSelected);
+			IListenerHolder dotSelectedListener = GameContext.eventBus.registerListener<DotSelectedEvent>(OnDotSelected);
 			addHandler(new HookHandler(delegate
 			{
 				dotSelectedListener.unlisten();
@@ -109,22 +109,22 @@ namespace LevelEditing
 		{
 			// Editing shortcuts work only when no level is loading and the session has a current
 			// entity.
-			return !isLevelLoading && !GameContext.bin && GameContext.D() && EditorSession.c().E() != null;
+			return !isLevelLoading && !GameContext.isEditorKeysLocked && GameContext.isEditorMode() && EditorSession.c().E() != null;
 		});
 
 		private static readonly ArrivalCondition originalPositionCondition = new ArrivalCondition(delegate()
 		{
-			return GameContext.D() && !isLevelLoading;
+			return GameContext.isEditorMode() && !isLevelLoading;
 		});
 
 		private static readonly ArrivalCondition zoomOutCondition = new ArrivalCondition(delegate()
 		{
-			return GameContext.D() && !isLevelLoading;
+			return GameContext.isEditorMode() && !isLevelLoading;
 		});
 
 		private static readonly ArrivalCondition zoomInCondition = new ArrivalCondition(delegate()
 		{
-			return GameContext.D() && !isLevelLoading;
+			return GameContext.isEditorMode() && !isLevelLoading;
 		});
 
 		private static readonly JobCallback zoomOutJob = new JobCallback(delegate()
@@ -188,7 +188,7 @@ namespace LevelEditing
 		{
 			if (visible && guideAnimator == null)
 			{
-				guideAnimator = (MeshAnimator) AnimatorRegistry.createFromResource(FeatureFlags.y(), false, false);
+				guideAnimator = (MeshAnimator) AnimatorRegistry.createFromResource(FeatureFlags.getEditorGuideAnimator(), false, false);
 				guideAnimator.rendererHolder.setAlpha(0.3f);
 				guideAnimator.rendererHolder.updateShader();
 				guideAnimator.setSequence(0, SequenceSwitchType.Normal);
@@ -212,7 +212,7 @@ namespace LevelEditing
 					editorBorder = BaseObject.createObject<BorderTiled>(null, false);
 					editorBorder.name = "EditorBorder";
 					LevelObject.getLevelObject().addChild(editorBorder, new Vector3(0f, 0f, -300f), false);
-					editorBorder.initialize(FeatureFlags.W(), FeatureFlags.J(), FeatureFlags.D());
+					editorBorder.initialize(FeatureFlags.getEditorBorderTexture(), FeatureFlags.getEditorBorderTileSize(), FeatureFlags.getEditorBorderWidth());
 				}
 				editorBorder.show();
 				editorBorder.setSizeAndPosition();
@@ -386,7 +386,7 @@ namespace LevelEditing
 			{
 				EELevelObject lvl = (EELevelObject) LevelObject.getLevelObject();
 				int layer = GetCurrentLayer();
-				if (layer < FeatureFlags.aO() - 1)
+				if (layer < FeatureFlags.getLayersCount() - 1)
 				{
 					lvl.swapLayers(layer, layer + 1);
 					lvl.updateZOrder();
@@ -477,7 +477,7 @@ namespace LevelEditing
 		public void ApplyFreezeLayers()
 		{
 			int levelNum = LevelObject.getLevelObject().getLevelNum();
-			for (int i = 0; i < FeatureFlags.aO(); i++)
+			for (int i = 0; i < FeatureFlags.getLayersCount(); i++)
 			{
 				// Layers are frozen by default unless a per-level setting says otherwise.
 				bool flag = Settings2.A("Level" + levelNum + "_FreezeLayer" + i, true);
@@ -488,7 +488,7 @@ namespace LevelEditing
 		public void ApplyHideLayers()
 		{
 			int levelNum = LevelObject.getLevelObject().getLevelNum();
-			for (int i = 0; i < FeatureFlags.aO(); i++)
+			for (int i = 0; i < FeatureFlags.getLayersCount(); i++)
 			{
 				bool flag = Settings2.A("Level" + levelNum + "_HideLayer" + i, false);
 				SetLayerVisible(i, !flag);
@@ -677,7 +677,7 @@ namespace LevelEditing
 
 		private void ProcessEditKeys(KeyDownEvent keyEvent)
 		{
-			if (GameContext.bin)
+			if (GameContext.isEditorKeysLocked)
 			{
 				return;
 			}
@@ -696,7 +696,7 @@ namespace LevelEditing
 				SaveTempLevel(true);
 				return;
 			}
-			if (keyEvent.myKeyCode == KeyCode.Insert || (GameContext.bjg.isAnyControlPressed() && keyEvent.myKeyCode == KeyCode.I))
+			if (keyEvent.myKeyCode == KeyCode.Insert || (GameContext.windowManager.isAnyControlPressed() && keyEvent.myKeyCode == KeyCode.I))
 			{
 				if (current != null)
 				{
@@ -704,7 +704,7 @@ namespace LevelEditing
 					if (u != null)
 					{
 						Dot dot = new Dot();
-						dot.myId = GameContext.I();
+						dot.myId = GameContext.takeNextDotId();
 						InteractionComponent gameObject = current.getComponent<InteractionComponent>(InteractionComponent.TypeId);
 						dot.myOwner = gameObject.getName();
 						u.A(dot);
@@ -722,17 +722,17 @@ namespace LevelEditing
 					}
 				}
 			}
-			if (selectedEntities.Count > 0 && GameContext.bjg.isAnyControlPressed() && keyEvent.myKeyCode == KeyCode.C)
+			if (selectedEntities.Count > 0 && GameContext.windowManager.isAnyControlPressed() && keyEvent.myKeyCode == KeyCode.C)
 			{
 				CopySelection();
 				return;
 			}
-			if (GameContext.bjg.isAnyControlPressed() && keyEvent.myKeyCode == KeyCode.V)
+			if (GameContext.windowManager.isAnyControlPressed() && keyEvent.myKeyCode == KeyCode.V)
 			{
 				PasteClipboard();
 				return;
 			}
-			if (selectedEntities.Count > 0 && GameContext.bjg.isAnyControlPressed())
+			if (selectedEntities.Count > 0 && GameContext.windowManager.isAnyControlPressed())
 			{
 				if (keyEvent.myKeyCode == KeyCode.LeftBracket)
 				{
@@ -749,7 +749,7 @@ namespace LevelEditing
 					SaveTempLevel(true);
 				}
 			}
-			if (selectedEntities.Count > 0 && GameContext.bjg.isAnyAltPressed())
+			if (selectedEntities.Count > 0 && GameContext.windowManager.isAnyAltPressed())
 			{
 				if (keyEvent.myKeyCode == KeyCode.Minus || keyEvent.myKeyCode == KeyCode.KeypadMinus)
 				{
@@ -776,7 +776,7 @@ namespace LevelEditing
 						int layer = selectedEntities[i].getComponent<LayerState>(LayerState.TypeId).layerNumber;
 						// The upper bound comes from the layer count, so the highest layer cannot
 						// be exceeded. The same limit is used in SwapLayerUp.
-						if (layer < FeatureFlags.aO() - 1)
+						if (layer < FeatureFlags.getLayersCount() - 1)
 						{
 							EELevelObject lvl = (EELevelObject) LevelObject.getLevelObject();
 							lvl.changeEntityLayer(layer + 1, selectedEntities[i]);
@@ -794,7 +794,7 @@ namespace LevelEditing
 			// one snapshot is saved, after the loop.
 			for (int i = 0; i < LayerKeys.Length; i++)
 			{
-				if (LayerKeys[i] == keyEvent.myKeyCode && i < FeatureFlags.aO())
+				if (LayerKeys[i] == keyEvent.myKeyCode && i < FeatureFlags.getLayersCount())
 				{
 					flag = true;
 					this.SetCurrentLayer(i, true);
@@ -900,7 +900,7 @@ namespace LevelEditing
 			{
 				case KeyCode.S:
 					{
-						if (GameContext.bjg.isAnyControlPressed())
+						if (GameContext.windowManager.isAnyControlPressed())
 						{
 							// canSave is reset to true only when editor mode is entered again, and
 							// the message shown here asks the user to reload.
@@ -910,7 +910,7 @@ namespace LevelEditing
 							}
 							else
 							{
-								InfoWindow infoWindow = GameContext.bjg.openWindowWithFog<InfoWindow>(FeatureFlags.G(), WindowType.System,null);
+								InfoWindow infoWindow = GameContext.windowManager.openWindowWithFog<InfoWindow>(FeatureFlags.getEditorInfoWindowPath(), WindowType.System,null);
 								infoWindow.setHeadText("Уровень не может быть сохранен!");
 								infoWindow.setInfoText("Необходимо перезагрузить уровень или перезайти в редактор");
 							}
@@ -919,7 +919,7 @@ namespace LevelEditing
 					}
 				case KeyCode.F:
 					{
-						if (GameContext.bjg.isAnyControlPressed() && !Str.isNullOrEmpty(HudWindow.e()))
+						if (GameContext.windowManager.isAnyControlPressed() && !Str.isNullOrEmpty(HudWindow.e()))
 						{
 							FillScreenWithEntity(HudWindow.e());
 							SaveTempLevel(true);
@@ -928,12 +928,12 @@ namespace LevelEditing
 					}
 				case KeyCode.A:
 					{
-						if (GameContext.bjg.isAnyControlPressed())
+						if (GameContext.windowManager.isAnyControlPressed())
 						{
-							bool force = GameContext.bjg.isAnyShiftPressed();
+							bool force = GameContext.windowManager.isAnyShiftPressed();
 							ClearSelection(true);
 							EELevelObject level = (EELevelObject) LevelObject.getLevelObject();
-							for (int i = 0; i < FeatureFlags.aO(); i++)
+							for (int i = 0; i < FeatureFlags.getLayersCount(); i++)
 							{
 								List<GameEntity> entities = level.getEntities(i);
 								SelectMany(entities, force, true);
@@ -943,12 +943,12 @@ namespace LevelEditing
 					}
 				case KeyCode.Z:
 					{
-						if (GameContext.bjg.isAnyControlPressed())
+						if (GameContext.windowManager.isAnyControlPressed())
 						{
 							// Selection is cleared before the reload, because the selected
 							// entities belong to the level that is about to be replaced.
 							ClearSelection(true);
-							if (GameContext.bjg.isAnyShiftPressed())
+							if (GameContext.windowManager.isAnyShiftPressed())
 							{
 								Redo();
 							}
@@ -961,22 +961,22 @@ namespace LevelEditing
 					}
 				case KeyCode.O:
 					{
-						if (GameContext.bjg.isAnyAltPressed() && HudWindow.f() == EditorMode.B)
+						if (GameContext.windowManager.isAnyAltPressed() && HudWindow.f() == EditorMode.B)
 						{
 							EELevelObject level = (EELevelObject) LevelObject.getLevelObject();
 							int layer = GetCurrentLayer();
 							// Sorts the current layer by Y. The Ctrl branch below sorts every layer.
-							if (layer < FeatureFlags.aO())
+							if (layer < FeatureFlags.getLayersCount())
 							{
 								level.getEntities(layer).Sort(new YOrderComparer<GameEntity>());
 								level.updateZOrder(layer);
 								SaveTempLevel(true);
 							}
 						}
-						else if (GameContext.bjg.isAnyControlPressed() && HudWindow.f() == EditorMode.B)
+						else if (GameContext.windowManager.isAnyControlPressed() && HudWindow.f() == EditorMode.B)
 						{
 							EELevelObject level = (EELevelObject) LevelObject.getLevelObject();
-							for (int i = 0; i < FeatureFlags.aO(); i++)
+							for (int i = 0; i < FeatureFlags.getLayersCount(); i++)
 							{
 								level.getEntities(i).Sort(new YOrderComparer<GameEntity>());
 							}
@@ -1153,7 +1153,7 @@ namespace LevelEditing
 				// Each snapshot gets its own folder, named by a counter that only ever grows.
 				// Folders are never reused within a session, and the undo and redo lists hold
 				// these counter values.
-				string path = GameContext.b() + "/editor/tempLevel/" + tempLevelCounter;
+				string path = GameContext.getPersistentDataPath() + "/editor/tempLevel/" + tempLevelCounter;
 				Directory.CreateDirectory(path);
 				TextFileWriter l2 = new TextFileWriter(path + "/level.txt");
 				JsonSerializer jsonSerializer = new JsonSerializer();
@@ -1183,13 +1183,13 @@ namespace LevelEditing
 
 				// Read this after RemoveAt, because item - 1 is only the last index once the list
 				// has shrunk.
-				string path = GameContext.b() + "/editor/tempLevel/" + undoHistory[item - 1];
+				string path = GameContext.getPersistentDataPath() + "/editor/tempLevel/" + undoHistory[item - 1];
 				path += "/level.txt";
 
 				ClearSelection(false);
 
-				GameContext.a(false);
-				GameContext.A(true);
+				GameContext.setEditorReloadFlag(false);
+				GameContext.setEditorMode(true);
 
 				GameContext.levelManager.loadLevelAsync(Str.create(path), 0, false, true);
 
@@ -1199,7 +1199,7 @@ namespace LevelEditing
 				int lvlNum = LevelObject.getLevelObject().getLevelNum();
 				// A one-shot listener that removes itself on the first LevelLoadedEvent, so each
 				// undo re-enters editor mode exactly once.
-				listenerHolder = GameContext.biu.registerListener<LevelLoadedEvent>(delegate(LevelLoadedEvent ev)
+				listenerHolder = GameContext.eventBus.registerListener<LevelLoadedEvent>(delegate(LevelLoadedEvent ev)
 				{
 					listenerHolder.unlisten();
 					ev.levelObject.setLevelNum(lvlNum);
@@ -1219,19 +1219,19 @@ namespace LevelEditing
 				undoHistory.Add(item);
 				redoHistory.RemoveAt(redoHistory.Count - 1);
 
-				string path = GameContext.b() + "/editor/tempLevel/" + item;
+				string path = GameContext.getPersistentDataPath() + "/editor/tempLevel/" + item;
 				path += "/level.txt";
 
 				ClearSelection(false);
 
-				GameContext.a(false);
-				GameContext.A(true);
+				GameContext.setEditorReloadFlag(false);
+				GameContext.setEditorMode(true);
 
 				GameContext.levelManager.loadLevelAsync(Str.create(path), 0, false, true);
 
 				IListenerHolder listenerHolder = null;
 				int lvlNum = LevelObject.getLevelObject().getLevelNum();
-				listenerHolder = GameContext.biu.registerListener<LevelLoadedEvent>(delegate(LevelLoadedEvent ev)
+				listenerHolder = GameContext.eventBus.registerListener<LevelLoadedEvent>(delegate(LevelLoadedEvent ev)
 				{
 					listenerHolder.unlisten();
 					ev.levelObject.setLevelNum(lvlNum);
@@ -1265,7 +1265,7 @@ namespace LevelEditing
 				this.HudWindow.F();
 				if (this.HudWindow != null)
 				{
-					if (GameContext.bjg.isAnyShiftPressed())
+					if (GameContext.windowManager.isAnyShiftPressed())
 					{
 						// With Shift held, a click toggles whether the entity is in the selection.
 						// Frozen or hidden entities can still be added here because of the second
@@ -1295,7 +1295,7 @@ namespace LevelEditing
 				this.HudWindow.F();
 				if (this.selectedEntities.IndexOf(entity) == -1)
 				{
-					if (GameContext.bjg.isAnyShiftPressed())
+					if (GameContext.windowManager.isAnyShiftPressed())
 					{
 						this.AddToSelection(entity, false, true);
 					}
@@ -1307,7 +1307,7 @@ namespace LevelEditing
 				this.isDragging = true;
 				// The isCloneDragging guard makes holding Alt clone the selection only once per
 				// drag, not on every drag-start callback.
-				if (GameContext.bjg.isKeyPressed(KeyCode.LeftAlt) && !this.isCloneDragging)
+				if (GameContext.windowManager.isKeyPressed(KeyCode.LeftAlt) && !this.isCloneDragging)
 				{
 					this.CloneSelection(default(Vector2), true, true);
 					this.lastDragPoint = Vector3.zero;
@@ -1318,7 +1318,7 @@ namespace LevelEditing
 				{
 					// While dragging, every unselected entity has its drag handling switched off,
 					// so the drag cannot pick up or move other objects.
-					for (int i = 0; i < FeatureFlags.aO(); i++)
+					for (int i = 0; i < FeatureFlags.getLayersCount(); i++)
 					{
 						List<GameEntity> entities = eELevelObject.getEntities(i);
 						for (int j = 0; j < entities.Count; j++)
@@ -1360,7 +1360,7 @@ namespace LevelEditing
 				EELevelObject eELevelObject = LevelObject.getLevelObject() as EELevelObject;
 				if (eELevelObject != null)
 				{
-					for (int i = 0; i < FeatureFlags.aO(); i++)
+					for (int i = 0; i < FeatureFlags.getLayersCount(); i++)
 					{
 						// Drag is switched back on only for layers that are visible and not
 						// frozen, which keeps frozen and hidden layers inert after a drag.
@@ -1584,7 +1584,7 @@ namespace LevelEditing
 		}
 
 		/// <summary>
-		/// This method is used both to enter and to leave editing. GameContext.D() decides which:
+		/// This method is used both to enter and to leave editing. GameContext.isEditorMode() decides which:
 		/// entering builds the HUD and attaches drag handlers to every entity, while leaving tears
 		/// down the session and destroys this editor.
 		/// </summary>
@@ -1595,19 +1595,19 @@ namespace LevelEditing
 			selectedEntities.Clear();
 			ClearSelectedDot();
 			canSave = true;
-			GameContext.getGame().showUI(!GameContext.D());
-			if (GameContext.D())
+			GameContext.getGame().showUI(!GameContext.isEditorMode());
+			if (GameContext.isEditorMode())
 			{
 				// Scripts are stopped while editing and allowed again on exit.
 				ManuscriptEngine.allowExecution(false);
-				HudWindow = GameContext.bjg.createWindow<EditorWindow>(WindowType.HUD);
+				HudWindow = GameContext.windowManager.createWindow<EditorWindow>(WindowType.HUD);
 				HudWindow.explicitOnCreated();
 				selectionBand = HudWindow.AddComponent<RubberBand>();
 				HudWindow.AddComponent<WorkScreen4x3>();
 				EELevelObject level = LevelObject.getLevelObject() as EELevelObject;
 				if (level != null)
 				{
-					for (int i = 0; i < FeatureFlags.aO(); i++)
+					for (int i = 0; i < FeatureFlags.getLayersCount(); i++)
 					{
 						List<GameEntity> entities = level.getEntities(i);
 						for (int j = 0; j < entities.Count; j++)
@@ -1642,11 +1642,11 @@ namespace LevelEditing
 		{
 			IListenerHolder replayHandler = null;
 			ClearSelection(false);
-			GameContext.a(false);
-			GameContext.A(true);
+			GameContext.setEditorReloadFlag(false);
+			GameContext.setEditorMode(true);
 			GameContext.getGame().replayLevel();
 
-			replayHandler = GameContext.biu.registerListener<LevelLoadedEvent>(delegate(LevelLoadedEvent t)
+			replayHandler = GameContext.eventBus.registerListener<LevelLoadedEvent>(delegate(LevelLoadedEvent t)
 			{
 				replayHandler.unlisten();
 				SetEditorActive();
@@ -1656,13 +1656,13 @@ namespace LevelEditing
 		public void LoadTempLevel()
 		{
 			ClearSelection(false);
-			GameContext.a(false);
+			GameContext.setEditorReloadFlag(false);
 			if (LevelObject.getLevelObject() != null)
 			{
-				GameContext.A(true);
+				GameContext.setEditorMode(true);
 				GameContext.levelManager.loadLevelAsync(Str.create("Data/Levels/tempLevel"), 0, true, false);
 				IListenerHolder listenerHolder2 = null;
-				listenerHolder2 = GameContext.biu.registerListener<LevelLoadedEvent>(delegate(LevelLoadedEvent t)
+				listenerHolder2 = GameContext.eventBus.registerListener<LevelLoadedEvent>(delegate(LevelLoadedEvent t)
 				{
 					listenerHolder2.unlisten();
 					SetEditorActive();
@@ -1694,7 +1694,7 @@ namespace LevelEditing
 			catch (Exception exception)
 			{
 				GameContext.exceptionManager.registerException(exception, "");
-				InfoWindow infoWindow = GameContext.bjg.openWindowWithFog<InfoWindow>(FeatureFlags.G(), WindowType.System, null);
+				InfoWindow infoWindow = GameContext.windowManager.openWindowWithFog<InfoWindow>(FeatureFlags.getEditorInfoWindowPath(), WindowType.System, null);
 				infoWindow.setHeadText("Ошибка при сохранении уровня!");
 				infoWindow.setInfoText(exception.Message);
 			}
@@ -1732,7 +1732,7 @@ namespace LevelEditing
 		public void ResetEditorState()
 		{
 			ClearSelection(false);
-			GameContext.A(false);
+			GameContext.setEditorMode(false);
 			SetEditorActive();
 		}
 
@@ -1855,7 +1855,7 @@ namespace LevelEditing
 			float scaledHeight = Mathf.Abs(sizeComponent.c() * placement.getScaleY());
 			if (isSmall)
 			{
-				selectorAnimator.transform.localScale = new Vector3(scaledWidth * FeatureFlags.aE(), scaledHeight * FeatureFlags.aF(), 1f);
+				selectorAnimator.transform.localScale = new Vector3(scaledWidth * FeatureFlags.getSmallSelectorScaleX(), scaledHeight * FeatureFlags.getSmallSelectorScaleY(), 1f);
 			}
 			else
 			{
@@ -1871,7 +1871,7 @@ namespace LevelEditing
 				{
 					if (isSmall)
 					{
-						selectorAnimator.transform.localScale = new Vector3(scaledWidth * FeatureFlags.aE(), scaledHeight * FeatureFlags.aF(), 1f);
+						selectorAnimator.transform.localScale = new Vector3(scaledWidth * FeatureFlags.getSmallSelectorScaleX(), scaledHeight * FeatureFlags.getSmallSelectorScaleY(), 1f);
 						return;
 					}
 					selectorAnimator.transform.localScale = new Vector3(scaledWidth, scaledHeight, 1f);
@@ -2071,7 +2071,7 @@ namespace LevelEditing
 					dotSpots.get(i).setActive(false);
 				}
 			}
-			GameContext.biu.fireEvent<DotSelectedEvent>(new DotSelectedEvent(dot));
+			GameContext.eventBus.fireEvent<DotSelectedEvent>(new DotSelectedEvent(dot));
 		}
 
 		private bool isDragging = false;
@@ -2098,7 +2098,7 @@ namespace LevelEditing
 					// The dot position is taken from the spot's local position, and z is kept as
 					// it was.
 					dot.myPosition = new Vector3(x, y, dot.myPosition.z);
-					GameContext.biu.fireEvent<DotMovedEvent>(new DotMovedEvent(dot));
+					GameContext.eventBus.fireEvent<DotMovedEvent>(new DotMovedEvent(dot));
 					spot.setFrame(GetDotFrame(dot));
 				}
 			});
@@ -2128,7 +2128,7 @@ namespace LevelEditing
 			int num = level.getLevelNum() + 1;
 			// Level numbers wrap around: moving past the total of three configured counts returns
 			// to level 1.
-			if (num > FeatureFlags.aR() + FeatureFlags.R() + FeatureFlags.ad())
+			if (num > FeatureFlags.getLevelsCount() + FeatureFlags.getBonusLevelsCount() + FeatureFlags.getExtraLevelsCount())
 			{
 				num = 1;
 			}
@@ -2146,24 +2146,24 @@ namespace LevelEditing
 			// Moving below level 1 wraps to the highest level number.
 			if (num < 1)
 			{
-				num = FeatureFlags.aR() + FeatureFlags.R() + FeatureFlags.ad();
+				num = FeatureFlags.getLevelsCount() + FeatureFlags.getBonusLevelsCount() + FeatureFlags.getExtraLevelsCount();
 			}
 			EditorSession.A(num);
 		}
 
 		private void OnMouseClick(MouseClickEvent ev)
 		{
-			if (!GameContext.D() || isLevelLoading)
+			if (!GameContext.isEditorMode() || isLevelLoading)
 			{
 				return;
 			}
-			if (GameContext.bjg.isAnyAltPressed() || GameContext.bjg.isAnyControlPressed())
+			if (GameContext.windowManager.isAnyAltPressed() || GameContext.windowManager.isAnyControlPressed())
 			{
 				return;
 			}
 			// A click on empty space, or any non-left click, clears the selection. Alt and Ctrl
 			// clicks are left to other handlers.
-			if (GameContext.bjg.isRaycastHitsEmpty() || !ev.isLeftButtonClick)
+			if (GameContext.windowManager.isRaycastHitsEmpty() || !ev.isLeftButtonClick)
 			{
 				ClearSelection(true);
 			}
@@ -2171,17 +2171,17 @@ namespace LevelEditing
 
 		private void OnRubberBandSelection(RubberBandSelectionEvent ev)
 		{
-			if (!GameContext.D() || isLevelLoading)
+			if (!GameContext.isEditorMode() || isLevelLoading)
 			{
 				return;
 			}
 			// A zero-area band is treated as a click and ignored here. Ctrl also suppresses band
 			// selection.
-			if ((ev.bounds.size.x == 0f && ev.bounds.size.y == 0f) || GameContext.bjg.isAnyControlPressed())
+			if ((ev.bounds.size.x == 0f && ev.bounds.size.y == 0f) || GameContext.windowManager.isAnyControlPressed())
 			{
 				return;
 			}
-			bool additive = GameContext.bjg.isAnyShiftPressed();
+			bool additive = GameContext.windowManager.isAnyShiftPressed();
 			if (!additive)
 			{
 				ClearSelection(true);
@@ -2192,7 +2192,7 @@ namespace LevelEditing
 				return;
 			}
 			int previousCount = selectedEntities.Count;
-			for (int i = 0; i < FeatureFlags.aO(); i++)
+			for (int i = 0; i < FeatureFlags.getLayersCount(); i++)
 			{
 				List<GameEntity> entities = level.getEntities(i);
 				for (int j = 0; j < entities.Count; j++)
@@ -2238,7 +2238,7 @@ namespace LevelEditing
 
 		private void OnDotSelected(DotSelectedEvent ev)
 		{
-			if (!GameContext.D() || isLevelLoading)
+			if (!GameContext.isEditorMode() || isLevelLoading)
 			{
 				return;
 			}

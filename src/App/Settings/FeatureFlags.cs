@@ -32,53 +32,50 @@ namespace App.Settings
 			return mySettings.getInt("layersCount", 4);
 		}
 
-		/// <summary>How many entity layers a level has, under a letter name (twin: getLayersCount).</summary>
-		public static int aO() { return getLayersCount(); }
-
 		/// <summary>The animator the level editor lays over the level as its guide (editorGuideAnimator).</summary>
-		public static Str y()
+		public static Str getEditorGuideAnimator()
 		{
 			return mySettings.getStr("editorGuideAnimator", Str.create("editorguide"));
 		}
 
 		/// <summary>The picture of the level editor's border (editorBorderTexture).</summary>
-		public static Str W()
+		public static Str getEditorBorderTexture()
 		{
 			return mySettings.getStr("editorBorderTexture", Str.create("editorborder"));
 		}
 
 		/// <summary>The size of one tile of the level editor's border (editorBorderTileSize).</summary>
-		public static float J()
+		public static float getEditorBorderTileSize()
 		{
 			return mySettings.getFloat("editorBorderTileSize", 1f);
 		}
 
 		/// <summary>How wide the level editor's border is (editorBorderWidth).</summary>
-		public static float D()
+		public static float getEditorBorderWidth()
 		{
 			return mySettings.getFloat("editorBorderWidth", 0.2f);
 		}
 
 		/// <summary>The layout of the window the level editor tells a failed save in (editorInfoWindowPath).</summary>
-		public static Str G()
+		public static Str getEditorInfoWindowPath()
 		{
 			return mySettings.getStr("editorInfoWindowPath", Str.create("Data/Windows/infoWindow"));
 		}
 
 		/// <summary>How much narrower a small selector is than its object (smallSelectorScaleX).</summary>
-		public static float aE()
+		public static float getSmallSelectorScaleX()
 		{
 			return mySettings.getFloat("smallSelectorScaleX", 0.5f);
 		}
 
 		/// <summary>How much lower a small selector is than its object (smallSelectorScaleY).</summary>
-		public static float aF()
+		public static float getSmallSelectorScaleY()
 		{
 			return mySettings.getFloat("smallSelectorScaleY", 0.5f);
 		}
 
 		/// <summary>How many bonus levels come between the main and the extra levels (bonusLevelsCount).</summary>
-		public static int R()
+		public static int getBonusLevelsCount()
 		{
 			return mySettings.getInt("bonusLevelsCount", 0);
 		}
@@ -101,25 +98,25 @@ namespace App.Settings
 		}
 
 		/// <summary>How many main levels there are (levelsCount); the extra levels come after them.</summary>
-		public static int aR()
+		public static int getLevelsCount()
 		{
 			return mySettings.getInt("levelsCount", 3);
 		}
 
 		/// <summary>How many extra levels there are (extraLevelsCount).</summary>
-		public static int ad()
+		public static int getExtraLevelsCount()
 		{
 			return mySettings.getInt("extraLevelsCount", 0);
 		}
 
-		/// <summary>With af(), the level guide pages past the first level not yet passed (openAllLevels).</summary>
-		public static bool a()
+		/// <summary>With isOpenAllGuides(), the level guide pages past the first level not yet passed (openAllLevels).</summary>
+		public static bool isOpenAllLevels()
 		{
 			return mySettings.getBool("openAllLevels", false);
 		}
 
-		/// <summary>With a(), the level guide pages past the first level not yet passed (openAllGuides).</summary>
-		public static bool af()
+		/// <summary>With isOpenAllLevels(), the level guide pages past the first level not yet passed (openAllGuides).</summary>
+		public static bool isOpenAllGuides()
 		{
 			return mySettings.getBool("openAllGuides", false);
 		}

@@ -85,7 +85,7 @@ namespace App.Settings
 			localizedCaption = null;
 			localizedTitle = null;
 			myLandingPlace = null;
-			bin = false;
+			isEditorKeysLocked = false;
 			ni.manuscript.ManuscriptEngine.allowExecution(true);
 			myIsEditorReloadFlag = false;
 		}
@@ -97,29 +97,8 @@ namespace App.Settings
 		private static bool myIsLevelTimerReady;
 		private static float myLevelTime;
 
-		/// <summary>The event bus under a letter name (twin: eventBus).</summary>
-		public static EventBus biu
-		{
-			get { return eventBus; }
-		}
-
-		/// <summary>The window manager under a letter name (twin: windowManager).</summary>
-		public static WindowManager bjg
-		{
-			get { return windowManager; }
-		}
-
-		/// <summary>The shortcut manager under a letter name (twin: shortcutManager).</summary>
-		public static ShortcutManager bjm
-		{
-			get { return shortcutManager; }
-		}
-
-		/// <summary>Whether the level editor is on, under a letter name (twin: isEditorMode).</summary>
-		public static bool D() { return isEditorMode(); }
-
 		/// <summary>Turns the level editor on or off (read back by isEditorMode).</summary>
-		public static void A(bool isEditorMode)
+		public static void setEditorMode(bool isEditorMode)
 		{
 			myIsEditorMode = isEditorMode;
 		}
@@ -127,7 +106,7 @@ namespace App.Settings
 		/// <summary>
 		/// A flag the level editor clears before each level it reloads; nothing in the code reads it.
 		/// </summary>
-		public static void a(bool value)
+		public static void setEditorReloadFlag(bool value)
 		{
 			myIsEditorReloadFlag = value;
 		}
@@ -135,16 +114,16 @@ namespace App.Settings
 		private static bool myIsEditorReloadFlag;
 
 		/// <summary>Keys go to the level editor only while this is false; nothing in the code sets it.</summary>
-		public static bool bin;
+		public static bool isEditorKeysLocked;
 
 		/// <summary>The folder the game may write to: Application.persistentDataPath.</summary>
-		public static string b()
+		public static string getPersistentDataPath()
 		{
 			return Application.persistentDataPath;
 		}
 
 		/// <summary>A dot id no dot has yet (the ids of dots read from levels are taken as well).</summary>
-		public static int I()
+		public static int takeNextDotId()
 		{
 			return LevelEditing.BlockerComponent.takeNextDotId();
 		}
@@ -371,7 +350,7 @@ namespace App.Settings
 		}
 
 		/// <summary>Whether the level guide shows the level's times (the setting showLevelTimes).</summary>
-		public static bool f()
+		public static bool isShowLevelTimes()
 		{
 			return FeatureFlags.settings.getBool("showLevelTimes", true);
 		}

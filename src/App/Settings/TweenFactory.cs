@@ -31,12 +31,6 @@ namespace App.Settings
 			return createInstance(animator.getMeshAnimator(), isGameplay, fromTransparent ? 0f : 1f, alpha, duration);
 		}
 
-		/// <summary>Shows a window (twin: aniShow).</summary>
-		public static Tween A(BaseObject window)
-		{
-			return aniShow(window);
-		}
-
 		/// <summary>Shows a window: it grows from 0.8 of its size to its size in 0.2 s.</summary>
 		public static Tween aniShow(BaseObject window)
 		{

@@ -15,7 +15,7 @@ namespace rescueteam.logic
 {
     /// <summary>
     /// Static helpers for stars, upgrade levels, shop purchases, evidence, criminal tags and coins,
-    /// reading saved values under the GameContext.g() prefix.
+    /// reading saved values under the GameContext.getCurrentPlayerName() prefix.
     /// </summary>
     public static class RescueTeamLogicHelper
     {

@@ -23,9 +23,9 @@ namespace rescueteam.ui
 		protected override void onCreated()
 		{
 			base.onCreated();
-			if (FeatureFlags.a() || myOpenInDebugMode && FeatureFlags.isDebugMode())
+			if (FeatureFlags.isOpenAllLevels() || myOpenInDebugMode && FeatureFlags.isDebugMode())
 				return;
-			for (int level = LogicHelper.getFirstNotPassedLevel() + 1; level <= FeatureFlags.aR(); level++)
+			for (int level = LogicHelper.getFirstNotPassedLevel() + 1; level <= FeatureFlags.getLevelsCount(); level++)
 			{
 				NIButton button = getChildByName<NIButton>("level" + level + "_btn");
 				if (button != null)

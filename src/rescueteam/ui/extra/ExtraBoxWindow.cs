@@ -21,7 +21,7 @@ namespace rescueteam.ui.extra
 				guide.addListener(button => LevelGuideWindow.openWindow(false).setup(1));
 			NIButton biography = getChildByName<NIButton>("BiographyButton");
 			if (biography != null)
-				biography.addListener(button => GameContext.windowManager.openWindowWithFog<PersonBiographyWindow>(str_DataWindows_ExtraBoxPersonBiography, WindowType.System, TweenFactory.A).setup(GameConfig.PersonBiographyMinIndex()));
+				biography.addListener(button => GameContext.windowManager.openWindowWithFog<PersonBiographyWindow>(str_DataWindows_ExtraBoxPersonBiography, WindowType.System, TweenFactory.aniShow).setup(GameConfig.PersonBiographyMinIndex()));
 		}
 	}
 }

@@ -57,19 +57,19 @@ namespace rescueteam.ui.extra
                 prevButton.setEnabled(levelNumber > 1);
                 prevButton.addListener((b) =>
                 {
-                    // A level number above FeatureFlags.aR() is treated as an extra level, so
+                    // A level number above FeatureFlags.getLevelsCount() is treated as an extra level, so
                     // paging back from the first extra level returns to a normal one.
                     int id = levelNumber - 1;
-                    setup(id, id > FeatureFlags.aR());
+                    setup(id, id > FeatureFlags.getLevelsCount());
                 });
 
-                // Forward paging stops at the last level, aR() plus ad(), and also at the first
-                // level not yet passed unless both feature flags a() and af() are set.
-                nextButton.setEnabled(levelNumber < FeatureFlags.aR() + FeatureFlags.ad() && (levelNumber < LogicHelper.getFirstNotPassedLevel() || FeatureFlags.a() && FeatureFlags.af()));
+                // Forward paging stops at the last level, getLevelsCount() plus getExtraLevelsCount(), and also at the first
+                // level not yet passed unless both isOpenAllLevels() and isOpenAllGuides() are set.
+                nextButton.setEnabled(levelNumber < FeatureFlags.getLevelsCount() + FeatureFlags.getExtraLevelsCount() && (levelNumber < LogicHelper.getFirstNotPassedLevel() || FeatureFlags.isOpenAllLevels() && FeatureFlags.isOpenAllGuides()));
                 nextButton.addListener((b) =>
                 {
                     int id = levelNumber + 1;
-                    setup(id, id > FeatureFlags.aR());
+                    setup(id, id > FeatureFlags.getLevelsCount());
                 });
             }
 
@@ -87,7 +87,7 @@ namespace rescueteam.ui.extra
 
             string levelPrefix = isExtraLevel? "EXTRA_":"";
 
-            if (GameContext.f())
+            if (GameContext.isShowLevelTimes())
             {
                 // The data model is fetched and its start data read only once per window, then
                 // reused on later page turns.
@@ -217,11 +217,11 @@ namespace rescueteam.ui.extra
         {
             if (isOnLevel)
             {
-                return GameContext.windowManager.openWindowWithFog<LevelGuideWindow>(str_DataWindows_ExtraBoxLevelGuideOnLevel, WindowType.System, TweenFactory.A);
+                return GameContext.windowManager.openWindowWithFog<LevelGuideWindow>(str_DataWindows_ExtraBoxLevelGuideOnLevel, WindowType.System, TweenFactory.aniShow);
             }
             else
             {
-                return GameContext.windowManager.openWindowWithFog<LevelGuideWindow>(str_DataWindows_ExtraBoxLevelGuide, WindowType.System, TweenFactory.A);
+                return GameContext.windowManager.openWindowWithFog<LevelGuideWindow>(str_DataWindows_ExtraBoxLevelGuide, WindowType.System, TweenFactory.aniShow);
             }
         }
 
