@@ -11,7 +11,7 @@ namespace Behaviours
 		public override NodeResult doJob(GameEntity entity, Blackboard blackboard, NodeResult status = NodeResult.Running)
 		{
 			// The cancellation flag lives on this component; the component is assumed present.
-			if (entity.getComponent<global::e.SpeedComponent>(global::e.SpeedComponent.TypeId).duv)
+			if (entity.getComponent<global::e.SpeedComponent>(global::e.SpeedComponent.TypeId).isWorkCancelled)
 			{
 				return NodeResult.Success;
 			}

@@ -17,7 +17,7 @@ namespace Behaviours
 
 		public override NodeResult doJob(GameEntity entity, Blackboard blackboard, NodeResult status = NodeResult.Running)
 		{
-			entity.getComponent<LevelEditing.PathFollowerComponent>(LevelEditing.PathFollowerComponent.TypeId).dsm = this.isFollow;
+			entity.getComponent<LevelEditing.PathFollowerComponent>(LevelEditing.PathFollowerComponent.TypeId).isWalking = this.isFollow;
 			return NodeResult.Success;
 		}
 	}

@@ -95,7 +95,7 @@ namespace Behaviours
 				ParticleHolder particleHolder = this.Actor.getComponent<ParticleHolder>(ParticleHolder.TypeId);
 				if (particleHolder != null)
 				{
-					ParticlesObject particles = particleHolder.A(SystemStrings.str_workCompleted);
+					ParticlesObject particles = particleHolder.get(SystemStrings.str_workCompleted);
 					if (particles == null)
 					{
 						particles = ParticlesEffects.upwardSpray(UnitWorkNode.winStarEffectName, UnitWorkNode.idleAnimationName);
@@ -220,7 +220,7 @@ namespace Behaviours
 			float workTime = workFeature.getWorkTime();
 			float workTimeCoeff = GameContext.getGame().getWorkTimeCoeff(context.Actor);
 			// Duration in seconds: 2000 work time, coefficient 1.5, speed 1 gives 3 seconds.
-			float totalWorkTime = workTime * workTimeCoeff * speed.duw() / 1000F;
+			float totalWorkTime = workTime * workTimeCoeff * speed.getJobSpeed() / 1000F;
 			if (currentNode.myInt == 0)
 			{
 				if (context.TargetState.values.get(context.roleName) == null)
@@ -242,7 +242,7 @@ namespace Behaviours
 				// creates the bar.
 				if (currentNode.myInt == queueEvent.getTotalActorsAmount())
 				{
-					context.TargetState.values.set(UnitWorkNode.lastTimeSnapshotKey, global::a.AppBootstrap.E(true));
+					context.TargetState.values.set(UnitWorkNode.lastTimeSnapshotKey, global::a.AppBootstrap.getTime(true));
 					context.TargetState.values.set(SystemStrings.str_workPercentage, 0F);
 					GameContext.eventBus.fireEvent<BeforeWorkOnItemEvent>(new BeforeWorkOnItemEvent(context.Actor));
 					for (int i = 0; i < actorRoles.Count; i++)
@@ -273,7 +273,7 @@ namespace Behaviours
 				float currentSequenceFPS = context.animator.getCurrentSequenceFPS();
 				// Animation is slowed by the speed factor so it matches the longer work time; e.g.
 				// 24 fps at speed 2 becomes 12.
-				context.animator.setCurrentSequenceFPS((int)(currentSequenceFPS / speed.duw()));
+				context.animator.setCurrentSequenceFPS((int)(currentSequenceFPS / speed.getJobSpeed()));
 				context.ActorState.values.remove(SystemStrings.str_workingProcess);
 				// Stored so the original rate can be put back when the work ends.
 				context.ActorState.values.set(originalWorkFpsKey, currentSequenceFPS);
@@ -337,7 +337,7 @@ namespace Behaviours
 					blocker.getVectors(workFeature.getActorData(workFeature.getActorRoles()[i], 0).myInteractionDot, this.dotBuffer);
 					for (int j = 0; j < this.dotBuffer.size(); j++)
 					{
-						blocker.A(this.dotBuffer.get(j).myId);
+						blocker.freeDot(this.dotBuffer.get(j).myId);
 					}
 				}
 				EntityUtils.setUnderConstruction(context.Actor, false);
@@ -361,7 +361,7 @@ namespace Behaviours
 			object percentageValue = context.TargetState.values.get(SystemStrings.str_workPercentage);
 			object snapshotValue = context.TargetState.values.get(UnitWorkNode.lastTimeSnapshotKey);
 			float num2 = (percentageValue == null) ? 0F : (float)percentageValue;
-			float now = global::a.AppBootstrap.E(true);
+			float now = global::a.AppBootstrap.getTime(true);
 			// Remaining time from stored progress plus time since the last snapshot; 10 s total,
 			// 0.4 done, 2 s elapsed leaves 4 s.
 			float remainingTime = totalWorkTime * (1F - num2) - (now - (float)snapshotValue);
@@ -402,7 +402,7 @@ namespace Behaviours
 				GameContext.eventBus.fireEvent<WorkerArrivedEvent>(new WorkerArrivedEvent(worker, workerEntity));
 				state.values.set(SystemStrings.str_workingProcess, SystemStrings.str_arrived);
 			}
-			if (speed.duv)
+			if (speed.isWorkCancelled)
 			{
 				state.values.remove(SystemStrings.str_workingProcess);
 				return NodeResult.Success;

@@ -57,7 +57,7 @@ namespace Entities
 
 		public int getComponentKey<T>() where T : ComponentKey
 		{
-			return P.A(typeof(T)).A();
+			return ComponentTypeKey.forType(typeof(T)).getId();
 		}
 
 		public EntityMatcher allOfComponents(params Type[] types)

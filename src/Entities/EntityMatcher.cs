@@ -27,7 +27,7 @@ namespace Entities
 		{
 			foreach (Type type in myTypes)
 			{
-				bool has = entity.getComponent<Behaviours.ComponentKey>(P.A(type).A()) != null;
+				bool has = entity.getComponent<Behaviours.ComponentKey>(ComponentTypeKey.forType(type).getId()) != null;
 				if (has != myNeedsAll)
 					return has;
 			}

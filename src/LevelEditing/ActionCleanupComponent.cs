@@ -13,7 +13,7 @@ namespace LevelEditing
 	/// </summary>
 	public class ActionCleanupComponent : ComponentKey
 	{
-		public static readonly int TypeId = P.A(typeof(ActionCleanupComponent)).A();
+		public static readonly int TypeId = ComponentTypeKey.forType(typeof(ActionCleanupComponent)).getId();
 		public GameObjectDescriptor myGameObjectDescriptor;
 
 		/// <summary>The descriptor the entity is bound to (twin: myGameObjectDescriptor).</summary>

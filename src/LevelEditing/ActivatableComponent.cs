@@ -8,7 +8,7 @@ namespace LevelEditing
 	/// </summary>
 	public class ActivatableComponent : ComponentKey
 	{
-		public static readonly int TypeId = P.A(typeof(ActivatableComponent)).A();
+		public static readonly int TypeId = ComponentTypeKey.forType(typeof(ActivatableComponent)).getId();
 
 		public bool myEnableLocked;
 

@@ -12,11 +12,11 @@ namespace LevelEditing
 	/// </summary>
 	public class AnimationFinalizer : ComponentKey
 	{
-		public static readonly int TypeId = global::a.P.A(typeof(AnimationFinalizer)).A();
+		public static readonly int TypeId = global::a.ComponentTypeKey.forType(typeof(AnimationFinalizer)).getId();
 
 		private bool blocked;
 
-		public global::a.W animator;
+		public global::a.IFinalizableAnimator animator;
 
 		public bool isRunnable = true;
 

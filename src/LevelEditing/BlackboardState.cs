@@ -8,7 +8,7 @@ namespace LevelEditing
 	/// </summary>
 	public class BlackboardState : ComponentKey
 	{
-		public static readonly int TypeId = global::a.P.A(typeof(BlackboardState)).A();
+		public static readonly int TypeId = global::a.ComponentTypeKey.forType(typeof(BlackboardState)).getId();
 
 		public Blackboard blackboard;
 

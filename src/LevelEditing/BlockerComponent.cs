@@ -17,7 +17,7 @@ namespace LevelEditing
 	/// </summary>
 	public class BlockerComponent : ComponentKey
 	{
-		public static readonly int TypeId = P.A(typeof(BlockerComponent)).A();
+		public static readonly int TypeId = ComponentTypeKey.forType(typeof(BlockerComponent)).getId();
 		private static readonly Dictionary<Str, List<Dot>> mySceneDots = new Dictionary<Str, List<Dot>>();
 
 		private readonly List<Dot> myDots = new List<Dot>();
@@ -95,13 +95,13 @@ namespace LevelEditing
 		}
 
 		/// <summary>Adds the dot (one the level editor made).</summary>
-		public void A(Dot dot)
+		public void addDot(Dot dot)
 		{
 			myDots.Add(dot);
 		}
 
 		/// <summary>Removes the dot.</summary>
-		public void a(Dot dot)
+		public void removeDot(Dot dot)
 		{
 			myDots.Remove(dot);
 		}
@@ -110,7 +110,7 @@ namespace LevelEditing
 		private static int myLastDotId = 999;
 
 		/// <summary>Takes the dot's id as used, so that no new dot gets it.</summary>
-		public static void d(Dot dot)
+		public static void takeDotId(Dot dot)
 		{
 			if (dot.myId > myLastDotId)
 				myLastDotId = dot.myId;
@@ -123,13 +123,13 @@ namespace LevelEditing
 		}
 
 		/// <summary>Whether the dot is the level's own (added in the level editor).</summary>
-		public static bool C(Dot dot)
+		public static bool isLocalDot(Dot dot)
 		{
 			return dot.myIsLocalDot;
 		}
 
 		/// <summary>Whether the level editor may not move the dot.</summary>
-		public static bool c(Dot dot)
+		public static bool isLockMovingInEditor(Dot dot)
 		{
 			return dot.myIsLockMovingInEditor;
 		}
@@ -166,7 +166,7 @@ namespace LevelEditing
 				dot.myAngle = item.getFloat("angle", 0f);
 				dot.myIsLockMovingInEditor = item.getBool("locked", false);
 				dot.myIsLocalDot = true;
-				d(dot);
+				takeDotId(dot);
 				myDots.Add(dot);
 			}
 		}
@@ -183,7 +183,7 @@ namespace LevelEditing
 		}
 
 		/// <summary>Frees the dot (the inverse of occupyDot).</summary>
-		public void A(int dotId)
+		public void freeDot(int dotId)
 		{
 			myBusy.Remove(dotId);
 		}

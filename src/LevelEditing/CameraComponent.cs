@@ -8,7 +8,7 @@ namespace LevelEditing
 	/// </summary>
 	public class CameraComponent : ComponentKey
 	{
-		public static readonly int TypeId = P.A(typeof(CameraComponent)).A();
+		public static readonly int TypeId = ComponentTypeKey.forType(typeof(CameraComponent)).getId();
 
 		private int myCameraIndex;
 		private int myCamerasCount = 1;
@@ -21,16 +21,16 @@ namespace LevelEditing
 		}
 
 		/// <summary>Chooses the angle nearest the direction (radians, counter-clockwise from the right).</summary>
-		public void A(float direction)
+		public void setCameraDirection(float direction)
 		{
-			myCameraIndex = A(direction, myCamerasCount);
+			myCameraIndex = getCameraIndexForDirection(direction, myCamerasCount);
 		}
 
 		/// <summary>
 		/// Of the count angles, spread evenly around the circle from the right, the index of the one
 		/// nearest the direction (radians).
 		/// </summary>
-		public static int A(float direction, int camerasCount)
+		public static int getCameraIndexForDirection(float direction, int camerasCount)
 		{
 			int count = camerasCount < 1 ? 1 : camerasCount;
 			float degrees = direction * UnityEngine.Mathf.Rad2Deg;

@@ -9,7 +9,7 @@ namespace LevelEditing
 	/// </summary>
 	public class DoorOpenComponent : ComponentKey
 	{
-		public static readonly int TypeId = P.A(typeof(DoorOpenComponent)).A();
+		public static readonly int TypeId = ComponentTypeKey.forType(typeof(DoorOpenComponent)).getId();
 
 		public RendererHolder rendererHolder;
 

@@ -38,7 +38,7 @@ namespace LevelEditing
 		}
 
 		/// <summary>The session.</summary>
-		public static EditorSession c()
+		public static EditorSession getInstance()
 		{
 			return myInstance;
 		}
@@ -50,19 +50,19 @@ namespace LevelEditing
 		}
 
 		/// <summary>The current object: the one selected when exactly one is; else null.</summary>
-		public GameEntity E()
+		public GameEntity getCurrentEntity()
 		{
 			return myEditor == null ? null : myEditor.GetSingleSelectedEntity();
 		}
 
 		/// <summary>Lets the editor go (it has turned itself off).</summary>
-		public static void a()
+		public static void releaseEditor()
 		{
 			myInstance.myEditor = null;
 		}
 
 		/// <summary>Loads the level of the number into the editor.</summary>
-		public static void A(int levelNum)
+		public static void loadLevel(int levelNum)
 		{
 			LevelEditor.isLevelLoading = true;
 			IListenerHolder loaded = null;

@@ -42,7 +42,7 @@ namespace LevelEditing
 			myHoverInfo = createText("EditorHoverInfo", new Vector3(left, 11.4f, 0f));
 			myHoverInfo.setActive(false);
 			createPalette();
-			LevelEditor editor = EditorSession.c().getEditor();
+			LevelEditor editor = EditorSession.getInstance().getEditor();
 			// The panel's layers as the editor holds them (each shown or hidden, frozen or not)
 			// apply to the level's objects: only the objects of unfrozen layers can be clicked.
 			for (int i = 0; editor != null && i < App.Settings.FeatureFlags.getLayersCount(); i++)
@@ -50,7 +50,7 @@ namespace LevelEditing
 				editor.SetLayerFrozen(i, editor.IsLayerFrozen(i));
 				editor.SetLayerVisible(i, editor.IsLayerVisible(i));
 			}
-			g();
+			showNothingSelected();
 		}
 
 		private TextObjectTMP createText(string textName, Vector3 position)
@@ -95,20 +95,20 @@ namespace LevelEditing
 		}
 
 		/// <summary>The panel's mode.</summary>
-		public EditorMode f()
+		public EditorMode getMode()
 		{
 			return myMode;
 		}
 
 		/// <summary>Sets the panel's mode and shows it.</summary>
-		public void A(EditorMode mode)
+		public void setMode(EditorMode mode)
 		{
 			myMode = mode;
-			G();
+			updateStatus();
 		}
 
 		/// <summary>The palette's object type (empty when none is chosen).</summary>
-		public Str e()
+		public Str getPaletteType()
 		{
 			return myPaletteType;
 		}
@@ -120,12 +120,12 @@ namespace LevelEditing
 		}
 
 		/// <summary>Shows the editor's state: the layer, the mode and the selection.</summary>
-		public void G()
+		public void updateStatus()
 		{
-			LevelEditor editor = EditorSession.c().getEditor();
+			LevelEditor editor = EditorSession.getInstance().getEditor();
 			if (editor == null || editor.GetSelectionCount() == 0)
 			{
-				g();
+				showNothingSelected();
 				return;
 			}
 			string status = header(editor) + "  " + editor.GetSelectionCount() + " %editor_selected%";
@@ -136,9 +136,9 @@ namespace LevelEditing
 		}
 
 		/// <summary>Shows the editor's state with nothing selected.</summary>
-		public void g()
+		public void showNothingSelected()
 		{
-			LevelEditor editor = EditorSession.c().getEditor();
+			LevelEditor editor = EditorSession.getInstance().getEditor();
 			myStatus.setText((editor == null ? "" : header(editor) + "  ") + "%editor_nothing_selected%");
 		}
 
@@ -157,14 +157,14 @@ namespace LevelEditing
 		}
 
 		/// <summary>Shows what the object under the mouse is.</summary>
-		public void A(Entity entity)
+		public void showHoverInfo(Entity entity)
 		{
 			myHoverInfo.setTextAsIs(describe(entity));
 			myHoverInfo.setActive(true);
 		}
 
 		/// <summary>Hides the hover line.</summary>
-		public void F()
+		public void hideHoverInfo()
 		{
 			myHoverInfo.setActive(false);
 		}
@@ -172,7 +172,7 @@ namespace LevelEditing
 		/// <summary>Shows the selected object's place again, after it has moved.</summary>
 		public void updateTransformProperty()
 		{
-			G();
+			updateStatus();
 		}
 	}
 }

@@ -12,7 +12,7 @@ namespace LevelEditing
 	/// </summary>
 	public class EntityRegistry : ComponentKey
 	{
-		public static readonly int TypeId = P.A(typeof(EntityRegistry)).A();
+		public static readonly int TypeId = ComponentTypeKey.forType(typeof(EntityRegistry)).getId();
 
 		private static readonly List<GameEntity> myEntities = new List<GameEntity>();
 
@@ -40,16 +40,16 @@ namespace LevelEditing
 		private float myHeight = 1f;
 
 		/// <summary>Runs when the entity's size changes (set by who shows something sized after it).</summary>
-		public ActionCallback drr;
+		public ActionCallback onSizeChanged;
 
 		/// <summary>The width of the entity's object (its animator's data).</summary>
-		public float C()
+		public float getWidth()
 		{
 			return myWidth;
 		}
 
 		/// <summary>The height of the entity's object (its animator's data).</summary>
-		public float c()
+		public float getHeight()
 		{
 			return myHeight;
 		}
@@ -136,7 +136,7 @@ namespace LevelEditing
 			myRole = null;
 			myLabels.Clear();
 			myWidth = myHeight = 1f;
-			drr = null;
+			onSizeChanged = null;
 		}
 	}
 }

@@ -12,7 +12,7 @@ namespace LevelEditing
 	/// </summary>
 	public class InteractionComponent : ComponentKey
 	{
-		public static readonly int TypeId = P.A(typeof(InteractionComponent)).A();
+		public static readonly int TypeId = ComponentTypeKey.forType(typeof(InteractionComponent)).getId();
 		private static readonly Dictionary<Str, List<GameEntity>> myNamed = new Dictionary<Str, List<GameEntity>>();
 
 		private Str myName;
@@ -25,7 +25,7 @@ namespace LevelEditing
 		private bool myEventsEnabled = true;
 
 		/// <summary>Makes the entity a decoration, or not (twin: isDecor).</summary>
-		public void a(bool isDecor)
+		public void setDecor(bool isDecor)
 		{
 			this.isDecor = isDecor;
 		}
@@ -34,7 +34,7 @@ namespace LevelEditing
 		/// The name that tells this object's descriptor from others of its animator and sequence
 		/// ("animator#sequence$name"); empty: the object has none.
 		/// </summary>
-		public Str c()
+		public Str getDescriptorName()
 		{
 			return Str.Empty;
 		}

@@ -8,7 +8,7 @@ namespace LevelEditing
 	/// </summary>
 	public class LayerState : ComponentKey
 	{
-		public static int TypeId = global::a.P.A(typeof(LayerState)).A();
+		public static int TypeId = global::a.ComponentTypeKey.forType(typeof(LayerState)).getId();
 
 		public int layerNumber;
 

@@ -83,7 +83,7 @@ namespace LevelEditing
 			levelLoadedListener = GameContext.eventBus.registerListener<LevelLoadedEvent>(delegate(LevelLoadedEvent ev)
 			{
 				levelLoadedListener.unlisten();
-				this.SetGuideVisible(Settings2.A("ShowTechnicalUI", true));
+				this.SetGuideVisible(EditorSettings.getBool("ShowTechnicalUI", true));
 			});
 
 			addHandler(new HookHandler(delegate()
@@ -109,7 +109,7 @@ namespace LevelEditing
 		{
 			// Editing shortcuts work only when no level is loading and the session has a current
 			// entity.
-			return !isLevelLoading && !GameContext.isEditorKeysLocked && GameContext.isEditorMode() && EditorSession.c().E() != null;
+			return !isLevelLoading && !GameContext.isEditorKeysLocked && GameContext.isEditorMode() && EditorSession.getInstance().getCurrentEntity() != null;
 		});
 
 		private static readonly ArrivalCondition originalPositionCondition = new ArrivalCondition(delegate()
@@ -250,8 +250,8 @@ namespace LevelEditing
 
 		private void MoveShiftLeft()
 		{
-			EditorSession c = EditorSession.c();
-			Entity current = c.E();
+			EditorSession c = EditorSession.getInstance();
+			Entity current = c.getCurrentEntity();
 
 			NudgeEntity(current, true, -0.01f, 0f);
 			HudWindow.updateTransformProperty();
@@ -264,8 +264,8 @@ namespace LevelEditing
 
 		private void MoveShiftRight()
 		{
-			EditorSession c = EditorSession.c();
-			Entity current = c.E();
+			EditorSession c = EditorSession.getInstance();
+			Entity current = c.getCurrentEntity();
 
 			NudgeEntity(current, true, 0.01f, 0f);
 			HudWindow.updateTransformProperty();
@@ -278,8 +278,8 @@ namespace LevelEditing
 
 		private void MoveShiftUp()
 		{
-			EditorSession c = EditorSession.c();
-			Entity current = c.E();
+			EditorSession c = EditorSession.getInstance();
+			Entity current = c.getCurrentEntity();
 
 			NudgeEntity(current, true, 0f, 0.01f);
 			HudWindow.updateTransformProperty();
@@ -292,8 +292,8 @@ namespace LevelEditing
 
 		private void MoveShiftDown()
 		{
-			EditorSession c = EditorSession.c();
-			Entity current = c.E();
+			EditorSession c = EditorSession.getInstance();
+			Entity current = c.getCurrentEntity();
 
 			NudgeEntity(current, true, 0f, -0.01f);
 			HudWindow.updateTransformProperty();
@@ -306,8 +306,8 @@ namespace LevelEditing
 
 		private void MoveLeft()
 		{
-			EditorSession c = EditorSession.c();
-			Entity current = c.E();
+			EditorSession c = EditorSession.getInstance();
+			Entity current = c.getCurrentEntity();
 
 			NudgeEntity(current, false, -0.01f, 0f);
 			HudWindow.updateTransformProperty();
@@ -320,8 +320,8 @@ namespace LevelEditing
 
 		private void MoveRight()
 		{
-			EditorSession c = EditorSession.c();
-			Entity current = c.E();
+			EditorSession c = EditorSession.getInstance();
+			Entity current = c.getCurrentEntity();
 
 			NudgeEntity(current, false, 0.01f, 0f);
 			HudWindow.updateTransformProperty();
@@ -334,8 +334,8 @@ namespace LevelEditing
 
 		private void MoveUp()
 		{
-			EditorSession c = EditorSession.c();
-			Entity current = c.E();
+			EditorSession c = EditorSession.getInstance();
+			Entity current = c.getCurrentEntity();
 
 			NudgeEntity(current, false, 0f, 0.01f);
 			HudWindow.updateTransformProperty();
@@ -348,8 +348,8 @@ namespace LevelEditing
 
 		private void MoveDown()
 		{
-			EditorSession c = EditorSession.c();
-			Entity current = c.E();
+			EditorSession c = EditorSession.getInstance();
+			Entity current = c.getCurrentEntity();
 
 			NudgeEntity(current, false, 0f, -0.01f);
 			HudWindow.updateTransformProperty();
@@ -362,7 +362,7 @@ namespace LevelEditing
 
 		private void SwapLayerDown()
 		{
-			if (HudWindow.f() == EditorMode.B)
+			if (HudWindow.getMode() == EditorMode.B)
 			{
 				EELevelObject lvl = (EELevelObject) LevelObject.getLevelObject();
 				int layer = GetCurrentLayer();
@@ -382,7 +382,7 @@ namespace LevelEditing
 
 		private void SwapLayerUp()
 		{
-			if (HudWindow.f() == EditorMode.B)
+			if (HudWindow.getMode() == EditorMode.B)
 			{
 				EELevelObject lvl = (EELevelObject) LevelObject.getLevelObject();
 				int layer = GetCurrentLayer();
@@ -399,8 +399,8 @@ namespace LevelEditing
 
 		private void MoveUpInLayer()
 		{
-			EditorSession c = EditorSession.c();
-			Entity current = c.E();
+			EditorSession c = EditorSession.getInstance();
+			Entity current = c.getCurrentEntity();
 
 			EELevelObject lvl = (EELevelObject) LevelObject.getLevelObject();
 			lvl.moveEntityUpOnLayer(current);
@@ -410,8 +410,8 @@ namespace LevelEditing
 
 		private void MoveDownInLayer()
 		{
-			EditorSession c = EditorSession.c();
-			Entity current = c.E();
+			EditorSession c = EditorSession.getInstance();
+			Entity current = c.getCurrentEntity();
 
 			EELevelObject lvl = (EELevelObject) LevelObject.getLevelObject();
 			lvl.moveEntityDownOnLayer(current);
@@ -480,7 +480,7 @@ namespace LevelEditing
 			for (int i = 0; i < FeatureFlags.getLayersCount(); i++)
 			{
 				// Layers are frozen by default unless a per-level setting says otherwise.
-				bool flag = Settings2.A("Level" + levelNum + "_FreezeLayer" + i, true);
+				bool flag = EditorSettings.getBool("Level" + levelNum + "_FreezeLayer" + i, true);
 				SetLayerFrozen(i, flag);
 			}
 		}
@@ -490,7 +490,7 @@ namespace LevelEditing
 			int levelNum = LevelObject.getLevelObject().getLevelNum();
 			for (int i = 0; i < FeatureFlags.getLayersCount(); i++)
 			{
-				bool flag = Settings2.A("Level" + levelNum + "_HideLayer" + i, false);
+				bool flag = EditorSettings.getBool("Level" + levelNum + "_HideLayer" + i, false);
 				SetLayerVisible(i, !flag);
 			}
 		}
@@ -595,7 +595,7 @@ namespace LevelEditing
 			if (spotComponent != null)
 			{
 				// Spots stay hidden when the global spot checkbox is off, even on visible layers.
-				spotComponent.Spot.setActive(visible && Settings2.A("GlobalShowSpotsCheckbox", true));
+				spotComponent.Spot.setActive(visible && EditorSettings.getBool("GlobalShowSpotsCheckbox", true));
 			}
 		}
 
@@ -681,17 +681,17 @@ namespace LevelEditing
 			{
 				return;
 			}
-			EditorSession c = EditorSession.c();
-			Entity current = c.E();
+			EditorSession c = EditorSession.getInstance();
+			Entity current = c.getCurrentEntity();
 
 			// Delete removes the selected placement dot first and returns, so it does not also
 			// delete the selected entities.
 			if (keyEvent.myKeyCode == KeyCode.Delete && current != null && selectedDot != null)
 			{
 				RemoveSpotForDot(selectedDot);
-				current.getComponent<BlockerComponent>(BlockerComponent.TypeId).a(selectedDot);
+				current.getComponent<BlockerComponent>(BlockerComponent.TypeId).removeDot(selectedDot);
 				ClearSelectedDot();
-				HudWindow.G();
+				HudWindow.updateStatus();
 
 				SaveTempLevel(true);
 				return;
@@ -707,14 +707,14 @@ namespace LevelEditing
 						dot.myId = GameContext.takeNextDotId();
 						InteractionComponent gameObject = current.getComponent<InteractionComponent>(InteractionComponent.TypeId);
 						dot.myOwner = gameObject.getName();
-						u.A(dot);
+						u.addDot(dot);
 
 						CreateSpotForDot(current, dot, this);
 						// Set after the spot is created, so it does not affect the visual setup
 						// for this dot.
 						dot.myIsLocalDot = true;
 
-						BlockerComponent.d(dot);
+						BlockerComponent.takeDotId(dot);
 
 						NotifyDotSelected(dot);
 						SaveTempLevel(true);
@@ -830,9 +830,9 @@ namespace LevelEditing
 		public void SetCurrentLayer(int layer, bool refreshWindow = true)
 		{
 			currentLayer = layer;
-			if (refreshWindow && HudWindow.f() == EditorMode.B)
+			if (refreshWindow && HudWindow.getMode() == EditorMode.B)
 			{
-				HudWindow.G();
+				HudWindow.updateStatus();
 			}
 		}
 
@@ -919,9 +919,9 @@ namespace LevelEditing
 					}
 				case KeyCode.F:
 					{
-						if (GameContext.windowManager.isAnyControlPressed() && !Str.isNullOrEmpty(HudWindow.e()))
+						if (GameContext.windowManager.isAnyControlPressed() && !Str.isNullOrEmpty(HudWindow.getPaletteType()))
 						{
-							FillScreenWithEntity(HudWindow.e());
+							FillScreenWithEntity(HudWindow.getPaletteType());
 							SaveTempLevel(true);
 						}
 						break;
@@ -961,7 +961,7 @@ namespace LevelEditing
 					}
 				case KeyCode.O:
 					{
-						if (GameContext.windowManager.isAnyAltPressed() && HudWindow.f() == EditorMode.B)
+						if (GameContext.windowManager.isAnyAltPressed() && HudWindow.getMode() == EditorMode.B)
 						{
 							EELevelObject level = (EELevelObject) LevelObject.getLevelObject();
 							int layer = GetCurrentLayer();
@@ -973,7 +973,7 @@ namespace LevelEditing
 								SaveTempLevel(true);
 							}
 						}
-						else if (GameContext.windowManager.isAnyControlPressed() && HudWindow.f() == EditorMode.B)
+						else if (GameContext.windowManager.isAnyControlPressed() && HudWindow.getMode() == EditorMode.B)
 						{
 							EELevelObject level = (EELevelObject) LevelObject.getLevelObject();
 							for (int i = 0; i < FeatureFlags.getLayersCount(); i++)
@@ -1055,9 +1055,9 @@ namespace LevelEditing
 		/// <summary>Makes an object of the HUD's palette type at the mouse, when a type is chosen.</summary>
 		private void PlacePaletteEntity()
 		{
-			if (!Str.isNullOrEmpty(HudWindow.e()))
+			if (!Str.isNullOrEmpty(HudWindow.getPaletteType()))
 			{
-				PlaceEntityAtMouse(HudWindow.e());
+				PlaceEntityAtMouse(HudWindow.getPaletteType());
 			}
 		}
 
@@ -1084,7 +1084,7 @@ namespace LevelEditing
 			{
 				result = EELevelObject.createEntityForAnimator(typeName, null, null);
 				// New decor entities take the DefaultDecor setting.
-				result.getComponent<InteractionComponent>(InteractionComponent.TypeId).a(Settings2.A("DefaultDecor", true));
+				result.getComponent<InteractionComponent>(InteractionComponent.TypeId).setDecor(EditorSettings.getBool("DefaultDecor", true));
 				BaseObject o = result.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId).getBaseObject();
 				MeshAnimator mesh = o as MeshAnimator;
 				if (mesh != null)
@@ -1262,7 +1262,7 @@ namespace LevelEditing
 			// hover-style window updates. The entity is captured by each closure.
 			EntityDragService.A(entity, new ActionCallback(delegate
 			{
-				this.HudWindow.F();
+				this.HudWindow.hideHoverInfo();
 				if (this.HudWindow != null)
 				{
 					if (GameContext.windowManager.isAnyShiftPressed())
@@ -1284,7 +1284,7 @@ namespace LevelEditing
 						this.AddToSelection(entity, false, true);
 						// Following the clicked entity's layer keeps the current layer in step
 						// with what was last picked.
-						if (Settings2.A("AutoSelectLayer", true))
+						if (EditorSettings.getBool("AutoSelectLayer", true))
 						{
 							this.SetCurrentLayer(entity.getComponent<LayerState>(LayerState.TypeId).layerNumber, true);
 						}
@@ -1292,7 +1292,7 @@ namespace LevelEditing
 				}
 			}), new ActionCallback(delegate
 			{
-				this.HudWindow.F();
+				this.HudWindow.hideHoverInfo();
 				if (this.selectedEntities.IndexOf(entity) == -1)
 				{
 					if (GameContext.windowManager.isAnyShiftPressed())
@@ -1333,7 +1333,7 @@ namespace LevelEditing
 				}
 			}), new DragDropHelper.DragDelegate(delegate(Vector3 point)
 			{
-				this.HudWindow.F();
+				this.HudWindow.hideHoverInfo();
 				if (this.isCloneDragging)
 				{
 					// When clone-dragging, the incoming point is already a per-frame step, as for
@@ -1356,7 +1356,7 @@ namespace LevelEditing
 			}), new ActionCallback(delegate()
 			{
 				this.isDragging = false;
-				this.HudWindow.F();
+				this.HudWindow.hideHoverInfo();
 				EELevelObject eELevelObject = LevelObject.getLevelObject() as EELevelObject;
 				if (eELevelObject != null)
 				{
@@ -1380,10 +1380,10 @@ namespace LevelEditing
 				this.SaveTempLevel(true);
 			}), new ActionCallback(delegate()
 			{
-				this.HudWindow.A(entity);
+				this.HudWindow.showHoverInfo(entity);
 			}), new ActionCallback(delegate()
 			{
-				this.HudWindow.F();
+				this.HudWindow.hideHoverInfo();
 			}));
 		}
 
@@ -1477,18 +1477,18 @@ namespace LevelEditing
 			if (selectedEntities.Count == 1)
 			{
 				ScheduleShowNearestSpot();
-				HudWindow.G();
+				HudWindow.updateStatus();
 				return;
 			}
 			if (selectedEntities.Count > 1)
 			{
-				HudWindow.G();
+				HudWindow.updateStatus();
 				return;
 			}
 			ResetSpotFrames();
 			if (HudWindow != null)
 			{
-				HudWindow.g();
+				HudWindow.showNothingSelected();
 			}
 		}
 
@@ -1506,10 +1506,10 @@ namespace LevelEditing
 				EntityDragService.a(entity, true, this);
 				SetHotzoneVisible(entity, true);
 				// An object selected takes the panel back to the layers, and lets the selected dot go.
-				if (HudWindow != null && HudWindow.f() == EditorMode.a)
+				if (HudWindow != null && HudWindow.getMode() == EditorMode.a)
 				{
 					ClearSelectedDot();
-					HudWindow.A(EditorMode.B);
+					HudWindow.setMode(EditorMode.B);
 				}
 			}
 			if (refresh)
@@ -1522,7 +1522,7 @@ namespace LevelEditing
 		{
 			// Showing the hotzone depends on the setting, but hiding it always happens, so
 			// deselecting clears it even after the setting has been switched off.
-			if (!visible || Settings2.A("ShowHotzoneCheckbox", false))
+			if (!visible || EditorSettings.getBool("ShowHotzoneCheckbox", false))
 			{
 				MeshAnimatorComponent s = entity.getComponent<MeshAnimatorComponent>(MeshAnimatorComponent.TypeId);
 				if (s != null && s.getMeshAnimator() != null)
@@ -1564,15 +1564,15 @@ namespace LevelEditing
 			if (selectedEntities.Count == 1)
 			{
 				ScheduleShowNearestSpot();
-				HudWindow.G();
+				HudWindow.updateStatus();
 				return;
 			}
 			if (selectedEntities.Count > 1)
 			{
-				HudWindow.G();
+				HudWindow.updateStatus();
 				return;
 			}
-			HudWindow.g();
+			HudWindow.showNothingSelected();
 			ResetSpotFrames();
 		}
 
@@ -1625,7 +1625,7 @@ namespace LevelEditing
 				AppBootstrap.C(false);
 				return;
 			}
-			EditorSession.a();
+			EditorSession.releaseEditor();
 			// The guide is the editor's: it goes with it.
 			SetGuideVisible(false);
 			HudWindow.destroy();
@@ -1769,7 +1769,7 @@ namespace LevelEditing
 			if (spot != null)
 			{
 				// A custom colour set for this dot's data type overrides the frame-based colour.
-				string Color = Settings2.A("DotColor_" + dot.myData.String, "");
+				string Color = EditorSettings.getString("DotColor_" + dot.myData.String, "");
 				if (string.IsNullOrEmpty(Color))
 				{
 					spot.setFrame(GetDotFrame(dot));
@@ -1785,11 +1785,11 @@ namespace LevelEditing
 		{
 			// The frame chosen depends on which BlockerComponent check passes first, so the order
 			// of these tests matters.
-			if (BlockerComponent.C(dot))
+			if (BlockerComponent.isLocalDot(dot))
 			{
 				return 4;
 			}
-			if (BlockerComponent.c(dot))
+			if (BlockerComponent.isLockMovingInEditor(dot))
 			{
 				return 0;
 			}
@@ -1851,8 +1851,8 @@ namespace LevelEditing
 			selectorAnimator.removeCollider();
 			EntityRegistry sizeComponent = entity.getComponent<EntityRegistry>(EntityRegistry.TypeId);
 			bool isSmall = dot.myData == SystemStrings.str_smallSelector;
-			float scaledWidth = Mathf.Abs(sizeComponent.C() * placement.getScaleX());
-			float scaledHeight = Mathf.Abs(sizeComponent.c() * placement.getScaleY());
+			float scaledWidth = Mathf.Abs(sizeComponent.getWidth() * placement.getScaleX());
+			float scaledHeight = Mathf.Abs(sizeComponent.getHeight() * placement.getScaleY());
 			if (isSmall)
 			{
 				selectorAnimator.transform.localScale = new Vector3(scaledWidth * FeatureFlags.getSmallSelectorScaleX(), scaledHeight * FeatureFlags.getSmallSelectorScaleY(), 1f);
@@ -1863,10 +1863,10 @@ namespace LevelEditing
 			}
 			// The resize callback recomputes the selector size when the entity's size changes.
 			// Small selectors are scaled further by two config factors.
-			sizeComponent.drr = new ActionCallback(delegate()
+			sizeComponent.onSizeChanged = new ActionCallback(delegate()
 			{
-				scaledWidth = Mathf.Abs(sizeComponent.C() * placement.getScaleX());
-				scaledHeight = Mathf.Abs(sizeComponent.c() * placement.getScaleY());
+				scaledWidth = Mathf.Abs(sizeComponent.getWidth() * placement.getScaleX());
+				scaledHeight = Mathf.Abs(sizeComponent.getHeight() * placement.getScaleY());
 				if (selectorAnimator != null)
 				{
 					if (isSmall)
@@ -1889,7 +1889,7 @@ namespace LevelEditing
 			spot.rendererHolder.setColor(color);
 			spot.setup(0.1f, true);
 			spot.rendererHolder.updateShader();
-			string customColor = Settings2.A("DotColor_" + cur.myData.String, "");
+			string customColor = EditorSettings.getString("DotColor_" + cur.myData.String, "");
 			if (string.IsNullOrEmpty(customColor))
 			{
 				spot.setFrame(GetDotFrame(cur));
@@ -1917,7 +1917,7 @@ namespace LevelEditing
 				EntityDragService.A(entity, false);
 				if (listener != null)
 				{
-					listener.A(spot.transform.position);
+					listener.onDotSpotMoved(spot.transform.position);
 				}
 			}), CreateDotMoveHandler(entity, cur, spot));
 			spot.myClickDelegate = new ActionCallback(delegate()
@@ -1936,9 +1936,9 @@ namespace LevelEditing
 			MeshAnimatorComponent animatorComponent = entity.getComponent<MeshAnimatorComponent>(MeshAnimatorComponent.TypeId);
 			InteractionComponent interaction = entity.getComponent<InteractionComponent>(InteractionComponent.TypeId);
 			string arg = animatorComponent.getMeshAnimator().getName().String + "#" + animatorComponent.getMeshAnimator().getCurrentSequenceName(false);
-			if (!Str.isNullOrEmpty(interaction.c()))
+			if (!Str.isNullOrEmpty(interaction.getDescriptorName()))
 			{
-				arg = arg + "$" + interaction.c();
+				arg = arg + "$" + interaction.getDescriptorName();
 			}
 			GameObjectDescriptor gameObjectDescriptor = GameContext.entityManager.getGameObjectDescriptor(Str.create(arg));
 			if (gameObjectDescriptor != null)
@@ -1973,15 +1973,15 @@ namespace LevelEditing
 						{
 							// 0.017453292 converts degrees to radians (pi/180), so 90 degrees
 							// becomes about 1.5708.
-							cameraComponent.A(dot.myAngle * 0.017453292f);
+							cameraComponent.setCameraDirection(dot.myAngle * 0.017453292f);
 						}
 						else
 						{
-							mesh.setCameraIndex(CameraComponent.A(dot.myAngle * 0.017453292f, mesh.getCamerasCount()));
+							mesh.setCameraIndex(CameraComponent.getCameraIndexForDirection(dot.myAngle * 0.017453292f, mesh.getCamerasCount()));
 						}
 
 						Vector3 vector3 = Vector3.zero;
-						transformData.setPosition(-TransformUtils.B(vector3, -0.01f));
+						transformData.setPosition(-TransformUtils.addZ(vector3, -0.01f));
 						mesh.removeCollider();
 						// The spawned preview entity is released when its spot is destroyed.
 						spot.addDestroyHandler(new HookHandler(delegate
@@ -1999,9 +1999,9 @@ namespace LevelEditing
 			InteractionComponent interaction = entity.getComponent<InteractionComponent>(InteractionComponent.TypeId);
 			TransformDataComponent2 render = entity.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId);
 			string arg = animatorComponent.getMeshAnimator().getName().String + "#" + animatorComponent.getMeshAnimator().getCurrentSequenceName(false);
-			if (!Str.isNullOrEmpty(interaction.c()))
+			if (!Str.isNullOrEmpty(interaction.getDescriptorName()))
 			{
-				arg = arg + "$" + interaction.c();
+				arg = arg + "$" + interaction.getDescriptorName();
 			}
 			GameObjectDescriptor gameObjectDescriptor = GameContext.entityManager.getGameObjectDescriptor(Str.create(arg));
 			if (gameObjectDescriptor != null)
@@ -2032,7 +2032,7 @@ namespace LevelEditing
 
 							MeshAnimator mesh = (MeshAnimator) transformData.getBaseObject();
 							spot.addChild(mesh, default(Vector3), false);
-							mesh.setCameraIndex(CameraComponent.A(dot.myAngle * 0.017453292f, mesh.getCamerasCount()));
+							mesh.setCameraIndex(CameraComponent.getCameraIndexForDirection(dot.myAngle * 0.017453292f, mesh.getCamerasCount()));
 
 							// The preview depth is the sum of the grid layer z, the entity's dty,
 							// the action's offset and the dot's z.
@@ -2132,7 +2132,7 @@ namespace LevelEditing
 			{
 				num = 1;
 			}
-			EditorSession.A(num);
+			EditorSession.loadLevel(num);
 		}
 
 		public static void OpenPreviousLevel()
@@ -2148,7 +2148,7 @@ namespace LevelEditing
 			{
 				num = FeatureFlags.getLevelsCount() + FeatureFlags.getBonusLevelsCount() + FeatureFlags.getExtraLevelsCount();
 			}
-			EditorSession.A(num);
+			EditorSession.loadLevel(num);
 		}
 
 		private void OnMouseClick(MouseClickEvent ev)
@@ -2243,8 +2243,8 @@ namespace LevelEditing
 				return;
 			}
 			selectedDot = ev.dot;
-			HudWindow.A(EditorMode.a);
-			HudWindow.G();
+			HudWindow.setMode(EditorMode.a);
+			HudWindow.updateStatus();
 		}
 
 		private void ShowNearestSpot()

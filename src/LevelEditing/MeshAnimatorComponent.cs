@@ -9,7 +9,7 @@ namespace LevelEditing
 	/// </summary>
 	public class MeshAnimatorComponent : ComponentKey
 	{
-		public static readonly int TypeId = P.A(typeof(MeshAnimatorComponent)).A();
+		public static readonly int TypeId = ComponentTypeKey.forType(typeof(MeshAnimatorComponent)).getId();
 		private MeshAnimator myMeshAnimator;
 
 		public SequenceSwitchType FRAME_ANIMATOR_SWITCH_TYPE = SequenceSwitchType.Normal;

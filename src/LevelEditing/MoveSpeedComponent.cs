@@ -8,7 +8,7 @@ namespace LevelEditing
 	/// </summary>
 	public class MoveSpeedComponent : ComponentKey
 	{
-		public static readonly int TypeId = P.A(typeof(MoveSpeedComponent)).A();
+		public static readonly int TypeId = ComponentTypeKey.forType(typeof(MoveSpeedComponent)).getId();
 
 		public SpeedProvider speedProvider;
 

@@ -11,11 +11,11 @@ namespace LevelEditing
 	/// </summary>
 	public class ParticleHolder : ComponentKey
 	{
-		public static readonly int TypeId = P.A(typeof(ParticleHolder)).A();
+		public static readonly int TypeId = ComponentTypeKey.forType(typeof(ParticleHolder)).getId();
 		private readonly Dictionary<Str, ParticlesObject> myParticles = new Dictionary<Str, ParticlesObject>();
 
 		/// <summary>The kept effect of the name, or null.</summary>
-		public ParticlesObject A(Str name)
+		public ParticlesObject get(Str name)
 		{
 			ParticlesObject particles;
 			return myParticles.TryGetValue(name, out particles) ? particles : null;

@@ -13,7 +13,7 @@ namespace LevelEditing
 	/// </summary>
 	public class PathFollowerComponent : ComponentKey
 	{
-		public static readonly int TypeId = P.A(typeof(PathFollowerComponent)).A();
+		public static readonly int TypeId = ComponentTypeKey.forType(typeof(PathFollowerComponent)).getId();
 		public readonly List<Vector3> myPath = new List<Vector3>();
 		public int currentPos;
 		public bool myPaused;
@@ -27,7 +27,7 @@ namespace LevelEditing
 		public ActionCallback onPathComplete;
 
 		/// <summary>Whether the entity walks its path: the inverse of myPaused.</summary>
-		public bool dsm
+		public bool isWalking
 		{
 			get { return !myPaused; }
 			set { myPaused = !value; }

@@ -9,7 +9,7 @@ namespace LevelEditing
 	/// </summary>
 	public class RendererComponent : ComponentKey
 	{
-		public static readonly int TypeId = P.A(typeof(RendererComponent)).A();
+		public static readonly int TypeId = ComponentTypeKey.forType(typeof(RendererComponent)).getId();
 
 		public bool enableRender;
 		public bool forceRender;

@@ -9,7 +9,7 @@ namespace LevelEditing
 	/// </summary>
 	public class SpotComponent : ComponentKey
 	{
-		public static readonly int TypeId = P.A(typeof(SpotComponent)).A();
+		public static readonly int TypeId = ComponentTypeKey.forType(typeof(SpotComponent)).getId();
 
 		public Spot Spot;
 

@@ -8,7 +8,7 @@ namespace LevelEditing
 	/// </summary>
 	public class WorkState : ComponentKey
 	{
-		public static readonly int TypeId = global::a.P.A(typeof(WorkState)).A();
+		public static readonly int TypeId = global::a.ComponentTypeKey.forType(typeof(WorkState)).getId();
 
 		public readonly global::C.KeyedMap<Str, object> values = new global::C.KeyedMap<Str, object>();
 

@@ -15,7 +15,7 @@ namespace a
 		internal static float gameSeconds;
 
 		/// <summary>The time in seconds: the game's, which stands still while it is paused (true), or the application's (false).</summary>
-		public static float E(bool isGameTime)
+		public static float getTime(bool isGameTime)
 		{
 			return isGameTime ? gameSeconds : Time.time;
 		}

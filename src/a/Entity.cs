@@ -45,7 +45,7 @@ namespace a
 			ComponentKey component;
 			if (!myComponents.TryGetValue(typeId, out component))
 			{
-				component = (ComponentKey)Activator.CreateInstance(P.typeOf(typeId));
+				component = (ComponentKey)Activator.CreateInstance(ComponentTypeKey.typeOf(typeId));
 				myComponents.Add(typeId, component);
 			}
 			return component;
@@ -53,13 +53,13 @@ namespace a
 
 		public T add<T>(T component) where T : ComponentKey
 		{
-			myComponents[P.A(component.GetType()).A()] = component;
+			myComponents[ComponentTypeKey.forType(component.GetType()).getId()] = component;
 			return component;
 		}
 
 		public void del(Type componentType)
 		{
-			myComponents.Remove(P.A(componentType).A());
+			myComponents.Remove(ComponentTypeKey.forType(componentType).getId());
 		}
 
 		public IEnumerable<ComponentKey> getComponents()

@@ -11,7 +11,7 @@ namespace e
 	/// </summary>
 	public class SpeedComponent : ComponentKey
 	{
-		public static readonly int TypeId = P.A(typeof(SpeedComponent)).A();
+		public static readonly int TypeId = ComponentTypeKey.forType(typeof(SpeedComponent)).getId();
 		public AddEntityToQueueEvent myAddEntityToQueueEvent;
 		public WorkerBaseFeature myWorkerBaseFeature;
 		public bool bFinishedMove;
@@ -19,10 +19,10 @@ namespace e
 		/// <summary>How fast the entity works (a factor on its work's speed); null for 1.</summary>
 		public SpeedProvider jobSpeed;
 		/// <summary>The work the entity runs to was cancelled: it goes home.</summary>
-		public bool duv;
+		public bool isWorkCancelled;
 
 		/// <summary>The job-speed factor (jobSpeed's value; 1 without one).</summary>
-		public float duw()
+		public float getJobSpeed()
 		{
 			return jobSpeed == null ? 1f : jobSpeed();
 		}
@@ -34,7 +34,7 @@ namespace e
 			bFinishedMove = false;
 			myActorWorkerComponent = null;
 			jobSpeed = null;
-			duv = false;
+			isWorkCancelled = false;
 		}
 	}
 }

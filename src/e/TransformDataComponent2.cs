@@ -14,7 +14,7 @@ namespace e
 	/// </summary>
 	public class TransformDataComponent2 : ComponentKey
 	{
-		public static readonly int TypeId = P.A(typeof(TransformDataComponent2)).A();
+		public static readonly int TypeId = ComponentTypeKey.forType(typeof(TransformDataComponent2)).getId();
 		private BaseObject myView;
 		private float myX;
 		private float myY;

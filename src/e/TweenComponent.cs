@@ -11,7 +11,7 @@ namespace e
 	/// </summary>
 	public class TweenComponent : ComponentKey
 	{
-		public static readonly int TypeId = global::a.P.A(typeof(TweenComponent)).A();
+		public static readonly int TypeId = global::a.ComponentTypeKey.forType(typeof(TweenComponent)).getId();
 
 		private readonly Dictionary<Str, Tween> myTweens = new Dictionary<Str, Tween>();
 		private readonly Dictionary<Str, Tween> myTimeScaleTweens = new Dictionary<Str, Tween>();

@@ -32,7 +32,7 @@ namespace f
 		}
 
 		/// <summary>Where a dot's spot is being dragged to; a plain editor object does nothing with it.</summary>
-		public void A(Vector3 position)
+		public void onDotSpotMoved(Vector3 position)
 		{
 		}
 	}

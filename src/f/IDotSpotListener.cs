@@ -7,6 +7,6 @@ namespace f
 	/// </summary>
 	public interface IDotSpotListener
 	{
-		void A(Vector3 position);
+		void onDotSpotMoved(Vector3 position);
 	}
 }

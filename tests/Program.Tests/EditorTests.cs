@@ -46,7 +46,7 @@ namespace Program.Tests
 
 		private static LevelEditor editor
 		{
-			get { return EditorSession.c().getEditor(); }
+			get { return EditorSession.getInstance().getEditor(); }
 		}
 
 		private static EELevelObject level
@@ -257,13 +257,13 @@ namespace Program.Tests
 			Assert.Equal(2f, place(clone).x, 3);
 			Assert.Equal(-0.5f, place(clone).y, 3);
 			Assert.Equal(1, layerOf(clone));
-			Assert.Same(clone, EditorSession.c().E());
+			Assert.Same(clone, EditorSession.getInstance().getCurrentEntity());
 
 			press(KeyCode.LeftArrow, KeyCode.LeftAlt);
 			GameEntity third = all("house").Single(entity => entity != house && entity != clone);
 			Assert.Equal(1.9f, place(third).x, 3);
 			Assert.Equal(-0.5f, place(third).y, 3);
-			Assert.Same(third, EditorSession.c().E());
+			Assert.Same(third, EditorSession.getInstance().getCurrentEntity());
 		}
 
 		[Fact]
@@ -437,7 +437,7 @@ namespace Program.Tests
 			press(KeyCode.Insert);
 			Dot dot = editor.selectedDot;
 			Assert.NotNull(dot);
-			Assert.Equal(EditorMode.a, editor.HudWindow.f());
+			Assert.Equal(EditorMode.a, editor.HudWindow.getMode());
 			List<Dot> dots = new List<Dot>();
 			tree.getComponent<BlockerComponent>(BlockerComponent.TypeId).lookup(dots);
 			Assert.Contains(dot, dots);
@@ -560,7 +560,7 @@ namespace Program.Tests
 			EngineHost.setMousePosition(mouse.x, mouse.y);
 			EngineHost.step();
 			press(KeyCode.N, KeyCode.LeftControl);
-			GameEntity well = EditorSession.c().E();
+			GameEntity well = EditorSession.getInstance().getCurrentEntity();
 			Assert.Equal("well", EntityUtils.getMeshAnimatorName(well).String);
 			Assert.Equal(-6f, place(well).x, 2);
 			Assert.Equal(4f, place(well).y, 2);

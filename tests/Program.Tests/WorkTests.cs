@@ -198,10 +198,10 @@ namespace Program.Tests
 			GameEntity sent = theOne("worker");
 			a.AppBootstrap.setGamePaused(true);
 			Vector2 standing = place(sent);
-			float time = a.AppBootstrap.E(true);
+			float time = a.AppBootstrap.getTime(true);
 			EngineHost.step(30);
 			Assert.Equal(standing, place(sent));
-			Assert.Equal(time, a.AppBootstrap.E(true));
+			Assert.Equal(time, a.AppBootstrap.getTime(true));
 
 			a.AppBootstrap.setGamePaused(false);
 			Frames.until(() => starts.Count == 1);

@@ -11,21 +11,21 @@ namespace App.Settings
 		}
 
 		/// <summary>Puts the transform's object and all below it on the layer.</summary>
-		public static void A(Transform transform, int layer)
+		public static void setLayerRecursively(Transform transform, int layer)
 		{
 			transform.gameObject.layer = layer;
 			for (int i = 0; i < transform.childCount; i++)
-				A(transform.GetChild(i), layer);
+				setLayerRecursively(transform.GetChild(i), layer);
 		}
 
 		/// <summary>The position moved up by dy.</summary>
-		public static Vector3 a(Vector3 position, float dy)
+		public static Vector3 addY(Vector3 position, float dy)
 		{
 			return new Vector3(position.x, position.y + dy, position.z);
 		}
 
 		/// <summary>The position moved along z by dz.</summary>
-		public static Vector3 B(Vector3 position, float dz)
+		public static Vector3 addZ(Vector3 position, float dz)
 		{
 			return new Vector3(position.x, position.y, position.z + dz);
 		}

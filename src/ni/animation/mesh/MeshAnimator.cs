@@ -12,7 +12,7 @@ namespace ni.animation.mesh
 	/// each end the end hook runs and a pending finalization is called back. A left click on its
 	/// collider calls its click listeners. It keeps what it shows and draws nothing.
 	/// </summary>
-	public class MeshAnimator : BaseObject, W
+	public class MeshAnimator : BaseObject, IFinalizableAnimator
 	{
 		private AnimationTimings myInfo = new AnimationTimings();
 		private Str myCurrentSequence;

@@ -273,7 +273,7 @@ namespace rescueteam.ui.extra
 
                     MeshAnimatorObject topIcon = obj.getChildByName<MeshAnimatorObject>("topIcon");
                     topIcon.setMesh(Str.create("headerprofile" + index));
-                    TransformUtils.A(topIcon.transform, LayerMask.NameToLayer("SlideArea"));
+                    TransformUtils.setLayerRecursively(topIcon.transform, LayerMask.NameToLayer("SlideArea"));
 
                     obj.setText("friendsCountText", GameConfig.GetInt("biographyFriends"+index).ToString());
                     obj.setText("followersCountText", GameConfig.GetInt("biographyFollowers" + index).ToString());
@@ -281,7 +281,7 @@ namespace rescueteam.ui.extra
 
                     MeshAnimatorObject secondIcon = obj.getChildByName<MeshAnimatorObject>("secondIcon");
                     secondIcon.setMesh(Str.create("extrarprofileint" + index));
-                    TransformUtils.A(secondIcon.transform, LayerMask.NameToLayer("SlideArea"));
+                    TransformUtils.setLayerRecursively(secondIcon.transform, LayerMask.NameToLayer("SlideArea"));
 
                     TextObjectTMP textBlock1 = obj.getChildByName<TextObjectTMP>("textBlock1");
                     textBlock1.setText("%biographyPerson" + index + "TextBlock1%");
@@ -296,30 +296,30 @@ namespace rescueteam.ui.extra
                     Vector3 pos = title1.transform.localPosition;
                     // The two side-by-side blocks can differ in height, so the title below is
                     // pushed down by the taller one plus the gap.
-                    title1.transform.localPosition = TransformUtils.a(pos, -Mathf.Max(textBlock1.getTextHeight(), textBlock2.getTextHeight()) - sizeBetweenText);
+                    title1.transform.localPosition = TransformUtils.addY(pos, -Mathf.Max(textBlock1.getTextHeight(), textBlock2.getTextHeight()) - sizeBetweenText);
 
 
                     TextObjectTMP textBlock3 = obj.getChildByName<TextObjectTMP>("textBlock3");
                     textBlock3.setText("%biographyPerson" + index + "TextBlock3%");
                     Vector3 pos2 = textBlock3.transform.localPosition;
-                    textBlock3.transform.localPosition = TransformUtils.a(pos2, -title1.getTextHeight() - sizeBetweenText);
+                    textBlock3.transform.localPosition = TransformUtils.addY(pos2, -title1.getTextHeight() - sizeBetweenText);
 
                     TextObjectTMP title2 = obj.getChildByName<TextObjectTMP>("title2");
                     title2.setText("%biographyPerson" + index + "Title2%");
                     Vector3 pos5 = title2.transform.localPosition;
-                    title2.transform.localPosition = TransformUtils.a(pos5, -textBlock3.getTextHeight() - sizeBetweenText);
+                    title2.transform.localPosition = TransformUtils.addY(pos5, -textBlock3.getTextHeight() - sizeBetweenText);
 
                     MeshAnimatorObject achieveIcon0 = obj.getChildByName<MeshAnimatorObject>("achieveIcon0");
                     achieveIcon0.setMesh(GameConfig.GetString("biographyAchieveIcon0_" + index));
-                    TransformUtils.A(achieveIcon0.transform, LayerMask.NameToLayer("SlideArea"));
+                    TransformUtils.setLayerRecursively(achieveIcon0.transform, LayerMask.NameToLayer("SlideArea"));
 
                     MeshAnimatorObject achieveIcon1 = obj.getChildByName<MeshAnimatorObject>("achieveIcon1");
                     achieveIcon1.setMesh(GameConfig.GetString("biographyAchieveIcon1_" + index));
-                    TransformUtils.A(achieveIcon1.transform, LayerMask.NameToLayer("SlideArea"));
+                    TransformUtils.setLayerRecursively(achieveIcon1.transform, LayerMask.NameToLayer("SlideArea"));
 
                     MeshAnimatorObject achieveIcon2 = obj.getChildByName<MeshAnimatorObject>("achieveIcon2");
                     achieveIcon2.setMesh(GameConfig.GetString("biographyAchieveIcon2_" + index));
-                    TransformUtils.A(achieveIcon2.transform, LayerMask.NameToLayer("SlideArea"));
+                    TransformUtils.setLayerRecursively(achieveIcon2.transform, LayerMask.NameToLayer("SlideArea"));
 
                     obj.setText("title3", "%biographyPerson" + index + "Title3%");
 
@@ -358,14 +358,14 @@ namespace rescueteam.ui.extra
                     TextObjectTMP title4 = obj.getChildByName<TextObjectTMP>("title4");
                     title4.setText("%biographyPerson" + index + "Title4%");
                     Vector3 pos3 = title4.transform.localPosition;
-                    title4.transform.localPosition = TransformUtils.a(pos3, -textBlock4.getTextHeight() - sizeBetweenText);
+                    title4.transform.localPosition = TransformUtils.addY(pos3, -textBlock4.getTextHeight() - sizeBetweenText);
 
                     TextObjectTMP textBlock5 = obj.getChildByName<TextObjectTMP>("textBlock5");
                     textBlock5.setText("%biographyPerson" + index + "TextBlock5%");
                     TextObjectTMP textBlock6 = obj.getChildByName<TextObjectTMP>("textBlock6");
                     Vector3 pos4 = textBlock6.transform.localPosition;
                     // This offset uses 0.45, not the shared gap.
-                    textBlock6.transform.localPosition = TransformUtils.a(pos4, -textBlock5.getTextHeight() - 0.45f);
+                    textBlock6.transform.localPosition = TransformUtils.addY(pos4, -textBlock5.getTextHeight() - 0.45f);
                     string[] spls6 = GameContext.localization.getStr("%biographyPerson" + index + "TextBlock6%").Split('{');
 
                     DisplayObject holder6 = obj.getChildByName<DisplayObject>("starsHolder2");
@@ -392,7 +392,7 @@ namespace rescueteam.ui.extra
                     TextObjectTMP title5 = obj.getChildByName<TextObjectTMP>("title5");
                     title5.setText("%biographyPerson" + index + "Title5%");
                     Vector3 pos6 = title5.transform.localPosition;
-                    title5.transform.localPosition = TransformUtils.a(pos6, -textBlock6.getTextHeight() - 0.72f);
+                    title5.transform.localPosition = TransformUtils.addY(pos6, -textBlock6.getTextHeight() - 0.72f);
                 });
 
             resultList.setWheelEnabled(true);
@@ -405,7 +405,7 @@ namespace rescueteam.ui.extra
         private MeshAnimator createStar()
         {
             MeshAnimator star = AnimatorRegistry.createFromResource<MeshAnimator>(str_smallstartimer1, false);
-            TransformUtils.A(star.transform, LayerMask.NameToLayer("SlideArea"));
+            TransformUtils.setLayerRecursively(star.transform, LayerMask.NameToLayer("SlideArea"));
             star.setSequence(SystemStrings.str_idle0);
             star.setFrame(0);
             star.name = "star";

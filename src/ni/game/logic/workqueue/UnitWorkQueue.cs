@@ -97,7 +97,7 @@ namespace ni.game.logic.workqueue
 			order.addWorker(role, worker);
 			if (!isWaiting(order))
 				myQueue.Remove(order);
-			worker.getComponent<SpeedComponent>(SpeedComponent.TypeId).duv = false;
+			worker.getComponent<SpeedComponent>(SpeedComponent.TypeId).isWorkCancelled = false;
 			List<Node<SpotNode>> path = WorkerBaseFeature.findPath(worker, order.myEntity, null, order.myActorWorkFeature.searchPathToDot);
 			workerBase.processWorkRequest(order, path ?? new List<Node<SpotNode>>(), worker);
 		}
@@ -188,7 +188,7 @@ namespace ni.game.logic.workqueue
 			FeatureBase returnedToBase = state.values.get(SystemStrings.str_returnedToBase) as FeatureBase;
 			state.values.remove(SystemStrings.str_returnedToBase);
 			SpeedComponent speed = worker.getComponent<SpeedComponent>(SpeedComponent.TypeId);
-			speed.duv = false;
+			speed.isWorkCancelled = false;
 			listOf(myBusyWorkers, role).Remove(worker);
 			if (returnedToBase != null)
 				returnedToBase.doActions(worker);
@@ -240,7 +240,7 @@ namespace ni.game.logic.workqueue
 				{
 					SpeedComponent speed = worker.isAlive() ? worker.getComponent<SpeedComponent>(SpeedComponent.TypeId) : null;
 					if (speed != null && speed.myAddEntityToQueueEvent != null && speed.myAddEntityToQueueEvent.myEntity == entity)
-						speed.duv = true;
+						speed.isWorkCancelled = true;
 				}
 			EntityUtils.removeBlackboardEntry(entity, SystemStrings.str_acceptedForWork);
 			removeCheckMark(entity, true);

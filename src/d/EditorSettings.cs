@@ -7,7 +7,7 @@ namespace d
 	/// The level editor's settings (Config/editorSettings: a key to its value); a key the file lacks
 	/// reads as the default its caller gives.
 	/// </summary>
-	public static class Settings2
+	public static class EditorSettings
 	{
 		private static JsonSerializer mySettings;
 
@@ -16,12 +16,12 @@ namespace d
 			get { return mySettings ?? (mySettings = JsonSerializer.createFromTextFile(Str.create("Config/editorSettings"), false) ?? new JsonSerializer()); }
 		}
 
-		public static bool A(string key, bool defaultValue)
+		public static bool getBool(string key, bool defaultValue)
 		{
 			return settings.getBool(key, defaultValue);
 		}
 
-		public static string A(string key, string defaultValue)
+		public static string getString(string key, string defaultValue)
 		{
 			return settings.getString(key, defaultValue);
 		}

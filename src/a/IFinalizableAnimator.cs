@@ -6,7 +6,7 @@ namespace a
 	/// <summary>
 	/// An animator as its finalizer sees it.
 	/// </summary>
-	public interface W
+	public interface IFinalizableAnimator
 	{
 		bool isActive();
 
