@@ -360,11 +360,11 @@ namespace Behaviours
 			}
 			object percentageValue = context.TargetState.values.get(SystemStrings.str_workPercentage);
 			object snapshotValue = context.TargetState.values.get(UnitWorkNode.lastTimeSnapshotKey);
-			float num2 = (percentageValue == null) ? 0F : (float)percentageValue;
+			float percentage = (percentageValue == null) ? 0F : (float)percentageValue;
 			float now = global::a.AppBootstrap.getTime(true);
 			// Remaining time from stored progress plus time since the last snapshot; 10 s total,
 			// 0.4 done, 2 s elapsed leaves 4 s.
-			float remainingTime = totalWorkTime * (1F - num2) - (now - (float)snapshotValue);
+			float remainingTime = totalWorkTime * (1F - percentage) - (now - (float)snapshotValue);
 			if (remainingTime > 0F)
 			{
 				// Only the last arrival advances shared progress, so it is not counted once per
@@ -456,9 +456,9 @@ namespace Behaviours
 			fromPool.setActive(true);
 			targetState.values.set(UnitWorkNode.workProgressBarKey, fromPool);
 			global::e.TransformDataComponent2 component = worker.getComponent<global::e.TransformDataComponent2>(global::e.TransformDataComponent2.TypeId);
-			float num = animatorComponent.getMeshAnimator().getFrameTopY(component) + 0.08F;
+			float topY = animatorComponent.getMeshAnimator().getFrameTopY(component) + 0.08F;
 			LevelObject levelObject = LevelObject.getLevelObject();
-			fromPool.transform.position = new Vector3(NIMathUtils.roundXdigits(component.x, 2), NIMathUtils.roundXdigits(num, 2), levelObject.getGridLayer().transform.position.z - 90F - (float)fromPool.zIndex);
+			fromPool.transform.position = new Vector3(NIMathUtils.roundXdigits(component.x, 2), NIMathUtils.roundXdigits(topY, 2), levelObject.getGridLayer().transform.position.z - 90F - (float)fromPool.zIndex);
 		}
 	}
 }

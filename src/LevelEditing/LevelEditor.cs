@@ -179,9 +179,9 @@ namespace LevelEditing
 			return historyBusy;
 		}
 
-		public void SetHistoryBusy(bool flag)
+		public void SetHistoryBusy(bool isBusy)
 		{
-			historyBusy = flag;
+			historyBusy = isBusy;
 		}
 
 		public void SetGuideVisible(bool visible)
@@ -480,8 +480,8 @@ namespace LevelEditing
 			for (int i = 0; i < FeatureFlags.getLayersCount(); i++)
 			{
 				// Layers are frozen by default unless a per-level setting says otherwise.
-				bool flag = EditorSettings.getBool("Level" + levelNum + "_FreezeLayer" + i, true);
-				SetLayerFrozen(i, flag);
+				bool isFrozen = EditorSettings.getBool("Level" + levelNum + "_FreezeLayer" + i, true);
+				SetLayerFrozen(i, isFrozen);
 			}
 		}
 
@@ -490,8 +490,8 @@ namespace LevelEditing
 			int levelNum = LevelObject.getLevelObject().getLevelNum();
 			for (int i = 0; i < FeatureFlags.getLayersCount(); i++)
 			{
-				bool flag = EditorSettings.getBool("Level" + levelNum + "_HideLayer" + i, false);
-				SetLayerVisible(i, !flag);
+				bool isHidden = EditorSettings.getBool("Level" + levelNum + "_HideLayer" + i, false);
+				SetLayerVisible(i, !isHidden);
 			}
 		}
 
@@ -615,9 +615,9 @@ namespace LevelEditing
 		private void CopySelection()
 		{
 			// Entities from the previous copy are released before the clipboard is refilled.
-			for (int num = 0; num < clipboard.size(); num++)
+			for (int i = 0; i < clipboard.size(); i++)
 			{
-				GameEntity entity = clipboard.get(num);
+				GameEntity entity = clipboard.get(i);
 				GameContext.engine.destroyEntity(entity);
 			}
 			// Duplicates the selection without refreshing or saving history, so the originals stay
@@ -788,7 +788,7 @@ namespace LevelEditing
 					}
 				}
 			}
-			bool flag = false;
+			bool isLayerKey = false;
 			// Number keys pick the level's layers (0 up to the layer count less one; a key past
 			// them does nothing) and also move the whole selection there. Only
 			// one snapshot is saved, after the loop.
@@ -796,12 +796,12 @@ namespace LevelEditing
 			{
 				if (LayerKeys[i] == keyEvent.myKeyCode && i < FeatureFlags.getLayersCount())
 				{
-					flag = true;
+					isLayerKey = true;
 					this.SetCurrentLayer(i, true);
 					MoveSelectionToLayer(i);
 				}
 			}
-			if (flag)
+			if (isLayerKey)
 			{
 				SaveTempLevel(true);
 			}
@@ -1001,9 +1001,9 @@ namespace LevelEditing
 			// Tiles the screen from the origin outward into all four quadrants. The step size is
 			// unknown until the first entity exists, so vector starts at zero and is set inside
 			// the first pass.
-			for (float num = 0f; num < CameraUtils.getRightTopPoint().y; num += vector.y)
+			for (float y = 0f; y < CameraUtils.getRightTopPoint().y; y += vector.y)
 			{
-				for (float num2 = 0f; num2 < CameraUtils.getRightTopPoint().x; num2 += vector.x)
+				for (float x = 0f; x < CameraUtils.getRightTopPoint().x; x += vector.x)
 				{
 					GameEntity entity = CreateEntity(typeName);
 					// Filled once, from the hover collider of the first created entity. Every
@@ -1015,16 +1015,16 @@ namespace LevelEditing
 					}
 					// The half-size offset centres each tile within its cell. The four calls
 					// mirror that position across both axes.
-					AddEntityAt(entity, num2 + vector.x / 2f, num + vector.y / 2f);
+					AddEntityAt(entity, x + vector.x / 2f, y + vector.y / 2f);
 
 					entity = CreateEntity(typeName);
-					AddEntityAt(entity, num2 + vector.x / 2f, -num - vector.y / 2f);
+					AddEntityAt(entity, x + vector.x / 2f, -y - vector.y / 2f);
 
 					entity = CreateEntity(typeName);
-					AddEntityAt(entity, -num2 - vector.x / 2f, num + vector.y / 2f);
+					AddEntityAt(entity, -x - vector.x / 2f, y + vector.y / 2f);
 
 					entity = CreateEntity(typeName);
-					AddEntityAt(entity, -num2 - vector.x / 2f, -num - vector.y / 2f);
+					AddEntityAt(entity, -x - vector.x / 2f, -y - vector.y / 2f);
 				}
 			}
 		}
@@ -1074,11 +1074,11 @@ namespace LevelEditing
 
 		private GameEntity CreateEntity(Str typeName)
 		{
-			int num = EELevelObject.getSpotTypeNames().IndexOf(typeName);
+			int spotTypeIndex = EELevelObject.getSpotTypeNames().IndexOf(typeName);
 			GameEntity result;
-			if (num != -1)
+			if (spotTypeIndex != -1)
 			{
-				result = EELevelObject.createEntityForSpot(num);
+				result = EELevelObject.createEntityForSpot(spotTypeIndex);
 			}
 			else
 			{
@@ -2034,10 +2034,10 @@ namespace LevelEditing
 							spot.addChild(mesh, default(Vector3), false);
 							mesh.setCameraIndex(CameraComponent.getCameraIndexForDirection(dot.myAngle * 0.017453292f, mesh.getCamerasCount()));
 
-							// The preview depth is the sum of the grid layer z, the entity's dty,
+							// The preview depth is the sum of the grid layer z, the entity's z,
 							// the action's offset and the dot's z.
-							float num = LevelObject.getLevelObject().getGridLayer().transform.position.z + render.z + action.getZOffset() + dot.myPosition.z;
-							transformData.setPosition(0f, 0f, num);
+							float z = LevelObject.getLevelObject().getGridLayer().transform.position.z + render.z + action.getZOffset() + dot.myPosition.z;
+							transformData.setPosition(0f, 0f, z);
 							mesh.removeCollider();
 							spot.addDestroyHandler(new HookHandler(delegate
 							{
@@ -2076,9 +2076,9 @@ namespace LevelEditing
 
 		private bool isDragging = false;
 
-		public static void SetDotMoveLock(Dot dot, bool flag)
+		public static void SetDotMoveLock(Dot dot, bool isLocked)
 		{
-			dot.myIsLockMovingInEditor = flag;
+			dot.myIsLockMovingInEditor = isLocked;
 		}
 
 		public static bool IsDotMoveLocked(Dot dot)
@@ -2109,10 +2109,10 @@ namespace LevelEditing
 			EELevelObject level = LevelObject.getLevelObject() as EELevelObject;
 			if (level != null)
 			{
-				int num = level.findNearestSpotIndex(position);
-				if (num != -1)
+				int spotIndex = level.findNearestSpotIndex(position);
+				if (spotIndex != -1)
 				{
-					level.getSpots().get(num).getComponent<SpotComponent>(SpotComponent.TypeId).Spot.setFrame(3);
+					level.getSpots().get(spotIndex).getComponent<SpotComponent>(SpotComponent.TypeId).Spot.setFrame(3);
 					return;
 				}
 			}
@@ -2125,14 +2125,14 @@ namespace LevelEditing
 			{
 				return;
 			}
-			int num = level.getLevelNum() + 1;
+			int levelNum = level.getLevelNum() + 1;
 			// Level numbers wrap around: moving past the total of three configured counts returns
 			// to level 1.
-			if (num > FeatureFlags.getLevelsCount() + FeatureFlags.getBonusLevelsCount() + FeatureFlags.getExtraLevelsCount())
+			if (levelNum > FeatureFlags.getLevelsCount() + FeatureFlags.getBonusLevelsCount() + FeatureFlags.getExtraLevelsCount())
 			{
-				num = 1;
+				levelNum = 1;
 			}
-			EditorSession.loadLevel(num);
+			EditorSession.loadLevel(levelNum);
 		}
 
 		public static void OpenPreviousLevel()
@@ -2142,13 +2142,13 @@ namespace LevelEditing
 			{
 				return;
 			}
-			int num = level.getLevelNum() - 1;
+			int levelNum = level.getLevelNum() - 1;
 			// Moving below level 1 wraps to the highest level number.
-			if (num < 1)
+			if (levelNum < 1)
 			{
-				num = FeatureFlags.getLevelsCount() + FeatureFlags.getBonusLevelsCount() + FeatureFlags.getExtraLevelsCount();
+				levelNum = FeatureFlags.getLevelsCount() + FeatureFlags.getBonusLevelsCount() + FeatureFlags.getExtraLevelsCount();
 			}
-			EditorSession.loadLevel(num);
+			EditorSession.loadLevel(levelNum);
 		}
 
 		private void OnMouseClick(MouseClickEvent ev)

@@ -921,13 +921,13 @@ namespace rescueteam.ui {
 				}
 			}
 
-			List<CalcVarBase> list = new List<CalcVarBase>();
+			List<CalcVarBase> autoProductionValues = new List<CalcVarBase>();
 			float autoProductionCooldownTime;
-			tryAddAutoProductionValue(gameObjectDescriptor, list, out autoProductionCooldownTime);
+			tryAddAutoProductionValue(gameObjectDescriptor, autoProductionValues, out autoProductionCooldownTime);
 
-			List<CalcVarBase> list2 = new List<CalcVarBase>();
+			List<CalcVarBase> itemProductionValues = new List<CalcVarBase>();
 			float itemProductionCooldownTime;
-			tryAddItemProductionValue(gameObjectDescriptor, list2, out itemProductionCooldownTime);
+			tryAddItemProductionValue(gameObjectDescriptor, itemProductionValues, out itemProductionCooldownTime);
 
 			// With neither production time set there is nothing to show, and the line and label
 			// are left untouched.
@@ -943,9 +943,9 @@ namespace rescueteam.ui {
 			// The icon comes from auto-production when it has a time, otherwise from item
 			// production; this assumes the chosen list has at least one entry.
 			if (autoProductionCooldownTime > 0) {
-				firstResource = list[0];
+				firstResource = autoProductionValues[0];
 			} else {
-				firstResource = list2[0];
+				firstResource = itemProductionValues[0];
 			}
 
 			FormattedLine line = getLine(lineIndex);
@@ -958,11 +958,11 @@ namespace rescueteam.ui {
 			// Example with both: "5 (10 seconds) + 2 (30 seconds)", where times are the feature
 			// times converted from milliseconds to seconds.
 			if (autoProductionCooldownTime > 0 && itemProductionCooldownTime > 0) {
-				amountStr = list[0].getValue() + " (" + autoProductionCooldownTime + " " + text + ") + " + list2[0].getValue() + " (" + itemProductionCooldownTime + " " + text + ")";
+				amountStr = autoProductionValues[0].getValue() + " (" + autoProductionCooldownTime + " " + text + ") + " + itemProductionValues[0].getValue() + " (" + itemProductionCooldownTime + " " + text + ")";
 			} else if (autoProductionCooldownTime > 0) {
-				amountStr = list[0].getValue() + " (" + autoProductionCooldownTime + " " + text + ")";
+				amountStr = autoProductionValues[0].getValue() + " (" + autoProductionCooldownTime + " " + text + ")";
 			} else {
-				amountStr = list2[0].getValue() + " (" + itemProductionCooldownTime + " " + text + ")";
+				amountStr = itemProductionValues[0].getValue() + " (" + itemProductionCooldownTime + " " + text + ")";
 			}
 
 			line.addText(amountStr, str_DescriptionStyle);
