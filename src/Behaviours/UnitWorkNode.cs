@@ -323,10 +323,10 @@ namespace Behaviours
 				}
 				context.TargetState.values.remove(SystemStrings.str_acceptedForWork);
 				UnitWorkNode.RemoveProgressBar(context.TargetState);
-				FeatureBase featureBase = workFeature.getWorkCompletedFeature();
-				if (featureBase == null)
+				FeatureBase workCompletedFeature = workFeature.getWorkCompletedFeature();
+				if (workCompletedFeature == null)
 				{
-					featureBase = targetCleanup.myGameObjectDescriptor.getFeature(SystemStrings.str_workCompleted);
+					workCompletedFeature = targetCleanup.myGameObjectDescriptor.getFeature(SystemStrings.str_workCompleted);
 				}
 				for (int i = 0; i < workFeature.getActorRoles().Count; i++)
 				{
@@ -341,18 +341,18 @@ namespace Behaviours
 					}
 				}
 				EntityUtils.setUnderConstruction(context.Actor, false);
-				if (featureBase != null)
+				if (workCompletedFeature != null)
 				{
-					featureBase.doActions(context.Actor, new ActionCallback(context.ShowCompletionEffect));
+					workCompletedFeature.doActions(context.Actor, new ActionCallback(context.ShowCompletionEffect));
 				}
-				FeatureBase featureBase2 = workFeature.getReturnedToBaseFeature();
-				if (featureBase2 == null)
+				FeatureBase returnedToBaseFeature = workFeature.getReturnedToBaseFeature();
+				if (returnedToBaseFeature == null)
 				{
-					featureBase2 = targetCleanup.myGameObjectDescriptor.getFeature(SystemStrings.str_returnedToBase);
+					returnedToBaseFeature = targetCleanup.myGameObjectDescriptor.getFeature(SystemStrings.str_returnedToBase);
 				}
-				if (featureBase2 != null)
+				if (returnedToBaseFeature != null)
 				{
-					context.ActorState.values.set(SystemStrings.str_returnedToBase, featureBase2);
+					context.ActorState.values.set(SystemStrings.str_returnedToBase, returnedToBaseFeature);
 				}
 				context.TargetState.values.remove(SystemStrings.str_workPercentage);
 				GameContext.eventBus.fireEvent<FinishWorkOnItemEvent>(new FinishWorkOnItemEvent(worker, context.Actor));

@@ -627,14 +627,14 @@ namespace LevelEditing
 			clipboard.clear();
 			for (int i = 0; i < selectedEntities.Count; i++)
 			{
-				GameEntity entity2 = selectedEntities[i];
-				TransformDataComponent2 graphics = entity2.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId);
+				GameEntity selectedEntity = selectedEntities[i];
+				TransformDataComponent2 graphics = selectedEntity.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId);
 				if (graphics != null)
 				{
-					clipboard.add(entity2);
+					clipboard.add(selectedEntity);
 					// Clipboard entities are taken out of the level, hidden and moved under a
 					// persistent holder, so they outlive level reloads and never render.
-					lvl.removeEntity(entity2);
+					lvl.removeEntity(selectedEntity);
 					graphics.getBaseObject().setActive(false);
 					// Only entities with transform data are copied. Others are dropped from the
 					// clipboard silently.
@@ -871,9 +871,9 @@ namespace LevelEditing
 					}
 				case KeyCode.H:
 					{
-						TransformDataComponent2 gr2 = entity.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId);
-						gr2.getBaseObject().rendererHolder.tiling(150f, 180f);
-						gr2.getBaseObject().rendererHolder.updateShader();
+						TransformDataComponent2 gr = entity.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId);
+						gr.getBaseObject().rendererHolder.tiling(150f, 180f);
+						gr.getBaseObject().rendererHolder.updateShader();
 						SaveTempLevel(true);
 						break;
 					}
@@ -1155,10 +1155,10 @@ namespace LevelEditing
 				// these counter values.
 				string path = GameContext.getPersistentDataPath() + "/editor/tempLevel/" + tempLevelCounter;
 				Directory.CreateDirectory(path);
-				TextFileWriter l2 = new TextFileWriter(path + "/level.txt");
+				TextFileWriter levelWriter = new TextFileWriter(path + "/level.txt");
 				JsonSerializer jsonSerializer = new JsonSerializer();
 				level.serialize(jsonSerializer);
-				l2.a(jsonSerializer.serialize());
+				levelWriter.a(jsonSerializer.serialize());
 
 				// The counter is recorded before it is incremented, so the entry names the folder
 				// that was just written.
@@ -1393,9 +1393,9 @@ namespace LevelEditing
 			// Drag handling is switched on for the clone whatever state its source was in.
 			EntityDragService.A(result, true);
 			TransformDataComponent2 graphics = source.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId);
-			TransformDataComponent2 graphics2 = result.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId);
-			graphics2.x = graphics.x + offset.x;
-			graphics2.y = graphics.y + offset.y;
+			TransformDataComponent2 cloneGraphics = result.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId);
+			cloneGraphics.x = graphics.x + offset.x;
+			cloneGraphics.y = graphics.y + offset.y;
 			AttachDragHandlers(result);
 			return result;
 		}
@@ -1661,10 +1661,10 @@ namespace LevelEditing
 			{
 				GameContext.setEditorMode(true);
 				GameContext.levelManager.loadLevelAsync(Str.create("Data/Levels/tempLevel"), 0, true, false);
-				IListenerHolder listenerHolder2 = null;
-				listenerHolder2 = GameContext.eventBus.registerListener<LevelLoadedEvent>(delegate(LevelLoadedEvent t)
+				IListenerHolder loadedListener = null;
+				loadedListener = GameContext.eventBus.registerListener<LevelLoadedEvent>(delegate(LevelLoadedEvent t)
 				{
-					listenerHolder2.unlisten();
+					loadedListener.unlisten();
 					SetEditorActive();
 				});
 			}

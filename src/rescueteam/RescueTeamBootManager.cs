@@ -1185,25 +1185,25 @@ namespace rescueteam
 			myScreenBordersHolder=BaseObject.createObject<BaseObject>(null, true);
 			myScreenBordersHolder.name="ScreenBordersHolder";
 			GameContext.addObjectAfterPause(myScreenBordersHolder);
-			BaseObject baseObject=BaseObject.createObject<BaseObject>(null, true);
-			baseObject.name="screenBorderObjectTop";
+			BaseObject topBorder=BaseObject.createObject<BaseObject>(null, true);
+			topBorder.name="screenBorderObjectTop";
 			// The top and bottom bars are planes 25.6 by 7.4, placed 12.8 above and below the
 			// centre.
-			MeshUtils.createPlaneMesh(baseObject, 25.6f, 7.4f);
-			baseObject.initializeRendererHolder();
-			myScreenBordersHolder.addChild(baseObject, new Vector3(0, 12.8f, 0), false);
-			baseObject.rendererHolder.allocMaterial("top", MaterialUtils.shaderHSBA);
+			MeshUtils.createPlaneMesh(topBorder, 25.6f, 7.4f);
+			topBorder.initializeRendererHolder();
+			myScreenBordersHolder.addChild(topBorder, new Vector3(0, 12.8f, 0), false);
+			topBorder.rendererHolder.allocMaterial("top", MaterialUtils.shaderHSBA);
 			// The brightness component of -100 turns the HSBA shader output dark.
-			baseObject.rendererHolder.setHSBA(new Vector4(0, 0, -100, 1));
-			baseObject.rendererHolder.updateShader();
-			BaseObject baseObject2=BaseObject.createObject<BaseObject>(null, true);
-			baseObject2.name="screenBorderObjectBottom";
-			MeshUtils.createPlaneMesh(baseObject2, 25.6f, 7.4f);
-			myScreenBordersHolder.addChild(baseObject2, new Vector3(0, -12.8f, 0), false);
-			baseObject2.initializeRendererHolder();
-			baseObject2.rendererHolder.allocMaterial("bottom", MaterialUtils.shaderHSBA);
-			baseObject2.rendererHolder.setHSBA(new Vector4(0, 0, -100, 1));
-			baseObject2.rendererHolder.updateShader();
+			topBorder.rendererHolder.setHSBA(new Vector4(0, 0, -100, 1));
+			topBorder.rendererHolder.updateShader();
+			BaseObject bottomBorder=BaseObject.createObject<BaseObject>(null, true);
+			bottomBorder.name="screenBorderObjectBottom";
+			MeshUtils.createPlaneMesh(bottomBorder, 25.6f, 7.4f);
+			myScreenBordersHolder.addChild(bottomBorder, new Vector3(0, -12.8f, 0), false);
+			bottomBorder.initializeRendererHolder();
+			bottomBorder.rendererHolder.allocMaterial("bottom", MaterialUtils.shaderHSBA);
+			bottomBorder.rendererHolder.setHSBA(new Vector4(0, 0, -100, 1));
+			bottomBorder.rendererHolder.updateShader();
 			myScreenBorderObjectLeft=AnimatorRegistry.createFromResource<MeshAnimator>(Str.create("earleft"), false, false, null);
 			myScreenBorderObjectLeft.setSequence(SystemStrings.str_idle0, SequenceSwitchType.Normal);
 			myScreenBorderObjectLeft.setFrame(0);
@@ -1238,33 +1238,33 @@ namespace rescueteam
 			float leftInWorldPoint=CameraUtils.getRightTopPoint().x-CameraUtils.getMaxX16x9();
 			if(myScreenBorderObjectLeft!=null)
 			{
-				TransformDataComponent2 component=myScreenBorderObjectLeft.getEntity().getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId);
+				TransformDataComponent2 leftTransform=myScreenBorderObjectLeft.getEntity().getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId);
 				if(leftInWorldPoint>myScreenBorderObjectOriginalWidth)
 				{
-					component.setScaleX(leftInWorldPoint/myScreenBorderObjectOriginalWidth);
+					leftTransform.setScaleX(leftInWorldPoint/myScreenBorderObjectOriginalWidth);
 				}
 				else
 				{
-					component.setScaleX(1);
+					leftTransform.setScaleX(1);
 				}
 				// Positions are recomputed after rescaling, because the bounds read here depend on
 				// the new scale.
-				component.positionX=CameraUtils.getMinX16x9()+myScreenBorderObjectLeft.getBoundsMinX(component);
-				component.updateAABB();
+				leftTransform.positionX=CameraUtils.getMinX16x9()+myScreenBorderObjectLeft.getBoundsMinX(leftTransform);
+				leftTransform.updateAABB();
 			}
 			if(myScreenBorderObjectRight!=null)
 			{
-				TransformDataComponent2 component2=myScreenBorderObjectRight.getEntity().getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId);
+				TransformDataComponent2 rightTransform=myScreenBorderObjectRight.getEntity().getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId);
 				if(leftInWorldPoint>myScreenBorderObjectOriginalWidth)
 				{
-					component2.setScaleX(-leftInWorldPoint/myScreenBorderObjectOriginalWidth);
+					rightTransform.setScaleX(-leftInWorldPoint/myScreenBorderObjectOriginalWidth);
 				}
 				else
 				{
-					component2.setScaleX(-1f);
+					rightTransform.setScaleX(-1f);
 				}
-				component2.positionX=CameraUtils.getMaxX16x9()+myScreenBorderObjectRight.getBoundsMaxX(component2);
-				component2.updateAABB();
+				rightTransform.positionX=CameraUtils.getMaxX16x9()+myScreenBorderObjectRight.getBoundsMaxX(rightTransform);
+				rightTransform.updateAABB();
 			}
 		}
 		
@@ -1753,11 +1753,11 @@ namespace rescueteam
 				}
 				case "REPLAY_LEVEL_WITH_CONFIRMATION":
                 {
-					ConfirmationWindowMesh confirmationWindowMesh=GameContext.WindowManager.openWindowWithFog<ConfirmationWindowMesh>(FeatureFlags.getConfirmationWindowPath(), WindowType.System, null);
-					confirmationWindowMesh.setFirstText("%RESTART_LEVEL?%");
-					confirmationWindowMesh.setActionButtonText("%YES_BTN%");
-					confirmationWindowMesh.setCancelButtonText("%NO_BTN%");
-					confirmationWindowMesh.setActionDelegate(delegate()
+					ConfirmationWindowMesh restartConfirmation=GameContext.WindowManager.openWindowWithFog<ConfirmationWindowMesh>(FeatureFlags.getConfirmationWindowPath(), WindowType.System, null);
+					restartConfirmation.setFirstText("%RESTART_LEVEL?%");
+					restartConfirmation.setActionButtonText("%YES_BTN%");
+					restartConfirmation.setCancelButtonText("%NO_BTN%");
+					restartConfirmation.setActionDelegate(delegate()
 					{
 						replayLevel();
 					});
@@ -1781,11 +1781,11 @@ namespace rescueteam
 				}
 				case "GOTO_MAP_WITH_CONFIRMATION":
                 {
-					ConfirmationWindowMesh confirmationWindowMesh2=GameContext.WindowManager.openWindowWithFog<ConfirmationWindowMesh>(FeatureFlags.getConfirmationWindowPath(), WindowType.System, null);
-					confirmationWindowMesh2.setFirstText("%GOTO_MAP?%");
-					confirmationWindowMesh2.setActionButtonText("%YES_BTN%");
-					confirmationWindowMesh2.setCancelButtonText("%NO_BTN%");
-					confirmationWindowMesh2.setActionDelegate(delegate
+					ConfirmationWindowMesh mapConfirmation=GameContext.WindowManager.openWindowWithFog<ConfirmationWindowMesh>(FeatureFlags.getConfirmationWindowPath(), WindowType.System, null);
+					mapConfirmation.setFirstText("%GOTO_MAP?%");
+					mapConfirmation.setActionButtonText("%YES_BTN%");
+					mapConfirmation.setCancelButtonText("%NO_BTN%");
+					mapConfirmation.setActionDelegate(delegate
 					{
 						GameContext.SoundManager.releaseStream();
 						// Going back uses the last stored map entry action. An unknown or empty
