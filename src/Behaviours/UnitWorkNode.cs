@@ -177,7 +177,7 @@ namespace Behaviours
 		{
 			if (!Str.isNullOrEmpty(rotateActorToTargetDot))
 			{
-				EntityUtils.rotateEntityToPoint(actor, (Vector2)BlockerComponent.getDot((global::a.Entity)target, rotateActorToTargetDot));
+				EntityUtils.rotateEntityToPoint(actor, (Vector2)BlockerComponent.getDot(target, rotateActorToTargetDot));
 			}
 			if (orientationCamera >= 0)
 			{
@@ -185,15 +185,15 @@ namespace Behaviours
 			}
 			else
 			{
-				this.RotateToTargetCenter((global::a.Entity)actor, (global::a.Entity)target);
+				this.RotateToTargetCenter(actor, target);
 			}
 			if (rotateTargetToActor)
 			{
-				this.RotateToTargetCenter((global::a.Entity)target, (global::a.Entity)actor);
+				this.RotateToTargetCenter(target, actor);
 			}
 			if (!Str.isNullOrEmpty(rotateTargetToActorDot))
 			{
-				EntityUtils.rotateEntityToPoint(target, (Vector2)BlockerComponent.getDot((global::a.Entity)actor, rotateTargetToActorDot));
+				EntityUtils.rotateEntityToPoint(target, (Vector2)BlockerComponent.getDot(actor, rotateTargetToActorDot));
 			}
 		}
 
@@ -458,7 +458,7 @@ namespace Behaviours
 			global::e.TransformDataComponent2 component = worker.getComponent<global::e.TransformDataComponent2>(global::e.TransformDataComponent2.TypeId);
 			float topY = animatorComponent.getMeshAnimator().getFrameTopY(component) + 0.08F;
 			LevelObject levelObject = LevelObject.getLevelObject();
-			fromPool.transform.position = new Vector3(NIMathUtils.roundXdigits(component.x, 2), NIMathUtils.roundXdigits(topY, 2), levelObject.getGridLayer().transform.position.z - 90F - (float)fromPool.zIndex);
+			fromPool.transform.position = new Vector3(NIMathUtils.roundXdigits(component.x, 2), NIMathUtils.roundXdigits(topY, 2), levelObject.getGridLayer().transform.position.z - 90F - fromPool.zIndex);
 		}
 	}
 }

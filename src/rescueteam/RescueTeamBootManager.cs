@@ -623,19 +623,19 @@ namespace rescueteam
 			// Speeds are delegates, so coefficients and shop purchases are read again on every
 			// call rather than fixed at spawn. The animal mesh names are matched first. The other
 			// characters are then matched by role.
-			GameContext.entityManager.registerRoleTypeHandler(SystemStrings.str_character, (GameObjectDescriptorManager.EntityFunction)delegate(GameEntity character, Str role)
+			GameContext.entityManager.registerRoleTypeHandler(SystemStrings.str_character, delegate(GameEntity character, Str role)
 			{
 				SpeedComponent speed = character.getComponent<SpeedComponent>(SpeedComponent.TypeId);
 				// Speed components are created only when missing, so a repeated call keeps the
 				// existing parts and just replaces the delegates.
 				if (speed == null)
 				{
-					speed = character.getPart<SpeedComponent>((ComponentKey)GameContext.engine.createComponent<SpeedComponent>());
+					speed = character.getPart<SpeedComponent>(GameContext.engine.createComponent<SpeedComponent>());
 				}
 				MoveSpeedComponent moveSpeed = character.getComponent<MoveSpeedComponent>(MoveSpeedComponent.TypeId);
 				if (moveSpeed == null)
 				{
-					moveSpeed = character.getPart<MoveSpeedComponent>((ComponentKey)GameContext.engine.createComponent<MoveSpeedComponent>());
+					moveSpeed = character.getPart<MoveSpeedComponent>(GameContext.engine.createComponent<MoveSpeedComponent>());
 				}
 				switch (EntityUtils.getMeshAnimatorName(character).String)
 				{
@@ -703,7 +703,7 @@ namespace rescueteam
 					{
 						// These role checks compare object references, not text. They match only
 						// when role is the same Str instance as the constant.
-						if ((object)role == SystemStrings.str_worker)
+						if (role == SystemStrings.str_worker)
 						{
 							moveSpeed.runSpeed = delegate()
 							{
@@ -720,7 +720,7 @@ namespace rescueteam
 						}
 						else
 						{
-							if ((object)role == RescueTeamStrings.str_boat)
+							if (role == RescueTeamStrings.str_boat)
 							{
 								moveSpeed.runSpeed = delegate()
 								{
@@ -735,7 +735,7 @@ namespace rescueteam
 							}
 							else
 							{
-								if ((object)role == RescueTeamStrings.str_helicopter)
+								if (role == RescueTeamStrings.str_helicopter)
 								{
 									moveSpeed.runSpeed = delegate()
 									{
@@ -748,7 +748,7 @@ namespace rescueteam
 								}
 								else
 								{
-									if ((object)role == RescueTeamStrings.str_bulldozer)
+									if (role == RescueTeamStrings.str_bulldozer)
 									{
 										moveSpeed.runSpeed = delegate()
 										{
@@ -761,7 +761,7 @@ namespace rescueteam
 									}
 									else
 									{
-										if ((object)role == RescueTeamStrings.str_cranemachine)
+										if (role == RescueTeamStrings.str_cranemachine)
 										{
 											moveSpeed.runSpeed = delegate()
 											{
@@ -774,7 +774,7 @@ namespace rescueteam
 										}
 										else
 										{
-											if ((object)role == RescueTeamStrings.str_liftcabine)
+											if (role == RescueTeamStrings.str_liftcabine)
 											{
 												moveSpeed.runSpeed = delegate()
 												{
@@ -787,7 +787,7 @@ namespace rescueteam
 											}
 											else
 											{
-												if ((object)role == RescueTeamStrings.str_plane)
+												if (role == RescueTeamStrings.str_plane)
 												{
 													moveSpeed.runSpeed = delegate()
 													{
@@ -800,7 +800,7 @@ namespace rescueteam
 												}
 												else
 												{
-													if ((object)role == RescueTeamStrings.str_train)
+													if (role == RescueTeamStrings.str_train)
 													{
 														moveSpeed.runSpeed = delegate()
 														{
@@ -813,7 +813,7 @@ namespace rescueteam
 													}
 													else
 													{
-														if ((object)role == RescueTeamStrings.str_fireman)
+														if (role == RescueTeamStrings.str_fireman)
 														{
 															moveSpeed.runSpeed = delegate()
 															{
@@ -828,7 +828,7 @@ namespace rescueteam
 														}
 														else
 														{
-															if ((object)role == RescueTeamStrings.str_policeman)
+															if (role == RescueTeamStrings.str_policeman)
 															{
 																moveSpeed.runSpeed = delegate()
 																{
@@ -841,7 +841,7 @@ namespace rescueteam
 															}
 															else
 															{
-																if ((object)role == RescueTeamStrings.str_medic)
+																if (role == RescueTeamStrings.str_medic)
 																{
 																	moveSpeed.runSpeed = delegate()
 																	{
@@ -880,17 +880,17 @@ namespace rescueteam
 				}
 			});
 			// The "people" role uses one flat character speed and ignores the role.
-			GameContext.entityManager.registerRoleTypeHandler(Str.create("people"), (GameObjectDescriptorManager.EntityFunction)delegate(GameEntity character, Str role)
+			GameContext.entityManager.registerRoleTypeHandler(Str.create("people"), delegate(GameEntity character, Str role)
 			{
 				SpeedComponent speed = character.getComponent<SpeedComponent>(SpeedComponent.TypeId);
 				if (speed == null)
 				{
-					speed = character.getPart<SpeedComponent>((ComponentKey)GameContext.engine.createComponent<SpeedComponent>());
+					speed = character.getPart<SpeedComponent>(GameContext.engine.createComponent<SpeedComponent>());
 				}
 				MoveSpeedComponent moveSpeed = character.getComponent<MoveSpeedComponent>(MoveSpeedComponent.TypeId);
 				if (moveSpeed == null)
 				{
-					moveSpeed = character.getPart<MoveSpeedComponent>((ComponentKey)GameContext.engine.createComponent<MoveSpeedComponent>());
+					moveSpeed = character.getPart<MoveSpeedComponent>(GameContext.engine.createComponent<MoveSpeedComponent>());
 				}
 				moveSpeed.runSpeed = delegate()
 				{
@@ -1602,19 +1602,19 @@ namespace rescueteam
 					Str roleType=gameObjectDescriptor.getRoleType();
 					// Only the first matching role and item pair applies. Anything else works at
 					// factor 1.
-					if(myShopItemPurchased.get(1) && (object)roleType==RescueTeamStrings.str_item)
+					if(myShopItemPurchased.get(1) && roleType==RescueTeamStrings.str_item)
 					{
 						return GameConfig.ShopItem1Coeff();
 					}
 					else
 					{
-						if (myShopItemPurchased.get(2) && (object)roleType==RescueTeamStrings.str_building)
+						if (myShopItemPurchased.get(2) && roleType==RescueTeamStrings.str_building)
 						{
 							return GameConfig.ShopItem2Coeff();
 						}
 						else
 						{
-							if(myShopItemPurchased.get(5) && (object)roleType==RescueTeamStrings.str_sculpture)
+							if(myShopItemPurchased.get(5) && roleType==RescueTeamStrings.str_sculpture)
 							{
 								return GameConfig.ShopItem5Coeff();
 							}

@@ -158,7 +158,7 @@ namespace rescueteam
 		override public float getLevel3StarsTime()
 		{
 			// Newbie difficulty gets extra time for three stars; the check compares references.
-			if ((object)GameContext.getDifficulty() == (object)RescueTeamStrings.str_newbie)
+			if (GameContext.getDifficulty() == RescueTeamStrings.str_newbie)
 			{
 				return base.getLevel3StarsTime() + GameConfig.NewbieMode3StarsExtraTime();
 			}
@@ -209,11 +209,11 @@ namespace rescueteam
 			{
 				return;
 			}
-			if ( (object)roleComponent.getRole() == strHerobase )
+			if ( roleComponent.getRole() == strHerobase )
 			{
 				myWorkerBase = entity;
 			}
-			else if ( (object)roleComponent.getRole() == str_liftcable )
+			else if ( roleComponent.getRole() == str_liftcable )
 			{
 				var mc = entity.getComponent<MeshAnimatorComponent>( MeshAnimatorComponent.TypeId );
 				// Lift cables start fully transparent.
@@ -381,7 +381,7 @@ namespace rescueteam
 			for (var i = 0; i < myScripts.Count; ++i) 
 			{
 				var script = myScripts[i];
-				if ( (object) script.getType() == SystemStrings.str_tutorial )
+				if ( script.getType() == SystemStrings.str_tutorial )
 				{
 					script.addAfterCommandExecuteDelegate ( afterTutorialCommandExecuteHolder );
 				}
@@ -526,7 +526,7 @@ namespace rescueteam
 			listenEvents<ChangeVariablesActionEvent>((ChangeVariablesActionEvent evt) =>
 			{
 				Str sceneTag = evt.action.myCustomVar;
-				if( (object)sceneTag == (object)dogcaveResources0 || (object)sceneTag == (object)dogcaveResources1 || (object)sceneTag == (object)dogcaveResources2 )
+				if( sceneTag == dogcaveResources0 || sceneTag == dogcaveResources1 || sceneTag == dogcaveResources2 )
 				{
 					// Takes the character at index 16 of the tag, which is the trailing digit of
 					// "dogcaveResources0".."dogcaveResources2", so the item roles become e.g.
@@ -540,31 +540,31 @@ namespace rescueteam
 					// 0 ms and 1000 ms.
 					for (int i = 0; i < vars.Count; i++)
 					{
-						if ((object) vars[i] == RescueTeamStrings.str_food && evt.action.isExceptedVarsContains(RescueTeamStrings.str_wood) )
+						if (vars[i] == RescueTeamStrings.str_food && evt.action.isExceptedVarsContains(RescueTeamStrings.str_wood) )
 						{
 							Str itemRole = Str.create("foodItemDogCave" + lastChar);
 							GameContext.gameJobManager.doInMainThread( i * 500, () => new CreateObjectAction ( itemRole, itemRole ).process(null, evt.entity, ActionCallbacks.empty ), "CreateFoodItemJob", false, 0);
 							i++;
 						}
-						else if ((object) vars[i] == RescueTeamStrings.str_fuel && evt.action.isExceptedVarsContains(RescueTeamStrings.str_wood) )
+						else if (vars[i] == RescueTeamStrings.str_fuel && evt.action.isExceptedVarsContains(RescueTeamStrings.str_wood) )
 						{
 							Str itemRole = Str.create("fuelItemDogCave" + lastChar);
 							GameContext.gameJobManager.doInMainThread( i * 500, () => new CreateObjectAction ( itemRole, itemRole ).process(null, evt.entity, ActionCallbacks.empty ), "CreateFuelItemJob", false, 0);
 							i++;
 						}
-						else if ((object) vars[i] == RescueTeamStrings.str_wood && evt.action.isExceptedVarsContains(RescueTeamStrings.str_wood) )
+						else if (vars[i] == RescueTeamStrings.str_wood && evt.action.isExceptedVarsContains(RescueTeamStrings.str_wood) )
 						{
 							Str itemRole = Str.create("woodItemDogCave" + lastChar);
 							GameContext.gameJobManager.doInMainThread( i * 500, () => new CreateObjectAction ( itemRole, itemRole ).process(null, evt.entity, ActionCallbacks.empty ), "CreateWoodItemJob", false, 0);
 							i++;
 						}
-						else if ((object) vars[i] == RescueTeamStrings.str_bone && evt.action.isExceptedVarsContains(RescueTeamStrings.str_wood) )
+						else if (vars[i] == RescueTeamStrings.str_bone && evt.action.isExceptedVarsContains(RescueTeamStrings.str_wood) )
 						{
 							Str itemRole = Str.create("boneItemDogCave" + lastChar);
 							GameContext.gameJobManager.doInMainThread( i * 500, () => new CreateObjectAction ( itemRole, itemRole ).process(null, evt.entity, ActionCallbacks.empty ), "CreateBoneItemJob", false, 0);
 							i++;
 						}
-						else if ((object) vars[i] == RescueTeamStrings.str_money && evt.action.isExceptedVarsContains(RescueTeamStrings.str_wood) )
+						else if (vars[i] == RescueTeamStrings.str_money && evt.action.isExceptedVarsContains(RescueTeamStrings.str_wood) )
 						{
 							Str itemRole = Str.create("moneyItemDogCave" + lastChar);
 							GameContext.gameJobManager.doInMainThread( i * 500, () => new CreateObjectAction ( itemRole, itemRole ).process(null, evt.entity, ActionCallbacks.empty ), "CreateMoneyItemJob", false, 0);
@@ -794,7 +794,7 @@ namespace rescueteam
 					listenerHolder = listenEvents<ChangeVariablesActionEvent>( evt =>
 					{
 						var variables = evt.action.getVariables();
-						if ( variables != null && variables.Count > 0 && (object) variables[ 0 ].getName() == RescueTeamStrings.str_petHeal )
+						if ( variables != null && variables.Count > 0 && variables[ 0 ].getName() == RescueTeamStrings.str_petHeal )
 						{
 							++curedAnimalsAtLevel11;
 							if ( curedAnimalsAtLevel11 >= allSickAnimalsCount )
@@ -817,7 +817,7 @@ namespace rescueteam
 				listenerHolder = listenEvents<ChangeVariablesActionEvent>( evt =>
 				{
 					var variables = evt.action.getVariables();
-					if ( variables != null && variables.Count > 0 && (object) variables[ 0 ].getName() == Str.create( "sandwirlDestroyed" ) )
+					if ( variables != null && variables.Count > 0 && variables[ 0 ].getName() == Str.create( "sandwirlDestroyed" ) )
 					{
 						++sandwirlsDestroyedAtLevel18;
 						if ( sandwirlsDestroyedAtLevel18 >= allSandwirlsCount )
@@ -849,7 +849,7 @@ namespace rescueteam
 					listenerHolder = listenEvents<ChangeVariablesActionEvent>( evt =>
 					{
 						var variables = evt.action.getVariables();
-						if ( variables != null && variables.Count > 0 && (object) variables[ 0 ].getName() == Str.create( "installationscentistClosed" ) )
+						if ( variables != null && variables.Count > 0 && variables[ 0 ].getName() == Str.create( "installationscentistClosed" ) )
 						{
 							GameContext.variableManager.getVariable( Str.create( "global.installationscentistClosedAtLevel20.incremented.counter" ) ).inc( 1 );
 							listenerHolder.unlisten();
@@ -866,7 +866,7 @@ namespace rescueteam
 				listenerHolder = listenEvents<ChangeVariablesActionEvent>( evt =>
 				{
 					var variables = evt.action.getVariables();
-					if ( variables != null && variables.Count > 0 && (object) variables[ 0 ].getName() == Str.create( "petSaved" ) && EntityUtils.getLocalizedName( evt.entity ) == "%dog%" )
+					if ( variables != null && variables.Count > 0 && variables[ 0 ].getName() == Str.create( "petSaved" ) && EntityUtils.getLocalizedName( evt.entity ) == "%dog%" )
 					{
 						++dogsSavedAtLevel21;
 						if ( dogsSavedAtLevel21 >= allDogsCount )
@@ -884,7 +884,7 @@ namespace rescueteam
 				listenerHolder = listenEvents<ChangeVariablesActionEvent>( evt =>
 				{
 					var variables = evt.action.getVariables();
-					if ( variables != null && variables.Count > 0 && (object) variables[ 0 ].getName() == Str.create( "houseRepaired" ) )
+					if ( variables != null && variables.Count > 0 && variables[ 0 ].getName() == Str.create( "houseRepaired" ) )
 					{
 						GameContext.variableManager.getVariable( Str.create( "global.houseRepairedAtLevel22.incremented.counter" ) ).inc( 1 );
 						listenerHolder.unlisten();
@@ -911,7 +911,7 @@ namespace rescueteam
 				listenerHolder = listenEvents<ChangeVariablesActionEvent>( evt =>
 				{
 					var variables = evt.action.getVariables();
-					if ( variables != null && variables.Count > 0 && (object) variables[ 0 ].getName() == Str.create( "personBoated" ) )
+					if ( variables != null && variables.Count > 0 && variables[ 0 ].getName() == Str.create( "personBoated" ) )
 					{
 						GameContext.variableManager.getVariable( Str.create( "global.personBoatedAtLevel45.incremented.counter" ) ).inc( 1 );
 						listenerHolder.unlisten();
@@ -926,7 +926,7 @@ namespace rescueteam
 				{
 					// Counts a building raised on a plot that still carries a demolished label.
 					var entity = (object) evt.entity as GameEntity;
-					if ( entity != null && (object) EntityUtils.getRole( entity ) == RescueTeamStrings.str_buildingplace )
+					if ( entity != null && EntityUtils.getRole( entity ) == RescueTeamStrings.str_buildingplace )
 					{
 						if ( EntityRegistry.hasLabel( entity, Str.create( "building:demolished" ) ) || EntityRegistry.hasLabel( entity, Str.create( "sawmill:demolished" ) ) )
 						{
@@ -997,9 +997,9 @@ namespace rescueteam
 			
 			listenEvents<DoActionsEvent>( evt =>
 			{
-				if( (object)evt.feature.getName() == (object)SystemStrings.str_buyObject )
+				if( evt.feature.getName() == SystemStrings.str_buyObject )
 				{
-					if( (object)EntityUtils.getRole( evt.entity ) == (object)str_manLogicForLiftAvailable )
+					if( EntityUtils.getRole( evt.entity ) == str_manLogicForLiftAvailable )
 					{
 						// The first buy on a lift waiting person disables clicks on every such
 						// person until "liftArrivedHome" goes above 0.
@@ -1150,7 +1150,7 @@ namespace rescueteam
 		{
 			listenEvents<WorkerFreeEvent>(( evt ) =>
 			{
-				if ( (object) evt.ROLE == RescueTeamStrings.str_helicopter )
+				if ( evt.ROLE == RescueTeamStrings.str_helicopter )
 				{
 					var landingTween = EntityUtils.getTweenFromTweenComponent( evt.myWorker, str_landingTween );
 					if ( landingTween != null && TweenManager.isActive( landingTween ) )
@@ -1172,7 +1172,7 @@ namespace rescueteam
 				}
 				
 				// Matches any role containing "helicopter", not only the exact helicopter role.
-				if( EntityUtils.getRole( ( GameEntity ) evt.myWorker ).String.Contains( "helicopter" ) )
+				if( EntityUtils.getRole( evt.myWorker ).String.Contains( "helicopter" ) )
 				{
 					SpeedProvider speedDel = evt.myWorker.getComponent< MoveSpeedComponent >( MoveSpeedComponent.TypeId ).speedProvider;
 					helicopterTakeOff( evt.myWorker, speedDel );
@@ -1185,7 +1185,7 @@ namespace rescueteam
 				if ( entity != null )
 				{
 					var role = EntityUtils.getRole ( entity );
-					if ( (object) role == RescueTeamStrings.str_helicopterOutOfScreen )
+					if ( role == RescueTeamStrings.str_helicopterOutOfScreen )
 					{
 						GameContext.jobManager.doInMainThread( 0, () =>
 						{
@@ -1672,7 +1672,7 @@ namespace rescueteam
 						gatherItems ();
 						myAddLabelActionEventListenerHolder = GameContext.eventManager.registerListener<AddLabelActionEvent>(evn => 
 						{
-							if ( (object) evn.label == RescueTeamStrings.str_gatherItem )
+							if ( evn.label == RescueTeamStrings.str_gatherItem )
 							{
 								// gatherItem is deferred to the next main-thread tick rather than
 								// run inside the label event.
@@ -1849,7 +1849,7 @@ namespace rescueteam
 		{
 			for ( var i = 0; i < myBoosterNamesAndTimes.Count; ++i )
 			{
-				if ( (object) myBoosterNamesAndTimes [ i ].boosterName == boosterName )
+				if ( myBoosterNamesAndTimes [ i ].boosterName == boosterName )
 					return i + 1;
 			}
 			
@@ -1927,7 +1927,7 @@ namespace rescueteam
 						if ( ownerSpawnFeature != null )
 						{
 							var createObjectAction = ownerSpawnFeature.getActionByType ( SystemStrings.str_createObject ) as CreateObjectAction;
-							if ( createObjectAction != null && (object) createObjectAction.getDot() == SystemStrings.str_spawn_character )
+							if ( createObjectAction != null && createObjectAction.getDot() == SystemStrings.str_spawn_character )
 							{
 								createObjectAction.process( ownerSpawnFeature, entity, () => { } );
 								foundSuitableBuilding = true;
@@ -1937,7 +1937,7 @@ namespace rescueteam
 						if ( itemProductionFeature != null )
 						{
 							var createObjectAction = itemProductionFeature.getActionByType ( SystemStrings.str_createObject ) as CreateObjectAction;
-							if ( createObjectAction != null && (object) createObjectAction.getDot() == SystemStrings.str_spawn_item )
+							if ( createObjectAction != null && createObjectAction.getDot() == SystemStrings.str_spawn_item )
 							{
 								createObjectAction.process( itemProductionFeature, entity, () => { } );
 								foundSuitableBuilding = true;

@@ -14,7 +14,7 @@ namespace App.Settings
 
 		public TweenEasing(EaseKind kind)
 		{
-			myFunction = kind == EaseKind.easeIn ? EasingFunctions.easeIn : kind == EaseKind.easeOut ? (EaseFunction)EasingFunctions.easeOut : EasingFunctions.linear;
+			myFunction = kind == EaseKind.easeIn ? EasingFunctions.easeIn : kind == EaseKind.easeOut ? EasingFunctions.easeOut : EasingFunctions.linear;
 		}
 
 		public static implicit operator EaseFunction(TweenEasing easing)

@@ -683,7 +683,7 @@ namespace rescueteam.ui {
 								// under that role name is highlighted, if its view is active and
 								// its role is not already highlighted.
 								if (UnitWorkQueue.getTotalWorkersCount(actorRole) < 1) {
-									GameEntity entity = (GameEntity)EntityRegistry.findByName(actorRole);
+									GameEntity entity = EntityRegistry.findByName(actorRole);
 									if (entity != null && entity.getComponent<MeshAnimatorComponent>(MeshAnimatorComponent.TypeId).getMeshAnimator().isActive() &&
 										_selectedObjectsRolesList.Contains(EntityUtils.getRole(entity)) == false) {
 										ObjectSelector.addObjectSelector(SetSelectorByObjName.str_SetSelectorByObjName,
