@@ -16,7 +16,7 @@ namespace LevelEditing
 		public static readonly int TypeId = ComponentTypeKey.forType(typeof(ActionCleanupComponent)).getId();
 		public GameObjectDescriptor myGameObjectDescriptor;
 
-		/// <summary>The descriptor the entity is bound to (twin: myGameObjectDescriptor).</summary>
+		/// <summary>The descriptor the entity is bound to (the same as myGameObjectDescriptor).</summary>
 		public GameObjectDescriptor myDescriptor { get { return myGameObjectDescriptor; } }
 		private readonly Dictionary<FeatureBase, List<ActionCallback>> myCleanups = new Dictionary<FeatureBase, List<ActionCallback>>();
 

@@ -24,7 +24,7 @@ namespace LevelEditing
 
 		private bool myEventsEnabled = true;
 
-		/// <summary>Makes the entity a decoration, or not (twin: isDecor).</summary>
+		/// <summary>Makes the entity a decoration, or not (sets isDecor).</summary>
 		public void setDecor(bool isDecor)
 		{
 			this.isDecor = isDecor;

@@ -12,7 +12,7 @@ namespace LevelEditing
 
 		public SpeedProvider speedProvider;
 
-		/// <summary>The speed provider under another name (twin: speedProvider).</summary>
+		/// <summary>The speed provider under another name (the same as speedProvider).</summary>
 		public SpeedProvider runSpeed
 		{
 			get { return speedProvider; }

@@ -20,7 +20,7 @@ namespace a
 			return component as T;
 		}
 
-		/// <summary>Adds the component and gives it (twin: add).</summary>
+		/// <summary>Adds the component and gives it (the same as add).</summary>
 		public T getPart<T>(ComponentKey component) where T : ComponentKey
 		{
 			return (T)add(component);

@@ -91,7 +91,7 @@ namespace e
 			update();
 		}
 
-		/// <summary>Sets the horizontal scale (twin: setWidthScale); updateAABB shows it.</summary>
+		/// <summary>Sets the horizontal scale (the same as setWidthScale); updateAABB shows it.</summary>
 		public void setScaleX(float scale)
 		{
 			setWidthScale(scale);
@@ -103,14 +103,14 @@ namespace e
 			return myView == null ? 0f : myView.transform.localEulerAngles.z;
 		}
 
-		/// <summary>The x of the entity's place (twin: x).</summary>
+		/// <summary>The x of the entity's place (the same as x).</summary>
 		public float positionX
 		{
 			get { return x; }
 			set { x = value; }
 		}
 
-		/// <summary>Shows the size, so that the bounds read afterwards are the scaled ones (twin: update).</summary>
+		/// <summary>Shows the size, so that the bounds read afterwards are the scaled ones (the same as update).</summary>
 		public void updateAABB()
 		{
 			update();

@@ -128,67 +128,67 @@ namespace App.Settings
 			return LevelEditing.BlockerComponent.takeNextDotId();
 		}
 
-		/// <summary>The window manager under another name (twin: windowManager).</summary>
+		/// <summary>The window manager under another name (the same as windowManager).</summary>
 		public static WindowManager WindowManager
 		{
 			get { return windowManager; }
 		}
 
-		/// <summary>The logic variables under another name (twin: logicManager).</summary>
+		/// <summary>The logic variables under another name (the same as logicManager).</summary>
 		public static LogicManager variableManager
 		{
 			get { return logicManager; }
 		}
 
-		/// <summary>The logic variables, the game's global ones among them, under another name (twin: logicManager).</summary>
+		/// <summary>The logic variables, the game's global ones among them, under another name (the same as logicManager).</summary>
 		public static LogicManager GlobalVariables
 		{
 			get { return logicManager; }
 		}
 
-		/// <summary>The job scheduler under another name (twin: jobScheduler).</summary>
+		/// <summary>The job scheduler under another name (the same as jobScheduler).</summary>
 		public static JobScheduler JobRunner
 		{
 			get { return jobScheduler; }
 		}
 
-		/// <summary>The level's jobs under another name (twin: gameplayJobManager).</summary>
+		/// <summary>The level's jobs under another name (the same as gameplayJobManager).</summary>
 		public static JobScheduler gameJobManager
 		{
 			get { return gameplayJobManager; }
 		}
 
-		/// <summary>The level loader under another name (twin: levelManager).</summary>
+		/// <summary>The level loader under another name (the same as levelManager).</summary>
 		public static LevelManager LevelLoader
 		{
 			get { return levelManager; }
 		}
 
-		/// <summary>The event bus under another name (twin: eventBus).</summary>
+		/// <summary>The event bus under another name (the same as eventBus).</summary>
 		public static EventBus EventRunner
 		{
 			get { return eventBus; }
 		}
 
-		/// <summary>The level loader under another name (twin: levelManager).</summary>
+		/// <summary>The level loader under another name (the same as levelManager).</summary>
 		public static LevelManager sceneManager
 		{
 			get { return levelManager; }
 		}
 
-		/// <summary>The sound manager under another name (twin: soundManager).</summary>
+		/// <summary>The sound manager under another name (the same as soundManager).</summary>
 		public static SoundManager SoundManager
 		{
 			get { return soundManager; }
 		}
 
-		/// <summary>The preferences under another name (twin: Preferences).</summary>
+		/// <summary>The preferences under another name (the same as Preferences).</summary>
 		public static Preferences profileService
 		{
 			get { return Preferences; }
 		}
 
-		/// <summary>The event bus under another name (twin: eventBus).</summary>
+		/// <summary>The event bus under another name (the same as eventBus).</summary>
 		public static EventBus eventManager
 		{
 			get { return eventBus; }

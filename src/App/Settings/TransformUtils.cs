@@ -37,7 +37,7 @@ namespace App.Settings
 			transform.localPosition = new Vector3(transform.localPosition.x, transform.localPosition.y, distance);
 		}
 
-		/// <summary>Anchors the object to the screen: it stays in front of the main camera at the distance (twin: attachToCamera).</summary>
+		/// <summary>Anchors the object to the screen: it stays in front of the main camera at the distance (the same as attachToCamera).</summary>
 		public static void setAnchor(Transform transform, float distance)
 		{
 			attachToCamera(transform, distance);
