@@ -1041,7 +1041,7 @@ namespace ni.game.based
 						{
 							// This compares references, not contents, so it only matches when the
 							// event carries the same Str instance as the label passed in.
-							if ((object) evt.label == label)
+							if (evt.label == label)
 							{
 								addBounceScaleEffect(evt.entity, coeff, label);
 								// The new entity's production features are boosted as the others

@@ -299,7 +299,7 @@ namespace ni.game.based
 			// 90000 ms here.
 			int millisec = time * 1000;
 			GameContext.logicManager.getVariable(ni.game.logic.LogicHelper.str_3stars_level_time).setValue(millisec);
-			myLevel3StarsTimeInMilliseconds = (float) millisec;
+			myLevel3StarsTimeInMilliseconds = millisec;
 			myLevel3StarsTimeInMilliseconds *= FeatureFlags.getLevelTimeMultiplier();
 			
 			BackgroundLayer.TransformDataComponent.setPosition(new Vector3(0f, 0f, 0 * myScaleForZ));

@@ -34,7 +34,7 @@ namespace ni.game.logic
 				JsonSerializer item = variables.getItem(i);
 				float value = item.getFloat("value", 0f);
 				CalcVarBase variable = item.getString("type", "float") == "int"
-					? (CalcVarBase)new CalcVarInt(item.getStr("name"), (int)value, (int)value)
+					? new CalcVarInt(item.getStr("name"), (int)value, (int)value)
 					: new CalcVarFloat(item.getStr("name"), value, value, item.getString("description", ""));
 				myVariables.Add(variable);
 				myByName.Add(variable.getName(), variable);

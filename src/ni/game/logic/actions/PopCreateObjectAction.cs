@@ -583,7 +583,7 @@ namespace ni.game.logic.actions {
                 };
                 // The callback is stored under the same key name that the JSON uses for the
                 // at-place actions list.
-                blackboard.values.set(SystemStrings.str_actionsAtPlace, (object) actionAtPlace);
+                blackboard.values.set(SystemStrings.str_actionsAtPlace, actionAtPlace);
 
                 MeshAnimatorComponent vMesh = entity.getComponent<MeshAnimatorComponent>(MeshAnimatorComponent.TypeId);
                 if (Str.isNullOrEmpty(myCharacterSequence)) {

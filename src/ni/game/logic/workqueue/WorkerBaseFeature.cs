@@ -532,7 +532,7 @@ namespace ni.game.logic.workqueue
             // Кол-во последних поинтов, которые меняются от 0,4 до 1 в alpha
             if (path.Count > 5)
             {
-                int numberOfLastPointsWithChangeableAlpha = (int) ((float) path.Count * 0.6f);
+                int numberOfLastPointsWithChangeableAlpha = (int) (path.Count * 0.6f);
                 if (numberOfLastPointsWithChangeableAlpha > index)
                 {
                     fadeOutTime = 0.4f;
@@ -540,7 +540,7 @@ namespace ni.game.logic.workqueue
                 else
                 {
                     int count = path.Count - numberOfLastPointsWithChangeableAlpha;
-                    fadeOutTime = 0.4f + (float) ((index - numberOfLastPointsWithChangeableAlpha) * (0.6f / ((float) count)));
+                    fadeOutTime = 0.4f + (float) ((index - numberOfLastPointsWithChangeableAlpha) * (0.6f / count));
                 }
             }
 
