@@ -269,7 +269,7 @@ namespace ni.game.based
 		/// </summary>
 		public static int getLevelNumFromPath(string path)
 		{
-			int result = 0;
+			int result;
 			Regex regex = new Regex("[^0-9]");
 			string number = regex.Replace(path, string.Empty);
 			NIMathUtils.TryParse(number, out result);

@@ -357,7 +357,7 @@ namespace ni.game.logic.workqueue
             }
 
             Node<SpotNode> lastNode = path[path.Count - 1];
-            return getNearestDot(interactionDots, lastNode.getValue().myPosition, out minSqrMagnitude);
+            return getNearestDot(interactionDots, lastNode.getValue().myPosition, out _);
         }
 
         /// <summary>
@@ -690,8 +690,7 @@ namespace ni.game.logic.workqueue
 
         public static bool isPathPassable(List<Node<SpotNode>> path)
         {
-            List<GameEntity> blockers;
-            return isPathPassable(path, out blockers);
+            return isPathPassable(path, out _);
         }
 
         #endregion PATH FINDING
