@@ -1260,7 +1260,7 @@ namespace LevelEditing
 		{
 			// The callbacks are, in order: click, drag start, drag move, drag end, and two
 			// hover-style window updates. The entity is captured by each closure.
-			EntityDragService.A(entity, new ActionCallback(delegate
+			EntityDragService.setDragHandlers(entity, new ActionCallback(delegate
 			{
 				this.HudWindow.F();
 				if (this.HudWindow != null)
@@ -1326,7 +1326,7 @@ namespace LevelEditing
 							GameEntity renderable = entities[j];
 							if (!this.selectedEntities.Contains(renderable))
 							{
-								EntityDragService.A(renderable, false);
+								EntityDragService.setDragEnabled(renderable, false);
 							}
 						}
 					}
@@ -1369,7 +1369,7 @@ namespace LevelEditing
 							List<GameEntity> entities = eELevelObject.getEntities(i);
 							for (int j = 0; j < entities.Count; j++)
 							{
-								EntityDragService.A(entities[j], true);
+								EntityDragService.setDragEnabled(entities[j], true);
 							}
 						}
 					}
@@ -1391,7 +1391,7 @@ namespace LevelEditing
 		{
 			GameEntity result = EntityUtils.cloneEntity(source);
 			// Drag handling is switched on for the clone whatever state its source was in.
-			EntityDragService.A(result, true);
+			EntityDragService.setDragEnabled(result, true);
 			TransformDataComponent2 graphics = source.a<TransformDataComponent2>(TransformDataComponent2.dto);
 			TransformDataComponent2 graphics2 = result.a<TransformDataComponent2>(TransformDataComponent2.dto);
 			graphics2.x = graphics.x + offset.x;
@@ -1433,7 +1433,7 @@ namespace LevelEditing
 
 		private void Deselect(GameEntity entity, bool refresh = true)
 		{
-			EntityDragService.a(entity, false, this);
+			EntityDragService.setSelected(entity, false, this);
 			SetHotzoneVisible(entity, false);
 			selectedEntities.Remove(entity);
 			if (refresh)
@@ -1503,7 +1503,7 @@ namespace LevelEditing
 			if (force || IsSelectable(entity))
 			{
 				selectedEntities.Add(entity);
-				EntityDragService.a(entity, true, this);
+				EntityDragService.setSelected(entity, true, this);
 				SetHotzoneVisible(entity, true);
 				// An object selected takes the panel back to the layers, and lets the selected dot go.
 				if (HudWindow != null && HudWindow.f() == EditorMode.a)
@@ -1901,7 +1901,7 @@ namespace LevelEditing
 			// The spot's name is the dot id, which is the key used later by FindSpotForDot and
 			// RemoveSpotForDot.
 			spot.name = cur.myId.ToString();
-			EntityDragService.A(entity, spot);
+			EntityDragService.addSpot(entity, spot);
 			spot.transform.localPosition = new Vector3(x, y, cur.myPosition.z);
 			TransformUtils.setPositionZ(spot.transform, 0f);
 			spot.addCollider();
@@ -1914,7 +1914,7 @@ namespace LevelEditing
 				}
 				// Entity drag is switched off while a spot is dragged and switched back on in the
 				// drop handler, so the owning entity does not move with it.
-				EntityDragService.A(entity, false);
+				EntityDragService.setDragEnabled(entity, false);
 				if (listener != null)
 				{
 					listener.A(spot.transform.position);
@@ -2090,7 +2090,7 @@ namespace LevelEditing
 		{
 			return new ActionCallback(delegate()
 			{
-				EntityDragService.A(entity, true);
+				EntityDragService.setDragEnabled(entity, true);
 				if (!IsDotMoveLocked(dot))
 				{
 					float x = spot.transform.localPosition.x;

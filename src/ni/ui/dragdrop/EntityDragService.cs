@@ -20,7 +20,7 @@ namespace ni.ui.dragdrop
 		}
 
 		/// <summary>Gives the entity its handlers: click, drag start, drag step, drag end, mouse over it and mouse gone.</summary>
-		public static void A(Entity entity, ActionCallback click, ActionCallback dragStart, DragDropHelper.DragDelegate dragMove, ActionCallback dragEnd, ActionCallback hoverEnter, ActionCallback hoverLeave)
+		public static void setDragHandlers(Entity entity, ActionCallback click, ActionCallback dragStart, DragDropHelper.DragDelegate dragMove, ActionCallback dragEnd, ActionCallback hoverEnter, ActionCallback hoverLeave)
 		{
 			DragDropHelper helper = helperOf(entity);
 			helper.onClick = click;
@@ -32,19 +32,19 @@ namespace ni.ui.dragdrop
 		}
 
 		/// <summary>Lets the entity be dragged, or not.</summary>
-		public static void A(Entity entity, bool isDragEnabled)
+		public static void setDragEnabled(Entity entity, bool isDragEnabled)
 		{
 			helperOf(entity).isDragEnabled = isDragEnabled;
 		}
 
 		/// <summary>Marks the entity as selected, or not (the owner is who selects).</summary>
-		public static void a(Entity entity, bool isSelected, object owner)
+		public static void setSelected(Entity entity, bool isSelected, object owner)
 		{
 			helperOf(entity).isSelected = isSelected;
 		}
 
 		/// <summary>Puts the spot into the entity's shown object, so that the spot's local position is the dot's.</summary>
-		public static void A(Entity entity, Spot spot)
+		public static void addSpot(Entity entity, Spot spot)
 		{
 			entity.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId).getBaseObject().addChild(spot);
 		}
