@@ -1158,7 +1158,7 @@ namespace LevelEditing
 				TextFileWriter l2 = new TextFileWriter(path + "/level.txt");
 				JsonSerializer jsonSerializer = new JsonSerializer();
 				level.serialize(jsonSerializer);
-				l2.a(jsonSerializer.serialize());
+				l2.write(jsonSerializer.serialize());
 
 				// The counter is recorded before it is incremented, so the entry names the folder
 				// that was just written.

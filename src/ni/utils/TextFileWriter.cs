@@ -15,7 +15,7 @@ namespace ni.utils
 		}
 
 		/// <summary>Writes the text as the whole file.</summary>
-		public void a(string text)
+		public void write(string text)
 		{
 			string folder = Path.GetDirectoryName(myPath);
 			if (!string.IsNullOrEmpty(folder))

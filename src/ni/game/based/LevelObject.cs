@@ -92,7 +92,7 @@ namespace ni.game.based
 		{
 			JsonSerializer serializer = new JsonSerializer();
 			serialize(serializer);
-			new ni.utils.TextFileWriter(path).a(serializer.serialize());
+			new ni.utils.TextFileWriter(path).write(serializer.serialize());
 		}
 
 		public ni.utils.calc.VariablesList getStartValues()
