@@ -393,7 +393,7 @@ namespace ni.game.based
 			myDestroyHandlers.Add(handler);
 		}
 
-		/// <summary>As addDestroyHandler (twin); the owner, when given, is who added it.</summary>
+		/// <summary>As addDestroyHandler; the owner, when given, is who added it.</summary>
 		public void addDestroyHandler(HookHandler handler, object owner)
 		{
 			addDestroyHandler(handler);

@@ -55,7 +55,7 @@ namespace ni.game.units
 		public static void sendCharacterToBase(GameEntity character, Entity baseEntity, Str dotName)
 		{
 			sendCharacterToFollowTarget(character, baseEntity, dotName);
-			// Mended: a helicopter (its object ignores spots) flew home down along the ground's spots.
+			// One whose object ignores spots (a helicopter) goes straight to the base's dot, not along the ground's spots.
 			ni.game.logic.GameObjectDescriptor descriptor = App.Settings.GameContext.entityManager.getGameObjectDescriptor(character);
 			if (descriptor != null && descriptor.isIgnoreSpots())
 			{
