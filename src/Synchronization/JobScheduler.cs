@@ -29,7 +29,7 @@ namespace Synchronization
 			return job;
 		}
 
-		/// <summary>The same as schedule (twin).</summary>
+		/// <summary>The same as schedule.</summary>
 		public ScheduledJob doInMainThread(int delay, JobCallback callback, string name, bool repeat = false, int count = 0)
 		{
 			return schedule(delay, callback, name, repeat, count);

@@ -294,7 +294,7 @@ namespace App.Settings
 			windowManager.keep(obj);
 		}
 
-		/// <summary>The same as moveToPersistentRoot (twin).</summary>
+		/// <summary>The same as moveToPersistentRoot.</summary>
 		public static void addObjectAfterPause(BaseObject obj)
 		{
 			moveToPersistentRoot(obj);

@@ -18,7 +18,7 @@ namespace App.Settings
 				myTweens.Add(tween);
 		}
 
-		/// <summary>The same as play (twin).</summary>
+		/// <summary>The same as play.</summary>
 		public static void add(Tween tween)
 		{
 			play(tween);
