@@ -1412,8 +1412,7 @@ namespace LevelEditing
 				for (int i = 0; i < list.Count; i++)
 				{
 					LayerState s = list[i].getComponent<LayerState>(LayerState.TypeId);
-					// Mended: the offset is given to the clone (it was dropped, so Alt+arrows
-					// cloned in place).
+					// The clone is placed at the offset from its source, so Alt+arrows clone beside it.
 					GameEntity entity = CloneEntity(list[i], offset);
 					// Each clone goes into its source entity's layer.
 					eELevelObject.addEntity(s.layerNumber, entity);

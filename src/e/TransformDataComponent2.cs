@@ -166,9 +166,8 @@ namespace e
 		}
 
 		/// <summary>
-		/// Moves the view on the axis, and the entity's place with it. (Mended: the place was left
-		/// behind at 0, so a self-based worker's base, placed this way, read back at the origin and
-		/// luggage dropped at it landed there.)
+		/// Moves the view on the axis, and the entity's place with it, so that the place reads back
+		/// where the view is (a self-based worker's base is placed this way).
 		/// </summary>
 		private void setViewPosition(int axis, float value)
 		{

@@ -189,8 +189,7 @@ namespace rescueteam.ui
 
                     if (backTab != null)
                     {
-                        // The selected back tab sits 0.21 left of its tab button (mended: it was nudged
-                        // another 0.21 on every call, repeat selections too, so it drifted away).
+                        // The selected back tab sits 0.21 left of its tab button, however often it is selected.
                         backTab.gameObject.transform.position = TransformUtils.addX(tabButton.transform.position, -0.21f);
                         backTab.setActive(true);
                     }
