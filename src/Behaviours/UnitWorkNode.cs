@@ -165,8 +165,8 @@ namespace Behaviours
 			float maxY = bounds.max.y;
 			// Midpoint of the bounds plus the transform offset; bounds x 2..6 with offset 10 gives
 			// x 14.
-			Vector2 vector = new Vector2(maxX - (maxX - minX) / 2F + transformData.x, maxY - (maxY - minY) / 2F + transformData.y);
-			EntityUtils.rotateEntityToPoint(actor, vector);
+			Vector2 center = new Vector2(maxX - (maxX - minX) / 2F + transformData.x, maxY - (maxY - minY) / 2F + transformData.y);
+			EntityUtils.rotateEntityToPoint(actor, center);
 		}
 
 		/// <summary>

@@ -997,34 +997,34 @@ namespace LevelEditing
 			{
 				return;
 			}
-			Vector3 vector = default(Vector3);
+			Vector3 tileSize = default(Vector3);
 			// Tiles the screen from the origin outward into all four quadrants. The step size is
-			// unknown until the first entity exists, so vector starts at zero and is set inside
+			// unknown until the first entity exists, so tileSize starts at zero and is set inside
 			// the first pass.
-			for (float y = 0f; y < CameraUtils.getRightTopPoint().y; y += vector.y)
+			for (float y = 0f; y < CameraUtils.getRightTopPoint().y; y += tileSize.y)
 			{
-				for (float x = 0f; x < CameraUtils.getRightTopPoint().x; x += vector.x)
+				for (float x = 0f; x < CameraUtils.getRightTopPoint().x; x += tileSize.x)
 				{
 					GameEntity entity = CreateEntity(typeName);
 					// Filled once, from the hover collider of the first created entity. Every
 					// later step uses that size, so the type's collider must have a nonzero size
 					// or the loops never advance.
-					if (vector == default(Vector3))
+					if (tileSize == default(Vector3))
 					{
-						vector = entity.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId).getBaseObject().getCollider().bounds.size;
+						tileSize = entity.getComponent<TransformDataComponent2>(TransformDataComponent2.TypeId).getBaseObject().getCollider().bounds.size;
 					}
 					// The half-size offset centres each tile within its cell. The four calls
 					// mirror that position across both axes.
-					AddEntityAt(entity, x + vector.x / 2f, y + vector.y / 2f);
+					AddEntityAt(entity, x + tileSize.x / 2f, y + tileSize.y / 2f);
 
 					entity = CreateEntity(typeName);
-					AddEntityAt(entity, x + vector.x / 2f, -y - vector.y / 2f);
+					AddEntityAt(entity, x + tileSize.x / 2f, -y - tileSize.y / 2f);
 
 					entity = CreateEntity(typeName);
-					AddEntityAt(entity, -x - vector.x / 2f, y + vector.y / 2f);
+					AddEntityAt(entity, -x - tileSize.x / 2f, y + tileSize.y / 2f);
 
 					entity = CreateEntity(typeName);
-					AddEntityAt(entity, -x - vector.x / 2f, -y - vector.y / 2f);
+					AddEntityAt(entity, -x - tileSize.x / 2f, -y - tileSize.y / 2f);
 				}
 			}
 		}
@@ -1339,8 +1339,7 @@ namespace LevelEditing
 					// When clone-dragging, the incoming point is already a per-frame step, as for
 					// any drag; lastDragPoint keeps the last step and starts at zero when the
 					// clone is made.
-					Vector3 vector = point;
-					this.lastDragPoint = vector;
+					this.lastDragPoint = point;
 				}
 				for (int i = 0; i < this.selectedEntities.Count; i++)
 				{
@@ -1979,8 +1978,7 @@ namespace LevelEditing
 							mesh.setCameraIndex(CameraComponent.getCameraIndexForDirection(dot.myAngle * 0.017453292f, mesh.getCamerasCount()));
 						}
 
-						Vector3 vector3 = Vector3.zero;
-						transformData.setPosition(-TransformUtils.addZ(vector3, -0.01f));
+						transformData.setPosition(-TransformUtils.addZ(Vector3.zero, -0.01f));
 						mesh.removeCollider();
 						// The spawned preview entity is released when its spot is destroyed.
 						spot.addDestroyHandler(new HookHandler(delegate

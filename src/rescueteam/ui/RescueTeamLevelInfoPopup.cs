@@ -952,17 +952,17 @@ namespace rescueteam.ui {
 
 			line.addIcon(firstResource);
 
-			string text = GameContext.localization.getStr(str_timeWordLocale);
+			string timeWord = GameContext.localization.getStr(str_timeWordLocale);
 
 			string amountStr;
 			// Example with both: "5 (10 seconds) + 2 (30 seconds)", where times are the feature
 			// times converted from milliseconds to seconds.
 			if (autoProductionCooldownTime > 0 && itemProductionCooldownTime > 0) {
-				amountStr = autoProductionValues[0].getValue() + " (" + autoProductionCooldownTime + " " + text + ") + " + itemProductionValues[0].getValue() + " (" + itemProductionCooldownTime + " " + text + ")";
+				amountStr = autoProductionValues[0].getValue() + " (" + autoProductionCooldownTime + " " + timeWord + ") + " + itemProductionValues[0].getValue() + " (" + itemProductionCooldownTime + " " + timeWord + ")";
 			} else if (autoProductionCooldownTime > 0) {
-				amountStr = autoProductionValues[0].getValue() + " (" + autoProductionCooldownTime + " " + text + ")";
+				amountStr = autoProductionValues[0].getValue() + " (" + autoProductionCooldownTime + " " + timeWord + ")";
 			} else {
-				amountStr = itemProductionValues[0].getValue() + " (" + itemProductionCooldownTime + " " + text + ")";
+				amountStr = itemProductionValues[0].getValue() + " (" + itemProductionCooldownTime + " " + timeWord + ")";
 			}
 
 			line.addText(amountStr, str_DescriptionStyle);
