@@ -1,15 +1,12 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using App.Settings;
 using ni.events;
 using ni.game.based;
 using ni.game.based.text;
 using ni.game.based.ui;
 using ni.game.gameresources.events;
-using ni.serialization;
 using ni.ui;
-using ni.utils.json;
 using rescueteam;
 using rescueteam.ui;
 using UnityEngine;
@@ -79,12 +76,8 @@ namespace Program.Tests
 		[Fact]
 		public void DebugStartLevelIsPlayedOnceTheMenuIsUp()
 		{
-			FieldInfo settings = typeof(FeatureFlags).GetField("mySettings", BindingFlags.NonPublic | BindingFlags.Static);
-			object standard = settings.GetValue(null);
 			// The shipped settings file, with debug mode on and a start level.
-			string shipped = System.IO.File.ReadAllText(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Resources/Config/featureFlags.txt"));
-			settings.SetValue(null, new JsonSerializer(JSONNode.Parse(shipped.Replace("\"debugMode\": false", "\"debugMode\": true").Replace("\"startLevel\": -1", "\"startLevel\": 2"))));
-			try
+			using (Frames.flags(Frames.shippedFlags().Replace("\"debugMode\": false", "\"debugMode\": true").Replace("\"startLevel\": -1", "\"startLevel\": 2")))
 			{
 				List<string> actions = new List<string>();
 				Frames.start();
@@ -95,20 +88,12 @@ namespace Program.Tests
 				// Once: the level is not asked for again.
 				Assert.DoesNotContain(actions, action => action.StartsWith("PLAY_LEVEL_"));
 			}
-			finally
-			{
-				settings.SetValue(null, standard);
-			}
 		}
 
 		[Fact]
 		public void InTacticalMapModeTheForewordAndTheAfterwordGoOnOnce()
 		{
-			FieldInfo settings = typeof(FeatureFlags).GetField("mySettings", BindingFlags.NonPublic | BindingFlags.Static);
-			object standard = settings.GetValue(null);
-			string shipped = System.IO.File.ReadAllText(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Resources/Config/featureFlags.txt"));
-			settings.SetValue(null, new JsonSerializer(JSONNode.Parse(shipped.Replace("\"debugMode\"", "\"tacticalMapMode\": true, \"debugMode\""))));
-			try
+			using (Frames.flags(Frames.shippedFlags().Replace("\"debugMode\"", "\"tacticalMapMode\": true, \"debugMode\"")))
 			{
 				Frames.start();
 				List<ni.game.logic.TriggerCompletedEvent> won = ActionTests.heard<ni.game.logic.TriggerCompletedEvent>();
@@ -117,10 +102,6 @@ namespace Program.Tests
 				EngineHost.step(10);
 				Assert.Single(won, evt => evt.TRIGGER_ACTION == "levelCompleted");
 				Assert.Single(GameObject.Find("Sounds").GetComponents<AudioSource>(), source => source.clip.name == "win_window");
-			}
-			finally
-			{
-				settings.SetValue(null, standard);
 			}
 		}
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using App.Settings;
 using Behaviours;
 using e;
@@ -27,21 +26,19 @@ namespace Program.Tests
 	/// </summary>
 	public class EditorTests : IDisposable
 	{
-		private readonly FieldInfo mySettings = typeof(FeatureFlags).GetField("mySettings", BindingFlags.NonPublic | BindingFlags.Static);
-		private readonly object myStandardSettings;
+		private readonly IDisposable myFlags;
 
 		/// <summary>The shipped settings with cheats on: the editor's shortcut works.</summary>
 		public EditorTests()
 		{
-			myStandardSettings = mySettings.GetValue(null);
-			JSONNode flags = JSONNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources/Config/featureFlags.txt")));
+			JSONNode flags = JSONNode.Parse(Frames.shippedFlags());
 			flags.setField("cheats", JSONNode.newValue("true", false));
-			mySettings.SetValue(null, new JsonSerializer(flags));
+			myFlags = Frames.flags(flags);
 		}
 
 		public void Dispose()
 		{
-			mySettings.SetValue(null, myStandardSettings);
+			myFlags.Dispose();
 		}
 
 		private static LevelEditor editor

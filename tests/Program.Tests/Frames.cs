@@ -1,10 +1,13 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using App.Settings;
 using ni.game.based;
 using ni.game.based.text;
 using ni.game.based.ui;
+using ni.serialization;
 using ni.ui;
+using ni.utils.json;
 using rescueteam;
 using rescueteam.ui;
 using UnityEngine;
@@ -17,6 +20,39 @@ namespace Program.Tests
 	/// </summary>
 	public static class Frames
 	{
+		/// <summary>Puts these feature flags in place of the game's until the result is disposed.</summary>
+		public static IDisposable flags(string json)
+		{
+			return flags(JSONNode.Parse(json));
+		}
+
+		public static IDisposable flags(JSONNode json)
+		{
+			return new FlagsInPlace(json);
+		}
+
+		/// <summary>The text of the shipped feature flags.</summary>
+		public static string shippedFlags()
+		{
+			return System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "Resources/Config/featureFlags.txt"));
+		}
+
+		private sealed class FlagsInPlace : IDisposable
+		{
+			private static readonly FieldInfo mySettings = typeof(FeatureFlags).GetField("mySettings", BindingFlags.NonPublic | BindingFlags.Static);
+			private readonly object myStandard = mySettings.GetValue(null);
+
+			public FlagsInPlace(JSONNode json)
+			{
+				mySettings.SetValue(null, new JsonSerializer(json));
+			}
+
+			public void Dispose()
+			{
+				mySettings.SetValue(null, myStandard);
+			}
+		}
+
 		/// <summary>
 		/// A new game as the start makes it: a new scene, fresh services, preferences in a new folder of their own, and the
 		/// boot object with RescueTeamBootManager, stepped until the main menu is up.

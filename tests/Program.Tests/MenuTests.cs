@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using App.Settings;
 using ni.animation.mesh;
 using ni.game.based;
@@ -10,9 +9,7 @@ using ni.game.based.ui;
 using ni.game.gameresources.events;
 using ni.game.logic;
 using ni.manuscript;
-using ni.serialization;
 using ni.ui;
-using ni.utils.json;
 using ni.utils.str;
 using rescueteam;
 using rescueteam.ui;
@@ -76,18 +73,16 @@ namespace Program.Tests
 		}
 
 		/// <summary>Boots with these feature flags in place of the shipped ones; they stay until the test gives them back.</summary>
-		private static object bootWithFlags(string flags)
+		private static IDisposable bootWithFlags(string flags)
 		{
-			FieldInfo settings = typeof(FeatureFlags).GetField("mySettings", BindingFlags.NonPublic | BindingFlags.Static);
-			object standard = settings.GetValue(null);
-			settings.SetValue(null, new JsonSerializer(JSONNode.Parse(flags)));
+			IDisposable inPlace = Frames.flags(flags);
 			Frames.start();
-			return standard;
+			return inPlace;
 		}
 
-		private static void giveFlagsBack(object standard)
+		private static void giveFlagsBack(IDisposable flags)
 		{
-			typeof(FeatureFlags).GetField("mySettings", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, standard);
+			flags.Dispose();
 			Debug.unityLogger.logEnabled = true;
 		}
 
@@ -309,7 +304,7 @@ namespace Program.Tests
 		{
 			foreach (string flags in new[] { "{}", "{\"extra\": true}" })
 			{
-				object standard = bootWithFlags(flags);
+				IDisposable standard = bootWithFlags(flags);
 				try
 				{
 					ExtraBoxWindow extra = open<ExtraBoxWindow>("extra_btn");
@@ -327,7 +322,7 @@ namespace Program.Tests
 		{
 			foreach (string[] way in new[] { new[] { "{\"levelsCount\": 8, \"openAllLevels\": true}", "play_btn" }, new[] { "{\"levelsCount\": 8, \"debugMode\": true}", "debug_map_btn" } })
 			{
-				object standard = bootWithFlags(way[0]);
+				IDisposable standard = bootWithFlags(way[0]);
 				try
 				{
 					press(way[1]);
@@ -343,7 +338,7 @@ namespace Program.Tests
 		[Fact]
 		public void CheatPointsGiveEachPlayerSlot500AndTheShopShowsThem()
 		{
-			object standard = bootWithFlags("{\"cheats\": true}");
+			IDisposable standard = bootWithFlags("{\"cheats\": true}");
 			try
 			{
 				GameContext.Preferences.setInt("newbie_SHOP_POINTS", 20);
@@ -360,7 +355,7 @@ namespace Program.Tests
 		[Fact]
 		public void TheCameraFilterShortcutTogglesTheFilterAndTheLogsShortcutAsksForTheLogsFolder()
 		{
-			object standard = bootWithFlags("{\"debugMode\": true, \"cameraSaturationFilter\": 0.5}");
+			IDisposable standard = bootWithFlags("{\"debugMode\": true, \"cameraSaturationFilter\": 0.5}");
 			try
 			{
 				Assert.False(screen().getChildByName<NIButton>("cheat_points_btn").isActiveAndEnabled);

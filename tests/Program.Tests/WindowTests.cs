@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using App.Settings;
 using ni.animation.mesh;
 using ni.camera;
@@ -10,9 +9,7 @@ using ni.game.based.text;
 using ni.game.based.ui;
 using ni.game.gameresources.events;
 using ni.manuscript;
-using ni.serialization;
 using ni.ui;
-using ni.utils.json;
 using ni.utils.str;
 using rescueteam.ui;
 using rescueteam.ui.extra;
@@ -86,17 +83,8 @@ namespace Program.Tests
 		[Fact]
 		public void PauseWindowOpensTheGuideOfItsLevelAndUnloadingTheLevelUnpauses()
 		{
-			FieldInfo settings = typeof(FeatureFlags).GetField("mySettings", BindingFlags.NonPublic | BindingFlags.Static);
-			object standard = settings.GetValue(null);
-			settings.SetValue(null, new JsonSerializer(JSONNode.Parse("{\"levelsCollectorMode\": true}")));
-			try
-			{
+			using (Frames.flags("{\"levelsCollectorMode\": true}"))
 				Frames.start();
-			}
-			finally
-			{
-				settings.SetValue(null, standard);
-			}
 			Frames.loadLevel("Data/Levels/level002");
 			UIWindowPauseObject pause = pauseBox();
 			Assert.Equal("PauseGameBoxCollector", pause.name);
@@ -167,19 +155,12 @@ namespace Program.Tests
 		public void LevelGuideHidesTheTimesWhenTheyAreNotShown()
 		{
 			Frames.start();
-			FieldInfo settings = typeof(FeatureFlags).GetField("mySettings", BindingFlags.NonPublic | BindingFlags.Static);
-			object standard = settings.GetValue(null);
-			try
+			using (Frames.flags("{\"showLevelTimes\": false}"))
 			{
-				settings.SetValue(null, new JsonSerializer(JSONNode.Parse("{\"showLevelTimes\": false}")));
 				LevelGuideWindow guide = LevelGuideWindow.openWindow(true);
 				guide.setup(3, true);
 				Assert.Equal("Guide to extra level 3", text(guide, "levelGuideLabel"));
 				Assert.All(new[] { "3starsTimeLabel", "3starsTime", "yourTimeLabel", "yourTime" }, child => Assert.False(guide.getChildByName<TextObjectTMP>(child).isActiveAndEnabled));
-			}
-			finally
-			{
-				settings.SetValue(null, standard);
 			}
 		}
 
